@@ -1,0 +1,6 @@
+using System;
+
+namespace GarraRio
+{
+    public delegate void IteractionDelegate(string interaction, DateTime time);
+}

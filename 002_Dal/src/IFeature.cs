@@ -1,0 +1,23 @@
+/// <summary>
+/// Common identity and query surface of all features.
+/// </summary>
+public interface IFeature
+{
+    FeatureId Id {
+        get;
+    }
+
+    bool Readonly {
+        get;
+    }
+
+    ValueRange SuspendedOperations {
+        get;
+        set;
+    }
+
+    /// <summary>
+    /// Whether the feature can be read for this model in its current state.
+    /// </summary>
+    bool CanQuery(IDeviceModel deviceModel);
+}

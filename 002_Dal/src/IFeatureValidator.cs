@@ -1,0 +1,11 @@
+/// <summary>
+/// Checks a proposed value and may hand back an adjusted one in checkedValue.
+/// </summary>
+public interface IFeatureValidator<T>
+{
+    bool Validate(IDeviceModel deviceModel, T newValue, out T checkedValue);
+
+    FeatureId FeatureId {
+        get;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns true when the probe light state changed.
+/// </summary>
+internal interface IProbeLightSetter
+{
+    bool SetProbeLightEnabled(bool enabled);
+}

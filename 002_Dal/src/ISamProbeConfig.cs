@@ -1,0 +1,13 @@
+using Velbebex.Common.Dal.Settings;
+
+/// <summary>
+/// Channel config for a probe that adds SAM data.
+/// </summary>
+public interface ISamProbeConfig : IChannelConfig
+{
+    SAMProbe CurrentSAMProbe();
+
+    void SamProbeChanged();
+
+    bool SupportsSam { get; }
+}

@@ -1,0 +1,24 @@
+using Velbebex.Common.Dal.Settings;
+using System;
+
+/// <summary>
+/// Immutable pair of trigger source kind and index within that kind.
+/// </summary>
+public class TriggerChannel
+{
+    private readonly TriggerChannelType type;
+    private readonly int index;
+    public TriggerChannel(TriggerChannelType type, int index)
+    {
+        this.type = type;
+        this.index = index;
+    }
+    public TriggerChannelType Type()
+    {
+        return type;
+    }
+    public int Index()
+    {
+        return index;
+    }
+}

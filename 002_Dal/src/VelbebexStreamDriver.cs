@@ -1,0 +1,35 @@
+using Velbebex.Common.DalDefinitions;
+using Common.DataCollection;
+using Common.MessageLog;
+using Common.Parsing;
+using Common.System;
+using Common.Types;
+using Common.XML;
+
+internal partial class VelbebexStreamDriver : DeviceBase
+{
+    private int numMemorySegments;
+    private float sensitivity;
+    private int interVoltRange;
+
+    /// <summary>
+    /// The standard constructor for a device driver.
+    /// </summary>
+    /// <param name="handle">the driver handle</param>
+    public VelbebexStreamDriver(DriverHandle handle)
+        : base(handle)
+    {
+        DeviceBase.SiggenHandler handler;
+        // The handler is picked once at construction, so later changes to streaming support are
+        // not picked up.
+        if (!UsesAlternateStreaming())
+        {
+            handler = new ModeAwareDevice.StandardDriver(this);
+        }
+        else
+        {
+            handler = new AlternateStreamDriver(this);
+        }
+        siggenHandler = handler;
+    }
+}

@@ -1,0 +1,24 @@
+using System.Windows.Forms;
+
+/// <summary>
+/// Holds the window's collaborators for context menu handling; the constructor only stores them.
+/// </summary>
+internal class CaptureWindowContextMenu
+{
+    private readonly FileDropHandler fileDragDropHandler;
+    private readonly PropertiesPanelHost captureWindowSmartView;
+    private readonly UpdateNotifier synchroniser;
+    private readonly AlarmController alarmController;
+    private readonly ContextMenuStrip contextMenuStrip;
+    private readonly StopOnDataReceiver commandLineHandler;
+
+    internal CaptureWindowContextMenu(PropertiesPanelHost captureWindowSmartView, FileDropHandler fileDragDropHandler, UpdateNotifier synchroniserUpdateNotifier, AlarmController alarmController, StopOnDataReceiver commandLineHandler, ContextMenuStrip contextMenuStrip)
+    {
+        this.captureWindowSmartView = captureWindowSmartView;
+        this.contextMenuStrip = contextMenuStrip;
+        this.alarmController = alarmController;
+        this.synchroniser = synchroniserUpdateNotifier;
+        this.fileDragDropHandler = fileDragDropHandler;
+        this.commandLineHandler = commandLineHandler;
+    }
+}

@@ -1,0 +1,178 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Velbebex.Common.Dal;
+
+/// <summary>
+/// Shared state for one decoder's settings on one channel. Subclasses supply the UI control and the
+/// bit timing.
+/// </summary>
+internal abstract class DecoderSettingsBase
+{
+	private InterfaceManager interfaceManager;
+	protected string protocol;
+	protected Channel2 channel;
+	protected ChannelStore store;
+	protected bool isEnabled;
+	protected bool isModified;
+	protected float displayLocation;
+	protected int bitTimingIndex;
+	protected string channelTitle;
+	protected HashPatternFormatter<Channel2[]> parentCallback;
+
+    /// <summary>
+    /// Starts true, so a new settings object counts as ready until SetReady(false) is called.
+    /// </summary>
+    protected bool isReady = true;
+	///////////////////////////////////////
+	// Constructors
+
+	protected DecoderSettingsBase(string protocol, Channel2 channel, ChannelStore store)
+	{
+		this.protocol = protocol;
+		this.channel = channel;
+		this.store = store;
+
+		this.protocol = protocol;
+		this.channel = channel;
+		isEnabled = true;
+		isModified = false;
+		// The initial bit timing index is taken from the store's KeepFirstXPackets value, not a
+		// separate default.
+		bitTimingIndex = this.store.KeepFirstXPackets;
+
+		// Built once here. Renaming the channel later does not update this title.
+		channelTitle = Velbebex.GarraRio.Properties.Resources.DecoderTitle + " " + Velbebex.GarraRio.Properties.Resources.Channel + " " + channel.Name;
+	}
+
+	///////////////////////////////////////
+	// Public Methods
+
+	public virtual void AutoDetectAllSettings(InterfaceManager interfaceManager, string protocol, Channel2 reference, HashPatternFormatter<Channel2[]> parentCallback)
+	{
+		this.interfaceManager = interfaceManager;
+		this.protocol = protocol;
+		channel = reference;
+		this.parentCallback = parentCallback;
+	}
+	
+	public abstract Control Control
+	{ 
+		get;
+	}
+
+	public abstract float BitTiming
+	{
+		get;
+	}
+
+	public abstract bool AreSettingsValid
+	{
+		get;
+	}
+
+	public abstract Channel2[] ExportedReferences
+	{ 
+		get;
+	}
+
+	public abstract List<Channel2> OtherChannels
+	{ 
+		get;
+	}
+
+	public abstract float DisplayLocation
+	{
+		get; set;
+	}
+
+	public abstract void Setup();
+
+	public abstract void OnAccept();
+
+	public abstract void OnCancel();
+
+	public abstract void UpdateControls();
+
+	public abstract void HidePopup();
+
+	public abstract void Dispose();
+
+	public abstract float CalculateDisplayLocation();
+
+	#region PublicGetterAndSetter
+
+    /// <summary>
+    /// Constant cap of 1,000,000 samples for every decoder.
+    /// </summary>
+    public int ExportSampleLimit
+    {
+        get { return 1000000; }
+    }
+
+    public ChannelStore Store
+    {
+        get { return store; }
+    }
+
+    public HashPatternFormatter<Channel2[]> ParentCallback
+    {
+        get { return parentCallback; }
+    }
+
+    public string Protocol
+    {
+        get { return protocol; }
+    }
+
+    public Channel2 GetChannel()
+    {
+        return channel;
+    }
+
+    public string ChannelTitle
+    {
+        get { return channelTitle; }
+    }
+
+    public bool IsEnabled
+    {
+        get { return isEnabled; }
+    }
+
+    public void SetEnabled(bool value)
+    {
+        isEnabled = value;
+    }
+
+    public bool IsModified
+    {
+        get { return isModified; }
+    }
+
+    public void SetModified(bool value)
+    {
+        isModified = value;
+    }
+
+    public int BitTimingIndex
+    {
+        get { return bitTimingIndex; }
+    }
+
+    public void SetBitTimingIndex(int value)
+    {
+        bitTimingIndex = value;
+    }
+
+    public bool IsReady
+    {
+        get { return isReady; }
+    }
+
+    public void SetReady(bool value)
+    {
+        isReady = value;
+    }
+
+    #endregion
+}

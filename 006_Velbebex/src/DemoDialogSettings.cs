@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+
+internal class DemoDialogSettings
+{
+    private DemoDialogSettings()
+    {
+    }
+
+    /// <summary>
+    /// Both flags live in the "dontshow" section and default to false, so demo prompts show until
+    /// suppressed.
+    /// </summary>
+    public bool IsDemoDeviceSuppressed
+    {
+        get { return SettingsStore.Store().GetBool("dontshow", "demodevicesuppressed", false); }
+        set { SettingsStore.Store().SetValue("dontshow", "demodevicesuppressed", value); }
+    }
+
+    public bool IsDemoDialogSuppressed
+    {
+        get { return SettingsStore.Store().GetBool("dontshow", "demodialogsuppressed", false); }
+        set { SettingsStore.Store().SetValue("dontshow", "demodialogsuppressed", value); }
+    }
+
+    /// <summary>
+    /// Sole instance, since the constructor is private.
+    /// </summary>
+    public static readonly DemoDialogSettings Instance = new DemoDialogSettings();
+}

@@ -1,0 +1,7 @@
+internal interface IApplyable
+{
+	/// <summary>
+	/// Controls whether the Apply action is enabled.
+	/// </summary>
+	bool ApplyEnabled { get; set; }
+}

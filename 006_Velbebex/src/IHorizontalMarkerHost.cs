@@ -1,0 +1,9 @@
+using System;
+
+internal interface IHorizontalMarkerHost : IDisposable
+{
+	/// <summary>
+	/// The pair of horizontal markers this host owns.
+	/// </summary>
+	MarkerPair HorizontalMarkers { get; }
+}

@@ -1,0 +1,7 @@
+internal interface ILocatable
+{
+	/// <summary>
+	/// Repositions the implementer at its current location.
+	/// </summary>
+	void UpdateLocation();
+}

@@ -1,0 +1,9 @@
+using System.Drawing;
+
+internal interface ILocationProvider
+{
+	/// <summary>
+	/// Supplies a location in screen or control coordinates.
+	/// </summary>
+	Point Location { get; }
+}

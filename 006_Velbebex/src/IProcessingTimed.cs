@@ -1,0 +1,9 @@
+using System;
+
+internal interface IProcessingTimed : IDisposable
+{
+	/// <summary>
+	/// The processing time measured in ticks.
+	/// </summary>
+	uint ProcessingTicks { get; }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives a message string.
+/// </summary>
+internal delegate void MessageCallback(string message);

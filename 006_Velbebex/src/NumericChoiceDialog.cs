@@ -1,0 +1,41 @@
+using System;
+using System.Windows.Forms;
+using Velbebex.GarraRio.Properties;
+
+/// <summary>
+/// Dialog for choosing two numeric values.
+/// </summary>
+internal partial class NumericChoiceDialog : Form
+{
+	#region Member functions
+
+	public int FirstValue
+	{
+		get { return (int)ark.k(); }
+		set
+		{
+			// Only values already in the control's list are accepted; anything else throws rather
+			// than being clamped.
+			if (!ark.f().Contains(value)) { throw new ArgumentException(); }
+			ark.b(value);
+		}
+	}
+
+	public int SecondValue
+	{
+		get { return (int)arl.k(); }
+		set
+		{
+			if (!arl.f().Contains(value)) { throw new ArgumentException(); }
+			arl.b(value);
+		}
+	}
+
+	private void OkButton_Click(object sender, EventArgs e)
+	{
+		DialogResult = DialogResult.OK;
+		Close();
+	} // OkButton_Click
+
+	#endregion
+} // NumericChoiceDialog

@@ -1,0 +1,28 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+internal partial class OverlayPanel : Panel
+{
+	#region Inner types
+
+	private partial struct HotRegion
+	{
+		public HotRegion(int x, int y, int width, int height, ru type) : this(new Rectangle(x, y, width, height), type) { }
+
+		/// <summary>
+		/// Region bounds and type are fixed at construction and exposed read-only.
+		/// </summary>
+		public HotRegion(Rectangle rect, ru type)
+		{
+			arc = rect;
+			ard = type;
+		} // Ctor
+
+		public Rectangle Rect { get { return arc; } } // Rect
+
+		public ru Type { get { return ard; } } // Type
+	} // HotRegion
+
+	#endregion
+} // OverlayPanel

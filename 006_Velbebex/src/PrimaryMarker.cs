@@ -1,0 +1,15 @@
+/// <summary>
+/// Fixed 8 by 8 pixel marker; extent is unused.
+/// </summary>
+internal sealed class PrimaryMarker : LabelStyle
+{
+    private float extent;
+
+    public System.Drawing.SizeF Size
+    {
+        get
+        {
+            return new System.Drawing.SizeF(8f, 8f);
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Windows.Forms;
+
+internal partial class ScopePropertiesController : IDisposable
+{
+    #region Creation and Initialization Code
+
+    /// <summary>
+    /// Properties panel controller; caches reset whenever the active document changes.
+    /// </summary>
+    private IResEnhanceView view;
+
+    private int cachedCount;
+
+    private int cachedIndex;
+
+    private IDocumentWindow currentDocument;
+
+    private bool disposed;
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetView(IResEnhanceView view)
+    {
+        this.view = view;
+    }
+
+    #endregion
+    #region Private Procedures and Functions
+
+    /// <summary>
+    /// Reference comparison means only switching to a different document object clears the caches
+    /// and reattaches.
+    /// </summary>
+    private void CheckDocumentChanged()
+    {
+        ShowView();
+        IDocumentWindow document = documentProvider.a();
+        if (!ReferenceEquals(currentDocument, document))
+        {
+            cachedSettings = null;
+            cachedResult = null;
+            cachedCount = 0;
+            cachedIndex = 0;
+            currentDocument = document;
+            AttachDocument(document);
+            UpdateProperties();
+        }
+    }
+
+    private void UpdateProperties()
+    {
+        System.Windows.Forms.MethodInvoker invoker = null;
+        // When TriangleMarker.a() is true the work is re-posted through TriangleMarker.a and this
+        // call returns without touching the view.
+        if (TriangleMarker.a())
+        {
+            if (invoker == null)
+            {
+                invoker = new System.Windows.Forms.MethodInvoker(this.InvokeUpdateProperties);
+            }
+            TriangleMarker.a(invoker, null);
+            return;
+        }
+        // A missing or null document or no settings empties all fields instead of showing stale
+        // values.
+        if (currentSettings == null || currentDocument == null || currentDocument.IsNull)
+        {
+            ClearProperties();
+            return;
+        }
+        ShowSettings(currentSettings);
+    }
+
+    private void ShowView()
+    {
+        System.Windows.Forms.MethodInvoker invoker = null;
+        if (TriangleMarker.a())
+        {
+            if (invoker == null)
+            {
+                invoker = new System.Windows.Forms.MethodInvoker(this.InvokeShowView);
+            }
+            TriangleMarker.a(invoker, null);
+            return;
+        }
+        view.Visible = true;
+    }
+
+    private void ClearProperties()
+    {
+        view.SetSampleInterval("");
+        view.SetSampleRate("");
+        view.SetNumSamples("");
+        // SetResEnhance with an empty string also makes the row visible.
+        view.SetResEnhance("");
+    }
+
+    private void InvokeUpdateProperties()
+    {
+        UpdateProperties();
+    }
+
+    private void InvokeShowView()
+    {
+        ShowView();
+    }
+
+    #endregion
+}

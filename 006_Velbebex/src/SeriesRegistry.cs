@@ -1,0 +1,27 @@
+/// <summary>
+/// Keyed by series index; registering an index again replaces the earlier series.
+/// </summary>
+internal class SeriesRegistry : IIndexedDrawable
+{
+    private readonly System.Collections.Generic.Dictionary<int, Series> seriesByIndex;
+
+    public SeriesRegistry()
+    {
+        seriesByIndex = new System.Collections.Generic.Dictionary<int, Series>();
+    }
+
+    public void Register(Series series)
+    {
+        seriesByIndex[series.Index()] = series;
+    }
+
+    public void Unregister(int index)
+    {
+        seriesByIndex.Remove(index);
+    }
+
+    public bool Contains(int index)
+    {
+        return seriesByIndex.ContainsKey(index);
+    }
+}

@@ -1,0 +1,81 @@
+internal partial class SideMargins
+{
+    private float leftMargin;
+
+    private float rightMargin;
+
+    private float topMargin;
+
+    private float bottomMargin;
+
+    public SideMargins(Log side, TextStyle justify)
+    {
+        this.side = side;
+        this.justify = justify;
+    }
+
+    /// <summary>
+    /// Copies only the four margins; the side and justification are kept.
+    /// </summary>
+    public void CopyFrom(SideMargins other)
+    {
+        leftMargin = other.leftMargin;
+        rightMargin = other.rightMargin;
+        topMargin = other.topMargin;
+        bottomMargin = other.bottomMargin;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public Log Side()
+    {
+        return side;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public TextStyle Justify()
+    {
+        return justify;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public float LeftMargin()
+    {
+        return leftMargin;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public float RightMargin()
+    {
+        return rightMargin;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public float TopMargin()
+    {
+        return topMargin;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void TopMargin(float value)
+    {
+        topMargin = value;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public float BottomMargin()
+    {
+        return bottomMargin;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void BottomMargin(float value)
+    {
+        bottomMargin = value;
+    }
+
+    public void SetMargins(float left, float right)
+    {
+        leftMargin = left;
+        rightMargin = right;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Velbebex.GarraRio.Alarms
+{
+    public enum AlarmSourceType
+    {
+        Capture,
+        BuffersFull,
+        Mask
+    }
+}

@@ -1,0 +1,9 @@
+namespace Velbebex.GarraRio.Dialogs.Preferences
+{
+    internal enum MeasurementSystem
+    {
+        SystemDefault,
+        Metric,
+        Imperial
+    }
+}

@@ -1,0 +1,11 @@
+namespace Velbebex.GarraRio.Gui
+{
+    internal enum CaptureWindowType
+    {
+        Scope,
+        Spectrum,
+        XY,
+        ChartRecorder,
+        Persistence
+    }
+}

@@ -1,0 +1,9 @@
+namespace Velbebex.GarraRio.Oem
+{
+    internal enum DemoMode
+    {
+        None,
+        Allowed,
+        Only
+    }
+}
