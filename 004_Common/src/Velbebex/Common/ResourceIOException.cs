@@ -5,7 +5,7 @@ namespace Velbebex.Common
 
 	public class ResourceIOException : IOException
 	{
-		private static readonly String DefaultMessage = Velbebex.Common.Properties.Resources.a();
+		private static readonly String DefaultMessage = Velbebex.Common.Properties.Resources.DamagedOrCorruptFileException_UserMessage;
 
 		/// <summary>
 		/// The resource message is always the exception message; the caller's text is kept only in
