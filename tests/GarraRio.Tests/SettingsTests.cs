@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Text;
+using Xunit;
+
+namespace GarraRio.Tests
+{
+    public class SettingsTests
+    {
+        private static readonly VersionNumber Current = new VersionNumber(1, 2, 0);
+
+        private static SettingsFile SaveAndLoad(SettingsFile file, VersionNumber applyVersion)
+        {
+            var stream = new MemoryStream();
+            file.Save(stream);
+            stream.Position = 0;
+            return SettingsFile.Load(stream, applyVersion);
+        }
+
+        [Fact]
+        public void TypedValuesAndBinaryComeBackAfterSaveAndLoad()
+        {
+            SettingsFile file = SettingsFile.CreateNew(Current);
+            IDataNode scope = file.CreateItem("window/scope");
+            scope.SetValue("samples", 10000);
+            scope.SetValue("range", 2.5f);
+            scope.SetValue("name", "Probe x10");
+            scope.SetValue("kind", DayOfWeek.Friday);
+            scope.SetBinary("blob", new MemoryStream(Encoding.UTF8.GetBytes("binary payload")));
+            scope.CreateCollection("channels").Add("A").SetValue("enabled", true);
+
+            IDataNode loaded = SaveAndLoad(file, Current).GetItem("window/scope");
+
+            Assert.Equal(10000, loaded.GetInt("samples", 0));
+            Assert.Equal(2.5f, loaded.GetFloat("range", 0f));
+            Assert.Equal("Probe x10", loaded.GetString("name", null));
+            Assert.Equal(DayOfWeek.Friday, loaded.GetEnum("kind", DayOfWeek.Monday));
+            Assert.Equal("binary payload", new StreamReader(loaded.GetBinary("blob")).ReadToEnd());
+            Assert.True(loaded.GetCollection("channels")[0].GetBool("enabled", false));
+            Assert.Equal(-1, loaded.GetInt("missing", -1));
+        }
+
+        [Fact]
+        public void ANewerBreakingVersionIsRefusedAnOlderOneRead()
+        {
+            SettingsFile newer = SettingsFile.CreateNew(new VersionNumber(2, 0, 0));
+            Assert.Throws<SettingsVersionException>(() => SaveAndLoad(newer, Current));
+
+            SettingsFile older = SettingsFile.CreateNew(new VersionNumber(1, 1, 5));
+            Assert.NotNull(SaveAndLoad(older, Current));
+        }
+
+        [Fact]
+        public void ADocumentWithoutSettingsRootIsInvalid()
+        {
+            var stream = new MemoryStream(Encoding.UTF8.GetBytes("<other version=\"1.0.0\"/>"));
+            Assert.Throws<InvalidSettingsException>(() => SettingsFile.Load(stream, Current));
+        }
+
+        [Fact]
+        public void CreatingAnExistingItemIsADuplicate()
+        {
+            SettingsFile file = SettingsFile.CreateNew(Current);
+            file.CreateItem("a/b");
+            Assert.Throws<DuplicateItemException>(() => file.CreateItem("a/b"));
+            Assert.NotNull(file.CreateItemAlways("a/b"));
+        }
+    }
+}
