@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
+using Velbebex.Common;
 
 /// <summary>
 /// A mask that is composed by A set of polygons. 

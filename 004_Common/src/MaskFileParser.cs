@@ -130,21 +130,21 @@ class MaskFileParser : IMaskParser
                 }
             }
 
-            Mask profile = new Mask(maskName, EngineeringUnit.Seconds(), EngineeringUnit.Volts());
+            Mask profile = new Mask(maskName, EngineeringUnit.Seconds, EngineeringUnit.Volts);
 
             // Create the scaled polygons.
             foreach (MaskRegion region in regions.Values) {
                 // Create the initial polygon.
-                Polyline source = new Polyline(region.Points());
+                Polyline source = new Polyline(region.Points);
 
                 // Create the scaled polygon.
                 Polyline scaled = new Polyline();
 
                 for (int i = 0; i < source.Count; i++) {
-                    scaled.AddPoint(new PointF(source.GetPoint(i).X * third, source.GetPoint(i).Y));
+                    scaled.AddPoint(new PointF(source[i].X * third, source[i].Y));
                 }
 
-                profile.Polylines.Add(scaled);
+                profile.Polygons.Add(scaled);
             }
 
             return profile;

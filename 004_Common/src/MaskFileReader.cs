@@ -127,6 +127,19 @@ internal partial class MaskFileReader : IMaskParser
         }
     }
 
+    private static int GetVertexKind(RegionType type)
+    {
+        switch (type)
+        {
+            case RegionType.Outline:
+                return 1;
+            case RegionType.Hatch:
+                return 2;
+            default:
+                return 0;
+        }
+    }
+
     public IEnumerable Regions
     {
         get

@@ -51,6 +51,24 @@ internal class MaskRegion
     }
 
     /// <summary>
+    /// Vertex kind 0 is the main area, 1 the outline, 2 the hatch.
+    /// </summary>
+    private List<PointF> VertexList(int kind)
+    {
+        return kind == 1 ? outlinePoints : kind == 2 ? hatchPoints : points;
+    }
+
+    public int GetVertexCount(int kind)
+    {
+        return VertexList(kind).Count;
+    }
+
+    public void AddVertex(float x, float y, int kind)
+    {
+        VertexList(kind).Add(new PointF(x, y));
+    }
+
+    /// <summary>
     /// Drawing window from -1 to 2 on both axes, which is the normalized 0..1 area plus one unit of
     /// margin.
     /// </summary>

@@ -92,8 +92,8 @@ public class SpanSet2 {
         // Each bottom starts at the top of the range and each top at the bottom, so the first
         // Min/Max taken below always replaces them.
         for (int i = 0; i < this.spanCount; i++) {
-            bottoms[i] = xRange.Maximum;
-            tops[i] = xRange.Minimum;
+            bottoms[i] = xRange.Max;
+            tops[i] = xRange.Min;
         }
 
         // For each span, find the bottom and top edges.
@@ -120,7 +120,7 @@ public class SpanSet2 {
             int right = (int) Math.Min(s + interpolationRange - 1, this.spanCount);
 
             // Get the error bounds for this span.
-            float current_bottom = s < this.spanCount ? x - error : xRange.Maximum;
+            float current_bottom = s < this.spanCount ? x - error : xRange.Max;
             // Taking the extreme over the current sample and the two before it widens the band
             // across steep steps between columns.
             float bottom = Math.Min(last_bottom, current_bottom);
@@ -128,7 +128,7 @@ public class SpanSet2 {
                 bottom = last2_bottom;
             }
 
-            float current_top = s < this.spanCount ? x + error : xRange.Minimum;
+            float current_top = s < this.spanCount ? x + error : xRange.Min;
             float top = Math.Max(last_top, current_top);
             if (last2_top > top) {
                 top = last2_top;
@@ -170,12 +170,12 @@ public class SpanSet2 {
             if (this.spanArray[s] == null) {
                 this.spanArray[s] = new SpanSet();
                 // Nothing is added when the band reaches the range edge. For example, with bottom
-                // at or below xRange.Minimum no lower span is created.
-                if (bottom > xRange.Minimum) {
-                    this.spanArray[s].AddSpan(xRange.Minimum, bottom);
+                // at or below xRange.Min no lower span is created.
+                if (bottom > xRange.Min) {
+                    this.spanArray[s].AddSpan(xRange.Min, bottom);
                 }
-                if (top < xRange.Maximum) {
-                    this.spanArray[s].AddSpan(top, xRange.Maximum);
+                if (top < xRange.Max) {
+                    this.spanArray[s].AddSpan(top, xRange.Max);
                 }
             } else {
                 this.spanArray[s].Subtract(bottom, top);
@@ -194,8 +194,8 @@ public class SpanSet2 {
         // Create the collection of top and bottom values.
         float[] bottoms = new float[this.spanCount], tops = new float[this.spanCount];
         for (int i = 0; i < this.spanCount; i++) {
-            bottoms[i] = xRange.Maximum;
-            tops[i] = xRange.Minimum;
+            bottoms[i] = xRange.Max;
+            tops[i] = xRange.Min;
         }
 
         // For each span, find the bottom and top edges.
@@ -212,8 +212,8 @@ public class SpanSet2 {
             int right = (int) Math.Min(s + interpolationRange - 1, this.spanCount - 1);
 
             // Get the real x values for this span.
-            float x_bottom = s < this.spanCount ? SpanSet2.Interpolate(values[0], s / (float)(this.spanCount - 1)) - error : xRange.Maximum,
-                x_top = s < this.spanCount ? SpanSet2.Interpolate(values[1], s / (float)(this.spanCount - 1)) + error : xRange.Minimum;
+            float x_bottom = s < this.spanCount ? SpanSet2.Interpolate(values[0], s / (float)(this.spanCount - 1)) - error : xRange.Max,
+                x_top = s < this.spanCount ? SpanSet2.Interpolate(values[1], s / (float)(this.spanCount - 1)) + error : xRange.Min;
 
             // Get the error bounds for this span.
             float bottom = Math.Min(last2_bottom, Math.Min(last_bottom, x_bottom));
@@ -254,13 +254,13 @@ public class SpanSet2 {
         for (s = 0; s < this.spanCount; s++) {
             // Every column starts as fully open across xRange, so any earlier contents are
             // replaced.
-            this.spanArray[s] = new SpanSet(new float[] {xRange.Minimum, xRange.Maximum});
+            this.spanArray[s] = new SpanSet(new float[] {xRange.Min, xRange.Max});
         }
 
         // Iterate through the values
         float height = Range<float>.Width(xRange);
         // heightDivisor is the height of one grid row; dimension 0 holds the rows and is read in
-        // reverse, so row 0 of the flipped grid sits at xRange.Minimum.
+        // reverse, so row 0 of the flipped grid sits at xRange.Min.
         double heightDivisor = height / xLimit;
         // The outer index walks dimension 1 of the grid, which is treated as the span index; the
         // grid must not have more columns than spanCount.
@@ -274,8 +274,8 @@ public class SpanSet2 {
                     int right = (int) Math.Min(x + interpolationRange, this.spanCount - 1);
 
                     // Set the minimum and maximum.
-                    float min = Math.Min((float) (y * heightDivisor + xRange.Minimum - error), xRange.Maximum);
-                    float max = Math.Max((float) ((y + 1) * heightDivisor + xRange.Minimum + error), xRange.Minimum);
+                    float min = Math.Min((float) (y * heightDivisor + xRange.Min - error), xRange.Max);
+                    float max = Math.Max((float) ((y + 1) * heightDivisor + xRange.Min + error), xRange.Min);
 
                     // Modify the span.
                     for (int i = left; i <= right; i++) {
@@ -301,14 +301,14 @@ public class SpanSet2 {
         SpanSet[] actualError = new SpanSet[this.spanCount];
         int i;
         for (i = 0; i < this.spanCount; i++) {
-            actualError[i] = new SpanSet(new float[] {xRange.Minimum, xRange.Maximum});
+            actualError[i] = new SpanSet(new float[] {xRange.Min, xRange.Max});
         }
 
         // Get the zoom of the error array on the span array.
         double zoom = this.spanCount / Range<float>.Width(domain);
 
         // Get the first value.
-        int lastSpan = (int) ((firstAbscissa[0] - domain.Minimum) * zoom);
+        int lastSpan = (int) ((firstAbscissa[0] - domain.Min) * zoom);
         if (lastSpan < 0) {
             lastSpan = 0;
         }
@@ -323,7 +323,7 @@ public class SpanSet2 {
         // Iterate through the isolines.
         for (int z = 1; z < firstAbscissa.Length; z++) {
             // Get the next point.
-            int span = (int) ((firstAbscissa[z] - domain.Minimum) * zoom);
+            int span = (int) ((firstAbscissa[z] - domain.Min) * zoom);
             if (span < 0) {
                 span = 0;
             }
@@ -352,7 +352,7 @@ public class SpanSet2 {
 
                 for (int s = min; s <= max; s++) {
                     // Get the next bottom.
-                    double nextX = s / zoom + domain.Minimum;
+                    double nextX = s / zoom + domain.Min;
 
                     if (nextX > xMax) {
                         nextX = xMax;
@@ -493,14 +493,14 @@ public class SpanSet2 {
         double scale = Range<float>.Width(xRange) / this.spanCount;
 
         // Normalize the two last points, which come before the first vertex.
-        PointF prev2Vertex = SpanSet2.Normalize(polygon.GetPoint(polygon.Count - 2), xRange.Minimum, scale);
-        PointF prevVertex = SpanSet2.Normalize(polygon.GetPoint(polygon.Count - 1), xRange.Minimum, scale);
+        PointF prev2Vertex = SpanSet2.Normalize(polygon[polygon.Count - 2], xRange.Min, scale);
+        PointF prevVertex = SpanSet2.Normalize(polygon[polygon.Count - 1], xRange.Min, scale);
 
         // Go through the polygon.
         List<PointF> vertices = new List<PointF>(polygon);
         foreach (PointF vertex in vertices) {
             // Normalize the current vertex.
-            PointF currentVertex = SpanSet2.Normalize(vertex, xRange.Minimum, scale);
+            PointF currentVertex = SpanSet2.Normalize(vertex, xRange.Min, scale);
 
             // Find the start and end span.
             int start = (int) Math.Floor(prevVertex.X);
@@ -704,7 +704,7 @@ public class SpanSet2 {
             }
 
             // Create the initial polygon.
-            float x = (float) SpanSet2.ScaleValue(s, zoom, domain.Minimum);
+            float x = (float) SpanSet2.ScaleValue(s, zoom, domain.Min);
             Polyline poly = new Polyline(new PointF[] {
                 new PointF(x, top), new PointF(x, bottom)
             });
@@ -750,7 +750,7 @@ public class SpanSet2 {
                 }
 
                 // Get the X vertex position, in final axis space.
-                float vertX = (float) SpanSet2.ScaleValue(test, zoom, domain.Minimum);
+                float vertX = (float) SpanSet2.ScaleValue(test, zoom, domain.Min);
 
                 // Create vertices as required.
                 if (topMirror) {
