@@ -16,7 +16,8 @@ namespace ipp
 		ippStsSqrtNegArg = 3,
 		ippStsDivByZero = 6,
 		ippStsSingularity = 18,
-		ippStsDomain = 19
+		ippStsDomain = 19,
+		ippStsWrongIntersectROI = 29
 	}
 
 	public enum IppHintAlgorithm
@@ -38,10 +39,55 @@ namespace ipp
 		public float im;
 	}
 
+	public struct Ipp16sc
+	{
+		public short re;
+		public short im;
+	}
+
 	/// <summary>Opaque to callers: the FFT order and IPP_FFT_* normalisation flag.</summary>
 	public struct IppsFFTSpec_R_32f
 	{
 		internal int order;
 		internal int flag;
+	}
+
+	public struct IppsFFTSpec_R_16s
+	{
+		internal int order;
+		internal int flag;
+	}
+
+	public struct IppiSize
+	{
+		public int width;
+		public int height;
+
+		public IppiSize(int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+		}
+	}
+
+	public struct IppiRect
+	{
+		public int x;
+		public int y;
+		public int width;
+		public int height;
+
+		public IppiRect(int x, int y, int width, int height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+	}
+
+	public enum IppInterpolation
+	{
+		IPPI_INTER_LINEAR = 2
 	}
 }

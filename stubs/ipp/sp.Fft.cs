@@ -93,6 +93,43 @@ namespace ipp
 			return Ok;
 		}
 
+		public static IppStatus Velbebex_ippsFFTInitAlloc_R_16s(IppsFFTSpec_R_16s** ppFFTSpec, int order, int flag, IppHintAlgorithm hint)
+		{
+			if (ppFFTSpec == null) return IppStatus.ippStsNullPtrErr;
+			var st = InitSpec(order, flag, out int* spec);
+			*ppFFTSpec = (IppsFFTSpec_R_16s*)spec;
+			return st;
+		}
+
+		public static IppStatus Velbebex_ippsFFTFree_R_16s(IppsFFTSpec_R_16s* pFFTSpec) => FreeSpec(pFFTSpec);
+
+		public static IppStatus Velbebex_ippsFFTFwd_RToCCS_16s_Sfs(short* pSrc, short* pDst, IppsFFTSpec_R_16s* pFFTSpec, int scaleFactor, byte* pBuffer)
+		{
+			if (pSrc == null || pDst == null || pFFTSpec == null) return IppStatus.ippStsNullPtrErr;
+			int n = 1 << pFFTSpec->order;
+			var re = new double[n];
+			var im = new double[n];
+			for (int i = 0; i < n; i++) re[i] = pSrc[i];
+			Forward(re, im, pFFTSpec->flag);
+			for (int k = 0; k <= n / 2; k++)
+			{
+				pDst[2 * k] = Sfs(re[k], scaleFactor);
+				pDst[2 * k + 1] = Sfs(im[k], scaleFactor);
+			}
+			return Ok;
+		}
+
+		public static IppStatus Velbebex_ippsMagnitude_16sc_Sfs(Ipp16sc[] pSrc, short* pDst, int len, int scaleFactor)
+		{
+			fixed (Ipp16sc* s = pSrc)
+			{
+				var st = Arg(len, s, pDst);
+				if (st != Ok) return st;
+				for (int i = 0; i < len; i++) pDst[i] = Sfs(Math.Sqrt((double)s[i].re * s[i].re + (double)s[i].im * s[i].im), scaleFactor);
+				return Ok;
+			}
+		}
+
 		public static IppStatus Velbebex_ippsMagnitude_32fc(Ipp32fc[] pSrc, float* pDst, int len)
 		{
 			fixed (Ipp32fc* s = pSrc)

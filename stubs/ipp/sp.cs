@@ -89,6 +89,14 @@ namespace ipp
 		public static IppStatus Velbebex_ippsSet_32f(float val, float* pDst, int len) => Map(pDst, pDst, len, x => val);
 		public static IppStatus Velbebex_ippsZero_32f(float* pDst, int len) => Map(pDst, pDst, len, x => 0f);
 
+		public static IppStatus Velbebex_ippsSet_8u(byte val, byte* pDst, int len)
+		{
+			var st = Arg(len, pDst, pDst);
+			if (st != Ok) return st;
+			for (int i = 0; i < len; i++) pDst[i] = val;
+			return Ok;
+		}
+
 		public static IppStatus Velbebex_ippsSqrt_32f(float* pSrc, float* pDst, int len) =>
 			Map(pSrc, pDst, len, x => (float)Math.Sqrt(x), x => x < 0 ? IppStatus.ippStsSqrtNegArg : Ok);
 		public static IppStatus Velbebex_ippsAbs_32f(float* pSrc, float* pDst, int len) => Map(pSrc, pDst, len, Math.Abs);
@@ -105,6 +113,7 @@ namespace ipp
 		public static IppStatus Velbebex_ippsCosh_32f_A11(float[] pSrc, float[] pDst, int len) => Map(pSrc, pDst, len, x => (float)Math.Cosh(x));
 		public static IppStatus Velbebex_ippsSinh_32f_A11(float[] pSrc, float[] pDst, int len) => Map(pSrc, pDst, len, x => (float)Math.Sinh(x));
 		public static IppStatus Velbebex_ippsTanh_32f_A11(float[] pSrc, float[] pDst, int len) => Map(pSrc, pDst, len, x => (float)Math.Tanh(x));
+		public static IppStatus Velbebex_ippsFloor_32f(float[] pSrc, float[] pDst, int len) => Map(pSrc, pDst, len, x => (float)Math.Floor(x));
 		public static IppStatus Velbebex_ippsCeil_32f(float[] pSrc, float[] pDst, int len) => Map(pSrc, pDst, len, x => (float)Math.Ceiling(x));
 
 		public static IppStatus Velbebex_ippsPowx_32f_A11(float[] pSrc1, float val, float[] pDst, int len) =>
@@ -139,6 +148,18 @@ namespace ipp
 			return Ok;
 		}
 
+		public static IppStatus Velbebex_ippsMax_32f(float* pSrc, int len, float* pMax)
+		{
+			float min;
+			return Velbebex_ippsMinMax_32f(pSrc, len, &min, pMax);
+		}
+
+		public static IppStatus Velbebex_ippsMin_32f(float* pSrc, int len, float* pMin)
+		{
+			float max;
+			return Velbebex_ippsMinMax_32f(pSrc, len, pMin, &max);
+		}
+
 		public static IppStatus Velbebex_ippsMinMax_32f(float* pSrc, int len, float* pMin, float* pMax)
 		{
 			var st = Arg(len, pSrc, pMin);
@@ -168,6 +189,41 @@ namespace ipp
 		public static IppStatus Velbebex_ippsWinHamming_32f_I(float* pSrcDst, int len) => Window(pSrcDst, len, Hamming);
 		public static IppStatus Velbebex_ippsWinBlackmanStd_32f_I(float* pSrcDst, int len) =>
 			Window(pSrcDst, len, t => 0.42 - 0.5 * Math.Cos(2 * Math.PI * t) + 0.08 * Math.Cos(4 * Math.PI * t));
+
+		/// <summary>Integer scaling of the _Sfs functions: v·2^-scaleFactor, rounded to nearest and saturated.</summary>
+		static short Sfs(double v, int scaleFactor)
+		{
+			v = Math.Round(v * Math.Pow(2, -scaleFactor));
+			return (short)Math.Max(short.MinValue, Math.Min(short.MaxValue, v));
+		}
+
+		public static IppStatus Velbebex_ippsWinHamming_16s_I(short* pSrcDst, int len)
+		{
+			if (pSrcDst == null) return IppStatus.ippStsNullPtrErr;
+			if (len < 3) return IppStatus.ippStsSizeErr;
+			for (int n = 0; n < len; n++) pSrcDst[n] = Sfs(pSrcDst[n] * Hamming((double)n / (len - 1)), 0);
+			return Ok;
+		}
+
+		public static IppStatus Velbebex_ippsMean_16s_Sfs(short* pSrc, int len, short* pMean, int scaleFactor)
+		{
+			var st = Arg(len, pSrc, pMean);
+			if (st != Ok) return st;
+			double sum = 0;
+			for (int i = 0; i < len; i++) sum += pSrc[i];
+			*pMean = Sfs(sum / len, scaleFactor);
+			return Ok;
+		}
+
+		public static IppStatus Velbebex_ippsMax_16s(short* pSrc, int len, short* pMax)
+		{
+			var st = Arg(len, pSrc, pMax);
+			if (st != Ok) return st;
+			short max = pSrc[0];
+			for (int i = 1; i < len; i++) if (pSrc[i] > max) max = pSrc[i];
+			*pMax = max;
+			return Ok;
+		}
 
 		static double Hamming(double t) => 0.54 - 0.46 * Math.Cos(2 * Math.PI * t);
 	}
