@@ -11,6 +11,18 @@ internal class DeviceContextHolder : IDisposable
     private IntPtr bitmapHandle = IntPtr.Zero;
     private bool disposed;
 
+    /// <summary>
+    /// colour 0 gives a monochrome bitmap, any other value one compatible with compatibleDc.
+    /// </summary>
+    public DeviceContextHolder(IntPtr compatibleDc, Size size, int colour)
+    {
+        deviceContext = GdiNative.CreateCompatibleDC(compatibleDc);
+        bitmapHandle = colour == 0
+            ? GdiNative.CreateBitmap(size.Width, size.Height, 1, 1, IntPtr.Zero)
+            : GdiNative.CreateCompatibleBitmap(compatibleDc, size.Width, size.Height);
+        GdiNative.SelectObject(deviceContext, bitmapHandle);
+    }
+
     public void DrawBitmap(Bitmap bitmap, Color colour)
     {
         using (Graphics g = Graphics.FromHdc(deviceContext))

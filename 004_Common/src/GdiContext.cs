@@ -16,6 +16,7 @@ internal partial class GdiContext : IDisposable, IDrawingSurface, IPenBrushTarge
     private readonly System.Drawing.Graphics graphics;
     private IntPtr originalPen;
     private IntPtr originalBrush;
+    private RenderFlags flags;
 
     public GdiContext(IntPtr dc, IntPtr bitmap) {
         this.dc = dc;

@@ -18,7 +18,7 @@ internal class GdiPen : Pen2, System.IDisposable, ISettingsExporter
         {
             roundedWidth = 0;
         }
-        this.penHandle = GdiNative.CreatePen(penStyle, roundedWidth, GdiNative.ToColorRef(colour));
+        this.penHandle = GdiNative.CreatePen(penStyle, roundedWidth, GdiNative.ColorToRgb(colour));
     }
 
     public void Dispose()

@@ -9,6 +9,7 @@ internal partial class GdiPlusContext : IDrawingSurface, IPenBrushTarget {
     private readonly System.Drawing.Graphics backBuffer;
     private Pen originalPen;
     private Brush originalBrush;
+    private RenderFlags flags;
 
     public GdiPlusContext(System.Drawing.Graphics g) {
         this.backBuffer = g;
@@ -104,7 +105,7 @@ internal partial class GdiPlusContext : IDrawingSurface, IPenBrushTarget {
 
     public RenderFlags Flags {
         get { return flags; }
-        set { SetFlags(value); }
+        set { flags = value; }
     }
 
     public System.Drawing.Drawing2D.Matrix Transform {

@@ -1,12 +1,13 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using Velbebex.Common;
 
 /// <summary>
 /// Drawing surface that hides whether pens and brushes are native GDI handles or managed objects;
 /// callers pass Pen2 and Brush2 and never select them on the surface themselves.
 /// </summary>
-public interface IGraphicsContext
+public interface IGraphicsContext : IDisposable
 {
     void DrawLine(Pen2 pen, PointF p1, PointF p2);
     void DrawLineInclusiveVertical(Pen2 pen, PointF p1, PointF p2);

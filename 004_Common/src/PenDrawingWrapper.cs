@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
+using Velbebex.Common;
 
 /// <summary>
 /// Selects the pen or brush on the wrapped surface for one call only, clearing it in finally so a

@@ -26,7 +26,7 @@ namespace Velbebex.Common
 		public BitmapSpriteFactory(SizeF offset, SpriteBitmapSet spriteBitmaps)
 		{
 			impl = spriteBitmaps;
-			size = spriteBitmaps.qz.Size;
+			size = spriteBitmaps.Bitmap.Size;
 			this.offset = Size.Round(offset);
 		}
 
@@ -48,13 +48,13 @@ namespace Velbebex.Common
 		/// </summary>
 		public void OperateOn(BackBuffer2 context)
 		{
-			BitmapSprite pass1 = new BitmapSprite(impl.qz, context);
+			BitmapSprite pass1 = new BitmapSprite(impl.Bitmap, context);
 			sprite = new PositionedSprite(this.offset, pass1);
 		}
 
 		public void OperateOn(BackBuffer backBuffer)
 		{
-			MaskedSprite pass1 = new MaskedSprite(backBuffer, impl.a());
+			MaskedSprite pass1 = new MaskedSprite(backBuffer, impl.GetDeviceContext());
 			if (saveBackground)
 			{
 				GdiBackgroundSaver pass2 = new GdiBackgroundSaver(backBuffer);
@@ -66,7 +66,7 @@ namespace Velbebex.Common
 
 		public void OperateOn(BitmapBackBuffer backBuffer)
 		{
-			BitmapSprite pass1 = new BitmapSprite(impl.qz, backBuffer);
+			BitmapSprite pass1 = new BitmapSprite(impl.Bitmap, backBuffer);
 			if (saveBackground)
 			{
 				BitmapBackgroundSaver pass2 = new BitmapBackgroundSaver(backBuffer);

@@ -25,7 +25,7 @@ namespace Velbebex.Common
 		public void DrawVerticalLine(float x, Interval range)
 		{
 			// A range of zero height is drawn as one point.
-			if (FloatComparer.a(range.a(), range.b()))
+			if (FloatComparer.AreEqual(range.a(), range.b()))
 			{
 				impl.DrawPoint(new PointF(x, range.a()));
 				return;
