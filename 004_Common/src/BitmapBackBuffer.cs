@@ -29,6 +29,10 @@ public class BitmapBackBuffer : BackBuffer2, IBlittableBuffer, IDisposable, IBac
         g.DrawImageUnscaled(gdiBitmap, location);
     }
 
+    public new void DispatchTo(IBufferVisitor dispatchClient) {
+        dispatchClient.OperateOn(this);
+    }
+
     public bool IsDisposed {
         get { return disposed; }
     }
