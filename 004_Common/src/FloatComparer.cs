@@ -1,14 +1,12 @@
 using System;
 
 /// <summary>
-/// Compares floats within a relative tolerance, so 9.9999 and 10 count as equal.
+/// Compares floats within a relative tolerance of one part in ten thousand.
 /// </summary>
 public static class FloatComparer
 {
-    private const float RelativeTolerance = 1e-4f;
-
-    public static bool AreEqual(float a, float b)
-    {
-        return Math.Abs(a - b) <= RelativeTolerance * Math.Max(Math.Abs(a), Math.Abs(b));
-    }
+	public static bool AreEqual(float left, float right)
+	{
+		return Math.Abs(left - right) <= 1e-4f * Math.Max(Math.Abs(left), Math.Abs(right));
+	}
 }
