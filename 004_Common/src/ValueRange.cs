@@ -11,14 +11,14 @@ public class ValueRange
 
     public ValueRange(Range<float> range, EngineeringUnit unit)
     {
-        startValue = new UnitValue(range.Start, unit);
-        endValue = new UnitValue(range.End, unit);
+        startValue = new UnitValue(range.Min, unit);
+        endValue = new UnitValue(range.Max, unit);
     }
 
     public ValueRange(Range<UnitValue> range)
     {
-        startValue = range.Start;
-        endValue = range.End;
+        startValue = range.Min;
+        endValue = range.Max;
     }
 
     public ValueRange(UnitValue start, UnitValue end)
