@@ -62,7 +62,7 @@ public partial class AdditionParser : RegexParserBase
 		// Mixed units give an unknown unit, since the sum has no single meaningful one.
 		if( left.Unit != right.Unit ) newUnit = GetUnknownUnit();
 		Range<int> sourceRange = IntersectRanges( left.NumDataSources, right.NumDataSources );
-		return new DataBlock( data, range, extents, newUnit, sourceRange, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, newUnit, sourceRange, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Subtract( DataBlock left, DataBlock right )
@@ -95,7 +95,7 @@ public partial class AdditionParser : RegexParserBase
 		EngineeringUnit newUnit = left.Unit;
 		if( left.Unit != right.Unit ) newUnit = GetUnknownUnit();
 		Range<int> sourceRange = IntersectRanges( left.NumDataSources, right.NumDataSources );
-		return new DataBlock( data, range, extents, newUnit, sourceRange, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, newUnit, sourceRange, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Add( DataBlock left, float right )
@@ -116,7 +116,7 @@ public partial class AdditionParser : RegexParserBase
 		}
 		var range = new Range<float>( left.Range.Min + right, left.Range.Max + right );
 		var extents = new Range<float>( left.Extents.Min + right, left.Extents.Max + right );
-		return new DataBlock( data, range, extents, left.Unit, left.NumDataSources, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, left.Unit, left.NumDataSources, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Subtract( DataBlock left, float right )
@@ -142,7 +142,7 @@ public partial class AdditionParser : RegexParserBase
 		min = Math.Min( left.Extents.Min - right, left.Extents.Max - right );
 		max = Math.Max( left.Extents.Max - right, left.Extents.Min - right );
 		var extents = new Range<float>( min, max );
-		return new DataBlock( data, range, extents, left.Unit, left.NumDataSources, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, left.Unit, left.NumDataSources, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Subtract( float left, DataBlock right )
@@ -169,6 +169,6 @@ public partial class AdditionParser : RegexParserBase
 		min = Math.Min( left - right.Extents.Min, left - right.Extents.Max );
 		max = Math.Max( left - right.Extents.Max, left - right.Extents.Min );
 		var extents = new Range<float>( min, max );
-		return new DataBlock( data, range, extents, right.Unit, right.NumDataSources, right.Unit, right.Extents );
+		return new DataBlock( data, range, extents, right.Unit, right.NumDataSources, right.XAxis, right.IsFrequency );
 	}
 }

@@ -95,7 +95,7 @@ class DelayParser : RegexParserBase
 		}
 		// Shifts the source-count interval by -steps, clamped to stay within the original bounds.
 		Range<int> sourceRange = new Range<int>( Math.Min( left.NumDataSources.Max, Math.Max( left.NumDataSources.Min - steps, left.NumDataSources.Min ) ), Math.Max( left.NumDataSources.Min, Math.Min( left.NumDataSources.Max - steps, left.NumDataSources.Max ) ) );
-		return new DataBlock( data, left.Range, left.Extents, left.Unit, sourceRange, left.Unit, left.Extents );
+		return new DataBlock( data, left.Range, left.Extents, left.Unit, sourceRange, left.XAxis, left.IsFrequency );
 	}
 
 	#endregion

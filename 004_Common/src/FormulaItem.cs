@@ -52,9 +52,9 @@ public class FormulaItem {
         this.variableRepository = variableRepository;
         // With no formula, the name, range, unit and alternate name stay null and the colour is
         // DefaultColor.
-        if (MathsFormula.AreNotEqual(formula, null)) {
+        if (formula != null) {
             this.name = formula.Formula;
-            this.color = formula.Color;
+            this.color = formula.Colour;
 
             // Only store the custom formula if the names differ and 
             // they don't map to the same localised text.
@@ -228,7 +228,7 @@ public class FormulaItem {
     /// <returns>The formula string, null if no formula exists.</returns>
     public string GetFormulaText() {
         MathsFormula mathsFormula = this.ToFormula();
-        if (MathsFormula.AreNotEqual(mathsFormula, null)) {
+        if (mathsFormula != null) {
             return mathsFormula.Description;
         }
         return null;

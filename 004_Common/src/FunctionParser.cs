@@ -1,4 +1,5 @@
 using System;
+using Velbebex.Common;
 using System.Collections.Generic;
 using System.Globalization;
 using ipp;
@@ -193,7 +194,7 @@ public class FunctionParser : FunctionFormulaParser
 
                     // Integral range is the source range scaled by the full axis span; e.g. a 0 to
                     // 10 axis turns -1 to 1 into -10 to 10.
-                    float totalRange = source.XAxis.Range.Max.Value - source.XAxis.Range.Min.Value;
+                    float totalRange = source.XAxis.Range.Upper.Number - source.XAxis.Range.Lower.Number;
                     xRange = new Range<float>(
                         source.XRange.Min * totalRange,
                         source.XRange.Max * totalRange);
@@ -205,7 +206,7 @@ public class FunctionParser : FunctionFormulaParser
                     ts = new EngineeringUnit(
                         string.Concat(source.Unit.FullName, source.XAxis.Unit.FullName),
                         string.Concat(source.Unit.ShortName, source.XAxis.Unit.ShortName),
-                        source.Unit.UsesPrefixes | source.XAxis.Unit.UsesPrefixes);
+                        source.Unit.IsSIUnit | source.XAxis.Unit.IsSIUnit);
                 }
                 break;
             case "exp":

@@ -97,7 +97,7 @@ public partial class MultiplicationParser : RegexParserBase
 		lowerBound = Math.Max( left.Extents.Min, min );
 		var extents = new Range<float>( lowerBound, upperBound );
 		Range<int> sourceRange = IntersectRanges( left.NumDataSources, right.NumDataSources );
-		return new DataBlock( data, range, extents, GetUnknownUnit(), sourceRange, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, GetUnknownUnit(), sourceRange, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Multiply( DataBlock left, DataBlock right )
@@ -143,7 +143,7 @@ public partial class MultiplicationParser : RegexParserBase
 		min = Math.Min( min12, min34 );
 		var extents = new Range<float>( min, max );
 		Range<int> sourceRange = IntersectRanges( left.NumDataSources, right.NumDataSources );
-		return new DataBlock( data, range, extents, GetUnknownUnit(), sourceRange, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, GetUnknownUnit(), sourceRange, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Multiply( DataBlock left, float right )
@@ -170,7 +170,7 @@ public partial class MultiplicationParser : RegexParserBase
 		min = Math.Min( left.Extents.Min * right, left.Extents.Max * right );
 		max = Math.Max( left.Extents.Min * right, left.Extents.Max * right );
 		var extents = new Range<float>( min, max );
-		return new DataBlock( data, range, extents, left.Unit, left.NumDataSources, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, left.Unit, left.NumDataSources, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Divide( float left, DataBlock right )
@@ -193,7 +193,7 @@ public partial class MultiplicationParser : RegexParserBase
 
 		// The range and extents are taken unchanged from the divisor, not derived from the
 		// quotient.
-		return new DataBlock( data, right.Range, right.Extents, GetUnknownUnit(), right.NumDataSources, right.Unit, right.Extents );
+		return new DataBlock( data, right.Range, right.Extents, GetUnknownUnit(), right.NumDataSources, right.XAxis, right.IsFrequency );
 	}
 
 	#endregion

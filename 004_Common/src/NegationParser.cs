@@ -1,4 +1,5 @@
 using System;
+using Velbebex.Common;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -33,7 +34,7 @@ class NegationParser : FunctionFormulaParser
 		// Negation swaps and flips the bounds: [1,3] becomes [-3,-1].
 		var range = new Range<float>( -data.Range.Max, -data.Range.Min );
 		var extents = new Range<float>( -data.Extents.Max, -data.Extents.Min );
-		return new DataBlock( temp, range, extents, data.Unit, data.NumDataSources, data.Unit, data.Extents );
+		return new DataBlock( temp, range, extents, data.Unit, data.NumDataSources, data.XAxis, data.IsFrequency );
 	}
 
 	#endregion

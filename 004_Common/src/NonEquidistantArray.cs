@@ -34,7 +34,7 @@ public class NonEquidistantArray : NumberArray
     public static bool CanLoad(IDataNode propertyBag)
     {
         // Type id 1 marks this kind of array in saved data and must match TypeId below.
-        return NumberArray.CanLoad(propertyBag, 1);
+        return NumberArray.IsCompatible(propertyBag, 1);
     }
 
     protected override void DoSave(IDataWriter writer, IDataNode item)

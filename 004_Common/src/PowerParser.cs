@@ -48,7 +48,7 @@ class PowerParser : RegexParserBase
 		var extents = new Range<float>( min, max );
 		// The result unit is unknown, because raising a unit to a power has no representation
 		// here.
-		return new DataBlock( data, range, extents, GetUnknownUnit(), left.NumDataSources, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, GetUnknownUnit(), left.NumDataSources, left.XAxis, left.IsFrequency );
 	}
 
 	unsafe private DataBlock Pow( float left, DataBlock right )
@@ -72,7 +72,7 @@ class PowerParser : RegexParserBase
 		max = (float)Math.Pow( left, right.Extents.Max );
 		min = -max;
 		var extents = new Range<float>( min, max );
-		return new DataBlock( data, range, extents, GetUnknownUnit(), right.NumDataSources, right.Unit, right.Extents );
+		return new DataBlock( data, range, extents, GetUnknownUnit(), right.NumDataSources, right.XAxis, right.IsFrequency );
 	}
 
 	unsafe private DataBlock Pow( DataBlock left, DataBlock right )
@@ -107,7 +107,7 @@ class PowerParser : RegexParserBase
 		min = -max1234;
 		var extents = new Range<float>( min, max1234 );
 		Range<int> sourceRange = IntersectRanges( left.NumDataSources, right.NumDataSources );
-		return new DataBlock( data, range, extents, GetUnknownUnit(), sourceRange, left.Unit, left.Extents );
+		return new DataBlock( data, range, extents, GetUnknownUnit(), sourceRange, left.XAxis, left.IsFrequency );
 	}
 
 	#endregion

@@ -1,4 +1,5 @@
 using System;
+using Velbebex.Common;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 

@@ -47,9 +47,9 @@ public struct UnitValue : IComparable<UnitValue>
 		get { return (float)_number; }
 	}
 
-	public double SIValue
+	public float SIValue
 	{
-		get { return _number; }
+		get { return (float)_number; }
 	}
 
 	public int Exponent

@@ -1,4 +1,5 @@
 using System;
+using Velbebex.Common;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
@@ -187,7 +188,7 @@ public class VariableRepository
         MathsFormula _codeSeries = ReplaceUnits(codeSeries);
 
         // check we haven't made this guy already
-        if (MathsFormula.AreNotEqual(_codeSeries, null) && this.codeSeriesDictionary.TryGetValue(_codeSeries, out v))
+        if (_codeSeries != null && this.codeSeriesDictionary.TryGetValue(_codeSeries, out v))
         {
             return v;
         }
@@ -197,7 +198,7 @@ public class VariableRepository
 
         // The combined map is refreshed before parsing so user variables added or renamed since
         // the last call are visible.
-        if (MathsFormula.AreNotEqual(_codeSeries, null))
+        if (_codeSeries != null)
         {
             v = ParseCodeSeriesString(_codeSeries.Formula);
         }
@@ -320,13 +321,13 @@ public class VariableRepository
     /// </summary>
     private MathsFormula ReplaceUnits(MathsFormula codeSeries)
     {
-        if (MathsFormula.AreNotEqual(codeSeries, null))
+        if (codeSeries != null)
         {
             return new MathsFormula(ApplyLocalisedToNames(codeSeries.Formula),
-                codeSeries.a(),
+                codeSeries.Colour,
                 ApplyNamesToLocalised(codeSeries.Name),
-                codeSeries.a(),
-                codeSeries.a());
+                codeSeries.Range,
+                codeSeries.Unit);
         }
 
         return null;
@@ -433,7 +434,7 @@ public class VariableRepository
     /// <param name="codeSeries"></param>
     public void RemoveResolvedVariable(MathsFormula codeSeries)
     {
-        if (MathsFormula.AreNotEqual(codeSeries, null))
+        if (codeSeries != null)
         {
             // replace the localised names in the formula and its name
             MathsFormula toRemove = ReplaceUnits(codeSeries);

@@ -13,16 +13,16 @@ namespace Velbebex.Common
 
 		protected override unsafe void Process(DataBlock input)
 		{
-			if (input.a() != null)
+			if (input.Data != null)
 			{
-				int num = input.a().Length;
+				int num = input.Data.Length;
 				// The input samples are clamped in place, so the caller's buffer is changed.
-				fixed (float* samplesV = input.a())
+				fixed (float* samplesV = input.Data)
 				{
 					// Limits lie just outside the range: b = 2 gives 4.002, and a = −2 gives
 					// −4.002.
-					float num2 = input.rangeFrequency.b() + Math.Abs((input.rangeFrequency.b())) * 1.001f;
-					float num3 = input.rangeFrequency.a() - Math.Abs((input.rangeFrequency.a()))* 1.001f;
+					float num2 = input.XRange.Max + Math.Abs((input.XRange.Max)) * 1.001f;
+					float num3 = input.XRange.Min - Math.Abs((input.XRange.Min))* 1.001f;
 					ipp.sp.Velbebex_ippsThreshold_32f_I(samplesV, num, num2, ipp.IppCmpOp.ippCmpGreater);
 					ipp.sp.Velbebex_ippsThreshold_32f_I(samplesV, num, num3, ipp.IppCmpOp.ippCmpLess);
 				}
@@ -32,14 +32,14 @@ namespace Velbebex.Common
 				if (averageValueV == null || averageValueV.Length != num)
 				{
 					averageValueV = new float[num];
-					Array.Copy(input.a(), averageValueV, num);
+					Array.Copy(input.Data, averageValueV, num);
 					return;
 				}
 				fixed (float* meanSrcDstM = averageValueV)
 				{
 					// mean·(n−1) + x, then ÷ n: a mean of 2 after one buffer, with x = 4, gives 3.
 					ipp.sp.Velbebex_ippsMulC_32f_I((float) (count - 1u), meanSrcDstM, num);
-					fixed (float* point2SrcM = input.a())
+					fixed (float* point2SrcM = input.Data)
 					{
 						ipp.sp.Velbebex_ippsAdd_32f_I(point2SrcM, meanSrcDstM, num);
 						ipp.sp.Velbebex_ippsDivC_32f_I((float) count, meanSrcDstM, num);

@@ -50,12 +50,12 @@ namespace Velbebex.Common
 
 		private void CopyAttributes(DataBlock data)
 		{
-			xRange = data.rangeFrequency;
-			yRange = data.rangeTime;
-			unit = data.timeDataFormat;
-			indexRange = data.dataIndexRange;
-			signal = data.amplitudeDataFormat;
-			isFrequency = data.isFrequency;
+			xRange = data.XRange;
+			yRange = data.YRange;
+			unit = data.Unit;
+			indexRange = data.NumDataSources;
+			signal = data.XAxis;
+			isFrequency = data.IsFrequency;
 		}
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace Velbebex.Common
 		/// </summary>
 		public bool CanEvaluate(uint bufferIndex)
 		{
-			if (Range<uint>.IsEqual(availableBuffers, null))
+			if (availableBuffers == null)
 			{
 				return false;
 			}
@@ -74,14 +74,14 @@ namespace Velbebex.Common
 		{
 			get
 			{
-				if (Range<uint>.IsEqual(availableBuffers, null))
+				if (availableBuffers == null)
 				{
 					return null;
 				}
 				List<uint> list = new List<uint>();
-				// Iteration is inclusive; if b() is uint.MaxValue, i wraps and the loop never
+				// Iteration is inclusive; if Max is uint.MaxValue, i wraps and the loop never
 				// ends.
-				for (uint i = availableBuffers.a(); i <= availableBuffers.b(); i++)
+				for (uint i = availableBuffers.Min; i <= availableBuffers.Max; i++)
 				{
 					if (!processedBufferIds.Contains(i))
 					{
@@ -110,7 +110,7 @@ namespace Velbebex.Common
 			// Attributes come from the latest input even when it is skipped, so Result describes
 			// the latest block.
 			CopyAttributes(input);
-			if (input.a() != null && !processedBufferIds.Contains(bufferId))
+			if (input.Data != null && !processedBufferIds.Contains(bufferId))
 			{
 				// The id is recorded even while usePreValue is set, so skipped buffers are not
 				// requested again.

@@ -144,7 +144,7 @@ namespace Velbebex.Common
 			}
 			// Point count is the inclusive index span capped at fftSize: range 0..1499 with
 			// fftSize 1024 gives 1024.
-			int num1 = Math.Min(range.b() - range.a() + 1, fftSize);
+			int num1 = Math.Min(range.Max - range.Min + 1, fftSize);
 			int num2 = Log2Ceiling(num1);
 			// The spec is rebuilt only when the order changes, so transforms of the same size
 			// share it.
@@ -169,16 +169,16 @@ namespace Velbebex.Common
 			float[] resultV = new float[num4];
 			float[] resultV2 = (!isPhaseDifference ? (float[]) null : new float[num4]);
 			float[] inputV = new float[num3];
-			// range.a() must lie inside mag's values or the pin throws.
-			fixed (float* samplesV2 = &mag.GetValues[range.a()])
+			// range.Min must lie inside mag's values or the pin throws.
+			fixed (float* samplesV2 = &mag.GetValues[range.Min])
 			{
 				fixed (float* inputV2 = &inputV[0])
 				{
 					ipp.sp.Velbebex_ippsCopy_32f(samplesV2, inputV2, num1);
 					// Samples are clamped to the level range before windowing, so an overdriven
 					// sample becomes the limit value.
-					ipp.sp.Velbebex_ippsThreshold_32f_I(inputV2, num1, lvl.b().c(), ipp.IppCmpOp.ippCmpGreater);
-					ipp.sp.Velbebex_ippsThreshold_32f_I(inputV2, num1, lvl.a().c(), ipp.IppCmpOp.ippCmpLess);
+					ipp.sp.Velbebex_ippsThreshold_32f_I(inputV2, num1, lvl.Max.Number, ipp.IppCmpOp.ippCmpGreater);
+					ipp.sp.Velbebex_ippsThreshold_32f_I(inputV2, num1, lvl.Min.Number, ipp.IppCmpOp.ippCmpLess);
 					// windowWeights must hold at least num1 entries; it is sized by the
 					// constructor's sampleLength.
 					fixed (float* windowV = windowWeights)
@@ -192,10 +192,10 @@ namespace Velbebex.Common
 				}
 			}
 
-			spectrum = isPhaseDifference ? new NonEquidistantArray(resultV2, EngineeringUnit.Degrees()) : new NonEquidistantArray(resultV, mag.a());
+			spectrum = isPhaseDifference ? new NonEquidistantArray(resultV2, EngineeringUnit.Degrees) : new NonEquidistantArray(resultV, mag.Unit);
 			// Bin spacing is 1 / (N·dt): 1024 points at 1 µs spacing gives about 976.6 Hz.
-			float step = (float) (1.0 / (num3 * sampleInterval.c()));
-			frequencies = new EquidistantNumberArray(0.0, step, num4, EngineeringUnit.Hertz());
+			float step = (float) (1.0 / (num3 * sampleInterval.Number));
+			frequencies = new EquidistantNumberArray(0.0, step, num4, EngineeringUnit.Hertz);
 		}
 
 		private unsafe void Transform(float[] resultV, float[] resultV2, float* valuesV, int fftSize, int zeroCount)
@@ -249,7 +249,7 @@ namespace Velbebex.Common
 			float num1 = (float) Math.Log((double) length, 2.0);
 			float num2 = (float) Math.Round((double)num1);
 			int num3;
-			if (FloatComparer.a(num1, num2))
+			if (FloatComparer.AreEqual(num1, num2))
 			{
 				num3 = (int) num2;
 			}

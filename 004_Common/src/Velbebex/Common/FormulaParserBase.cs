@@ -153,16 +153,16 @@ namespace Velbebex.Common
 		protected static Range<int> IntersectRanges(Range<int> range1, Range<int> range2)
 		{
 			// A null range means no limit, so the other range is returned.
-			if (Range<int>.IsEqual(range1, null))
+			if (range1 == null)
 			{
 				return range2;
 			}
-			if (Range<int>.IsEqual(range2, null))
+			if (range2 == null)
 			{
 				return range1;
 			}
-			int num = Math.Max(range1.a(), range2.a());
-			int num2 = Math.Min(range1.b(), range2.b());
+			int num = Math.Max(range1.Min, range2.Min);
+			int num2 = Math.Min(range1.Max, range2.Max);
 			if (num > num2)
 			{
 				// Ranges that do not overlap collapse to 0..0.

@@ -11,20 +11,20 @@ namespace Velbebex.Common
 
 		protected override unsafe void Process(DataBlock input)
 		{
-			if (input.a() != null)
+			if (input.Data != null)
 			{
-				int num = input.a().Length;
+				int num = input.Data.Length;
 				// The first buffer, or one with a different length, restarts the maximum from a
 				// copy.
 				if (maxValueV == null || maxValueV.Length != num)
 				{
 					maxValueV = new float[num];
-					Array.Copy(input.a(), maxValueV, num);
+					Array.Copy(input.Data, maxValueV, num);
 					return;
 				}
 				fixed (float* points1M = maxValueV)
 				{
-					fixed (float* points2M = input.a())
+					fixed (float* points2M = input.Data)
 					{
 						// Each entry becomes max(stored, input) in place.
 						ipp.sp.Velbebex_ippsMaxEvery_32f_I(points2M, points1M, num);

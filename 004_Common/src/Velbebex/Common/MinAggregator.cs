@@ -11,20 +11,20 @@ namespace Velbebex.Common
 
 		protected override unsafe void Process(DataBlock input)
 		{
-			if (input.a() != null)
+			if (input.Data != null)
 			{
-				int num = input.a().Length;
+				int num = input.Data.Length;
 				// The first buffer, or one with a different length, restarts the minimum from a
 				// copy.
 				if (minValueV == null || minValueV.Length != num)
 				{
 					minValueV = new float[num];
-					Array.Copy(input.a(), minValueV, num);
+					Array.Copy(input.Data, minValueV, num);
 					return;
 				}
 				fixed (float* minValueM = minValueV)
 				{
-					fixed (float* points2M = input.a())
+					fixed (float* points2M = input.Data)
 					{
 						// Each entry becomes min(stored, input) in place.
 						ipp.sp.Velbebex_ippsMinEvery_32f_I(points2M, minValueM, num);

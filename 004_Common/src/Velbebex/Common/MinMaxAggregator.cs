@@ -22,29 +22,29 @@ namespace Velbebex.Common
 
 		protected override unsafe void Process(DataBlock input)
 		{
-			if (input.a() != null)
+			if (input.Data != null)
 			{
-				int num = input.a().Length;
+				int num = input.Data.Length;
 				// Only the minimum length is checked; both arrays are always rebuilt together, so
 				// they stay the same length.
 				if (minValueV == null || minValueV.Length != num)
 				{
 					minValueV = new float[num];
 					maxValueV = new float[num];
-					Array.Copy(input.a(), minValueV, num);
-					Array.Copy(input.a(), maxValueV, num);
+					Array.Copy(input.Data, minValueV, num);
+					Array.Copy(input.Data, maxValueV, num);
 					return;
 				}
 				fixed (float* minValueM = minValueV)
 				{
-					fixed (float* points2M = input.a())
+					fixed (float* points2M = input.Data)
 					{
 						ipp.sp.Velbebex_ippsMinEvery_32f_I(points2M, minValueM, num);
 					}
 				}
 				fixed (float* maxValueM = maxValueV)
 				{
-					fixed (float* points2M2 = input.a())
+					fixed (float* points2M2 = input.Data)
 					{
 						ipp.sp.Velbebex_ippsMaxEvery_32f_I(points2M2, maxValueM, num);
 					}
