@@ -71,7 +71,7 @@ public struct UnitValue : IComparable<UnitValue>
 			{
 				return _exponent == 0 ? value : value + "E" + _exponent;
 			}
-			return value + " " + (_unit.IsSIUnit ? _unit.GetShortSiName((EngineeringMagnitude)_exponent) : _unit.ShortName);
+			return value + " " + (_unit.IsSIUnit && _exponent != 0 ? _unit.GetShortSiName((EngineeringMagnitude)_exponent) : _unit.ShortName);
 		}
 	}
 	public int CompareTo(UnitValue other)
