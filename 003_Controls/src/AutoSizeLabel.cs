@@ -25,7 +25,7 @@ public class AutoSizeLabel : System.Windows.Forms.Label
         get { return Padding.Empty; }
     }
 
-    public event ChangedHandler WordWrapChanged;
+    public event ChangeHandler WordWrapChanged;
 
     private bool _wordWrap = true;
     public bool WordWrap

@@ -7,7 +7,7 @@ using System.Windows.Forms.VisualStyles;
 using System.Diagnostics;
 
 [ToolboxBitmap(typeof(System.Windows.Forms.CheckBox))]
-public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IActionable
+public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IInteraction
 {
     /// <summary>
     /// Shared by all instances and loaded once, by the first constructor call.
@@ -232,7 +232,7 @@ public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IActionable
 
 
     #endregion
-    #region IActionable
+    #region IInteraction
 
     public ICollection<string> Actions
     {
@@ -256,7 +256,7 @@ public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IActionable
         get { return _id; }
     }
 
-    public bool PerformAction(string action)
+    public bool Do(string action)
     {
         // Disabled controls refuse every action, even before the thread switch.
         if (!Enabled) { return (false); }
@@ -265,7 +265,7 @@ public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IActionable
         {
             return (bool)UiInvoker.InvokeOnUiThread((ResultDelegate<bool>)delegate
             {
-                return PerformAction(action);
+                return Do(action);
             });
         }
         // Case and surrounding spaces are ignored; an empty or blank action means toggle.
@@ -292,13 +292,13 @@ public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IActionable
     /// <summary>
     /// Unlike PerformAction this does not check Enabled.
     /// </summary>
-    public bool PerformActionWithInput(string action, string input)
+    public bool Do(string action, string input)
     {
         if (UiInvoker.IsInvokeRequired())
         {
             return (bool)UiInvoker.InvokeOnUiThread((ResultDelegate<bool>)delegate
             {
-                return PerformActionWithInput(action, input);
+                return Do(action, input);
             });
         }
 
@@ -318,7 +318,7 @@ public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IActionable
         return false;
     }
 
-    public bool PerformActionWithOutput(string action, out string output)
+    public bool Do(string action, out string output)
     {
         if (UiInvoker.IsInvokeRequired())
         {
@@ -326,7 +326,7 @@ public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IActionable
             string outp = bool.FalseString;
             bool result = (bool)UiInvoker.InvokeOnUiThread((ResultDelegate<bool>)delegate
             {
-                return PerformActionWithOutput(action, out outp);
+                return Do(action, out outp);
             });
             output = outp;
             return result;

@@ -16,8 +16,8 @@ public class DataGridComboEditingPanel<T0> : Panel, IDataGridViewEditingControl 
         this.picker = new CustomListBox();
         this.picker.Dock = DockStyle.Fill;
         this.picker.b(true);
-        this.picker.c(new ControlEventHandler<CustomListBox>(this.OnPickerSelectionChanged));
-        this.picker.a(new ControlEventHandler<CustomListBox>(this.CommitPickerValue));
+        this.picker.SelectedIndexChanged(new ChangeHandler2<CustomListBox>(this.OnPickerSelectionChanged));
+        this.picker.ValueChanged(new ChangeHandler2<CustomListBox>(this.CommitPickerValue));
         this.Controls.Add(this.picker);
         return;
     }
@@ -43,7 +43,7 @@ public class DataGridComboEditingPanel<T0> : Panel, IDataGridViewEditingControl 
     {
         get
         {
-            return this.picker.m();
+            return this.picker.GetValue();
         }
         
         // Assignments are ignored; the value always comes from the picker and
@@ -58,12 +58,12 @@ public class DataGridComboEditingPanel<T0> : Panel, IDataGridViewEditingControl 
     {
         get
         {
-            return this.picker.j();
+            return this.picker.GetSelectedIndex();
         }
 
         set
         {
-            this.picker.a(value);
+            this.picker.SetSelectedIndex(value);
         }
     }
     
@@ -71,7 +71,7 @@ public class DataGridComboEditingPanel<T0> : Panel, IDataGridViewEditingControl 
     {
         get
         {
-            return this.picker.g();
+            return this.picker.GetItems();
         }
     }
     

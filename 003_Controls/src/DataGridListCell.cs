@@ -18,12 +18,12 @@ public class DataGridListCell<T0> : DataGridViewTextBoxCell where T0 : class
     {
         DataGridEditingPanel<T0> bh = this.DataGridView.EditingControl as DataGridEditingPanel<T0>;
         DataGridListColumn<T0> by = this.DataGridView.Columns[this.DataGridView.CurrentCell.ColumnIndex] as DataGridListColumn<T0>;
-        // The column's item list comes from a(); without one or without the right editor the
+        // The column's item list comes from GetDataSource(); without one or without the right editor the
         // editor is untouched.
-        if (by != null && bh != null && by.a() != null)
+        if (by != null && bh != null && by.GetDataSource() != null)
         {
             bh.GetItems().Clear();
-            bh.GetItems().AddRange(by.a().ToArray());
+            bh.GetItems().AddRange(by.GetDataSource().ToArray());
             int bz = bh.GetItems().IndexOf(this.Value);
             if (bz < 0)
             {

@@ -57,8 +57,8 @@ public class DecoratedTextBox : UserControl, IHoverable {
         labelBox.Size = textBox.Size;
         labelBox.BorderStyle = BorderStyle.None;
         labelBox.Visible = false;
-        labelBox.WordWrap(false);
-        labelBox.TextOffset(new Size(-3, 0));
+        labelBox.WordWrap = false;
+        labelBox.TextOffset = new Size(-3, 0);
         
         labelBox.Font = Theme.DefaultFont;
         textBox.Font = Theme.DefaultFont;

@@ -128,6 +128,31 @@ public partial class DialogBase : Form
         return new Rectangle(minX, minY, maxX, maxY);
     }
 
+    /// <summary>
+    /// Stacks the visible buttons down the right-hand side, 8 px apart.
+    /// </summary>
+    private void LayoutButtons()
+    {
+        var y = 8;
+        foreach (var b in Buttons)
+        {
+            if (!b.Visible)
+                continue;
+            b.Location = new Point(ClientSize.Width - b.Width - 8, y);
+            y += b.Height + 8;
+        }
+    }
+
+    /// <summary>
+    /// The main panel fills the client area left of the buttons.
+    /// </summary>
+    private void LayoutMainPanel()
+    {
+        var area = getButtonArea();
+        var width = area.IsEmpty ? ClientSize.Width : area.Left - 8;
+        mainPanel.SetBounds(0, 0, width, ClientSize.Height);
+    }
+
     protected override void OnLayout(LayoutEventArgs levent)
     {
         // The base layout runs first, so the buttons and main panel are placed against the final
@@ -235,6 +260,7 @@ public partial class DialogBase : Form
     private bool m_CancelVisible = true;
     private bool m_ApplyVisible = true;
     private bool m_OkVisible = true;
+    private OperatorMode m_Mode;
     private CellButtonPainter m_OkButton;
     private CellButtonPainter m_CancelButton;
     private CellButtonPainter m_ApplyButton;

@@ -25,6 +25,16 @@ public class DoubleSpinner : SpinnerBase<double>
         return Delta != 1.0;
     }
 
+    protected override void DoIncrement(uint increment)
+    {
+        Value += Delta * increment;
+    }
+
+    protected override void DoDecrement(uint decrement)
+    {
+        Value -= Delta * decrement;
+    }
+
     protected override bool TryParse(string s, out double value)
     {
         return double.TryParse(s, out value);

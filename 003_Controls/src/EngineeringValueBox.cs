@@ -40,7 +40,7 @@ public class EngineeringValueBox : SpinnerBase<EngineeringValue>
         _parsableCharacters = new List<char> { 'u' };
         foreach (EngineeringMagnitude em in Enum.GetValues(typeof(EngineeringMagnitude)))
         {
-            string s = UnitSymbols.EngineeringMagnitudeString(em);
+            string s = UnitSymbols.ShortMagnitudeName(em);
             if (!string.IsNullOrEmpty(s)) { _parsableCharacters.Add(s[0]);}
         }
     }
@@ -67,6 +67,21 @@ public class EngineeringValueBox : SpinnerBase<EngineeringValue>
         public EngineeringValueBoxDesigner()
         {
         }
+    }
+
+    protected override void DoIncrement(uint increment)
+    {
+        Value = new EngineeringValue(Value.Value + Delta.Value * increment, Value.Units);
+    }
+
+    protected override void DoDecrement(uint decrement)
+    {
+        Value = new EngineeringValue(Value.Value - Delta.Value * decrement, Value.Units);
+    }
+
+    private void SetDecimalPlaces(int places)
+    {
+        Precision = (uint)places;
     }
 
     private uint _precision;

@@ -9,6 +9,6 @@ using T = System.Single;
 [ToolboxBitmap(typeof(NumericUpDown))]
 public class FloatSpinner : NumericEditor<T> {
     public FloatSpinner()
-        : base(new SingleConverter()) {
+        : base(new System.ComponentModel.SingleConverter()) {
     }
 }

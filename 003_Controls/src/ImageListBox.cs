@@ -6,7 +6,7 @@ using System.Windows.Forms;
 /// Draws each item with an image from its ImageList whose key equals the item's text, or as plain
 /// text if there is none.
 /// </summary>
-public class ImageListBox : ItemListBase
+public class ImageListBox : CustomListBox
 {
     public ImageListBox()
     {

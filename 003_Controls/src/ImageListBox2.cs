@@ -18,8 +18,8 @@ public class ImageListBox2 : CustomListBox
     /// </summary>
     public ImageListBox2()
     {
-        base.a(DrawMode.OwnerDrawFixed);
-        this.a(DrawListItem);
+        base.SetDrawMode(DrawMode.OwnerDrawFixed);
+        this.AddDrawItem(DrawListItem);
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ public class ImageListBox2 : CustomListBox
         {
             // Item keys are either the row index as text or the item's own text, so image list
             // keys must follow whichever scheme UseIndexKeys selects.
-            string key = (useIndexKeys) ? index.ToString() : this.g()[index].ToString();
+            string key = (useIndexKeys) ? index.ToString() : this.GetItems()[index].ToString();
             // Items with no matching key draw text only, still shifted right by ExtraItemWidth so
             // all rows line up.
             if (images != null && images.Images.IndexOfKey(key) != -1)
@@ -54,7 +54,7 @@ public class ImageListBox2 : CustomListBox
 
             // Text is centred vertically: a 20px row with a 14px font starts the text 3px below
             // the top.
-            TextRenderer.DrawText(e.Graphics, this.g()[index].ToString(), e.Font, new Point(bounds.Left + ExtraItemWidth, bounds.Top + (bounds.Height - e.Font.Height) / 2), e.ForeColor, TextFormatFlags.Default);
+            TextRenderer.DrawText(e.Graphics, this.GetItems()[index].ToString(), e.Font, new Point(bounds.Left + ExtraItemWidth, bounds.Top + (bounds.Height - e.Font.Height) / 2), e.ForeColor, TextFormatFlags.Default);
         }
     }
 }

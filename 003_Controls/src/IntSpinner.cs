@@ -9,6 +9,6 @@ using T = System.Int32;
 [ToolboxBitmap(typeof(NumericUpDown))]
 public class IntSpinner : NumericEditor<T> {
     public IntSpinner()
-        : base(new IntegerConverter()) {
+        : base(new System.ComponentModel.Int32Converter()) {
     }
 }

@@ -2,11 +2,18 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.ComponentModel.Design;
 
-public class Interactor : IActionable {
+public class Interactor : IInteraction {
     private readonly string id;
-    private readonly Dictionary<string, ChangedHandler> actions;
-    private readonly Dictionary<string, ControlEventHandler<string>> inputs;
+    private readonly Dictionary<string, ChangeHandler> actions;
+    private readonly Dictionary<string, ChangeHandler2<string>> inputs;
     private readonly Dictionary<string, ResultDelegate<string>> outputs;
+
+    public Interactor(string id) {
+        this.id = id;
+        actions = new Dictionary<string, ChangeHandler>();
+        inputs = new Dictionary<string, ChangeHandler2<string>>();
+        outputs = new Dictionary<string, ResultDelegate<string>>();
+    }
 
     public ICollection<string> Actions {
         get {
@@ -37,9 +44,9 @@ public class Interactor : IActionable {
     /// for an unknown action name.
     /// </summary>
     public bool Do(string action) {
-        ChangedHandler method;
+        ChangeHandler method;
 
-        if (UiInvoker.InvokeRequired) {
+        if (UiInvoker.IsInvokeRequired()) {
             // The cast fails if InvokeOnUiThread returns null because the invoker was disposed
             // between the check and the call.
             return (bool)UiInvoker.InvokeOnUiThread(new ResultDelegate<bool>(() => Do(action)), null);
@@ -53,9 +60,9 @@ public class Interactor : IActionable {
     }
 
     public bool Do(string action, string input) {
-        ControlEventHandler<string> method;
+        ChangeHandler2<string> method;
 
-        if (UiInvoker.InvokeRequired) {
+        if (UiInvoker.IsInvokeRequired()) {
             return (bool)UiInvoker.InvokeOnUiThread(new ResultDelegate<bool>(() => Do(action, input)), null);
         }
         // Looks the name up among inputs, not actions, so the same name may mean different things
@@ -72,7 +79,7 @@ public class Interactor : IActionable {
     /// Unlike the other overloads, reading an output is not logged.
     /// </summary>
     public bool Do(string action, out string output) {
-        if (UiInvoker.InvokeRequired) {
+        if (UiInvoker.IsInvokeRequired()) {
             // Placeholder only; the recursive call on the UI thread always overwrites it.
             string outp = bool.FalseString;
             var result = (bool) UiInvoker.InvokeOnUiThread(new ResultDelegate<bool>(() => Do(action, out outp)), null);
@@ -92,11 +99,11 @@ public class Interactor : IActionable {
     /// <summary>
     /// Registering an existing name replaces the earlier handler rather than adding a second one.
     /// </summary>
-    public void AddAction(string action, ChangedHandler method) {
+    public void AddAction(string action, ChangeHandler method) {
         actions[action] = method;
     }
 
-    public void AddInput(string input, ControlEventHandler<string> method) {
+    public void AddInput(string input, ChangeHandler2<string> method) {
         inputs[input] = method;
     }
 

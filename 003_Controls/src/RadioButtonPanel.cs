@@ -13,11 +13,11 @@ using Velbebex.Common;
 [ToolboxBitmap(typeof(PanelToolboxIcon))]
 public class RadioButtonPanel : TableLayoutPanel
 {
-    private ControlEventHandler<RadioButtonPanel> _stateChanged;
-    public event ControlEventHandler<RadioButtonPanel> SelectionChanged
+    private ChangeHandler2<RadioButtonPanel> _stateChanged;
+    public event ChangeHandler2<RadioButtonPanel> SelectionChanged
     {
-        add { _stateChanged = (ControlEventHandler<RadioButtonPanel>)Delegate.Combine(_stateChanged, value); }
-        remove { _stateChanged = (ControlEventHandler<RadioButtonPanel>)Delegate.Remove(_stateChanged, value); }
+        add { _stateChanged = (ChangeHandler2<RadioButtonPanel>)Delegate.Combine(_stateChanged, value); }
+        remove { _stateChanged = (ChangeHandler2<RadioButtonPanel>)Delegate.Remove(_stateChanged, value); }
     }
 
     #region Private Fields

@@ -10,6 +10,10 @@ public partial class RepeatButton : Button
     private bool repeatEnabled;
     private int initialDelay = 1000;
     private int repeatInterval = 100;
+    /// <summary>
+    /// 0 normal, 1 pointer over the button, 2 pressed.
+    /// </summary>
+    protected int buttonState;
 
     public RepeatButton()
     {
@@ -22,6 +26,13 @@ public partial class RepeatButton : Button
         repeatTimer = new Timer();
         repeatTimer.Tick += RepeatTimer_Tick;
         repeatTimer.Enabled = false;
+    }
+
+    private void RepeatTimer_Tick(object sender, EventArgs e)
+    {
+        timerFired = true;
+        repeatTimer.Interval = repeatInterval;
+        OnClick(EventArgs.Empty);
     }
 
     protected override void OnMouseEnter(EventArgs e)

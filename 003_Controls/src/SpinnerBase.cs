@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using ToolboxBitmap = System.Drawing.ToolboxBitmapAttribute;
 
 [ToolboxBitmapAttribute(typeof(NumericUpDown))]
-public abstract partial class SpinnerBase<T> : UserControl, IHoverable, IActionable where T : IComparable<T> {
+public abstract partial class SpinnerBase<T> : UserControl, IHoverable, IInteraction where T : IComparable<T> {
   /// <summary>
   /// Re-entrancy guard for EditControl_Validating, since setting Value there can refresh the text
   /// box and trigger validation again.
@@ -36,14 +36,15 @@ public abstract partial class SpinnerBase<T> : UserControl, IHoverable, IActiona
   private bool updateEditControlsOnValueChangedEnabled;
   private string id;
   private bool resetVisible;
+  private AccelerationMode acceleration;
   /// <summary>
   /// While true, BackingStore does not push values to the bound source, so loading from the source
   /// does not write straight back to it.
   /// </summary>
   private bool backingStoreTransaction;
-  private ControlEventHandler<T> valueChanged;
-  private ControlEventHandler<T> incremented;
-  private ControlEventHandler<T> decremented;
+  private ChangeHandler2<T> valueChanged;
+  private ChangeHandler2<T> incremented;
+  private ChangeHandler2<T> decremented;
   private ItemClickHandler<SpinnerBase<T>, CellButtonPainter> itemAdded;
 
   protected abstract void DoDecrement(uint decrement);
@@ -611,6 +612,13 @@ public abstract partial class SpinnerBase<T> : UserControl, IHoverable, IActiona
   public ValueRange<T> Range {
     // A new ValueRange is built on every read from the current bounds and step.
     get { return new ValueRange<T>(this.minimum, this.maximum, this.rangeStep); }
+    set {
+      if (ValueRange<T>.AreNotEqual(value, null)) {
+        SetMinimum(value.Minimum());
+        SetMaximum(value.Maximum());
+        this.rangeStep = value.Epsilon;
+      }
+    }
   }
   [Browsable(true)]
   [Category("Behavior")]
@@ -916,22 +924,22 @@ public abstract partial class SpinnerBase<T> : UserControl, IHoverable, IActiona
     }
   }
 
-  public void AddValueChangedHandler(ControlEventHandler<T> handler) {
+  public void AddValueChangedHandler(ChangeHandler2<T> handler) {
     valueChanged += handler;
   }
-  public void RemoveValueChangedHandler(ControlEventHandler<T> handler) {
+  public void RemoveValueChangedHandler(ChangeHandler2<T> handler) {
     valueChanged -= handler;
   }
-  public void AddIncrementedHandler(ControlEventHandler<T> handler) {
+  public void AddIncrementedHandler(ChangeHandler2<T> handler) {
     incremented += handler;
   }
-  public void RemoveIncrementedHandler(ControlEventHandler<T> handler) {
+  public void RemoveIncrementedHandler(ChangeHandler2<T> handler) {
     incremented -= handler;
   }
-  public void AddDecrementedHandler(ControlEventHandler<T> handler) {
+  public void AddDecrementedHandler(ChangeHandler2<T> handler) {
     decremented += handler;
   }
-  public void RemoveDecrementedHandler(ControlEventHandler<T> handler) {
+  public void RemoveDecrementedHandler(ChangeHandler2<T> handler) {
     decremented -= handler;
   }
   public void AddItemAddedHandler(ItemClickHandler<SpinnerBase<T>, CellButtonPainter> handler) {

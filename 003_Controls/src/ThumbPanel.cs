@@ -30,7 +30,7 @@ public class ThumbPanel : UserControl
     /// Raised after every drag or resize step, so listeners can re-read the Scale and Offset
     /// properties.
     /// </summary>
-    private ChangedHandler OffsetChanged;
+    private ChangeHandler OffsetChanged;
 
     /// <summary>
     /// the point that the mouse went down at
@@ -75,13 +75,13 @@ public class ThumbPanel : UserControl
     private IContainer components;
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void AddViewChangedHandler(ChangedHandler handler)
+    public void AddViewChangedHandler(ChangeHandler handler)
     {
         OffsetChanged += handler;
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void RemoveViewChangedHandler(ChangedHandler handler)
+    public void RemoveViewChangedHandler(ChangeHandler handler)
     {
         OffsetChanged -= handler;
     }

@@ -15,7 +15,7 @@ public class ToggleButtonCell : DataGridViewButtonCell
     // EVENTS
 
     // each time the state of the switch changes
-    public event CheckChangedHandler CheckChanged;
+    public event ChangeHandler2<bool> CheckChanged;
 
     // PROPERTIES
 

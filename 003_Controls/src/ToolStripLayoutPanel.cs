@@ -170,6 +170,11 @@ public partial class ToolStripLayoutPanel: ToolStripPanel
 		SetPosition();
 	}
 
+	void toolStrip_ControlsChanged(object sender, ControlEventArgs e)
+	{
+		SetPosition();
+	}
+
 	void SetPosition()
 	{
 		if( insideSetPosition )

@@ -23,11 +23,9 @@ public static class UiInvoker {
     /// False when no invoker is set or it has been collected, so callers then run directly on the
     /// current thread.
     /// </summary>
-    public static bool InvokeRequired {
-        get {
-            ISynchronizeInvoke guiElement = SyncInvoker;
-            return guiElement != null && guiElement.InvokeRequired;
-        }
+    public static bool IsInvokeRequired() {
+        ISynchronizeInvoke guiElement = SyncInvoker;
+        return guiElement != null && guiElement.InvokeRequired;
     }
 
     /// <summary>

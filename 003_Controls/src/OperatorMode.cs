@@ -1,0 +1,7 @@
+/// <summary>
+/// The mode a dialog was opened in.
+/// </summary>
+public enum OperatorMode
+{
+    None
+}
