@@ -9,10 +9,19 @@ public abstract class NumericEditor<T> : SpinnerBase<T> where T : struct, ICompa
 {
     private readonly TypeConverter converter;
 
+    /// <summary>
+    /// Starts on the range 0 to 100, as DoubleSpinner does.
+    /// </summary>
     protected NumericEditor(TypeConverter converter)
+        : base(new ValueRange<T>(Number(0), Number(100)))
     {
         this.converter = converter;
-        Delta = (T)Convert.ChangeType(1, typeof(T));
+        Delta = Number(1);
+    }
+
+    private static T Number(double value)
+    {
+        return (T)Convert.ChangeType(value, typeof(T));
     }
 
     protected override void DoIncrement(uint increment)
@@ -27,7 +36,7 @@ public abstract class NumericEditor<T> : SpinnerBase<T> where T : struct, ICompa
 
     private T Add(double steps)
     {
-        return (T)Convert.ChangeType(Convert.ToDouble(Value) + steps * Convert.ToDouble(Delta), typeof(T));
+        return Number(Convert.ToDouble(Value) + steps * Convert.ToDouble(Delta));
     }
 
     protected override bool TryParse(string s, out T value)
