@@ -1,4 +1,4 @@
-public class CaptureBuffer
+public partial class CaptureBuffer
 {
   private int _bufferLength;
   private readonly ProgressiveCapture _capture;

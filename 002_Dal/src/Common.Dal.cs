@@ -140,7 +140,7 @@ partial class SampleRingBuffer {
         autoThreshold = GetTriggerAdcCounts ( deviceModel.ChannelConfig(triggerConfig.CurrentSource.Index), triggerConfig, deviceModel.CaptureConfig.UseMissingDataValue );
         triggerChannel = triggerConfig.CurrentSource.Index;
 
-        autoThresholdDirection = triggerConfig.GetTriggerProperties ( triggerChannel ).Direction;
+        autoThresholdDirection = triggerConfig.GetTriggerProperties ( triggerChannel ).ThresholdDirection;
 
         // Without a trigger mode, every sample counts from the start.
         hasTriggered = triggerMode == TriggerMode.None;

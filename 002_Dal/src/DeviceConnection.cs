@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-public class DeviceConnection
+public partial class DeviceConnection
 {
 	public DeviceConnection(DeviceIdentity deviceId)
 	{
@@ -66,7 +66,7 @@ public class DeviceConnection
 			if (_device != null)
 			{
 				// Clearing the host keeps the previous identity in DeviceId.
-				_deviceId = id.Handle.b();
+				_deviceId = id.Handle.Identity;
 			}
 			this.OnHostChanged(EventArgs.Empty);
 		}

@@ -78,7 +78,7 @@ public partial class DeviceSelectionManager : IDisposable {
     public DeviceVariant CurrentDeviceModel {
         get {
             if ( this.Active != null ) {
-                return this.Active.DeviceModel.Variant;
+                return this.Active.DeviceId.Variant;
             }
             // None when no device is active.
             return DeviceVariant.None;
@@ -92,7 +92,7 @@ public partial class DeviceSelectionManager : IDisposable {
 
     public void ClosePrevious() {
         if ( this.IsPrimaryDeviceOpen ) {
-            this.primaryDevice.DeviceModel.Handle.Release ();
+            this.primaryDevice.Handle.Release ();
         }
         this.primaryDevice = null;
     }
@@ -111,7 +111,7 @@ public partial class DeviceSelectionManager : IDisposable {
     void CloseLastDevice() {
         if ( this.CurrentDeviceExists ) {
             // Only opened devices are released, but the reference is always cleared.
-            this.currentDevice.DeviceModel.Handle.Release ();
+            this.currentDevice.Handle.Release ();
         }
         this.currentDevice = null;
     }
@@ -139,10 +139,10 @@ public partial class DeviceSelectionManager : IDisposable {
         }
 
         if ( result == DialogResult.OK ) {
-            DeviceHandle2 device = finder.CurrentDevice;
+            DeviceHandle2 device = finder.CurrentSeries;
             if ( device != null ) {
                 local = new DeviceConnection ( device.Model ) ;
-                local.Handle = device.Handle;
+                local.Handle = device;
                 // The search stops only once a device has been taken.
                 this.finder.StopSearch ();
                 this.SetCurrentDevice ( local );

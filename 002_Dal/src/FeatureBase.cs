@@ -8,7 +8,7 @@ public abstract partial class FeatureBase<T0> : IFeature2<T0>, IFeature
 {
     private readonly FeatureId _id;
     private readonly bool _readOnly;
-    private ValueRange _suspendedOperations;
+    private System.Collections.Generic.List<CoreDependantFeaturesHandler> _suspendedOperations;
 
     /// <summary>
     /// Delegate for any event which dependent features should be processed
@@ -65,7 +65,7 @@ public abstract partial class FeatureBase<T0> : IFeature2<T0>, IFeature
         get { return _readOnly; }
     }
 
-    public ValueRange SuspendedOperations
+    public System.Collections.Generic.List<CoreDependantFeaturesHandler> SuspendedOperations
     {
         get { return this._suspendedOperations; }
         set { this._suspendedOperations = value; }

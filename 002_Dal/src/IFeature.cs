@@ -11,7 +11,7 @@ public interface IFeature
         get;
     }
 
-    ValueRange SuspendedOperations {
+    System.Collections.Generic.List<CoreDependantFeaturesHandler> SuspendedOperations {
         get;
         set;
     }

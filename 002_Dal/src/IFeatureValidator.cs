@@ -5,6 +5,10 @@ public interface IFeatureValidator<T>
 {
     bool Validate(IDeviceModel deviceModel, T newValue, out T checkedValue);
 
+    bool Configure(IDeviceModel deviceModel, T newValue, ref ChangeCategories changedCategories);
+
+    void Reconfigure(IDeviceModel deviceModel, ref ChangeCategories changedCategories);
+
     FeatureId FeatureId {
         get;
     }

@@ -7,6 +7,10 @@ internal interface IFeatureValue<T>
         get;
     }
 
+    ChangeCategories Category {
+        get;
+    }
+
     T GetCurrentValue(IDeviceModel deviceModel, FeatureId featureId);
 
     /// <summary>

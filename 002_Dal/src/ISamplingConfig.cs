@@ -48,5 +48,12 @@ public interface ISamplingConfig
 
     uint EtsSamplingTimebase { get; }
 
+    TimeInterval CurrentSamplingInterval { get; }
+
+    /// <summary>
+    /// Seconds that CurrentNumSamples take at the current sampling interval.
+    /// </summary>
+    float? CalculateCollectionTime();
+
     void NotifyDeviceChanged();
 }

@@ -82,4 +82,9 @@ public interface ITriggerConfig
 
     IEnumerable<int> AllSourceChannels { get; }
     IEnumerable<int> AllAnalogSourceChannels { get; }
+
+    /// <summary>
+    /// Microseconds from the start of a collection to its first sample.
+    /// </summary>
+    long CalculateAdjustedCollectionStartTime();
 }

@@ -18,7 +18,7 @@ internal class LogicTriggerDirectionFeature : IFeatureValue<LogicAnalyserTrigger
     public LogicAnalyserTriggerDirection GetCurrentValue
         (IDeviceModel deviceModel, FeatureId featureId)
     {
-        LogicAnalyserTriggerConfig logicAnalyserTriggerProperty = deviceModel
+        TriggerConfiguration.LogicAnalyserTrigger logicAnalyserTriggerProperty = deviceModel
             .TriggerConfig
             .GetLogicAnalyserTriggerProperties(featureId.Index);
 

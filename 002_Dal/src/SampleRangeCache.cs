@@ -1,4 +1,3 @@
-using Common.MathNumerics;
 using Velbebex.Common.DalDefinitions;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// A fraction using longs
 /// </summary>
-internal struct TimeInterval
+public struct TimeInterval
 {
     private readonly ulong numerator;
     private readonly int exponent;
@@ -44,6 +44,11 @@ internal struct TimeInterval
     public ulong ToNanoseconds()
     {
         return this.ConvertFractionRelativeToPower(-9);
+    }
+
+    public float TimeUnitsToMicroseconds()
+    {
+        return (float)(this.numerator * Math.Pow(10d, this.exponent + 6));
     }
 
     /// <summary>

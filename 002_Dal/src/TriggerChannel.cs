@@ -13,12 +13,12 @@ public class TriggerChannel
         this.type = type;
         this.index = index;
     }
-    public TriggerChannelType Type()
+    public TriggerChannelType ChannelType
     {
-        return type;
+        get { return type; }
     }
-    public int Index()
+    public int Index
     {
-        return index;
+        get { return index; }
     }
 }

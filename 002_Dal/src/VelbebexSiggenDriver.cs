@@ -1,10 +1,4 @@
 using Velbebex.Common.DalDefinitions;
-using Common.DataCollection;
-using Common.MessageLog;
-using Common.Parsing;
-using Common.System;
-using Common.Types;
-using Common.XML;
 
 internal partial class VelbebexSiggenDriver : DeviceBase
 {
@@ -47,7 +41,7 @@ internal partial class VelbebexSiggenDriver : DeviceBase
                 // GetOrThrow means a missing frequency, amplitude or offset aborts configuration,
                 // and later siggens are then left unsent.
                 DirectConfigureSiggen(SiggenController(id).Enabled, 
-                                      (IFeatureValue.Channel) id, 
+                                      (NativeDriver.Channel) id, 
                                       SiggenController(id).CurrentFrequency.GetOrThrow(), 
                                       SiggenController(id).Amplitude.GetOrThrow(), 
                                       SiggenController(id).Offset.GetOrThrow(), 
@@ -56,7 +50,7 @@ internal partial class VelbebexSiggenDriver : DeviceBase
             else
             {
                 DirectConfigureSiggen(SiggenController(id).Enabled,
-                                      (IFeatureValue.Channel) id,
+                                      (NativeDriver.Channel) id,
                                       SiggenController(id).CurrentFrequency.GetOrThrow(),
                                       SiggenController(id).Amplitude.GetOrThrow(),
                                       SiggenController(id).Offset.GetOrThrow(),

@@ -156,7 +156,7 @@ public partial class AnalogChannel : IChannelConfig, IChannelSettingsWriter
 
 	private void ApplyDefaults(DeviceDefaults defaults)
 	{
-		DoConfigureProbe(ProbeRegistry.a().a());
+		DoConfigureProbe(ProbeRegistry.Instance.DefaultProbe);
 		ChannelConfig config = (ChannelConfig)defaults.a(FeatureId.a(14, channelIndex));
 		probeSettings.a(config);
 	}
@@ -217,7 +217,7 @@ public partial class AnalogChannel : IChannelConfig, IChannelSettingsWriter
 	{
 		get
 		{
-			return probeSettings.a();
+			return probeSettings.Range();
 		}
 		set
 		{
@@ -287,9 +287,9 @@ public partial class AnalogChannel : IChannelConfig, IChannelSettingsWriter
 		change.changed = probeSettings.a(probe);
 		if (!probe.SupportsCoupling(coupling))
 		{
-			CouplingMode = ((probe.a() != null) ? probe.a()[0] : ((Coupling)parent.Device.Defaults.a(FeatureId.a(17, channelIndex))));
+			CouplingMode = ((probe.SupportedCouplings != null) ? probe.SupportedCouplings[0] : ((Coupling)parent.Device.Defaults.a(FeatureId.a(17, channelIndex))));
 		}
-		change.scalingKFactor = probe.a() as ScalingFactor;
+		change.scalingKFactor = probe.ScalingForCurrentLegacySetting as ScalingFactor;
 		if (change.scalingKFactor != null)
 		{
 			if (invoker == null)

@@ -1,4 +1,3 @@
-using Velbebex.Common.Dal.Tasks;
 
 namespace Velbebex.Common.Dal;
 

@@ -489,7 +489,7 @@ namespace Velbebex.Common.Dal {
             bool supported = true;
             FeatureSet features = Features;
             // A missing feature set counts as unsupported rather than throwing.
-            if (features == null || !features.bhz(feature))
+            if (features == null || !features.a(feature))
                 supported = false;
             return supported;
         }

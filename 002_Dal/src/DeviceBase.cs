@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Velbebex.Common.Dal;
+using Velbebex.Common.Dal.Settings;
+using Velbebex.Common.DalDefinitions;
+
+/// <summary>
+/// Driver of a scope unit reached through a DeviceHandle: registers the unit's features, sends the
+/// model's settings, runs block captures and collects their data.
+/// </summary>
+public abstract partial class DeviceBase : DriverBase
+{
+    internal const int ChannelEnabledFeature = 12;
+    internal const short MaxCounts = 32512;
+
+    protected readonly DeviceHandle driver;
+    protected SiggenHandler siggenHandler;
+    private readonly SignalGenerator[] siggens;
+
+    protected DeviceBase(DeviceHandle handle)
+    {
+        driver = handle;
+        SetHandle(handle);
+        SetIdentity(handle.Model);
+        DeviceRegistry.Definition definition = DeviceRegistry.FindDefinition(handle.Model.Variant);
+        capabilities = definition.Capabilities;
+        siggens = new SignalGenerator[definition.NumSiggens];
+        for (int i = 0; i < siggens.Length; i++)
+        {
+            siggens[i] = new SignalGenerator();
+        }
+        defaults = new ScopeDefaults(definition);
+        featureRegistry = new FeatureRegistry(this);
+        RegisterFeatures(definition);
+        siggenHandler = new DirectSiggenDriver(this);
+    }
+
+    private sealed class ScopeDefaults : DeviceDefaults
+    {
+        public ScopeDefaults(DeviceRegistry.Definition definition)
+        {
+            Initialise();
+            SetValue(14, definition.InputRanges[definition.InputRanges.Count - 1]);
+        }
+    }
+
+    private void RegisterFeatures(DeviceRegistry.Definition definition)
+    {
+        featureRegistry.Register<int>(3, 0, delegate { return new ValueRange<int>(2, definition.MaxSamples); }, new ComparableValueRule<int>(new NumSamplesFeature()));
+        featureRegistry.Register<bool>(10, 0, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new ProgressiveBlockModeFeature()));
+        for (int ch = 0; ch < NumChannels; ch++)
+        {
+            featureRegistry.Register<bool>(ChannelEnabledFeature, ch, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new ChannelEnabledFeature(), true));
+            featureRegistry.Register<ChannelConfig>(14, ch, delegate { return new List<ChannelConfig>(definition.InputRanges); }, new DefaultValueRule<ChannelConfig>(new RangeInputFeature()));
+            featureRegistry.Register<Coupling>(17, ch, delegate { return new List<Coupling>(definition.Couplings); }, new DefaultValueRule<Coupling>(new CouplingFeature(), Coupling.Dc1MOhm));
+            featureRegistry.Register<TriggerThresholdMode>(35, ch, delegate { return new List<TriggerThresholdMode> { TriggerThresholdMode.Level }; }, new DefaultValueRule<TriggerThresholdMode>(new ThresholdModeFeature()));
+            featureRegistry.Register<float>(38, ch, delegate { return new ValueRange<float>(0f, 10f); }, new ComparableValueRule<float>(new HysteresisFeature()));
+            featureRegistry.Register<TriggerThresholdDirection>(40, ch, delegate { return new List<TriggerThresholdDirection> { TriggerThresholdDirection.Rising, TriggerThresholdDirection.Falling }; }, new DefaultValueRule<TriggerThresholdDirection>(new ThresholdDirectionFeature()));
+        }
+        featureRegistry.Register<TriggerSource>(21, 0, QueryTriggerSources, new DefaultValueRule<TriggerSource>(new TriggerSourceFeature()));
+        featureRegistry.Register<TriggerMode>(25, 0, delegate { return new List<TriggerMode> { TriggerMode.None, TriggerMode.Auto, TriggerMode.Repeat, TriggerMode.Single }; }, new DefaultValueRule<TriggerMode>(new TriggerModeFeature()));
+        featureRegistry.Register<float>(26, 0, delegate { return new ValueRange<float>(0f, 100f); }, new ComparableValueRule<float>(new PreTriggerFeature()));
+    }
+
+    private List<TriggerSource> QueryTriggerSources(IDeviceModel deviceModel, IFeatureHandle<TriggerSource> feature)
+    {
+        List<TriggerSource> sources = new List<TriggerSource>();
+        for (int ch = 0; ch < NumChannels; ch++)
+        {
+            sources.Add(new TriggerSource(ch));
+        }
+        return sources;
+    }
+
+    public override int NumSiggens
+    {
+        get { return siggens.Length; }
+    }
+
+    public override ISiggenController SiggenController(int channel)
+    {
+        return siggens[channel];
+    }
+
+    internal DeviceHandle Driver
+    {
+        get { return driver; }
+    }
+
+    protected bool HasDirectSiggen()
+    {
+        return driver.HasBuiltInSiggen;
+    }
+
+    internal override int MinAdcCounts
+    {
+        get { return -MaxCounts; }
+    }
+
+    internal override int MaxAdcCounts
+    {
+        get { return MaxCounts; }
+    }
+
+    protected override int NumBlockSamples
+    {
+        get { return DeviceRegistry.FindDefinition(Identity.Variant).MaxSamples; }
+    }
+
+    protected override bool Ping()
+    {
+        lock (driver.SyncRoot)
+        {
+            return driver.PingUnit() == StandardDriverStatusCode.Ok;
+        }
+    }
+
+    protected static void Check(StandardDriverStatusCode status)
+    {
+        if (status != StandardDriverStatusCode.Ok)
+        {
+            throw new InvalidOperationException("Driver call failed: " + status);
+        }
+    }
+
+    /// <summary>
+    /// Sends channels, trigger and signal generators as the model holds them.
+    /// </summary>
+    protected override void DirectConfigure(IDeviceModel deviceModel)
+    {
+        lock (driver.SyncRoot)
+        {
+            for (int ch = 0; ch < NumChannels; ch++)
+            {
+                IChannelConfig channel = deviceModel.ChannelConfig(ch);
+                Check(driver.SetChannel((NativeDriver.Channel)ch, channel.Enabled, channel.CouplingMode, DeviceRegistry.ToDriverRange(channel.ProbeRange.InputRange)));
+            }
+            ITriggerConfig trigger = deviceModel.TriggerConfig;
+            int source = trigger.CurrentSource.Channel;
+            if (trigger.CurrentMode == TriggerMode.None || source < 0 || source >= NumChannels)
+            {
+                Check(driver.SetSimpleTrigger(false, NativeDriver.Channel.A, 0, DriverThresholdDirection.Rising, 0, 0));
+            }
+            else
+            {
+                TriggerConfiguration.ChannelTrigger properties = trigger.GetTriggerProperties(source);
+                IVoltageConverter converter = VoltageConverterFactory.CreateConverter(deviceModel.ChannelConfig(source), false);
+                DriverThresholdDirection direction = properties.ThresholdDirection == TriggerThresholdDirection.Falling ? DriverThresholdDirection.Falling : DriverThresholdDirection.Rising;
+                short autoTriggerMs = (short)(trigger.CurrentMode == TriggerMode.Auto ? 100 : 0);
+                Check(driver.SetSimpleTrigger(true, (NativeDriver.Channel)source, (short)converter.ToAdcCounts(properties.LevelVolts), direction, 0, autoTriggerMs));
+            }
+        }
+        DirectConfigureSiggen();
+    }
+
+    public override void SiggenConfigure()
+    {
+        DirectConfigureSiggen();
+    }
+
+    /// <summary>
+    /// Sends every signal generator's settings.
+    /// </summary>
+    protected virtual void DirectConfigureSiggen()
+    {
+        for (int id = 0; id < NumSiggens; id++)
+        {
+            SignalGenerator siggen = siggens[id];
+            if (siggen.WaveType == WaveType.Arbitrary)
+            {
+                DirectConfigureSiggen(siggen.Enabled, (NativeDriver.Channel)id, siggen.CurrentFrequency.GetOrThrow(), siggen.Amplitude.GetOrThrow(), siggen.Offset.GetOrThrow(), siggen.ArbitraryWaveform);
+            }
+            else
+            {
+                DirectConfigureSiggen(siggen.Enabled, (NativeDriver.Channel)id, siggen.CurrentFrequency.GetOrThrow(), siggen.Amplitude.GetOrThrow(), siggen.Offset.GetOrThrow(), siggen.WaveType);
+            }
+        }
+    }
+
+    protected void DirectConfigureSiggen(bool enabled, NativeDriver.Channel channel, float frequency, float amplitude, float offset, WaveType waveType)
+    {
+        lock (driver.SyncRoot)
+        {
+            Check(siggenHandler.Send(enabled, channel, frequency, amplitude, offset, waveType));
+        }
+    }
+
+    protected void DirectConfigureSiggen(bool enabled, NativeDriver.Channel channel, float frequency, float amplitude, float offset, short[] waveform)
+    {
+        lock (driver.SyncRoot)
+        {
+            Check(driver.SetSigGenArbitrary(enabled, channel, frequency, amplitude, offset, waveform));
+        }
+    }
+
+    /// <summary>
+    /// The unit's timebase whose interval comes nearest the model's sampling interval without
+    /// going below it; the model then holds the unit's interval.
+    /// </summary>
+    protected uint FindTimebase(IDeviceModel deviceModel)
+    {
+        float wanted = deviceModel.SamplingConfig.CurrentSamplingInterval.ToNanoseconds();
+        int numSamples = deviceModel.SamplingConfig.CurrentNumSamples;
+        uint timebase = 0;
+        float interval;
+        int maxSamples;
+        while (driver.GetTimebase(timebase, numSamples, out interval, 0, out maxSamples, 0) == StandardDriverStatusCode.Ok && interval < wanted && timebase < 32)
+        {
+            timebase++;
+        }
+        SamplingConfig sampling = deviceModel.SamplingConfig as SamplingConfig;
+        if (sampling != null)
+        {
+            sampling.ConfigureSamplingInterval(TimeInterval.FromNanoseconds((ulong)Math.Round(interval)));
+        }
+        return timebase;
+    }
+
+    protected override void RunCapture(IDeviceModel deviceModel)
+    {
+        int numSamples = deviceModel.SamplingConfig.CurrentNumSamples;
+        int preTrigger = (int)(numSamples * deviceModel.TriggerConfig.CurrentPreTrigger / 100f);
+        lock (driver.SyncRoot)
+        {
+            int timeIndisposedMs;
+            Check(driver.RunBlock(preTrigger, numSamples - preTrigger, FindTimebase(deviceModel), 0, out timeIndisposedMs, deviceModel.MemoryConfig.CurrentSegment, null, IntPtr.Zero));
+        }
+        bool ready = false;
+        while (!ready && !Cancelled)
+        {
+            lock (driver.SyncRoot)
+            {
+                Check(driver.IsReady(out ready));
+            }
+            if (!ready)
+            {
+                Thread.Sleep(1);
+            }
+        }
+    }
+
+    protected override void StopCapture()
+    {
+        lock (driver.SyncRoot)
+        {
+            driver.Stop();
+        }
+    }
+
+    /// <summary>
+    /// Reads count samples from startSample of the segment into data, one value per
+    /// downSampleRatio samples.
+    /// </summary>
+    public override void CollectData(ref DataBuffer data, IDeviceModel deviceModel, uint startSample, uint count, uint downSampleRatio, ushort segmentIndex, ObservableFlag cancel)
+    {
+        lock (driver.SyncRoot)
+        {
+            for (int ch = 0; ch < NumChannels; ch++)
+            {
+                short[] buffer = deviceModel.ChannelConfig(ch).Enabled ? data.Channel(ch) : null;
+                Check(driver.SetDataBuffer((NativeDriver.Channel)ch, buffer, buffer == null ? 0 : buffer.Length, segmentIndex));
+            }
+            uint numSamples = count;
+            short overflow;
+            Check(driver.GetValues(startSample, ref numSamples, downSampleRatio, downSampleRatio > 1 ? IFeatureValue.DownSampleRatioMode.Decimate : IFeatureValue.DownSampleRatioMode.None, segmentIndex, out overflow));
+            data.NumSamples = numSamples;
+            data.CaptureTime = DateTime.Now;
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+
+/// <summary>
+/// A unit that a search found. Open creates its device once; Release closes it again.
+/// </summary>
+public abstract class DeviceHandle2
+{
+    private readonly DeviceIdentity identity;
+    private IDevice device;
+
+    protected DeviceHandle2(DeviceIdentity identity)
+    {
+        this.identity = identity;
+    }
+
+    public DeviceIdentity Identity
+    {
+        get { return identity; }
+    }
+
+    public DeviceIdentity Model
+    {
+        get { return identity; }
+    }
+
+    public bool IsInUse()
+    {
+        return device != null;
+    }
+
+    public IDevice Open()
+    {
+        if (device == null)
+        {
+            device = CreateDevice();
+        }
+        return device;
+    }
+
+    protected abstract IDevice CreateDevice();
+
+    protected abstract void CloseUnit();
+
+    public void Release()
+    {
+        if (device != null)
+        {
+            device = null;
+            CloseUnit();
+        }
+    }
+
+    public void Shutdown()
+    {
+        Release();
+    }
+}
+
+/// <summary>
+/// Handle of the units that share one driver lock (DrDaq and the loggers).
+/// </summary>
+public abstract class DeviceHandle3 : DeviceHandle2
+{
+    private static readonly object driverLock = new object();
+
+    protected DeviceHandle3(DeviceIdentity identity) : base(identity)
+    {
+    }
+
+    public static object GetLock()
+    {
+        return driverLock;
+    }
+}

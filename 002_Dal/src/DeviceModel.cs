@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Velbebex.Common.Dal;
+
+/// <summary>
+/// The settings of one device: the config objects for channels, sampling, trigger, memory and
+/// probe, all sharing Lock. Settings go to the device through its features; while notification is
+/// suspended the device is configured once, on resume.
+/// </summary>
+public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
+{
+    private readonly object syncRoot;
+    private readonly DeviceModel workingCopyParent;
+    private IDevice device;
+    private IChannelConfig[] channels = new IChannelConfig[0];
+    private ISamplingConfig samplingConfig;
+    private ITriggerConfig triggerConfig;
+    private IMemoryConfig memoryConfig;
+    private IInteractionConfig interactionConfig;
+    private int suspendCount;
+    private ChangeCategories pendingChanges;
+
+    public event HistoryList<int> ProbeChanged;
+
+    public DeviceModel()
+    {
+        syncRoot = new object();
+    }
+
+    private DeviceModel(DeviceModel copyFrom, DeviceModel workingCopyParent)
+    {
+        syncRoot = new object();
+        this.workingCopyParent = workingCopyParent;
+        device = copyFrom.device;
+        lock (copyFrom.Lock)
+        {
+            channels = new IChannelConfig[copyFrom.channels.Length];
+            for (int i = 0; i < channels.Length; i++)
+            {
+                channels[i] = copyFrom.channels[i].Clone(this);
+            }
+            samplingConfig = copyFrom.samplingConfig.Clone(this);
+            triggerConfig = copyFrom.triggerConfig.Clone(this);
+            memoryConfig = copyFrom.memoryConfig.Clone(this);
+            interactionConfig = copyFrom.interactionConfig.Clone(this);
+            UseMissingDataValue = copyFrom.UseMissingDataValue;
+        }
+    }
+
+    /// <summary>
+    /// Attaches the device and builds the config objects from its defaults.
+    /// </summary>
+    public void SetDevice(IDevice device, bool doGlobalSettingsReset)
+    {
+        lock (syncRoot)
+        {
+            this.device = device;
+            SuspendNotify();
+            try
+            {
+                int numChannels = device.ChannelMap == null ? 0 : device.ChannelMap.CountWithFlagOne();
+                channels = new IChannelConfig[numChannels];
+                for (int i = 0; i < numChannels; i++)
+                {
+                    channels[i] = new AnalogChannel(this, i);
+                }
+                samplingConfig = new SamplingConfig(this);
+                triggerConfig = new TriggerConfiguration(this);
+                memoryConfig = new MemoryConfig(this);
+                interactionConfig = new ProbeChannel(this);
+                pendingChanges |= ChangeCategories.Voltage;
+            }
+            finally
+            {
+                ResumeNotify();
+            }
+        }
+    }
+
+    public IAsyncResult BeginCapture(AsyncCallback callback, ProgressiveCapture progressiveBuffer)
+    {
+        return device.BeginCapture(this, callback, progressiveBuffer);
+    }
+
+    public IAsyncResult BeginCapture(AsyncCallback callback)
+    {
+        return device.BeginCapture(this, callback);
+    }
+
+    public void CancelCapture()
+    {
+        device.CancelCapture();
+    }
+
+    public IAsyncResult EtsPoll(AsyncCallback callback)
+    {
+        return device.EtsPoll(this, callback);
+    }
+
+    public bool CanCapture
+    {
+        get { return device != null && device.CanCapture(this); }
+    }
+
+    public ICaptureConfig CaptureConfig
+    {
+        get { return this; }
+    }
+
+    public bool UseMissingDataValue { get; set; }
+
+    public ILogicAnalyserPort PortSetting(int port)
+    {
+        return LogicAnalyser(port);
+    }
+
+    IChannelConfig ICaptureConfig.a(int channel)
+    {
+        return ChannelConfig(channel);
+    }
+
+    public ISamplingConfig SamplingConfig
+    {
+        get { return samplingConfig; }
+    }
+
+    public IChannelConfig ChannelConfig(int channel)
+    {
+        return channel >= 0 && channel < channels.Length ? channels[channel] : null;
+    }
+
+    public ILogicAnalyserPort LogicAnalyser(int port)
+    {
+        return null;
+    }
+
+    public ITriggerConfig TriggerConfig
+    {
+        get { return triggerConfig; }
+    }
+
+    public IMemoryConfig MemoryConfig
+    {
+        get { return memoryConfig; }
+    }
+
+    public br SiggenConfig(int channel)
+    {
+        return device == null || channel >= device.NumSiggens ? null : device.SiggenController(channel) as br;
+    }
+
+    public ILedConfig LedConfig
+    {
+        get { return null; }
+    }
+
+    public ReadOnlyCollection<IDigitalIo> DigitalIoConfigs
+    {
+        get { return new List<IDigitalIo>().AsReadOnly(); }
+    }
+
+    public IInteractionConfig InteractionConfig
+    {
+        get { return interactionConfig; }
+    }
+
+    public object Lock
+    {
+        get { return syncRoot; }
+    }
+
+    public IDeviceModel Copy()
+    {
+        return new DeviceModel(this, null);
+    }
+
+    public IDeviceModel ReadOnlyCopy()
+    {
+        return new DeviceModel(this, null);
+    }
+
+    public IDeviceModel WorkingCopy()
+    {
+        return new DeviceModel(this, this);
+    }
+
+    public IDevice Device
+    {
+        get { return device; }
+    }
+
+    public void SuspendNotify()
+    {
+        lock (syncRoot)
+        {
+            suspendCount++;
+        }
+    }
+
+    /// <summary>
+    /// The last resume sends what changed while notification was suspended.
+    /// </summary>
+    public void ResumeNotify()
+    {
+        ChangeCategories changed = ChangeCategories.None;
+        lock (syncRoot)
+        {
+            if (suspendCount > 0 && --suspendCount == 0)
+            {
+                changed = pendingChanges;
+                pendingChanges = ChangeCategories.None;
+            }
+        }
+        DriverBase driver = device as DriverBase;
+        if (changed != ChangeCategories.None && driver != null)
+        {
+            driver.Configure(this, changed);
+        }
+    }
+
+    internal bool IsNotifySuspended
+    {
+        get { return suspendCount > 0; }
+    }
+
+    internal void AddPendingChanges(ChangeCategories changed)
+    {
+        lock (syncRoot)
+        {
+            pendingChanges |= changed;
+        }
+    }
+
+    public bool IsConnected
+    {
+        get { return device != null; }
+    }
+
+    public FeatureSet GetFeatures()
+    {
+        return device == null ? null : device.Features;
+    }
+
+    public DeviceIdentity DeviceIdentifier
+    {
+        get { return device == null || device.Handle == null ? null : device.Handle.Identity; }
+    }
+
+    public SiggenStyle SiggenStyle
+    {
+        get { return device == null || device.NumSiggens == 0 ? SiggenStyle.None : SiggenStyle.BuiltIn; }
+    }
+
+    public int NumChannels
+    {
+        get { return channels.Length; }
+    }
+
+    public bool AnyActive
+    {
+        get
+        {
+            foreach (IChannelConfig channel in channels)
+            {
+                if (channel.Enabled)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+
+    public ISamProbeConfig SAMChannelConfig
+    {
+        get
+        {
+            foreach (IChannelConfig channel in channels)
+            {
+                ISamProbeConfig sam = channel as ISamProbeConfig;
+                if (sam != null)
+                {
+                    return sam;
+                }
+            }
+            return null;
+        }
+    }
+
+    public IConfigParent WorkingCopyParent
+    {
+        get { return workingCopyParent; }
+    }
+
+    public void OnProbeChanged(int channel)
+    {
+        HistoryList<int> handler = ProbeChanged;
+        if (handler != null)
+        {
+            handler(channel);
+        }
+    }
+
+    public int NumLogicAnalysers
+    {
+        get { return 0; }
+    }
+
+    /// <summary>
+    /// Detaches the model from its device.
+    /// </summary>
+    public void Unhook()
+    {
+        ProbeChanged = null;
+        device = null;
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Velbebex.Common.Dal;
+using Velbebex.Common.DalDefinitions;
+
+/// <summary>
+/// The series and variants the program knows: their input ranges, channels, memory and generators,
+/// and which of them a search may look for.
+/// </summary>
+public static class DeviceRegistry
+{
+    private static readonly float[] rangeVolts = { 0.01f, 0.02f, 0.05f, 0.1f, 0.2f, 0.5f, 1f, 2f, 5f, 10f, 20f, 50f };
+
+    private static readonly Dictionary<DeviceVariant, Definition> definitions = new Dictionary<DeviceVariant, Definition>();
+
+    private static readonly Factory factory;
+
+    static DeviceRegistry()
+    {
+        Add(new Definition(DeviceVariant.Demo, DeviceSeries.Demo, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 1 << 20, 1));
+        Add(new Definition(DeviceVariant.PS4224, DeviceSeries.PS4000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 32 << 20, 0));
+        Add(new Definition(DeviceVariant.PS5204, DeviceSeries.PS5000, 2, IFeatureValue.InputRange.Range100mV, IFeatureValue.InputRange.Range20V, 128 << 20, 1));
+        Add(new Definition(DeviceVariant.PS6402, DeviceSeries.PS6000, 4, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 256 << 20, 1));
+        factory = new Factory(new List<DeviceSeries> { DeviceSeries.PS4000, DeviceSeries.PS5000, DeviceSeries.PS6000, DeviceSeries.Demo });
+    }
+
+    private static void Add(Definition definition)
+    {
+        definitions[definition.Variant] = definition;
+    }
+
+    public static IDeviceCapabilities GetFactory()
+    {
+        return factory;
+    }
+
+    public static Definition FindDefinition(DeviceVariant variant)
+    {
+        Definition definition;
+        if (!definitions.TryGetValue(variant, out definition))
+        {
+            throw new ArgumentException("Unknown device variant " + variant);
+        }
+        return definition;
+    }
+
+    public static float RangeVolts(IFeatureValue.InputRange range)
+    {
+        return rangeVolts[(int)range];
+    }
+
+    /// <summary>
+    /// The driver range of an input range (by its upper limit).
+    /// </summary>
+    public static IFeatureValue.InputRange ToDriverRange(ChannelConfig inputRange)
+    {
+        int index = Array.IndexOf(rangeVolts, inputRange.Max.Value);
+        if (index < 0)
+        {
+            throw new ArgumentOutOfRangeException("inputRange");
+        }
+        return (IFeatureValue.InputRange)index;
+    }
+
+    public class Definition
+    {
+        private readonly DeviceVariant variant;
+        private readonly DeviceSeries series;
+        private readonly ReadOnlyCollection<ChannelConfig> inputRanges;
+        private readonly CapabilitySet capabilities;
+        private readonly int maxSamples;
+        private readonly int numSiggens;
+
+        public Definition(DeviceVariant variant, DeviceSeries series, int numChannels, IFeatureValue.InputRange lowest, IFeatureValue.InputRange highest, int maxSamples, int numSiggens)
+        {
+            this.variant = variant;
+            this.series = series;
+            List<ChannelConfig> ranges = new List<ChannelConfig>();
+            for (int r = (int)lowest; r <= (int)highest; r++)
+            {
+                ranges.Add(new ChannelConfig(-rangeVolts[r], rangeVolts[r]));
+            }
+            inputRanges = ranges.AsReadOnly();
+            Capability[] caps = new Capability[numChannels];
+            for (int ch = 0; ch < numChannels; ch++)
+            {
+                caps[ch] = Capability.Analog;
+            }
+            capabilities = new CapabilitySet(caps, series == DeviceSeries.Demo);
+            this.maxSamples = maxSamples;
+            this.numSiggens = numSiggens;
+        }
+
+        public DeviceVariant Variant
+        {
+            get { return variant; }
+        }
+
+        public DeviceSeries Series
+        {
+            get { return series; }
+        }
+
+        public ReadOnlyCollection<ChannelConfig> InputRanges
+        {
+            get { return inputRanges; }
+        }
+
+        public Coupling[] Couplings
+        {
+            get { return new Coupling[] { Coupling.Dc1MOhm, Coupling.Low }; }
+        }
+
+        public CapabilitySet Capabilities
+        {
+            get { return capabilities; }
+        }
+
+        public int MaxSamples
+        {
+            get { return maxSamples; }
+        }
+
+        public int NumSiggens
+        {
+            get { return numSiggens; }
+        }
+    }
+
+    /// <summary>
+    /// Demo mode is allowed unless the environment variable GARRARIO_DEMO is "0".
+    /// </summary>
+    private sealed class Factory : IDeviceCapabilities
+    {
+        private readonly ReadOnlyCollection<DeviceSeries> series;
+
+        public Factory(List<DeviceSeries> series)
+        {
+            this.series = series.AsReadOnly();
+        }
+
+        public ReadOnlyCollection<DeviceVariant> EnabledVariants
+        {
+            get { return new List<DeviceVariant>(definitions.Keys).AsReadOnly(); }
+        }
+
+        public ReadOnlyCollection<DeviceSeries> EnabledSeries
+        {
+            get { return series; }
+        }
+
+        public bool IsAutomotiveDemo
+        {
+            get { return false; }
+        }
+
+        public bool DemoModeAllowed
+        {
+            get { return Environment.GetEnvironmentVariable("GARRARIO_DEMO") != "0"; }
+        }
+    }
+}

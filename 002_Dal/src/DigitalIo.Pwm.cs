@@ -1,0 +1,7 @@
+internal partial class DigitalIo
+{
+    public int PwmPeriod
+    {
+        get { return settings.PwmPeriod; }
+    }
+}
