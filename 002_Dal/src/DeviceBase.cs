@@ -34,6 +34,7 @@ public abstract partial class DeviceBase : DriverBase
         featureRegistry = new FeatureRegistry(this);
         RegisterFeatures(definition);
         siggenHandler = new DirectSiggenDriver(this);
+        streamer = new Streamer(this);
     }
 
     private sealed class ScopeDefaults : DeviceDefaults
@@ -91,6 +92,14 @@ public abstract partial class DeviceBase : DriverBase
     protected bool HasDirectSiggen()
     {
         return driver.HasBuiltInSiggen;
+    }
+
+    /// <summary>
+    /// The unit's model group (DeviceRegistry) that picks its streamer.
+    /// </summary>
+    protected char ModelGroup
+    {
+        get { return DeviceRegistry.FindDefinition(Identity.Variant).ModelGroup; }
     }
 
     internal override int MinAdcCounts

@@ -51,7 +51,9 @@ public abstract class DeviceHandle : DeviceHandle2, IScopeDriver
 
     public abstract StandardDriverStatusCode GetValues(uint startIndex, ref uint noOfSamples, uint downSampleRatio, IFeatureValue.DownSampleRatioMode downSampleRatioMode, ushort segmentIndex, out short overflow);
 
-    public abstract StandardDriverStatusCode RunStreaming(ref uint sampleInterval, IFeatureValue.TimeUnits sampleIntervalTimeUnits, uint maxPreTriggerSamples, uint maxPostTriggerSamples, bool autoStop, uint downSampleRatio, uint overviewBufferSize);
+    public abstract StandardDriverStatusCode RunStreaming(ref uint sampleInterval, IFeatureValue.TimeUnits sampleIntervalTimeUnits, uint maxPreTriggerSamples, uint maxPostTriggerSamples, bool autoStop, uint downSampleRatio, IFeatureValue.DownSampleRatioMode downSampleRatioMode, uint overviewBufferSize);
+
+    public abstract StandardDriverStatusCode GetAnalogueOffsetRange(Coupling coupling, IFeatureValue.InputRange range, out float minAnalogOffset, out float maxAnalogOffset);
 
     public abstract StandardDriverStatusCode MemorySegments(uint nSegments, out int nMaxSamples);
     public abstract StandardDriverStatusCode GetTimebase(uint timebase, int noSamples, out float timeIntervalNanoseconds, short oversamples, out int maxSamples, uint segmentIndex);

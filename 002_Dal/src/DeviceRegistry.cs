@@ -18,10 +18,10 @@ public static class DeviceRegistry
 
     static DeviceRegistry()
     {
-        Add(new Definition(DeviceVariant.Demo, DeviceSeries.Demo, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 1 << 20, 1));
-        Add(new Definition(DeviceVariant.PS4224, DeviceSeries.PS4000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 32 << 20, 0));
-        Add(new Definition(DeviceVariant.PS5204, DeviceSeries.PS5000, 2, IFeatureValue.InputRange.Range100mV, IFeatureValue.InputRange.Range20V, 128 << 20, 1));
-        Add(new Definition(DeviceVariant.PS6402, DeviceSeries.PS6000, 4, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 256 << 20, 1));
+        Add(new Definition(DeviceVariant.Demo, DeviceSeries.Demo, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 1 << 20, 1, 'A'));
+        Add(new Definition(DeviceVariant.PS4224, DeviceSeries.PS4000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 0, 'S'));
+        Add(new Definition(DeviceVariant.PS5204, DeviceSeries.PS5000, 2, IFeatureValue.InputRange.Range100mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'B'));
+        Add(new Definition(DeviceVariant.PS6402, DeviceSeries.PS6000, 4, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'A'));
         factory = new Factory(new List<DeviceSeries> { DeviceSeries.PS4000, DeviceSeries.PS5000, DeviceSeries.PS6000, DeviceSeries.Demo });
     }
 
@@ -71,9 +71,11 @@ public static class DeviceRegistry
         private readonly CapabilitySet capabilities;
         private readonly int maxSamples;
         private readonly int numSiggens;
+        private readonly char modelGroup;
 
-        public Definition(DeviceVariant variant, DeviceSeries series, int numChannels, IFeatureValue.InputRange lowest, IFeatureValue.InputRange highest, int maxSamples, int numSiggens)
+        public Definition(DeviceVariant variant, DeviceSeries series, int numChannels, IFeatureValue.InputRange lowest, IFeatureValue.InputRange highest, int maxSamples, int numSiggens, char modelGroup)
         {
+            this.modelGroup = modelGroup;
             this.variant = variant;
             this.series = series;
             List<ChannelConfig> ranges = new List<ChannelConfig>();
@@ -125,6 +127,15 @@ public static class DeviceRegistry
         public int NumSiggens
         {
             get { return numSiggens; }
+        }
+
+        /// <summary>
+        /// The group of models within the series that share a driver behaviour (A advanced,
+        /// S standard, B to E the 5000 series' groups).
+        /// </summary>
+        public char ModelGroup
+        {
+            get { return modelGroup; }
         }
     }
 

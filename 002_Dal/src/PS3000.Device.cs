@@ -30,7 +30,7 @@ partial class FourThousandSeriesDriver : DeviceBase {
         return status;
     }
 
-    protected override bool HasFrequencyCounter( IFeatureValue.Channel channel ) {
+    protected override bool HasFrequencyCounter( NativeDriver.Channel channel ) {
         // Frequency counting and streaming averaging both depend only on the advanced feature set.
         return HasAdvancedFeatures ();
     }
@@ -88,7 +88,7 @@ partial class FiveThousandSeriesDriver : DeviceBase {
         throw new NotSupportedException ( "Async GetValues not supported on 5000 series" );
     }
 
-    protected override StandardDriverStatusCode SetDataBufferWithMode( IFeatureValue.Channel channel, short[] buffer, int bufferLth, ushort segmentIndex, IFeatureValue.DownSampleRatioMode mode ) {
+    protected override StandardDriverStatusCode SetDataBufferWithMode( NativeDriver.Channel channel, short[] buffer, int bufferLth, ushort segmentIndex, IFeatureValue.DownSampleRatioMode mode ) {
         // Always throws.
         throw new NotImplementedException ( "SetDataBufferWithMode not implemented on 5000" );
     }

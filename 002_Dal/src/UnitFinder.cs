@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Velbebex.Common.Dal;
 using Velbebex.Common.DalDefinitions;
@@ -16,6 +17,28 @@ internal static class UnitFinder
             if (DeviceRegistry.GetFactory().DemoModeAllowed)
             {
                 handles.Add(new DemoSupport("DEMO0001"));
+            }
+            return handles;
+        }
+        foreach (string[] unit in ScopeDriver.NativeScopeDriver.EnumerateUnits(series.ToString()))
+        {
+            DeviceVariant variant;
+            if (!Enum.TryParse(unit[0], out variant))
+            {
+                continue;
+            }
+            DeviceIdentity identity = new DeviceIdentity(series, variant, unit[1]);
+            switch (series)
+            {
+                case DeviceSeries.PS4000:
+                    handles.Add(new Ps4000Support(identity));
+                    break;
+                case DeviceSeries.PS5000:
+                    handles.Add(new Ps5000Support(identity));
+                    break;
+                case DeviceSeries.PS6000:
+                    handles.Add(new Ps6000Support(identity));
+                    break;
             }
         }
         return handles;

@@ -54,6 +54,30 @@ public class DalTests
     }
 
     [Fact]
+    public void SearchFindsTheStandInUnitOnlyWhenTheSettingNamesOne()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.PS4000, null, new DeviceSeries[0], false);
+        Assert.Null(manager.SelectDevice(null, false, false, null));
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "PS4000/PS4224");
+        try
+        {
+            manager.EnumerateDevices(DeviceSeries.PS4000, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            Assert.Equal(DeviceVariant.PS4224, connection.DeviceId.Variant);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            short[] counts;
+            float[] volts = CaptureVolts(model, 1, out counts);
+            Assert.InRange(MaxVolts(volts), 0.99f, 1.01f);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+
+    [Fact]
     public void BlockCaptureGivesTheGeneratorSignalInVolts()
     {
         IDevice device;

@@ -236,7 +236,16 @@ namespace Velbebex.Common.DalDefinitions
             return StandardDriverStatusCode.Ok;
         }
 
-        public override StandardDriverStatusCode RunStreaming(ref uint sampleInterval, IFeatureValue.TimeUnits sampleIntervalTimeUnits, uint maxPreTriggerSamples, uint maxPostTriggerSamples, bool autoStop, uint downSampleRatio, uint overviewBufferSize)
+        /// <summary>
+        /// The demo unit has no offset adjustment.
+        /// </summary>
+        public override StandardDriverStatusCode GetAnalogueOffsetRange(Coupling coupling, IFeatureValue.InputRange range, out float minAnalogOffset, out float maxAnalogOffset)
+        {
+            minAnalogOffset = maxAnalogOffset = 0f;
+            return StandardDriverStatusCode.Ok;
+        }
+
+        public override StandardDriverStatusCode RunStreaming(ref uint sampleInterval, IFeatureValue.TimeUnits sampleIntervalTimeUnits, uint maxPreTriggerSamples, uint maxPostTriggerSamples, bool autoStop, uint downSampleRatio, IFeatureValue.DownSampleRatioMode downSampleRatioMode, uint overviewBufferSize)
         {
             intervalSeconds = sampleInterval * Math.Pow(1000, (int)sampleIntervalTimeUnits - (int)IFeatureValue.TimeUnits.S);
             streamStart = Now;
