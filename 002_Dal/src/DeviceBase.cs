@@ -30,20 +30,12 @@ public abstract partial class DeviceBase : DriverBase
         {
             siggens[i] = new SignalGenerator();
         }
-        defaults = new ScopeDefaults(definition);
+        defaults = definition.Series == DeviceSeries.PS2000 ? new PS2000TimingConfig(definition.Variant) : new DeviceDefaults();
+        defaults.SetValue(14, definition.InputRanges[definition.InputRanges.Count - 1]);
         featureRegistry = new FeatureRegistry(this);
         RegisterFeatures(definition);
         siggenHandler = new DirectSiggenDriver(this);
         streamer = new Streamer(this);
-    }
-
-    private sealed class ScopeDefaults : DeviceDefaults
-    {
-        public ScopeDefaults(DeviceRegistry.Definition definition)
-        {
-            Initialise();
-            SetValue(14, definition.InputRanges[definition.InputRanges.Count - 1]);
-        }
     }
 
     private void RegisterFeatures(DeviceRegistry.Definition definition)

@@ -10,6 +10,11 @@ public class DeviceDefaults : IFeatureBag<object>
 {
     private readonly Dictionary<FeatureId, object> values = new Dictionary<FeatureId, object>();
 
+    public DeviceDefaults()
+    {
+        Initialise();
+    }
+
     /// <summary>
     /// Loads the values every device starts from.
     /// </summary>

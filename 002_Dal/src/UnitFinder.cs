@@ -30,6 +30,9 @@ internal static class UnitFinder
             DeviceIdentity identity = new DeviceIdentity(series, variant, unit[1]);
             switch (series)
             {
+                case DeviceSeries.PS2000:
+                    handles.Add(new DriverHandle(identity));
+                    break;
                 case DeviceSeries.PS4000:
                     handles.Add(new Ps4000Support(identity));
                     break;

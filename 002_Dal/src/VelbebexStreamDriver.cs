@@ -1,10 +1,5 @@
 using Velbebex.Common.DalDefinitions;
-using Common.DataCollection;
-using Common.MessageLog;
-using Common.Parsing;
-using Common.System;
-using Common.Types;
-using Common.XML;
+using Velbebex.Common.Dal;
 
 internal partial class VelbebexStreamDriver : DeviceBase
 {

@@ -10,6 +10,6 @@ internal partial class ModeAwareDevice : DeviceBase
     {
         // Picks the signal-generator handler once per device. BasicDriver is used only when both
         // i() and m() are false.
-        pe = ((!i() && !m()) ? ((SiggenHandler)new BasicDriver(this)) : ((SiggenHandler)new StandardDriver(this)));
+        siggenHandler = ((!i() && !m()) ? ((SiggenHandler)new BasicDriver(this)) : ((SiggenHandler)new StandardDriver(this)));
     }
 }

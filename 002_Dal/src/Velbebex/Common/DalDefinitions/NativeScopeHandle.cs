@@ -186,6 +186,18 @@ namespace Velbebex.Common.DalDefinitions
         }
     }
 
+    public class DriverHandle : NativeScopeHandle
+    {
+        public DriverHandle(DeviceIdentity identity) : base(identity)
+        {
+        }
+
+        protected override IDevice CreateDriver()
+        {
+            return new VelbebexStreamDriver(this);
+        }
+    }
+
     public class Ps4000Support : NativeScopeHandle
     {
         public Ps4000Support(DeviceIdentity identity) : base(identity)
