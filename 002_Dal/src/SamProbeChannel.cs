@@ -1,4 +1,5 @@
 using Velbebex.Common.Dal.Settings;
+using Velbebex.Common.Dal;
 
 public sealed partial class SamProbeChannel : AnalogChannel, ISamProbeConfig, IChannelConfig
 {
