@@ -114,6 +114,13 @@ namespace ScopeDriver
             return Ok;
         }
 
+        public static int IsTriggerEnabled(short handle, out bool enabled)
+        {
+            Unit unit = Get(handle);
+            enabled = unit != null && unit.TriggerEnabled;
+            return unit == null ? InvalidHandle : Ok;
+        }
+
         public static int SetTriggerDelay(short handle, uint delay)
         {
             Unit unit = Get(handle);

@@ -29,6 +29,7 @@ namespace Velbebex.Common.DalDefinitions
         private WaveType siggenWaveType;
         private short[] siggenWaveform;
         private bool triggerEnabled;
+        private uint triggerDelay;
         private int triggerChannel;
         private short triggerThreshold;
         private DriverThresholdDirection triggerDirection;
@@ -133,6 +134,7 @@ namespace Velbebex.Common.DalDefinitions
             triggerChannel = (int)source;
             triggerThreshold = threshold;
             triggerDirection = direction;
+            triggerDelay = delay;
             return StandardDriverStatusCode.Ok;
         }
 
@@ -189,7 +191,7 @@ namespace Velbebex.Common.DalDefinitions
                         : previous > triggerThreshold && current <= triggerThreshold;
                     if (crossed)
                     {
-                        start += i * intervalSeconds;
+                        start += (i + triggerDelay) * intervalSeconds;
                         break;
                     }
                 }
@@ -347,8 +349,12 @@ namespace Velbebex.Common.DalDefinitions
             return StandardDriverStatusCode.Ok;
         }
 
+        /// <summary>
+        /// Samples between the trigger event and the trigger point.
+        /// </summary>
         public override StandardDriverStatusCode SetTriggerDelay(uint delay)
         {
+            triggerDelay = delay;
             return StandardDriverStatusCode.Ok;
         }
 

@@ -155,12 +155,11 @@ namespace Velbebex.Common.DalDefinitions
         }
 
         /// <summary>
-        /// The simulated units sample in real time only; ETS times are the block's own sample
-        /// times.
+        /// The units sample in real time only: there are no ETS times to give.
         /// </summary>
         public override StandardDriverStatusCode SetEtsTimeBuffer(long[] buffer, uint bufferLth)
         {
-            return StandardDriverStatusCode.Ok;
+            return (StandardDriverStatusCode)NativeScopeDriver.InvalidParameter;
         }
 
         public override StandardDriverStatusCode SetTriggerDelay(uint delay)
@@ -170,9 +169,8 @@ namespace Velbebex.Common.DalDefinitions
 
         public override StandardDriverStatusCode IsTriggerOrPulseWidthQualifierEnabled(out bool triggerEnabled, out bool pulseWidthQualifierEnabled)
         {
-            triggerEnabled = false;
             pulseWidthQualifierEnabled = false;
-            return StandardDriverStatusCode.Ok;
+            return S(NativeScopeDriver.IsTriggerEnabled(handle, out triggerEnabled));
         }
 
         public override StandardDriverStatusCode GetNoOfCaptures(out uint nCaptures)
