@@ -114,12 +114,12 @@ abstract partial class ChannelDriverBase : DriverBase {
         limits.ChannelCount = capabilities.CountWithFlagOne ();
         // Outside DrDaq, PWM channels are added, so PWM directions are offered up to the digital
         // plus PWM count.
-        limits.PwmLimit = capabilities.CountWithCapability ( ChannelCapability.DigitalIo );
+        limits.PwmLimit = capabilities.CountWithCapability ( Capability.DigitalIo );
         if ( IsDrDaq ) {
-            limits.AuxLimit = capabilities.CountWithCapability ( ChannelCapability.Pwm );
+            limits.AuxLimit = capabilities.CountWithCapability ( Capability.Pwm );
         }
-        if ( !IsDrDaq && capabilities.CountWithCapability ( ChannelCapability.Pwm ) > 0 ) {
-            limits.PwmLimit = limits.PwmLimit + capabilities.CountWithCapability ( ChannelCapability.Pwm );
+        if ( !IsDrDaq && capabilities.CountWithCapability ( Capability.Pwm ) > 0 ) {
+            limits.PwmLimit = limits.PwmLimit + capabilities.CountWithCapability ( Capability.Pwm );
         }
         // Only the Log1012 variant uses 12 bits.
         limits.ResolutionBits = handle.Model.Variant == DeviceVariant.VelbebexLog1012 ? 12 : 16;

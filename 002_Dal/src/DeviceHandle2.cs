@@ -71,4 +71,31 @@ public abstract class DeviceHandle3 : DeviceHandle2
     {
         return driverLock;
     }
+
+    /// <summary>
+    /// The ranges of a device channel with their device codes.
+    /// </summary>
+    public abstract System.Collections.Generic.Dictionary<ChannelConfig, short> GetChannelRanges(short channel);
+
+    public abstract void SetChannel(short channel, bool enabled, short rangeCode);
+
+    public abstract short GetSingleValue(short channel);
+
+    public abstract void RunBlock(short[] channels, int numSamples, uint intervalUs);
+
+    public abstract bool IsReady();
+
+    /// <summary>
+    /// The block's samples, one array per channel given to RunBlock.
+    /// </summary>
+    public abstract short[][] GetValues();
+
+    /// <summary>
+    /// The samples of the running block that arrived since the last call.
+    /// </summary>
+    public abstract short[][] GetLatestValues();
+
+    public abstract void Stop();
+
+    public abstract bool Ping();
 }

@@ -25,10 +25,11 @@ public static class DeviceRegistry
         Add(new Definition(DeviceVariant.PS2204, DeviceSeries.PS2000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 8000, 1, 'S'));
         Add(new Definition(DeviceVariant.PS2205, DeviceSeries.PS2000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16000, 1, 'S'));
         Add(new Definition(DeviceVariant.PS2205_03, DeviceSeries.PS2000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16000, 1, 'S'));
+        Add(new Definition(DeviceVariant.DrDaq, DeviceSeries.DrDaq, 4, IFeatureValue.InputRange.Range1V, IFeatureValue.InputRange.Range1V, 16000, 0, 'S'));
         Add(new Definition(DeviceVariant.PS4224, DeviceSeries.PS4000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 0, 'S'));
         Add(new Definition(DeviceVariant.PS5204, DeviceSeries.PS5000, 2, IFeatureValue.InputRange.Range100mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'B'));
         Add(new Definition(DeviceVariant.PS6402, DeviceSeries.PS6000, 4, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'A'));
-        factory = new Factory(new List<DeviceSeries> { DeviceSeries.PS2000, DeviceSeries.PS4000, DeviceSeries.PS5000, DeviceSeries.PS6000, DeviceSeries.Demo });
+        factory = new Factory(new List<DeviceSeries> { DeviceSeries.PS2000, DeviceSeries.PS4000, DeviceSeries.PS5000, DeviceSeries.PS6000, DeviceSeries.DrDaq, DeviceSeries.Demo });
     }
 
     private static void Add(Definition definition)

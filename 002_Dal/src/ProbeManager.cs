@@ -74,16 +74,7 @@ public class ProbeManager
         {
             return false;
         }
-        List<ChannelConfig> ranges = new List<ChannelConfig> { inputRange };
-        foreach (ProbeTranslation.Entry entry in probe.Translation)
-        {
-            ProbeRangeInfo candidate = entry.CreateRange(ranges.AsReadOnly());
-            if (entry.ScaledMax == inputRange.Max.Value * probe.Factor)
-            {
-                return a(candidate);
-            }
-        }
-        return false;
+        return a(probe.RangeFor(inputRange));
     }
 
     public bool a(ProbeRangeInfo newRange)

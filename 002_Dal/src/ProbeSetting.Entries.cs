@@ -35,6 +35,16 @@ public partial class ProbeSetting
     get { return _factor; }
   }
 
+  /// <summary>
+  /// The probe's range over a device input range: the input range scaled by the probe.
+  /// </summary>
+  public ProbeRangeInfo RangeFor(ChannelConfig inputRange)
+  {
+    float min, max;
+    ScalingForCurrentLegacySetting.GetScaledLimits(inputRange, out min, out max);
+    return new ProbeRangeInfo(inputRange, new ChannelConfig(min, max));
+  }
+
   public bool IsBuiltIn
   {
     get { return _isBuiltIn; }

@@ -20,6 +20,14 @@ internal static class UnitFinder
             }
             return handles;
         }
+        if (series == DeviceSeries.DrDaq)
+        {
+            foreach (string serial in ScopeDriver.NativeLoggerDriver.EnumerateUnits())
+            {
+                handles.Add(new DrDaqSupport(new DeviceIdentity(series, DeviceVariant.DrDaq, serial)));
+            }
+            return handles;
+        }
         foreach (string[] unit in ScopeDriver.NativeScopeDriver.EnumerateUnits(series.ToString()))
         {
             DeviceVariant variant;

@@ -185,14 +185,9 @@ public partial class AnalogChannel
 		get
 		{
 			List<ProbeRangeInfo> ranges = new List<ProbeRangeInfo>();
-			ProbeSetting probe = Probe;
-			foreach (ProbeTranslation.Entry entry in probe.Translation)
+			foreach (ChannelConfig inputRange in AllDeviceInputRanges)
 			{
-				ProbeRangeInfo range = entry.CreateRange(AllDeviceInputRanges);
-				if (range.InputRange != null && !ranges.Contains(range))
-				{
-					ranges.Add(range);
-				}
+				ranges.Add(Probe.RangeFor(inputRange));
 			}
 			return ranges.ToArray();
 		}
