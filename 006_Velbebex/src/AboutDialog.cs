@@ -22,16 +22,16 @@ internal partial class AboutDialog : Form
 
 		var buffer = new StringBuilder();
 
-		var productName = ResourceLookup.a("ApplicationNameTradeMark");
+		var productName = AppConfig.GetString("ApplicationNameTradeMark");
 
 		// The product name comes first, then the resource text, separated by a dash.
 		buffer.Append(String.Format(NumberFormatInfo.CurrentInfo, "{0} - {1} ", productName, Resources.ax()));
 
-		var thisAssemblyName = typeof(AppInfo).Assembly.GetName();
+		var thisAssemblyName = typeof(AppInfo2).Assembly.GetName();
 
 		buffer.AppendLine("version: " + thisAssemblyName.Version);
 
-		var copyright = (AssemblyCopyrightAttribute)Attribute.GetCustomAttribute(typeof(AppInfo).Assembly, typeof(AssemblyCopyrightAttribute));
+		var copyright = (AssemblyCopyrightAttribute)Attribute.GetCustomAttribute(typeof(AppInfo2).Assembly, typeof(AssemblyCopyrightAttribute));
 		buffer.AppendLine(copyright.Copyright);
 
 		buffer.AppendLine();
@@ -42,16 +42,16 @@ internal partial class AboutDialog : Form
 		// Passing null trims all trailing whitespace, removing the final line break.
 		arg.Text = buffer.ToString().TrimEnd((char[])null);
 
-		Image splashImage = ResourceLookup.khx("SplashImage");
+		Image splashImage = AppConfig.GetImage("SplashImage");
 		arf.Image = splashImage;
 
 		// The resource text is a format string whose {0} receives the application value.
-		Text = String.Format(ResourceLookup.a("About"), AppInfo2.a());
+		Text = String.Format(AppConfig.GetString("About"), AppInfo2.GetApplicationBrandName());
 	} // OnLoad
 
 	private void LegalLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 	{
-		HelpService.a(HelpNavigator.Topic, "Legalstatement.htm");
+		HelpService.ShowHelp(HelpNavigator.Topic, "Legalstatement.htm");
 	}
 
 	private void CloseButton_Click(object sender, EventArgs e)

@@ -15,15 +15,15 @@ internal class ActionRunner {
     /// <summary>
     /// Raised with the index of the running action, or -1 once the run has ended.
     /// </summary>
-    public event HashPatternFormatter<int> ReplayingActionChange;
+    public event ValueChangedHandler<int> ReplayingActionChange;
 
     /// <summary>
     /// Raised when an action is not recognised by the automation target, or when the target has
     /// gone away during a replay.
     /// </summary>
-    public event HashPatternFormatter<string> Error;
+    public event ValueChangedHandler<string> Error;
 
-    public event HashPatternFormatter<string> Info;
+    public event ValueChangedHandler<string> Info;
 
     #endregion
 
@@ -110,7 +110,7 @@ internal class ActionRunner {
                 }
                 catch (RemotingException) {
                     if (Error != null)
-                        Error(string.Format(Resources.AppClosed, ErrorContext.Current));
+                        Error(string.Format(Resources.AppClosed, AppInfo2.GetApplicationBrandName()));
                     break;
                 }
             }

@@ -105,12 +105,12 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 		if (previousIndex != index || previousType != this.currentType)
 		{
 			this.view.SetTriggerType(index);
-			Log.a(TraceLevel.Info, "Trigger set to : " + this.currentType);
+			Log.Write(TraceLevel.Info, "Trigger set to : " + this.currentType);
 		}
 		else if (previousIndex == index && previousType == this.currentType)
 		{
 			this.view.SetTriggerType(index);
-			Log.a(TraceLevel.Info, "Trigger set to : " + this.currentType);
+			Log.Write(TraceLevel.Info, "Trigger set to : " + this.currentType);
 		}
 	}
 
@@ -351,7 +351,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 			this.currentType = this.triggerTypes[index];
 			this.DeviceModelAdapters.a().a(this.currentType);
 			this.UpdateModel(TriggerControl.IsAdvancedTrigger(this.DeviceModelAdapters), false);
-			Log.a(TraceLevel.Info, "Trigger Type Changed to: " + this.currentType);
+			Log.Write(TraceLevel.Info, "Trigger Type Changed to: " + this.currentType);
 		}
 	}
 

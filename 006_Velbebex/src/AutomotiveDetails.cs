@@ -109,12 +109,12 @@ class AutomotiveDetails
         {
             if (File.Exists(m_txtFile))
             {
-                Log.LogMessage(TraceLevel.Info, "MainForm():Attempting To Load Vehicle Database" + m_txtFile);
+                Log.Write(TraceLevel.Info, "MainForm():Attempting To Load Vehicle Database" + m_txtFile);
                 VelbebexVehicles.Load(m_txtFile, true);
             }
             else if (File.Exists(m_defaultFile))
             {
-                Log.LogMessage(TraceLevel.Info, "MainForm():Attempting To Load Vehicle Database" + m_defaultFile);
+                Log.Write(TraceLevel.Info, "MainForm():Attempting To Load Vehicle Database" + m_defaultFile);
                 VelbebexVehicles.Load(m_defaultFile, false);
             }
 
@@ -153,7 +153,7 @@ class AutomotiveDetails
         }
         catch (Exception e)
         {
-            Log.LogMessage(TraceLevel.Warning, "Error saving Vehicle library", e);
+            Log.Write(TraceLevel.Warning, "Error saving Vehicle library", e);
         }
     }
 

@@ -90,7 +90,7 @@ internal class BufferSynchroniser {
         #region Data
 
         private readonly BufferSynchroniser parent;
-        private HashPatternFormatter<SyncNode> synchronised;
+        private ValueChangedHandler<SyncNode> synchronised;
         private readonly Queue<SyncNode.QueuedItem> queue;
 
         private bool finished;
@@ -131,13 +131,13 @@ internal class BufferSynchroniser {
         /// The child constructors read the parent's synchroniser, so a null parent throws here;
         /// root nodes must use the overloads that take a synchroniser.
         /// </summary>
-        public SyncNode(BufferSynchroniser.SyncNode parent, HashPatternFormatter<SyncNode> completeCallback) : this(parent, parent.parent) {
+        public SyncNode(BufferSynchroniser.SyncNode parent, ValueChangedHandler<SyncNode> completeCallback) : this(parent, parent.parent) {
             this.synchronised = completeCallback;
         }
 
         internal SyncNode(BufferSynchroniser synchroniser) : this(null, synchroniser) { }
 
-        internal SyncNode(BufferSynchroniser synchroniser, HashPatternFormatter<SyncNode> completeCallback)
+        internal SyncNode(BufferSynchroniser synchroniser, ValueChangedHandler<SyncNode> completeCallback)
             : this(synchroniser) {
             this.synchronised = completeCallback;
         }

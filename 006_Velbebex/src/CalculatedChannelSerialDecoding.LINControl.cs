@@ -168,7 +168,7 @@ internal partial class LinDecoderChannel : DecoderSettingsBase
 		}
 	}
 
-	public override void AutoDetectAllSettings(InterfaceManager interfaceManager, string protocol, Channel2 reference, HashPatternFormatter<Channel2[]> parentCallback)
+	public override void AutoDetectAllSettings(InterfaceManager interfaceManager, string protocol, Channel2 reference, ValueChangedHandler<Channel2[]> parentCallback)
 	{
 		// Base auto-detection runs first. The control is started only afterwards.
 		base.AutoDetectAllSettings(interfaceManager, protocol, reference, parentCallback);

@@ -81,7 +81,7 @@ class CaptureFileSet
             String fn = filename + "." + ext;
             rtn.Add(fn);
 
-            UserFileSession.SetLastFilePath(fn);
+            UserFileSession.LastFilePath = fn;
         }
         else
         {
@@ -97,7 +97,7 @@ class CaptureFileSet
 
                 rtn.Add(fn);
 
-                UserFileSession.SetLastFilePath(fn);
+                UserFileSession.LastFilePath = fn;
             }
         }
 
@@ -124,7 +124,7 @@ class CaptureFileSet
             fn = fn + "_" + leadingZeros + Convert.ToString(i) + "." + _ext;
             _filenames.Add(fn);
 
-            UserFileSession.SetLastFilePath(fn);
+            UserFileSession.LastFilePath = fn;
         }
     }
 

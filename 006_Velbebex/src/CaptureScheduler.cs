@@ -224,7 +224,7 @@ internal partial class CaptureScheduler : IJob
             WindUp();
         }
     }
-    public event SenderValueHandler<IJob, bool> ComputeComplete;
+    public event TypedEventHandler<IJob, bool> ComputeComplete;
     private void OnComputeComplete(bool success)
     {
         if (ComputeComplete != null)

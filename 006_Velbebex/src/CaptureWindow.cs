@@ -11,7 +11,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   /// Document window for a capture. It owns the viewport grid, acquisition buffer, alarms and
   /// device monitor, and it releases them in Dispose.
   /// </summary>
-  private Callback<bool> dirtyChanged;
+  private ValueChangedHandler<bool> dirtyChanged;
   private readonly CaptureWindow2 deviceModelAdapters;
   private readonly ViewportPanel viewportGrid;
   private CaptureWindowType windowType;
@@ -31,7 +31,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   private readonly AlarmController alarmController;
   private readonly CaptureRateMonitor rateMonitor;
   private readonly DataDispatcher dataDispatcher;
-  private Callback<IDocumentWindow, bool> windowDirtyChanged;
+  private TypedEventHandler<IDocumentWindow, bool> windowDirtyChanged;
 
   public event DebugInfoHandler<float, float, int> DebugInfoUpdated
   {

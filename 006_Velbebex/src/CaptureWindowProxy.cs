@@ -20,7 +20,7 @@ class CaptureWindowProxy : IDocumentWindow
 		remove { _viewport.ViewportChildChanged -= value; }
 	}
 
-	public event HashPatternFormatter<bool> CaptureReconnect
+	public event ValueChangedHandler<bool> CaptureReconnect
 	{
 		add { _viewport.CaptureReconnect += value; }
 		remove { _viewport.CaptureReconnect -= value; }
@@ -93,7 +93,7 @@ class CaptureWindowProxy : IDocumentWindow
 		}
 	}
 
-	public event FixedDigitFormatter<IDocumentWindow, bool> Saved
+	public event TypedEventHandler<IDocumentWindow, bool> Saved
 	{
 		add { _viewport.Saved += value; }
 		remove { _viewport.Saved -= value; }

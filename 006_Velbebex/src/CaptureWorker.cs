@@ -12,7 +12,7 @@ internal partial class CaptureWorker : IJob
 
     private ChannelSelection channelSelection;
 
-    private JobCallback<IJob, bool> completed;
+    private TypedEventHandler<IJob, bool> completed;
 
     /// <summary>
     /// Works on a copy so later changes in the capture window do not affect a running capture.

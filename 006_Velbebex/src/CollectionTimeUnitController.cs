@@ -55,7 +55,7 @@ internal partial class CollectionTimeUnitController : ChangeTrackedPage
 
     public void LoadFromSettings()
     {
-        this.useRealTime = TimeUnitSetting.Value();
+        this.useRealTime = TimeUnitSetting.Value;
         this.guz.a(this.useRealTime);
         base.HasChanged = false;
     }
@@ -64,9 +64,9 @@ internal partial class CollectionTimeUnitController : ChangeTrackedPage
     {
         // Persists first, then clears the dirty flag; a throwing store leaves the page marked
         // changed.
-        TimeUnitSetting.a(this.useRealTime);
+        TimeUnitSetting.Value = this.useRealTime;
         base.HasChanged = false;
-        Log.a(TraceLevel.Info, "Collection Time Unit Controler = " + this.useRealTime);
+        Log.Write(TraceLevel.Info, "Collection Time Unit Controler = " + this.useRealTime);
     }
 
     public override void Reset()

@@ -15,7 +15,7 @@ internal class CsvSampleExporter : IResultExporter
     private readonly InterfaceManager interfaceManager;
     private int rowCount;
     private List<int> channelIndices;
-    private HashPatternFormatter<float> formatter;
+    private ValueChangedHandler<float> formatter;
     private string hexFormat = "X4";
 
     public CsvSampleExporter(Stream stream, IList<IChannelSource> sources, bool isCsv, InterfaceManager interfaceManager)

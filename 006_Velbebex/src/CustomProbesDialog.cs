@@ -41,7 +41,7 @@ internal partial class CustomProbesDialog : Form
 		{
 			NumericChoiceDialog.a().a().b(probePropertiesViewModel.a());
 			NumericChoiceDialog.a().a();
-			Logger.a("Custom probes dialog: Probe '{0}' Guid({1}) added to library", probePropertiesViewModel.a().a(), probePropertiesViewModel.a().a());
+			UiLog.Write("Custom probes dialog: Probe '{0}' Guid({1}) added to library", probePropertiesViewModel.a().a(), probePropertiesViewModel.a().a());
 			asy.b(probePropertiesViewModel.a());
 		}
 	} // AddNewProbe
@@ -54,7 +54,7 @@ internal partial class CustomProbesDialog : Form
 		fileDialog.DereferenceLinks = true;
 		fileDialog.Filter = string.Format("{0} {1}", Resources.hv(), "(*.psprobe)|*.psprobe");
 		fileDialog.FilterIndex = 0;
-		fileDialog.InitialDirectory = AppPaths.c();
+		fileDialog.InitialDirectory = AppPaths.MyDocumentsLogFolder;
 		fileDialog.RestoreDirectory = true;
 		fileDialog.ValidateNames = true;
 	} // SetFileDialogProperties
@@ -88,7 +88,7 @@ internal partial class CustomProbesDialog : Form
 
 	private void OkButton_Click(object sender, EventArgs e)
 	{
-		Logger.a("Custom probes dialog: Ok clicked");
+		UiLog.Write("Custom probes dialog: Ok clicked");
 		DialogResult = DialogResult.OK;
 		Close();
 	} // OkButton_Click
@@ -99,7 +99,7 @@ internal partial class CustomProbesDialog : Form
 		// regardless of its result.
 		base.OnClosing(e);
 
-		Logger.a("Custom probes dialog: Closing");
+		UiLog.Write("Custom probes dialog: Closing");
 		asw.a(false);
 		asx.a(false);
 	} // OnClosing
@@ -120,13 +120,13 @@ internal partial class CustomProbesDialog : Form
 
 	private void NewProbeButton_Click(object sender, EventArgs e)
 	{
-		Logger.a("Custom probes dialog: New probe clicked");
+		UiLog.Write("Custom probes dialog: New probe clicked");
 		AddNewProbe();
 	} // NewProbeButton_Click
 
 	private void DeleteProbeMenuItem_Click(object sender, EventArgs e)
 	{
-		Logger.a("Custom probes dialog: Delete probe clicked");
+		UiLog.Write("Custom probes dialog: Delete probe clicked");
 		c();
 	} // DeleteProbeMenuItem_Click
 
@@ -134,7 +134,7 @@ internal partial class CustomProbesDialog : Form
 	{
 		if (e.KeyCode == Keys.Delete)
 		{
-			Logger.a("Custom probes dialog: Delete key up on probes tree view.");
+			UiLog.Write("Custom probes dialog: Delete key up on probes tree view.");
 			c();
 		}
 	} // ProbesTreeView_KeyUp
@@ -159,7 +159,7 @@ internal partial class CustomProbesDialog : Form
 			// do not feed back into it.
 			if (options.Length > 0)
 			{
-				Logger.a("Custom probes dialog: Probe '{0}' Guid({1}) selected from tree view" + options, asy.a().a(), asy.a().a());
+				UiLog.Write("Custom probes dialog: Probe '{0}' Guid({1}) selected from tree view" + options, asy.a().a(), asy.a().a());
 				asx.a(asy.a());
 			}
 		}
@@ -169,11 +169,11 @@ internal partial class CustomProbesDialog : Form
 			{
 				if (ate.SelectedNode != null)
 				{
-					Logger.a("Custom probes dialog: Tree view item '{0}' selected." + options, ate.SelectedNode.Text);
+					UiLog.Write("Custom probes dialog: Tree view item '{0}' selected." + options, ate.SelectedNode.Text);
 				}
 				else
 				{
-					Logger.a("Custom probes dialog: Tree view item deselected." + options);
+					UiLog.Write("Custom probes dialog: Tree view item deselected." + options);
 				}
 			}
 		}
@@ -189,7 +189,7 @@ internal partial class CustomProbesDialog : Form
 
 	private void ImportProbeMenuItem_Click(object sender, EventArgs e)
 	{
-		Logger.a("Custom probes dialog: Import probe clicked");
+		UiLog.Write("Custom probes dialog: Import probe clicked");
 		this.e();
 	} // ImportProbeMenuItem_Click
 
@@ -212,8 +212,8 @@ internal partial class CustomProbesDialog : Form
 		hevent.Handled = true;
 		if (!atd)
 		{
-			Logger.a("Custom probes dialog: Help requested");
-			HelpService.a(HelpNavigator.Topic, "CustomProbesDialog.htm");
+			UiLog.Write("Custom probes dialog: Help requested");
+			HelpService.ShowHelp(HelpNavigator.Topic, "CustomProbesDialog.htm");
 		}
 	} // OnHelpRequested
 
@@ -227,8 +227,8 @@ internal partial class CustomProbesDialog : Form
 	/// </summary>
 	private void ExplainProbeTypes_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 	{
-		HelpService.a(HelpNavigator.Topic, "CustomProbesDialog.htm#explain");
-		Logger.a("Custom probes dialog: 'Explain probe types' help link clicked");
+		HelpService.ShowHelp(HelpNavigator.Topic, "CustomProbesDialog.htm#explain");
+		UiLog.Write("Custom probes dialog: 'Explain probe types' help link clicked");
 	} // ExplainProbeTypes_LinkClicked
 	#endregion
 } // CustomProbesDialog

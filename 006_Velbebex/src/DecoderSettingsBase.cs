@@ -17,7 +17,7 @@ internal abstract class DecoderSettingsBase
 	protected float displayLocation;
 	protected int bitTimingIndex;
 	protected string channelTitle;
-	protected HashPatternFormatter<Channel2[]> parentCallback;
+	protected ValueChangedHandler<Channel2[]> parentCallback;
 
     /// <summary>
     /// Starts true, so a new settings object counts as ready until SetReady(false) is called.
@@ -47,7 +47,7 @@ internal abstract class DecoderSettingsBase
 	///////////////////////////////////////
 	// Public Methods
 
-	public virtual void AutoDetectAllSettings(InterfaceManager interfaceManager, string protocol, Channel2 reference, HashPatternFormatter<Channel2[]> parentCallback)
+	public virtual void AutoDetectAllSettings(InterfaceManager interfaceManager, string protocol, Channel2 reference, ValueChangedHandler<Channel2[]> parentCallback)
 	{
 		this.interfaceManager = interfaceManager;
 		this.protocol = protocol;
@@ -114,7 +114,7 @@ internal abstract class DecoderSettingsBase
         get { return store; }
     }
 
-    public HashPatternFormatter<Channel2[]> ParentCallback
+    public ValueChangedHandler<Channel2[]> ParentCallback
     {
         get { return parentCallback; }
     }

@@ -12,14 +12,14 @@ internal class DemoDialogSettings
     /// </summary>
     public bool IsDemoDeviceSuppressed
     {
-        get { return SettingsStore.Store().GetBool("dontshow", "demodevicesuppressed", false); }
-        set { SettingsStore.Store().SetValue("dontshow", "demodevicesuppressed", value); }
+        get { return SettingsStore.GetInstance().GetBool("dontshow", "demodevicesuppressed", false); }
+        set { SettingsStore.GetInstance().SetValue("dontshow", "demodevicesuppressed", value); }
     }
 
     public bool IsDemoDialogSuppressed
     {
-        get { return SettingsStore.Store().GetBool("dontshow", "demodialogsuppressed", false); }
-        set { SettingsStore.Store().SetValue("dontshow", "demodialogsuppressed", value); }
+        get { return SettingsStore.GetInstance().GetBool("dontshow", "demodialogsuppressed", false); }
+        set { SettingsStore.GetInstance().SetValue("dontshow", "demodialogsuppressed", value); }
     }
 
     /// <summary>

@@ -218,7 +218,7 @@ internal class ExceptionReportForm : Form
 
   private static void ShowHelp()
   {
-    HelpLauncher.ShowHelp(HelpNavigator.Topic, "ApplicationErrorDialog.htm");
+    HelpService.ShowHelp(HelpNavigator.Topic, "ApplicationErrorDialog.htm");
   }
 
   /// <summary>

@@ -446,29 +446,29 @@ class GuiItemSettings
     {
         // If the setting is not stored, columns auto-size by default. The font size index defaults
         // to 0 and the properties box defaults to hidden.
-        get { return SettingsStore.a().GetBool("guiitems", "measurementsautosizecolumns", true); }
-        set { SettingsStore.a().SetValue("guiitems", "measurementsautosizecolumns", value); }
+        get { return SettingsStore.GetInstance().GetBool("guiitems", "measurementsautosizecolumns", true); }
+        set { SettingsStore.GetInstance().SetValue("guiitems", "measurementsautosizecolumns", value); }
     }
 
 
     /// <summary> Get the font size index </summary>
     public int MeasurementsFontSizeIndex
     {
-        get { return SettingsStore.a().GetInt("guiitems", "measurementsfontsizeindex", 0); }
-        set { SettingsStore.a().SetValue("guiitems", "measurementsfontsizeindex", value); }
+        get { return SettingsStore.GetInstance().GetInt("guiitems", "measurementsfontsizeindex", 0); }
+        set { SettingsStore.GetInstance().SetValue("guiitems", "measurementsfontsizeindex", value); }
     }
 
     /// <summary> Get whether or not the view properties box is visible </summary>
     public bool ViewPropertiesVisible
     {
-        get { return SettingsStore.a().GetBool("guiitems", "viewpropertiesvisible", false); }
+        get { return SettingsStore.GetInstance().GetBool("guiitems", "viewpropertiesvisible", false); }
         set
         {
             // The old value must be read before the write, so that the event fires only on a real
             // change and not on every assignment.
             bool isVisibleOld = this.ViewPropertiesVisible;
 
-            SettingsStore.a().SetValue("guiitems", "viewpropertiesvisible", value);
+            SettingsStore.GetInstance().SetValue("guiitems", "viewpropertiesvisible", value);
 
             if (isVisibleOld != value && viewPropertiesVisibleChanged != null)
             {
@@ -479,5 +479,5 @@ class GuiItemSettings
     }
 
     /// <summary> An event that indicates the view is visible/invisible </summary>
-    HashPatternFormatter<bool> viewPropertiesVisibleChanged;
+    ValueChangedHandler<bool> viewPropertiesVisibleChanged;
 }

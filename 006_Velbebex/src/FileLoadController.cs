@@ -8,7 +8,7 @@ internal class FileLoadController
     /// <summary>
     /// Callback receiving the loaded windows.
     /// </summary>
-    private Callback<ICollection<IDocumentWindow>> windowsLoaded;
+    private ValueChangedHandler<ICollection<IDocumentWindow>> windowsLoaded;
 
     /// <summary>
     /// File type-specific error message delegate

@@ -102,7 +102,7 @@ internal partial class FileLoader : IDisposable
         // instead of falling back to the older format.
         this.fileStream = File.OpenRead(fileName);
         this.nameofFileLoading = fileName;
-        UserFileSession.SetLastFilePath(fileName);
+        UserFileSession.LastFilePath = fileName;
 
         lock (this.mainFileLoaderLock)
         {

@@ -36,7 +36,7 @@ internal partial class FilePreferenceController : ChangeTrackedPage
         // Cleared before SetCount, so a failing store still leaves the page reported as unchanged.
         base.HasChanged = false;
         PreferenceStore2.Instance.SetCount(this.preferenceValue);
-        Log.a(TraceLevel.Info, "File Preference Controller = " + this.preferenceValue);
+        Log.Write(TraceLevel.Info, "File Preference Controller = " + this.preferenceValue);
     }
 
     public override void Reset()

@@ -87,12 +87,12 @@ internal partial class FileSaver
     /// <summary>
     /// Method to invoke when the save operation has finished.
     /// </summary>
-    private Callback<bool> finishedCallback;
+    private ValueChangedHandler<bool> finishedCallback;
 
     /// <summary>
     /// Method to invoke when the progress changes.
     /// </summary>
-    private Callback<float> progressCallback;
+    private ValueChangedHandler<float> progressCallback;
 
     /// <summary>
     /// Saves the specified file.
@@ -170,7 +170,7 @@ internal partial class FileSaver
     {
         lock (this.objectLock)
         {
-            UserFileSession.SetLastFilePath(fileName);
+            UserFileSession.LastFilePath = fileName;
             this.existingFileStream = null;
             this.tempFileName = null;
             // When the target already exists, the data is written to a temporary file and the

@@ -906,6 +906,6 @@ internal class MeasurementRegistry
 
 	public static string LookupDisplayName(string measurementName)
 	{
-		return AppConfig.MeasurementName(measurementName);
+		return AppConfig.GetString(measurementName);
 	}
 }

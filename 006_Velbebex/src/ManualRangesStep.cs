@@ -173,7 +173,7 @@ internal partial class ManualRangesStep : BaseInteriorStep
 	{
 		e.Handled = true;
 		UiLog.Write("Manual ranges step: Help requested");
-		HelpLauncher.Show(HelpNavigator.Topic, "ManualRangesSetupDialog.htm");
+		HelpService.ShowHelp(HelpNavigator.Topic, "ManualRangesSetupDialog.htm");
 	}
 
 }

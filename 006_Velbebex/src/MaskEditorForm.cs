@@ -170,7 +170,7 @@ internal partial class MaskEditorForm : FloatingPanel
 
 	private bool hasBeenPositioned;
 
-	private HashPatternFormatter<int> maskSelected;
+	private ValueChangedHandler<int> maskSelected;
 
-	private HashPatternFormatter<int> pointSelected;
+	private ValueChangedHandler<int> pointSelected;
 }

@@ -212,14 +212,14 @@ internal partial class MathChannelsDialog : AboutDialog
 
     private void _helpButton_Click(object sender, EventArgs e)
     {
-        Logger.Info("Math dialog: Help requested");
+        UiLog.Write("Math dialog: Help requested");
         HelpService.ShowHelp(HelpNavigator.Topic, "mathschannelsdialog.htm");
     }
 
     private void _explainMathmaticalsLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
         HelpService.ShowHelp(HelpNavigator.Topic, "mathschannelsdialog.htm#explain");
-        Logger.Info("Math dialog: Explain Math clicked.");
+        UiLog.Write("Math dialog: Explain Math clicked.");
     }
 
     protected override void Dispose(bool disposing)

@@ -19,7 +19,7 @@ internal partial class MeasurementManager : IMeasurementManager, IDisposable
   private BufferSynchroniser.SyncNode m_syncNode;
   private int m_buffersProcessingCount;
   private bool m_resetPending;
-  private static HashPatternFormatter<BufferSynchroniser.SyncNode> s_syncNodeFormatter;
+  private static ValueChangedHandler<BufferSynchroniser.SyncNode> s_syncNodeFormatter;
   private readonly SideTracker m_sideTracker;
   private static readonly object m_histogramLock = new object();
 
@@ -64,13 +64,13 @@ internal partial class MeasurementManager : IMeasurementManager, IDisposable
 
   private static void LogMeasurement(Measurement setting, string value)
   {
-    Log.a(TraceLevel.Info, value);
-    Log.a(TraceLevel.Info, "Name = " + setting.GetFriendlyMeasurementName);
-    Log.a(TraceLevel.Info, "Channel = " + setting.a());
+    Log.Write(TraceLevel.Info, value);
+    Log.Write(TraceLevel.Info, "Name = " + setting.GetFriendlyMeasurementName);
+    Log.Write(TraceLevel.Info, "Channel = " + setting.a());
     // A threshold of zero or below is logged as "None".
-    Log.a(TraceLevel.Info, "Threshold level = " + (setting.a() > 0 ? setting.a().ToString() : "None"));
-    Log.a(TraceLevel.Info, "Lowpass filter = " + setting.a());
-    Log.a(TraceLevel.Info, "Measurement Complete");
+    Log.Write(TraceLevel.Info, "Threshold level = " + (setting.a() > 0 ? setting.a().ToString() : "None"));
+    Log.Write(TraceLevel.Info, "Lowpass filter = " + setting.a());
+    Log.Write(TraceLevel.Info, "Measurement Complete");
   }
 
   protected virtual Measurement CreateMeasurementProcess(Channel2 channel,

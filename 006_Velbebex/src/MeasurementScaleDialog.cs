@@ -460,7 +460,7 @@ internal partial class MeasurementScaleDialog : AboutDialog
 
         HelpService.ShowHelp(HelpNavigator.Topic, "LookupTableScalingDialog.htm");
 
-        Logger.Log("Lookup table dialog: Help requested");
+        UiLog.Write("Lookup table dialog: Help requested");
     }
 
 

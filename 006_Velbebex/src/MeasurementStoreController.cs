@@ -18,7 +18,7 @@ internal partial class MeasurementStoreController : ChangeTrackedPage
 
     public void LoadFromStore()
     {
-        this.bufferLimit = MaximumBufferSize.Value();
+        this.bufferLimit = MaximumBufferSize.Value;
         // Here the flag is cleared before the dialog is updated, unlike the other pages.
         base.HasChanged = false;
         this.gvk.e(this.bufferLimit);
@@ -37,7 +37,7 @@ internal partial class MeasurementStoreController : ChangeTrackedPage
     {
         MaximumBufferSize.a(this.bufferLimit);
         base.HasChanged = false;
-        Log.a(TraceLevel.Info, "Measurement Store Controller set to " + this.bufferLimit);
+        Log.Write(TraceLevel.Info, "Measurement Store Controller set to " + this.bufferLimit);
     }
 
     public override void Reset()

@@ -5,7 +5,7 @@ using Velbebex.GarraRio.Dialogs.Preferences;
 internal class MeasurementSystemSettings
 {
     private readonly StoredSetting<MeasurementSystem> _measurementSystem;
-    private HashPatternFormatter<bool> _changed;
+    private ValueChangedHandler<bool> _changed;
 
     /// <summary>
     /// Metric when chosen explicitly. When the setting holds the enum's default value, the current

@@ -40,7 +40,7 @@ class OpenFileCommand : SwitchCommand
         Console.WriteLine();
         ConsoleProgress.WriteLine(Resources.cB() + ":");
         ConsoleProgress.WriteLine("   " + Resources.cF());
-        ConsoleProgress.WriteLine("   " + string.Format(Resources.cE(), ErrorContext.a()));
+        ConsoleProgress.WriteLine("   " + string.Format(Resources.cE(), AppInfo2.GetApplicationBrandName()));
         AppHost.a((string)null);
         AppHost.a(false);
     }

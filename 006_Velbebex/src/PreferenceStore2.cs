@@ -19,12 +19,12 @@ internal class PreferenceStore2
 
     public int GetCount()
     {
-        return this.countSetting.Value();
+        return this.countSetting.Value;
     }
 
     public void SetCount(int value)
     {
-        this.countSetting.a(value);
+        this.countSetting.Value = value;
     }
 
     public void ResetCount()

@@ -23,7 +23,7 @@ partial class PrintCommand : SwitchCommand
     }
 
     /// <summary>
-    /// Each source is handled on its own. An empty list prints an error with the ErrorContext.
+    /// Each source is handled on its own. An empty list prints an error with the application name.
     /// </summary>
     internal override void Execute()
     {
@@ -37,7 +37,7 @@ partial class PrintCommand : SwitchCommand
         else
         {
             Console.WriteLine();
-            ConsoleProgress.WriteLine(string.Format(Resources.cV(), ErrorContext.a()));
+            ConsoleProgress.WriteLine(string.Format(Resources.cV(), AppInfo2.GetApplicationBrandName()));
         }
     }
 

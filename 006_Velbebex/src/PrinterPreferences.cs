@@ -29,7 +29,7 @@ internal class PrinterPreferences
     /// </summary>
     static PrinterPreferences()
     {
-        defaultUserNoticeText = ErrorContext.GetCompanyName();
+        defaultUserNoticeText = AppInfo2.GetCompanyName();
         defaultCompanyWebsite = AppConfig.GetSetting("ContactURL");
         defaultCompanyTelephone = AppConfig.GetSetting("ContactTel");
         defaultCompanyLogo = AppConfig.GetImage("CompanyLogo");

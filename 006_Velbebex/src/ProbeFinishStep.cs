@@ -78,7 +78,7 @@ internal class ProbeFinishStep : BaseExteriorStep
 		// Marking the request handled stops the base step from also answering F1, so only this
 		// finish-page topic opens.
 		e.Handled = true;
-		HelpLauncher.Show(HelpNavigator.Topic, "CustomProbeFinishedDialog.htm");
+		HelpService.ShowHelp(HelpNavigator.Topic, "CustomProbeFinishedDialog.htm");
 		UiLog.Write("Probe finish step: Help requested.");
 	}
 }

@@ -265,7 +265,7 @@ internal partial class ProbeScalingStep : BaseInteriorStep
 		if (!_helping)
 		{
 			e.Handled = true;
-			HelpLauncher.Show(HelpNavigator.Topic, "ScalingMethodDialog.htm");
+			HelpService.ShowHelp(HelpNavigator.Topic, "ScalingMethodDialog.htm");
 			UiLog.Write("Probe scaling step: Help requested.");
 		}
 	}

@@ -98,7 +98,7 @@ internal partial class ProbeUnitsStep : BaseInteriorStep
 	private static void OnHelpRequested(object sender, HelpEventArgs e)
 	{
 		e.Handled = true;
-		HelpLauncher.Show(HelpNavigator.Topic, "ProbeOutputUnitsDialog.htm");
+		HelpService.ShowHelp(HelpNavigator.Topic, "ProbeOutputUnitsDialog.htm");
 		UiLog.Write("Probe units step: Help requested.");
 	}
 }

@@ -72,7 +72,7 @@ internal partial class ReferenceFileManager
     private List<Reference> LoadSavedReferences()
     {
         List<Reference> references = new List<Reference>();
-        string[] files = Directory.GetFiles(AppPaths.c(), "*." + Reference.iyu);
+        string[] files = Directory.GetFiles(AppPaths.MyDocumentsLogFolder, "*." + Reference.iyu);
         foreach (string file in files)
         {
             Reference reference = this.FindOrCreateReference(file);
@@ -131,7 +131,7 @@ internal partial class ReferenceFileManager
     public void AddReference(Reference reference)
     {
         string sourceFile;
-        string directory = AppPaths.c();
+        string directory = AppPaths.MyDocumentsLogFolder;
         // Copies only when the source lies outside the reference folder; copy failures are ignored
         // and the reference is still added with its old file.
         if (this.referenceFiles.TryGetValue(reference, out sourceFile) && (Path.GetDirectoryName(sourceFile) != Path.GetDirectoryName(directory)))
@@ -181,7 +181,7 @@ internal partial class ReferenceFileManager
     internal bool RenameReference(Reference oldReference, Reference newReference)
     {
         string fileName = newReference.a() + '.' + Reference.iyu;
-        string targetFile = Path.Combine(AppPaths.c(), fileName);
+        string targetFile = Path.Combine(AppPaths.MyDocumentsLogFolder, fileName);
         bool succeeded = true;
         string sourceFile;
         if (this.referenceFiles.TryGetValue(oldReference, out sourceFile))

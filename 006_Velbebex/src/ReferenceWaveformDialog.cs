@@ -255,12 +255,12 @@ internal partial class ReferenceWaveformDialog : AboutDialog
     private void linkLabelExplain_LinkClicked(Object sender, LinkLabelLinkClickedEventArgs e)
     {
         HelpService.ShowHelp(HelpNavigator.Topic, "referencewaveformsdialog.htm#explain");
-        Logger.Report("Reference dialog: Explain Reference clicked.");
+        UiLog.Write("Reference dialog: Explain Reference clicked.");
     }
 
     private void buttonHelp_Click(object sender, EventArgs e)
     {
-        Logger.Report("Reference dialog: Help requested");
+        UiLog.Write("Reference dialog: Help requested");
         HelpService.ShowHelp(HelpNavigator.Topic, "referencewaveformsdialog.htm");
     }
 
@@ -315,7 +315,7 @@ internal partial class ReferenceWaveformDialog : AboutDialog
                     {
                         myTree.SelectedNode = newNode;
                     }
-                    Logger.Report("ReferenceWaveform Waveform import file {0}.", file);
+                    UiLog.Write("ReferenceWaveform Waveform import file {0}.", file);
                 }
             }
         }

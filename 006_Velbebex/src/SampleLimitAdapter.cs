@@ -13,8 +13,8 @@ internal partial class SampleLimitAdapter : ISampleSettings, IConfigurationSourc
     private uint extraSamples;
     private bool numSamplesLimited;
 
-    public event ValueEventHandler<bool> ConfigureComplete;
-    public event ValueRequestHandler<bool> ShouldLimit;
+    public event ValueChangedHandler<bool> ConfigureComplete;
+    public event ValueQueryHandler<bool> ShouldLimit;
 
     private void OnDeviceSettingsChanged(object sender, EventArgs e)
     {

@@ -39,7 +39,7 @@ internal partial class SlowSamplingController : ChangeTrackedPage
         this.slowSamplingManager.SetProvider(this.gwi);
         this.slowSamplingManager.SetFlag(this.displayEnabled);
         base.HasChanged = false;
-        Log.a(TraceLevel.Info, "Slow Sampling set to " + this.gwi);
+        Log.Write(TraceLevel.Info, "Slow Sampling set to " + this.gwi);
     }
 
     public override void Reset()

@@ -117,7 +117,7 @@ internal partial class SpectrumSampleAdapter : ISampleSettings, IConfigurationSo
     {
     }
 
-    public event ValueEventHandler<bool> ConfigureComplete
+    public event ValueChangedHandler<bool> ConfigureComplete
     {
         add
         {
@@ -127,7 +127,7 @@ internal partial class SpectrumSampleAdapter : ISampleSettings, IConfigurationSo
         }
     }
 
-    public event ValueRequestHandler<bool> ShouldLimit
+    public event ValueQueryHandler<bool> ShouldLimit
     {
         add
         {

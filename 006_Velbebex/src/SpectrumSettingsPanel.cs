@@ -114,11 +114,11 @@ internal partial class SpectrumSettingsPanel : FlowLayoutPanel
 		// The whole settings object is pushed first. The log lines only record the current control
 		// selections.
 		interfaceManager.a().SpectrumConfig.a(spectrumSettings);
-		Log.a(TraceLevel.Info, "Frequency Band Index = " + frequencyBandComboBox.m());
-		Log.a(TraceLevel.Info, "Window Type = " + windowTypeComboBox.m());
-		Log.a(TraceLevel.Info, "Display Mode = " + displayModeComboBox.m());
-		Log.a(TraceLevel.Info, "Scale Type = " + (Convert.ToBoolean(scaleTypeSelector.b()) ? "Logarithmic" : "Linear"));
-		Log.a(TraceLevel.Info, "Log unit = " + logUnitComboBox.m());
+		Log.Write(TraceLevel.Info, "Frequency Band Index = " + frequencyBandComboBox.m());
+		Log.Write(TraceLevel.Info, "Window Type = " + windowTypeComboBox.m());
+		Log.Write(TraceLevel.Info, "Display Mode = " + displayModeComboBox.m());
+		Log.Write(TraceLevel.Info, "Scale Type = " + (Convert.ToBoolean(scaleTypeSelector.b()) ? "Logarithmic" : "Linear"));
+		Log.Write(TraceLevel.Info, "Log unit = " + logUnitComboBox.m());
 	}
 
 	private void PopulateControls()

@@ -315,7 +315,7 @@ partial class SpiDecoderSettings : DecoderSettingsBase {
     /// <param name="protocol">The protocol.</param>
     /// <param name="reference">The pointer.</param>
     /// <param name="parentCallback">The reference to the parent trigger diagram.</param>
-    public override void AutoDetectAllSettings(InterfaceManager interfaceManager, string protocol, Channel2 reference, HashPatternFormatter<Channel2[]> parentCallback) {
+    public override void AutoDetectAllSettings(InterfaceManager interfaceManager, string protocol, Channel2 reference, ValueChangedHandler<Channel2[]> parentCallback) {
         // The base detection runs first so the presenter applies the detected values.
         base.AutoDetectAllSettings(interfaceManager, protocol, reference, parentCallback);
 

@@ -625,22 +625,22 @@ internal partial class TabViewportHost : UserControl, IViewportContainer
         _viewport.UnsetContext();
     }
 
-    public void AddViewportHandler(HashPatternFormatter<TabViewportHost> handler)
+    public void AddViewportHandler(ValueChangedHandler<TabViewportHost> handler)
     {
         _viewport.AddViewportHandler(handler);
     }
 
-    public void RemoveViewportHandler(HashPatternFormatter<TabViewportHost> handler)
+    public void RemoveViewportHandler(ValueChangedHandler<TabViewportHost> handler)
     {
         _viewport.RemoveViewportHandler(handler);
     }
 
-    public void AddChildHandler(FixedDigitFormatter<TabViewportHost, ScopeViewBase> handler)
+    public void AddChildHandler(TypedEventHandler<TabViewportHost, ScopeViewBase> handler)
     {
         _viewport.AddChildHandler(handler);
     }
 
-    public void RemoveChildHandler(FixedDigitFormatter<TabViewportHost, ScopeViewBase> handler)
+    public void RemoveChildHandler(TypedEventHandler<TabViewportHost, ScopeViewBase> handler)
     {
         _viewport.RemoveChildHandler(handler);
     }

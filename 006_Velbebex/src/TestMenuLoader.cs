@@ -46,7 +46,7 @@ internal class TestMenuLoader : IDocumentLoader
 		}
 		if (!File.Exists(filePath))
 		{
-			Log.a(TraceLevel.Warning, string.Format("TestMenu load error: File: {0} not found", filePath));
+			Log.Write(TraceLevel.Warning, string.Format("TestMenu load error: File: {0} not found", filePath));
 			satDocs = null;
 			return null;
 		}
@@ -58,7 +58,7 @@ internal class TestMenuLoader : IDocumentLoader
 			}
 			catch (XmlException)
 			{
-				Log.a(TraceLevel.Warning, string.Format("TestMenu load error: File: {0}, the xml was not valid.", filePath));
+				Log.Write(TraceLevel.Warning, string.Format("TestMenu load error: File: {0}, the xml was not valid.", filePath));
 				satDocs = null;
 				return null;
 			}
@@ -86,7 +86,7 @@ internal class TestMenuLoader : IDocumentLoader
 				}
 				catch (XmlException)
 				{
-					Log.a(TraceLevel.Warning, string.Format("TestMenu load error: File: {0}, the xml was not valid.", filePath));
+					Log.Write(TraceLevel.Warning, string.Format("TestMenu load error: File: {0}, the xml was not valid.", filePath));
 					// One invalid companion file discards the whole load, main document included.
 					satDocs = null;
 					return null;

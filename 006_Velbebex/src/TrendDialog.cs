@@ -19,7 +19,7 @@ internal partial class TrendDialog : AboutDialog
     {
         // A null measurement and null options mark the dialog as adding, not editing.
         return new TrendDialog(
-            ResourceLookup.GetString("Dialogs.EditMeasurement.AddMeasurement"),
+            AppConfig.GetString("Dialogs.EditMeasurement.AddMeasurement"),
             context,
             selection,
             null,
@@ -40,7 +40,7 @@ internal partial class TrendDialog : AboutDialog
         MeasurementOptions options)
     {
         return new TrendDialog(
-            ResourceLookup.GetString("Dialogs.EditMeasurement.EditMeasurement"),
+            AppConfig.GetString("Dialogs.EditMeasurement.EditMeasurement"),
             context,
             selection,
             measurement,
@@ -118,7 +118,7 @@ internal partial class TrendDialog : AboutDialog
 
         HelpService.ShowHelp(HelpNavigator.Topic, "AddMeasurementdialog.htm");
 
-        Logger.Log("Add Measurements Dialog: Help requested");
+        UiLog.Write("Add Measurements Dialog: Help requested");
     }
 
 

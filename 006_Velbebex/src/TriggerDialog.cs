@@ -33,15 +33,15 @@ internal partial class TriggerDialog : UserControl, IAdvancedTriggerView
 	{
 		if (this.subGui is DigitalTriggerView)
 		{
-			HelpLauncher.a(HelpNavigator.Topic, "digitaltriggerdialog.htm");
+			HelpService.ShowHelp(HelpNavigator.Topic, "digitaltriggerdialog.htm");
 		}
 		else if (this.subGui is TriggerSourcesView)
 		{
-			HelpLauncher.a(HelpNavigator.Topic, "logictriggerdialog.htm");
+			HelpService.ShowHelp(HelpNavigator.Topic, "logictriggerdialog.htm");
 		}
 		else
 		{
-			HelpLauncher.a(HelpNavigator.Topic, "advancedtriggeringdialog.htm");
+			HelpService.ShowHelp(HelpNavigator.Topic, "advancedtriggeringdialog.htm");
 		}
 	}
 

@@ -17,7 +17,7 @@ class UpdateChecker
 
         // The check is enabled only when the feature gate passes and a non-empty latest-software
         // value is configured; otherwise every setter below becomes a no-op.
-        if (!(enabled = FeatureGate.log("DownloadUpdates.AllowCheckForUpdates") && String.IsNullOrEmpty(LatestSoftwareInfo) == false))
+        if (!(enabled = FeatureGate.IsEnabled("DownloadUpdates.AllowCheckForUpdates") && String.IsNullOrEmpty(LatestSoftwareInfo) == false))
         {
             return;
         }
@@ -26,7 +26,7 @@ class UpdateChecker
         {
             // With no stored date the default of 1 January 1980 is used, which makes the first
             // check due at once.
-            string lastCheckText = SettingsStore.a().GetValue("dontshow", "updateslastcheckdate", defaultCheckDate.ToString("dd/MM/yyyy"));
+            string lastCheckText = SettingsStore.GetInstance().GetValue("dontshow", "updateslastcheckdate", defaultCheckDate.ToString("dd/MM/yyyy"));
             DateTime nextCheck;
             // The date is parsed with a fixed dd/MM/yyyy pattern so a stored "05/03/2024" means 5
             // March whatever the current culture; unparsable text falls back to the default date.
@@ -47,17 +47,17 @@ class UpdateChecker
 
     public string LatestSoftwareInfo
     {
-        get { return (AppConfig.a("DownloadUpdates.LatestSoftwareInfo")); }
+        get { return (AppConfig.GetSetting("DownloadUpdates.LatestSoftwareInfo")); }
     }
 
     public bool ChecksForUpdates
     {
-        get { return IsEnabled && SettingsStore.a().GetBool("dontshow", "updatescheck", true); }
+        get { return IsEnabled && SettingsStore.GetInstance().GetBool("dontshow", "updatescheck", true); }
         set
         {
             if (IsEnabled)
             {
-                SettingsStore.a().SetValue("dontshow", "updatescheck", value);
+                SettingsStore.GetInstance().SetValue("dontshow", "updatescheck", value);
             }
         }
     }
@@ -76,7 +76,7 @@ class UpdateChecker
                 {
                     // Setting CheckDue to true also records today as the last check date, so the
                     // next check is due 7 days from now.
-                    SettingsStore.a().SetValue("dontshow", "updateslastcheckdate", DateTime.Today.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
+                    SettingsStore.GetInstance().SetValue("dontshow", "updateslastcheckdate", DateTime.Today.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
                 }
             }
         }
@@ -84,12 +84,12 @@ class UpdateChecker
 
     public bool UpdatesSilent
     {
-        get { return SettingsStore.a().GetBool("dontshow", "updatessilent", false); }
+        get { return SettingsStore.GetInstance().GetBool("dontshow", "updatessilent", false); }
         set
         {
             if (IsEnabled)
             {
-                SettingsStore.a().SetValue("dontshow", "updatessilent", value);
+                SettingsStore.GetInstance().SetValue("dontshow", "updatessilent", value);
             }
         }
     }

@@ -63,7 +63,7 @@ internal class UpdateChecker2
             {
                 // The configured string is a format whose {0} receives the option value, such as
                 // -r6.5.80.
-                string updateLocation = string.Format(AppConfig.GetUniversalString("DownloadUpdates.ReleaseNotes"), m_indexString);
+                string updateLocation = string.Format(AppConfig.GetSetting("DownloadUpdates.ReleaseNotes"), m_indexString);
 
                 var request = (HttpWebRequest)WebRequest.Create(updateLocation);
                 request.UserAgent = UserAgentString;
@@ -278,7 +278,7 @@ internal class UpdateChecker2
                 // Fetched for the installed version, such as 6.5.80 giving -r6.5.80. Its option
                 // list supplies the candidate releases.
                 string indexString = string.Format("-r{0}", current.ToString(3));
-                string updateLocation = string.Format(AppConfig.GetUniversalString("DownloadUpdates.ReleaseNotes"), indexString);
+                string updateLocation = string.Format(AppConfig.GetSetting("DownloadUpdates.ReleaseNotes"), indexString);
 
                 var request = (HttpWebRequest)WebRequest.Create(updateLocation);
                 request.UserAgent = UserAgentString;
@@ -400,7 +400,7 @@ internal class UpdateChecker2
         try
         {
             // A null LatestVersion throws here. The catch swallows it and nothing is opened.
-            string url = string.Format(AppConfig.GetUniversalString("DownloadUpdates.VelbebexSoftware"), LatestVersion.Major, LatestVersion.Minor, LatestVersion.Build);
+            string url = string.Format(AppConfig.GetSetting("DownloadUpdates.VelbebexSoftware"), LatestVersion.Major, LatestVersion.Minor, LatestVersion.Build);
             Process.Start(url);
         }
         catch (Exception)

@@ -18,7 +18,7 @@ internal static class UserFileSession
   private static bool _suppressLastFile;
   private static string _currentFilePath;
   private static Stream _dataStream;
-  private static CaptureWindow2 _activeProbe;
+  private static Stream _activeProbe;
   /// <summary>
   /// Each repetition adds a capture to group 1, splitting a name into alternating digit and
   /// non-digit runs, for example "a10b" into "a", "10", "b".
@@ -26,9 +26,9 @@ internal static class UserFileSession
   private static Regex _natSortRegex = new Regex(@"^((?:\d+)|(?:[^\d]+))*$", RegexOptions.Compiled);
 
   /// <summary>
-  /// Active capture window
+  /// Stream of the active probe, used by a save in place of opening the existing file
   /// </summary>
-  public static CaptureWindow2 ActiveProbe
+  public static Stream ActiveProbe
   {
     get { return _activeProbe; }
   }

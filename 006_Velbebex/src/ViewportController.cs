@@ -25,9 +25,9 @@ internal class ViewportController : IViewportContainer
 
 	private bool hasContext;
 
-	private HashPatternFormatter<TabViewportHost> entered;
+	private ValueChangedHandler<TabViewportHost> entered;
 
-	private FixedDigitFormatter<TabViewportHost, ScopeViewBase> childMoved;
+	private TypedEventHandler<TabViewportHost, ScopeViewBase> childMoved;
 
 	public ViewportController(TabViewportHost gui, IViewportGrid viewportGrid, FileDropHandler fileDragDropHandler)
 	{

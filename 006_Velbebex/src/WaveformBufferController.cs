@@ -28,16 +28,16 @@ internal partial class WaveformBufferController : ChangeTrackedPage
 
     public void LoadFromStore()
     {
-        this.bufferSize = WaveformBufferSetting.Value();
+        this.bufferSize = WaveformBufferSetting.Value;
         this.gwu.a(this.bufferSize);
         base.HasChanged = false;
     }
 
     public override void Apply()
     {
-        WaveformBufferSetting.a(this.bufferSize);
+        WaveformBufferSetting.Value = this.bufferSize;
         base.HasChanged = false;
-        Log.a(TraceLevel.Info, "Waveform Buffer Controller = " + this.bufferSize);
+        Log.Write(TraceLevel.Info, "Waveform Buffer Controller = " + this.bufferSize);
     }
 
     public override void Reset()

@@ -115,7 +115,7 @@ internal partial class WizardSequencer
         owner.AddStep("NewProbeIntroStep", welcomeStep);
         welcomeStep.NextStep = "ProbeUnitsStep";
 
-        bool skipOption = SettingsStore.Instance.GetBool("dontshow", "CustomProbeWizardIntro", false);
+        bool skipOption = SettingsStore.GetInstance().GetBool("dontshow", "CustomProbeWizardIntro", false);
 
         // The intro can be skipped only for new probes. Editing always starts on the intro.
         if (welcome && skipOption != false)

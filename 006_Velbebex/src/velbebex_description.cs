@@ -16,7 +16,7 @@ internal class AreaUnderWaveformMeasurement : MeasurementBase
     public AreaUnderWaveformMeasurement()
     {
         // Display name is looked up once, using the measurement name as the configuration key.
-        friendlyName = AppConfig.Get(GetMeasurementName);
+        friendlyName = AppConfig.GetString(GetMeasurementName);
     }
 
     #region IMeasurementScriptRecord Members
@@ -111,7 +111,7 @@ internal class MinMaxVoltageMeasurement : MeasurementBase
 
     public MinMaxVoltageMeasurement()
     {
-        friendlyName = AppConfig.Get(GetMeasurementName);
+        friendlyName = AppConfig.GetString(GetMeasurementName);
     }
 
     #region IMeasurementScriptRecord Members
@@ -362,7 +362,7 @@ internal class OvershootMeasurement : MeasurementBase
 
     public OvershootMeasurement()
     {
-        friendlyName = AppConfig.Get(GetMeasurementName);
+        friendlyName = AppConfig.GetString(GetMeasurementName);
     }
 
     #region IMeasurementScriptRecord Members

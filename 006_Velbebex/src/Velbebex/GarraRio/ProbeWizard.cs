@@ -295,7 +295,7 @@ namespace Velbebex.GarraRio
 			e.Handled = true;
 
 			// Shows the associated help file
-			HelpLauncher.a( HelpNavigator.Topic, "EditCustomProbe.htm" );
+			HelpService.ShowHelp( HelpNavigator.Topic, "EditCustomProbe.htm" );
 
 			// Records the step of the wizard
 			UiLog.Write( "Edit probe intro: Help requested." );
@@ -401,7 +401,7 @@ namespace Velbebex.GarraRio
 		protected override void OnValidateStep( CancelEventArgs e )
 		{
 			// Saves the user's setting
-			SettingsStore.a().SetValue( "dontshow", "CustomProbeWizardIntro", _dontShowAgainCheck.Checked );
+			SettingsStore.GetInstance().SetValue( "dontshow", "CustomProbeWizardIntro", _dontShowAgainCheck.Checked );
 
 			// Records the step of the wizard
 			UiLog.Write( "New probe intro: Step validated." );
@@ -418,7 +418,7 @@ namespace Velbebex.GarraRio
 			e.Handled = true;
 
 			// Shows the associated help file
-			HelpLauncher.a( HelpNavigator.Topic, "CreateNewCustomProbe.htm" );
+			HelpService.ShowHelp( HelpNavigator.Topic, "CreateNewCustomProbe.htm" );
 
 			// Records the step of the wizard
 			UiLog.Write( "New probe intro: Help requested." );
@@ -432,7 +432,7 @@ namespace Velbebex.GarraRio
 		static void OnWhatIsLinkClicked( object sender, LinkLabelLinkClickedEventArgs e )
 		{
 			// Shows the associated help file
-			HelpLauncher.a( HelpNavigator.Topic, "CustomProbesDialog.htm#what" );
+			HelpService.ShowHelp( HelpNavigator.Topic, "CustomProbesDialog.htm#what" );
 
 			// Records the step of the wizard
 			UiLog.Write( "New probe intro: Explain probe categories link clicked." );
@@ -721,7 +721,7 @@ namespace Velbebex.GarraRio
 			e.Handled = true;
 
 			// Shows the associated help file
-			HelpLauncher.a( HelpNavigator.Topic, "RangeManagementDialog.htm" );
+			HelpService.ShowHelp( HelpNavigator.Topic, "RangeManagementDialog.htm" );
 
 			// Records the step of the wizard
 			UiLog.Write( "Range management step: Help requested." );
@@ -735,7 +735,7 @@ namespace Velbebex.GarraRio
 		void OnWhatIsAutoRangingLinkClicked( object sender, LinkLabelLinkClickedEventArgs e )
 		{
 			// Shows the associated help file
-			HelpLauncher.a( HelpNavigator.Topic, "RangeManagementDialog.htm" );
+			HelpService.ShowHelp( HelpNavigator.Topic, "RangeManagementDialog.htm" );
 
 			// Records the step of the wizard
 			UiLog.Write( "Range management step: 'What is auto-ranging' link clicked." );
@@ -1007,7 +1007,7 @@ namespace Velbebex.GarraRio
 			e.Handled = true;
 
 			// Shows the associated help file
-			HelpLauncher.a( HelpNavigator.Topic, "CustomProbeID.htm" );
+			HelpService.ShowHelp( HelpNavigator.Topic, "CustomProbeID.htm" );
 
 			// Records the step of the wizard
 			UiLog.Write( "Probe description step: Help requested." );
