@@ -253,9 +253,9 @@ internal partial class AlarmRegistry : IDisposable
 
     private void DoRefreshApp()
     {
-        // BeginInvoke posts to the thread that owns SyncControl and returns at once, so the saving
+        // BeginInvoke posts to the thread that owns UiInvoker.SyncInvoker and returns at once, so the saving
         // thread does not wait on the UI.
-        SyncControl.BeginInvoke(new MethodInvoker(BeginRefreshApp));
+        UiInvoker.BeginOnUiThread(new MethodInvoker(BeginRefreshApp), null);
     }
 
     private void BeginRefreshApp()

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-public partial class AlarmActionDialog : AboutDialog
+public partial class AlarmActionDialog : DialogBase
 {
     /// <summary>
     /// Reads and writes the selection through AlarmActionStore, so the value is cast back from

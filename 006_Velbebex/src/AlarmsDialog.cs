@@ -9,7 +9,7 @@ using Velbebex.Common.Dal.Settings;
 /// <summary>
 /// Dialog for editing the alarm actions of each device.
 /// </summary>
-public partial class AlarmsDialog : AboutDialog
+public partial class AlarmsDialog : DialogBase
 {
     /// <summary>
     /// Builds the list text for one action. A digital-output action whose port is outside the

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-internal partial class BinaryHexDialog : AboutDialog
+internal partial class BinaryHexDialog : DialogBase
 {
     private void txtBinary_KeyPress(object sender, KeyPressEventArgs e)
     {

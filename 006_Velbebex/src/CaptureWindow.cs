@@ -28,7 +28,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   private readonly DataSource filterManager;
   private readonly ChannelRepository channelRepository;
   private readonly TestDataStore testStore;
-  private readonly AlarmController alarmController;
+  private readonly AlarmRegistry alarmController;
   private readonly CaptureRateMonitor rateMonitor;
   private readonly DataDispatcher dataDispatcher;
   private TypedEventHandler<IDocumentWindow, bool> windowDirtyChanged;
@@ -120,9 +120,9 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   /// </summary>
   private void RefreshViews()
   {
-    if (TriangleMarker.InvokeRequired())
+    if (UiInvoker.InvokeRequired)
     {
-      TriangleMarker.Invoke((Delegate) new MethodInvoker(this.OnRefreshViews), (object[]) null);
+      UiInvoker.InvokeOnUiThread((Delegate) new MethodInvoker(this.OnRefreshViews), (object[]) null);
       return;
     }
 
@@ -153,14 +153,14 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   /// </summary>
   private void RaiseAlarms(bool fullBuffer)
   {
-    AlarmSource source = this.alarmController.GetSource(AlarmSourceType.Capture);
+    AlarmSource source = this.alarmController.GetOrCreateSource(AlarmSourceType.Capture);
     uint element = this.circularBuffer.CurrentElement.GetIndex();
     this.alarmController.Trigger(source, element);
 
     if (!fullBuffer)
       return;
 
-    source = this.alarmController.GetSource(AlarmSourceType.BuffersFull);
+    source = this.alarmController.GetOrCreateSource(AlarmSourceType.BuffersFull);
     this.alarmController.Trigger(source, element);
   }
 

@@ -1,7 +1,7 @@
 using Velbebex.GarraRio;
 using Velbebex.GarraRio.Gui;
 
-internal partial class CaptureWindowController : TriggerBaseControl
+internal partial class CaptureWindowController : VisibilityPresenterBase
 {
     public void ResetView()
     {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-internal partial class ChannelTreeForm : AboutDialog
+internal partial class ChannelTreeForm : DialogBase
 {
     private void OnTreeControlDrawNode(object sender, DrawTreeNodeEventArgs e)
     {

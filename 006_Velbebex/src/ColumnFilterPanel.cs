@@ -359,7 +359,7 @@ internal partial class ColumnFilterPanel : UserControl
         // handler fires into a box that has been removed.
         foreach (string key in this.filterControls.Keys)
         {
-            ColumnFilterControl value = this.filterControls[key].Value as ColumnFilterControl;
+            ColumnFilter value = this.filterControls[key].Value as ColumnFilter;
             if (value != null)
             {
                 value.RemoveFilterChanged(new EventHandler(this.OnFilterChanged));
@@ -375,7 +375,7 @@ internal partial class ColumnFilterPanel : UserControl
         {
             if (column.ValueType != null)
             {
-                ColumnFilterControl filter = null;
+                ColumnFilter filter = null;
                 filter = this.CreateFilterControl(column);
                 filter.Control.Top = 0;
                 filter.Control.Height = 0x15;
@@ -430,7 +430,7 @@ internal partial class ColumnFilterPanel : UserControl
                 // Every column in display order must have an entry keyed by its DataPropertyName,
                 // or the lookup throws. Columns with a null ValueType get no box, so they break
                 // this rule.
-                ColumnFilterControl filter = this.filterControls[column.DataPropertyName].Value as ColumnFilterControl;
+                ColumnFilter filter = this.filterControls[column.DataPropertyName].Value as ColumnFilter;
                 if (!column.Visible)
                 {
                     if (filter.Control.Visible)
@@ -509,7 +509,7 @@ internal partial class ColumnFilterPanel : UserControl
             {
                 // This indexer also needs an entry for every grid column, the same rule
                 // LayoutFilterControls relies on.
-                ColumnFilterControl filter = this.filterControls[column.DataPropertyName].Value as ColumnFilterControl;
+                ColumnFilter filter = this.filterControls[column.DataPropertyName].Value as ColumnFilter;
                 if (((filter != null) && filter.IsFiltered) && column.Visible)
                 {
                     // Each active filter becomes "[Property$Operator$Value]", for example
@@ -540,7 +540,7 @@ internal partial class ColumnFilterPanel : UserControl
                         string filterText = columnSettings.GetFilter();
                         if (!string.IsNullOrEmpty(filterText))
                         {
-                            ColumnFilterControl filter = this.filterControls[column.DataPropertyName].Value as ColumnFilterControl;
+                            ColumnFilter filter = this.filterControls[column.DataPropertyName].Value as ColumnFilter;
                             if (filter != null)
                             {
                                 filter.Control.Text = filterText;
@@ -838,7 +838,7 @@ internal partial class ColumnFilterPanel : UserControl
             this.ApplyFilters();
             if (this.smartView != null)
             {
-                this.smartView.SetColumnString(((ColumnFilterControl) sender).Column, ((ColumnFilterControl) sender).Control.Text);
+                this.smartView.SetColumnString(((ColumnFilter) sender).Column, ((ColumnFilter) sender).Control.Text);
             }
         }
     }

@@ -8,7 +8,7 @@ using Velbebex.Common.Dal;
 /// <summary>
 /// Lets the user choose which of the connected devices to use.
 /// </summary>
-internal partial class ConnectDeviceDialog : AboutDialog
+internal partial class ConnectDeviceDialog : DialogBase
 {
     private MouseButtons clickedButton = MouseButtons.None;
 
@@ -78,10 +78,10 @@ internal partial class ConnectDeviceDialog : AboutDialog
     /// <param name="enumerating"></param>
     private void OnEnumeratingDevice(bool enumerating)
     {
-        if (UiThread.IsInvokeRequired())
+        if (UiInvoker.InvokeRequired)
         {
             // BeginInvoke returns at once, so the UI state changes later on the UI thread.
-            UiThread.BeginInvoke(new MethodInvoker(() => OnEnumeratingDevice(enumerating)), null);
+            UiInvoker.BeginOnUiThread(new MethodInvoker(() => OnEnumeratingDevice(enumerating)), null);
             return;
         }
 
@@ -101,10 +101,10 @@ internal partial class ConnectDeviceDialog : AboutDialog
     /// </summary>
     private void OnDeviceListChanged()
     {
-        if (UiThread.IsInvokeRequired())
+        if (UiInvoker.InvokeRequired)
         {
             // Invoke waits for the UI thread, unlike the enumeration callbacks.
-            UiThread.Invoke(new MethodInvoker(OnDeviceListChanged), null);
+            UiInvoker.InvokeOnUiThread(new MethodInvoker(OnDeviceListChanged), null);
             return;
         }
         EnableControls();
@@ -137,9 +137,9 @@ internal partial class ConnectDeviceDialog : AboutDialog
     /// <param name="devices">List of available devices.</param>
     private void OnEnumeratedDevice(IEnumerable<DeviceInfo> devices)
     {
-        if (UiThread.IsInvokeRequired())
+        if (UiInvoker.InvokeRequired)
         {
-            UiThread.BeginInvoke(new MethodInvoker(() => OnEnumeratedDevice(devices)), null);
+            UiInvoker.BeginOnUiThread(new MethodInvoker(() => OnEnumeratedDevice(devices)), null);
             return;
         }
         EnableControls();

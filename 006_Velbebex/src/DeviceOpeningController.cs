@@ -12,7 +12,7 @@ internal partial class DeviceOpeningController
         MethodInvoker doClose = null;
         if (success)
         {
-            if (TriangleMarker.Invoking())
+            if (UiInvoker.InvokeRequired)
             {
                 if (doClose == null)
                 {
@@ -21,7 +21,7 @@ internal partial class DeviceOpeningController
                         picker.Close();
                     };
                 }
-                TriangleMarker.BeginInvoke(doClose, null);
+                UiInvoker.BeginOnUiThread(doClose, null);
             }
             else
             {

@@ -2,6 +2,7 @@ using Velbebex.Common.Dal.Settings;
 using Velbebex.GarraRio.SerialDecoding;
 using System;
 using System.Windows.Forms;
+using Velbebex.GarraRio;
 
 /// <summary>
 /// Each Open method applies the window state to two of the three views and passes the third view to

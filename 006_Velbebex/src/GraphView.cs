@@ -513,8 +513,8 @@ internal partial class GraphView : IDisposable {
 					}
 				}
 			}
-			List<IGraphSelectable> elements = layers.GetElements(false);
-			foreach (IGraphSelectable element in elements) {
+			List<IGraphicSelectable> elements = layers.GetElements(false);
+			foreach (IGraphicSelectable element in elements) {
 				if (element is AxisRowElement) {
 					((AxisRowElement)element).SetVisible(!siblingShowsScope);
 				}

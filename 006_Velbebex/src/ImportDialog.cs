@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-public partial class ImportDialog : AboutDialog
+public partial class ImportDialog : DialogBase
 {
     protected override void OnLoad(EventArgs e)
     {

@@ -4,7 +4,7 @@ using System.Drawing;
 /// <summary>
 /// Draws things in an IList.
 /// </summary>
-internal partial class ItemPainter : IAlignmentHandler
+internal partial class ItemPainter : IOffsetHandler
 {
     /// <summary>
     /// Sets the colour to draw.
@@ -67,7 +67,7 @@ internal partial class ItemPainter : IAlignmentHandler
     /// <summary>
     /// Draws stuff in a horizontal line.
     /// </summary>
-    void IAlignmentHandler.HandleHorizontal()
+    void IOffsetHandler.HandleHorizontal()
     {
         UsingBounds();
     }
@@ -76,7 +76,7 @@ internal partial class ItemPainter : IAlignmentHandler
     /// <summary>
     /// Draws stuff in a vertical line.
     /// </summary>
-    void IAlignmentHandler.HandleVertical()
+    void IOffsetHandler.HandleVertical()
     {
         UsingMinY();
     }

@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// Places the anchor of an annotation along the orientation it is given.
 /// </summary>
-internal partial class ItemRenderer : IAlignmentHandler
+internal partial class ItemRenderer : IOffsetHandler
 {
     public ItemRenderer(Orientation direction, PointF labelPositionOffset)
     {
@@ -22,14 +22,14 @@ internal partial class ItemRenderer : IAlignmentHandler
         direction.DispatchTo(this);
     }
 
-    void IAlignmentHandler.HandleHorizontal()
+    void IOffsetHandler.HandleHorizontal()
     {
         // The anchor's centre is put at the far edge: offset plus width, less half the anchor.
         float x = labelPositionOffset.X + state.Width - state.AnchorSize / 2;
         state.AnchorX = x;
     }
 
-    void IAlignmentHandler.HandleVertical()
+    void IOffsetHandler.HandleVertical()
     {
         float y = labelPositionOffset.Y + state.Height - state.AnchorSize / 2;
         state.AnchorY = y;

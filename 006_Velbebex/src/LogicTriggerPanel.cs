@@ -22,14 +22,14 @@ internal partial class LogicTriggerPanel : UserControl
     private readonly List<string> digitalModeLabels = new List<string>();
     private ITabHost dataTabControl;
 
-    private ToggleCheckBox chkMrkDigChannels;
+    private VisualCheckBox chkMrkDigChannels;
 
     public TriggerPresenter Presenter
     {
         get { return controller; }
     }
 
-    public ToggleCheckBox EnableCheckBox
+    public VisualCheckBox EnableCheckBox
     {
         get { return chkMrkDigChannels; }
     }
@@ -73,7 +73,7 @@ internal partial class LogicTriggerPanel : UserControl
     /// </summary>
     private void ChkMarkDigitalChannelsCheckChanged(object sender, EventArgs e)
     {
-        var checkbox = (ToggleCheckBox) sender;
+        var checkbox = (VisualCheckBox) sender;
 
         if ((modelProvider != null) && (modelProvider.DeviceModelAdapters != null) &&
             (modelProvider.DeviceModelAdapters.ActiveDevice != null) && (modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig != null))

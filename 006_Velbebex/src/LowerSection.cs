@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Velbebex.GarraRio;
 
 /// <summary>
 /// Bottom tab pane with splitter; mirrors UpperSection but takes its height offset and lock state

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-internal partial class MathChannelsDialog : AboutDialog
+internal partial class MathChannelsDialog : DialogBase
 {
     #region Overrides of Form
 

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Velbebex.GarraRio.Properties;
 
-internal partial class MeasurementScaleDialog : AboutDialog
+internal partial class MeasurementScaleDialog : DialogBase
 {
     /// <summary>
     /// Represents a single cell in the lookup table.

@@ -19,7 +19,7 @@ internal class OperatingModePage : ChangeTrackedPage
 
     private readonly CheckBox rapidTriggerCheckBox;
 
-    private readonly ToggleCheckBox vehicleLibraryCheckBox;
+    private readonly VisualCheckBox vehicleLibraryCheckBox;
 
     private bool spectrum;
 
@@ -36,7 +36,7 @@ internal class OperatingModePage : ChangeTrackedPage
     private bool vehicleLibraryOnSave;
 
     public OperatingModePage(CheckBox allowPersistence, CheckBox checkAllowSpectrum, CheckBox checkAllowZoomOverview, CheckBox checkAllowRPM,
-              CheckBox checkAllowTriggerDelay, CheckBox checkAllowRapidTrigger, ToggleCheckBox checkBoxShowVehicleLibraryOnSave)
+              CheckBox checkAllowTriggerDelay, CheckBox checkAllowRapidTrigger, VisualCheckBox checkBoxShowVehicleLibraryOnSave)
     {
         persistenceCheckBox = allowPersistence;
         spectrumCheckBox = checkAllowSpectrum;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-internal partial class PreferencesPage : AboutDialog, IPreferencesPage
+internal partial class PreferencesPage : DialogBase, IPreferencesPage
 {
     protected override void Dispose(bool disposing)
     {

@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 
-internal partial class ReferenceWaveformDialog : AboutDialog
+internal partial class ReferenceWaveformDialog : DialogBase
 {
     #region Private Methods
 
@@ -408,7 +408,7 @@ internal partial class ReferenceWaveformDialog : AboutDialog
         ReferenceWaveform data = GetCurrentDataItem();
         if (data != null)
         {
-            DialogResult res = MessageBoxService.Show(this, Velbebex.GarraRio.Properties.Resources.removeReferenceWaveformMessage, Velbebex.GarraRio.Properties.Resources.removeReferenceWaveformCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, "referencewaveformdelete");
+            DialogResult res = CustomMessageBox.Show(this, Velbebex.GarraRio.Properties.Resources.removeReferenceWaveformMessage, Velbebex.GarraRio.Properties.Resources.removeReferenceWaveformCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, "referencewaveformdelete");
             if (res != DialogResult.Yes)
             {
                 return;

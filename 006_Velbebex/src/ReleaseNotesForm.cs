@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Shows the release notes of the available software updates.
 /// </summary>
-public partial class ReleaseNotesForm : AboutDialog
+public partial class ReleaseNotesForm : DialogBase
 {
     private void OnDownloadClicked(object sender, EventArgs e)
     {
@@ -110,9 +110,9 @@ public partial class ReleaseNotesForm : AboutDialog
     {
         set
         {
-            if (UiThread.IsInvokeRequired())
+            if (UiInvoker.InvokeRequired)
             {
-                UiThread.Invoke(new MethodInvoker(() => DownloadEnabled = value), null);
+                UiInvoker.InvokeOnUiThread(new MethodInvoker(() => DownloadEnabled = value), null);
                 return;
             }
 
@@ -124,9 +124,9 @@ public partial class ReleaseNotesForm : AboutDialog
     {
         set
         {
-            if (UiThread.IsInvokeRequired())
+            if (UiInvoker.InvokeRequired)
             {
-                UiThread.Invoke(new MethodInvoker(() => CancelEnabled = value), null);
+                UiInvoker.InvokeOnUiThread(new MethodInvoker(() => CancelEnabled = value), null);
                 return;
             }
 
@@ -136,9 +136,9 @@ public partial class ReleaseNotesForm : AboutDialog
 
     private void ExpandReleaseNotes()
     {
-        if (UiThread.IsInvokeRequired())
+        if (UiInvoker.InvokeRequired)
         {
-            UiThread.Invoke(new MethodInvoker(this.ExpandReleaseNotes), null);
+            UiInvoker.InvokeOnUiThread(new MethodInvoker(this.ExpandReleaseNotes), null);
             return;
         }
 
@@ -151,9 +151,9 @@ public partial class ReleaseNotesForm : AboutDialog
 
     private void UpdateProgress() 
     {
-        if (UiThread.IsInvokeRequired())
+        if (UiInvoker.InvokeRequired)
         {
-            UiThread.Invoke(new MethodInvoker(this.UpdateProgress), null);
+            UiInvoker.InvokeOnUiThread(new MethodInvoker(this.UpdateProgress), null);
             return;
         }
 

@@ -2,7 +2,7 @@ using Velbebex.GarraRio.Properties;
 using System;
 using System.Windows.Forms;
 
-internal partial class ResetSettingsDialog : AboutDialog
+internal partial class ResetSettingsDialog : DialogBase
 {
     private void ControlBox_HelpClick(object sender, EventArgs e)
     {

@@ -8,7 +8,7 @@ internal class RgbLedPopup : UserControl
     private readonly RgbLedBinding binding;
     private IContainer components;
     private ColourPickerPanel colourPickerPanel;
-    private ToggleCheckBox checkBoxEnable;
+    private VisualCheckBox checkBoxEnable;
 
     /// <summary>
     /// The colour picker can only be used while the enable box is ticked.
@@ -61,7 +61,7 @@ internal class RgbLedPopup : UserControl
     private void InitializeComponent()
     {
         this.colourPickerPanel = new ColourPickerPanel();
-        this.checkBoxEnable = new ToggleCheckBox();
+        this.checkBoxEnable = new VisualCheckBox();
         this.SuspendLayout();
         // 
         // colourPickerPanel

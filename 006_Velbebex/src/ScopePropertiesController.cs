@@ -50,15 +50,15 @@ internal partial class ScopePropertiesController : IDisposable
     private void UpdateProperties()
     {
         System.Windows.Forms.MethodInvoker invoker = null;
-        // When TriangleMarker.a() is true the work is re-posted through TriangleMarker.a and this
+        // When UiInvoker.InvokeRequired is true the work is re-posted through UiInvoker and this
         // call returns without touching the view.
-        if (TriangleMarker.a())
+        if (UiInvoker.InvokeRequired)
         {
             if (invoker == null)
             {
                 invoker = new System.Windows.Forms.MethodInvoker(this.InvokeUpdateProperties);
             }
-            TriangleMarker.a(invoker, null);
+            UiInvoker.BeginOnUiThread(invoker, null);
             return;
         }
         // A missing or null document or no settings empties all fields instead of showing stale
@@ -74,13 +74,13 @@ internal partial class ScopePropertiesController : IDisposable
     private void ShowView()
     {
         System.Windows.Forms.MethodInvoker invoker = null;
-        if (TriangleMarker.a())
+        if (UiInvoker.InvokeRequired)
         {
             if (invoker == null)
             {
                 invoker = new System.Windows.Forms.MethodInvoker(this.InvokeShowView);
             }
-            TriangleMarker.a(invoker, null);
+            UiInvoker.BeginOnUiThread(invoker, null);
             return;
         }
         view.Visible = true;

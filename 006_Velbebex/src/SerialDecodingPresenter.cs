@@ -2,6 +2,7 @@ using Velbebex.Common.Dal.Settings;
 using Velbebex.GarraRio.Properties;
 using Velbebex.GarraRio.SerialDecoding;
 using System.Collections.Generic;
+using Velbebex.GarraRio;
 
 internal partial class SerialDecodingPresenter
 {

@@ -19,11 +19,11 @@ internal partial class SerialSettingsPanel : UserControl
   /// <summary>
   /// Toggle for automatic detection
   /// </summary>
-  private ToggleCheckBox _autoDetectToggle;
+  private VisualCheckBox _autoDetectToggle;
   /// <summary>
   /// Toggle for the interactive flag
   /// </summary>
-  private ToggleCheckBox _interactiveToggle;
+  private VisualCheckBox _interactiveToggle;
   /// <summary>
   /// Error indicator
   /// </summary>

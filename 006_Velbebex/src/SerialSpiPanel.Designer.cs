@@ -13,9 +13,9 @@ internal partial class SerialSpiPanel
 
     private readonly SerialSpiPresenter m_smartView;
     private IContainer components;
-    private ToggleCheckBox selectCheckBox;
-    private ToggleCheckBox autoDetectCheckBox;
-    private ToggleCheckBox secondaryCheckBox;
+    private VisualCheckBox selectCheckBox;
+    private VisualCheckBox autoDetectCheckBox;
+    private VisualCheckBox secondaryCheckBox;
     private ErrorProvider errorProvider;
     private ErrorProvider warningProvider;
 

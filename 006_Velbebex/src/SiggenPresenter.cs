@@ -62,7 +62,7 @@ partial class SiggenPresenter : ISignalGenView, IPopUpHost
     /// </summary>
     public void PopulateSiggenOn(bool on)
     {
-        ToggleCheckBox siggenMenu = mContextMenu.SiggenOnMenu;
+        VisualCheckBox siggenMenu = mContextMenu.SiggenOnMenu;
         // Checked is only assigned when it differs, so the check-changed handler is not raised for
         // no reason.
         if (siggenMenu != null && siggenMenu.Checked != on) 
@@ -111,7 +111,7 @@ partial class SiggenPresenter : ISignalGenView, IPopUpHost
     /// </summary>
     public void PopulateSweepModeOn(bool on)
     {
-        ToggleCheckBox sweepMenu = mContextMenu.SweepOnMenu;
+        VisualCheckBox sweepMenu = mContextMenu.SweepOnMenu;
         if (sweepMenu != null && sweepMenu.Checked != on)
             sweepMenu.Checked = on;
     }
@@ -121,7 +121,7 @@ partial class SiggenPresenter : ISignalGenView, IPopUpHost
     /// </summary>
     public void PopulateRepeatSignal(bool on)
     {
-        ToggleCheckBox repeatMenu = mContextMenu.RepeatSignalMenu;
+        VisualCheckBox repeatMenu = mContextMenu.RepeatSignalMenu;
         if (repeatMenu != null && repeatMenu.Checked != on)
             repeatMenu.Checked = on;
     }
@@ -131,7 +131,7 @@ partial class SiggenPresenter : ISignalGenView, IPopUpHost
     /// </summary>
     public void PopulateDualSlope(bool on)
     {
-        ToggleCheckBox slopeMenu = mContextMenu.DualSlopeMenu;
+        VisualCheckBox slopeMenu = mContextMenu.DualSlopeMenu;
         if (slopeMenu != null && slopeMenu.Checked != on)
             slopeMenu.Checked = on;
     }
@@ -302,29 +302,29 @@ partial class SiggenPresenter : ISignalGenView, IPopUpHost
 
     private void SiggenOnMenuItemHandler(object sender, EventArgs e) 
     {
-        // The sender must be a ToggleCheckBox; any other sender throws on the cast.
-        bool isChecked = ((ToggleCheckBox)sender).Checked;
+        // The sender must be a VisualCheckBox; any other sender throws on the cast.
+        bool isChecked = ((VisualCheckBox)sender).Checked;
         UiLog.Write("On Check changed to {0}", new object[] { isChecked });
         mSigGenSmartView.SetSiggenOn(isChecked);
     }
 
     private void SweepOnMenuItemHandler(object sender, EventArgs e)
     {
-        bool isChecked = ((ToggleCheckBox)sender).Checked;
+        bool isChecked = ((VisualCheckBox)sender).Checked;
         UiLog.Write("SweepOn Check changed to {0}", new object[] { isChecked });
         mSigGenSmartView.SetSweepOn(isChecked);
     }
 
     private void RepeatSignalMenuItemHandler(object sender, EventArgs e)
     {
-        bool isChecked = ((ToggleCheckBox)sender).Checked;
+        bool isChecked = ((VisualCheckBox)sender).Checked;
         UiLog.Write("RepeatSignal Check changed to {0}", new object[] { isChecked });
         mSigGenSmartView.SetRepeatSignalOn(isChecked);
     }
 
     private void DualSlopeMenuItemHandler(object sender, EventArgs e)
     {
-        bool isChecked = ((ToggleCheckBox)sender).Checked;
+        bool isChecked = ((VisualCheckBox)sender).Checked;
         UiLog.Write("DualSlope Check changed to {0}", new object[] { isChecked });
         mSigGenSmartView.SetDualSlopeOn(isChecked);
     }

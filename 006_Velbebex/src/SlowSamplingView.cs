@@ -2,7 +2,7 @@ using System;
 
 internal partial class SlowSamplingView : PreferenceControl, ISlowSamplingView
 {
-    private readonly ToggleCheckBox slowSamplingCheckBox;
+    private readonly VisualCheckBox slowSamplingCheckBox;
     private SlowSamplingController controller;
 
     public void Refresh()
@@ -15,7 +15,7 @@ internal partial class SlowSamplingView : PreferenceControl, ISlowSamplingView
     {
         // Setting Checked from SetSlowSamplingDisplay can raise this handler again and mark the
         // page changed.
-        this.controller.SetSlowSamplingDisplayEnabled(((ToggleCheckBox) sender).Checked);
+        this.controller.SetSlowSamplingDisplayEnabled(((VisualCheckBox) sender).Checked);
     }
 
     public void SetSlowSamplingDisplay(bool enabled)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-internal partial class SpiSettingsDialog : AboutDialog
+internal partial class SpiSettingsDialog : DialogBase
 {
     private void tbChannel_KeyPress(object sender, KeyPressEventArgs e)
     {

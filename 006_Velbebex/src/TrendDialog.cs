@@ -7,7 +7,7 @@ using Velbebex.GarraRio.ProcessingBlocks.Measurements;
 /// <summary>
 /// Dialog for adding or editing a measurement.
 /// </summary>
-internal partial class TrendDialog : AboutDialog
+internal partial class TrendDialog : DialogBase
 {
     /// <summary>
     /// Creates a dialog for adding a new measurement.

@@ -7,7 +7,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 
 
-internal partial class TriggerControl : TriggerBaseControl
+internal partial class TriggerControl : VisibilityPresenterBase
 {
 
     /// <summary>

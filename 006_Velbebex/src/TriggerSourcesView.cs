@@ -17,7 +17,7 @@ internal partial class TriggerSourcesView : UserControl, IInputSettingsView
     private readonly SourcePagesController pagesController;
     private System.ComponentModel.IContainer components;
     private readonly ColourConfig colours;
-    private Dictionary<int, ToggleCheckBox> sourceCheckBoxes;
+    private Dictionary<int, VisualCheckBox> sourceCheckBoxes;
     private IDeviceModelProvider modelProvider;
     private ITabHost tabHost;
 
@@ -39,7 +39,7 @@ internal partial class TriggerSourcesView : UserControl, IInputSettingsView
         InitializeComponent();
         this.modelProvider = modelProvider;
         this.colours = colours;
-        sourceCheckBoxes = new Dictionary<int, ToggleCheckBox>();
+        sourceCheckBoxes = new Dictionary<int, VisualCheckBox>();
         pagesController = new SourcePagesController(this, modelProvider);
         pagesController.Initialize();
         CreateSourcePages();
@@ -61,10 +61,10 @@ internal partial class TriggerSourcesView : UserControl, IInputSettingsView
 
     private void OnSourceCheckChanged(object sender, EventArgs e)
     {
-        ToggleCheckBox checkBox = (ToggleCheckBox)sender;
+        VisualCheckBox checkBox = (VisualCheckBox)sender;
         // Stays -1 if the checkbox is not in the map, and -1 is still passed on to the controller.
         int source = -1;
-        foreach (KeyValuePair<int, ToggleCheckBox> current in sourceCheckBoxes)
+        foreach (KeyValuePair<int, VisualCheckBox> current in sourceCheckBoxes)
         {
             if (current.Value == checkBox)
             {
@@ -117,7 +117,7 @@ internal partial class TriggerSourcesView : UserControl, IInputSettingsView
         tabPage.Controls.Add(control);
         control.Location = new Point(0, 0);
 
-        ToggleCheckBox checkBox = new ToggleCheckBox();
+        VisualCheckBox checkBox = new VisualCheckBox();
         checkBox.Text = Resources.LogicSourceLabel();
         // Dictionary.Add throws if the same source index gets a page twice without ClearTabs in
         // between.
@@ -167,7 +167,7 @@ internal partial class TriggerSourcesView : UserControl, IInputSettingsView
 
     public void SetAnalogSourceIsTested(int source, bool isUsed)
     {
-        ToggleCheckBox checkBox;
+        VisualCheckBox checkBox;
         // Sources without a page, such as a digital source, are skipped without error.
         if (sourceCheckBoxes.TryGetValue(source, out checkBox))
         {

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-internal partial class UartSettingsDialog : AboutDialog
+internal partial class UartSettingsDialog : DialogBase
 {
     private void ControlBox_HelpClick(object sender, EventArgs e)
     {

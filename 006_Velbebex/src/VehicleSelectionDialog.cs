@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Velbebex.Common.VehicleLibrary;
 
-public partial class VehicleSelectionDialog : AboutDialog
+public partial class VehicleSelectionDialog : DialogBase
 {
     /// <summary>
     /// Gets or sets the current selected model

@@ -145,10 +145,10 @@ internal sealed partial class ViewUpdater : IDisposable
     {
         // Updates are marshalled to the UI thread first; the calling thread waits for the
         // marshalled call to return.
-        if (TriangleMarker.InvokeRequired())
+        if (UiInvoker.InvokeRequired)
         {
             MethodInvoker method = () => UpdateGraphs(frame);
-            TriangleMarker.Invoke(method, null);
+            UiInvoker.InvokeOnUiThread(method, null);
             return;
         }
 

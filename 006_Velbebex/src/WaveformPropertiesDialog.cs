@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-internal partial class WaveformPropertiesDialog : AboutDialog
+internal partial class WaveformPropertiesDialog : DialogBase
 {
     public string GetTitle()
     {

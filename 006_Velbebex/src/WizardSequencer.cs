@@ -1,5 +1,6 @@
 using System;
 using TSWizards;
+using Velbebex.GarraRio;
 
 internal partial class WizardSequencer
 {

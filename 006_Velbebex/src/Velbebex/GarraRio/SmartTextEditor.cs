@@ -8,8 +8,8 @@ namespace Velbebex.GarraRio
     {
         private readonly SerialDecodingSettingsViewModel smartView;
         private IContainer components;
-        private ToggleCheckBox autoDetectCheckBox;
-        private ToggleCheckBox serialCheckBox;
+        private VisualCheckBox autoDetectCheckBox;
+        private VisualCheckBox serialCheckBox;
         private ErrorProvider errorProvider;
         private ErrorProvider warningProvider;
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// Base of the presenters and controllers whose part of the window can be shown or hidden.
+/// </summary>
+internal abstract class VisibilityPresenterBase
+{
+	protected abstract void DoSetVisibility(bool visibility);
+
+	protected abstract bool Visible { get; }
+}
