@@ -60,7 +60,7 @@ public partial class AlarmActionDialog : DialogBase
     {
         // Actions without a file enable OK at once. The short-circuit also keeps isFilenameValid
         // from running on a null path.
-        base.OkButton.Enabled = AlarmActionNeedsNoFileName(this.Action) || this.isFilenameValid();
+        base.GetOkButton().Enabled = AlarmActionNeedsNoFileName(this.Action) || this.isFilenameValid();
     }
 
     private bool isFilenameValid()

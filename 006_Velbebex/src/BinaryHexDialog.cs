@@ -46,9 +46,9 @@ internal partial class BinaryHexDialog : DialogBase
             if (!string.IsNullOrEmpty(this.txtHex.Text))
                 this.txtHex.Text = this.txtHex.Text.ToUpper();
             if (string.IsNullOrEmpty(this.txtBinary.Text))
-                base.OkButton.Enabled = false;
+                base.GetOkButton().Enabled = false;
             else
-                base.OkButton.Enabled = true;
+                base.GetOkButton().Enabled = true;
             this.bTextBoxEntered = false;
         }
     }
@@ -86,9 +86,9 @@ internal partial class BinaryHexDialog : DialogBase
                         (this.txtHex.Text
                             .Substring(index, 1), 16), 2).PadLeft(4, '0');
             if (string.IsNullOrEmpty(this.txtHex.Text))
-                base.OkButton.Enabled = false;
+                base.GetOkButton().Enabled = false;
             else
-                base.OkButton.Enabled = true;
+                base.GetOkButton().Enabled = true;
             this.bTextBoxEntered = false;
         }
     }

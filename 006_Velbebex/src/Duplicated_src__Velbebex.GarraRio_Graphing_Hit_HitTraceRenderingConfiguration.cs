@@ -14,6 +14,9 @@ internal partial class PreferenceStore
 	private bool somethingChanged;
 	private bool processingChanged;
 
+	public event System.Action ColourChangeRequest;
+	public event System.Action ProcessingChangeRequest;
+
 	private class PreferenceOption<T>
 	{
 		public readonly string XmlName;

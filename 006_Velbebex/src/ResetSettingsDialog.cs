@@ -34,7 +34,7 @@ internal partial class ResetSettingsDialog : DialogBase
 
     private void SetError(string errorStr)
     {
-        ErrorHighlighter.SetError(base.OkButton, errorStr);
-        ErrorHighlighter.SetIconAlignment(base.OkButton, ErrorIconAlignment.MiddleLeft);
+        ErrorHighlighter.SetError(base.GetOkButton(), errorStr);
+        ErrorHighlighter.SetIconAlignment(base.GetOkButton(), ErrorIconAlignment.MiddleLeft);
     }
 }

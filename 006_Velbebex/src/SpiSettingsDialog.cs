@@ -130,8 +130,8 @@ internal partial class SpiSettingsDialog : DialogBase
     /// </summary>
     private void SetError(string errorStr)
     {
-        SpiErrorHighlighter.SetError(base.OkButton, errorStr);
+        SpiErrorHighlighter.SetError(base.GetOkButton(), errorStr);
         SpiErrorHighlighter
-            .SetIconAlignment(base.OkButton, ErrorIconAlignment.MiddleLeft);
+            .SetIconAlignment(base.GetOkButton(), ErrorIconAlignment.MiddleLeft);
     }
 }

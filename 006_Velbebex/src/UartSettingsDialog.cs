@@ -132,8 +132,8 @@ internal partial class UartSettingsDialog : DialogBase
     /// </summary>
     private void SetError(string errorStr)
     {
-        UartErrorHighlighter.SetError(base.OkButton, errorStr);
+        UartErrorHighlighter.SetError(base.GetOkButton(), errorStr);
         UartErrorHighlighter
-            .SetIconAlignment(base.OkButton, ErrorIconAlignment.MiddleLeft);
+            .SetIconAlignment(base.GetOkButton(), ErrorIconAlignment.MiddleLeft);
     }
 }
