@@ -1,5 +1,3 @@
-using System;
-
 public partial class AdditionParser
 {
 	protected override float ParseConstants( string function, float left, float right )

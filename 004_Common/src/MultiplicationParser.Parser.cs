@@ -1,5 +1,3 @@
-using System;
-
 public partial class MultiplicationParser
 {
 	protected override float ParseConstants( string function, float left, float right )

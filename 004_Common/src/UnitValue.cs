@@ -57,11 +57,6 @@ public struct UnitValue : IComparable<UnitValue>
 		get { return _exponent; }
 	}
 
-	public EngineeringUnit Unit
-	{
-		get { return _unit; }
-	}
-
 	public string FormattedValue
 	{
 		get
