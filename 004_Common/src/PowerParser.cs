@@ -18,9 +18,10 @@ class PowerParser : RegexParserBase
 		// whole.
 		string leftSide = "(" + leftPar + leftVar + rightPar + "|" + leftVar + ")";
 
-		// Anchored at the end, so only the rightmost power is taken first, making chains like
-		// a^b^c right-associative.
-		Matcher = new Regex( leftSide + powSymbol + rightVar + "$", RegexOptions.Compiled );
+		// A power is taken only where no further power or digit follows its exponent, so chains
+		// like a^b^c are right-associative and a^2*b binds the power before the product.
+		string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+		Matcher = new Regex( leftSide + powSymbol + rightVar + "(?![\\^\\d\\" + sep + "eE])", RegexOptions.Compiled );
 	}
 
 	#region Arithmetics

@@ -44,6 +44,8 @@ namespace GarraRio.Tests
 		{
 			Assert.Equal(new float[] { 21, 42, 63, 84 }, Evaluate("{A}+2*{B}"));
 			Assert.Equal(new float[] { 19, 56, 111, 184 }, Evaluate("({A}+1)*{B}-{A}^2"));
+			Assert.Equal(new float[] { 10, 80, 270, 640 }, Evaluate("{A}^2*{B}"));
+			Assert.Equal(new float[] { 1, 512, 19683, 262144 }, Evaluate("{A}^3^2"));
 		}
 
 		[Fact]
