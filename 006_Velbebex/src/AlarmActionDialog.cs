@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-public partial class AlarmActionDialog : AboutDialog
+public partial class AlarmActionDialog : DialogBase
 {
     /// <summary>
     /// Reads and writes the selection through AlarmActionStore, so the value is cast back from
@@ -60,7 +60,7 @@ public partial class AlarmActionDialog : AboutDialog
     {
         // Actions without a file enable OK at once. The short-circuit also keeps isFilenameValid
         // from running on a null path.
-        base.OkButton.Enabled = AlarmActionNeedsNoFileName(this.Action) || this.isFilenameValid();
+        base.GetOkButton().Enabled = AlarmActionNeedsNoFileName(this.Action) || this.isFilenameValid();
     }
 
     private bool isFilenameValid()

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Velbebex.GarraRio.Properties;
 
-internal partial class MeasurementScaleDialog : AboutDialog
+internal partial class MeasurementScaleDialog : DialogBase
 {
     /// <summary>
     /// Represents a single cell in the lookup table.
@@ -460,7 +460,7 @@ internal partial class MeasurementScaleDialog : AboutDialog
 
         HelpService.ShowHelp(HelpNavigator.Topic, "LookupTableScalingDialog.htm");
 
-        Logger.Log("Lookup table dialog: Help requested");
+        UiLog.Write("Lookup table dialog: Help requested");
     }
 
 

@@ -2,7 +2,7 @@ using Velbebex.GarraRio.Properties;
 using System;
 using System.Windows.Forms;
 
-internal partial class ResetSettingsDialog : AboutDialog
+internal partial class ResetSettingsDialog : DialogBase
 {
     private void ControlBox_HelpClick(object sender, EventArgs e)
     {
@@ -34,7 +34,7 @@ internal partial class ResetSettingsDialog : AboutDialog
 
     private void SetError(string errorStr)
     {
-        ErrorHighlighter.SetError(base.OkButton, errorStr);
-        ErrorHighlighter.SetIconAlignment(base.OkButton, ErrorIconAlignment.MiddleLeft);
+        ErrorHighlighter.SetError(base.GetOkButton(), errorStr);
+        ErrorHighlighter.SetIconAlignment(base.GetOkButton(), ErrorIconAlignment.MiddleLeft);
     }
 }

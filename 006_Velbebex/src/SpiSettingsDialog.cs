@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-internal partial class SpiSettingsDialog : AboutDialog
+internal partial class SpiSettingsDialog : DialogBase
 {
     private void tbChannel_KeyPress(object sender, KeyPressEventArgs e)
     {
@@ -130,8 +130,8 @@ internal partial class SpiSettingsDialog : AboutDialog
     /// </summary>
     private void SetError(string errorStr)
     {
-        SpiErrorHighlighter.SetError(base.OkButton, errorStr);
+        SpiErrorHighlighter.SetError(base.GetOkButton(), errorStr);
         SpiErrorHighlighter
-            .SetIconAlignment(base.OkButton, ErrorIconAlignment.MiddleLeft);
+            .SetIconAlignment(base.GetOkButton(), ErrorIconAlignment.MiddleLeft);
     }
 }

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-internal partial class UartSettingsDialog : AboutDialog
+internal partial class UartSettingsDialog : DialogBase
 {
     private void ControlBox_HelpClick(object sender, EventArgs e)
     {
@@ -132,8 +132,8 @@ internal partial class UartSettingsDialog : AboutDialog
     /// </summary>
     private void SetError(string errorStr)
     {
-        UartErrorHighlighter.SetError(base.OkButton, errorStr);
+        UartErrorHighlighter.SetError(base.GetOkButton(), errorStr);
         UartErrorHighlighter
-            .SetIconAlignment(base.OkButton, ErrorIconAlignment.MiddleLeft);
+            .SetIconAlignment(base.GetOkButton(), ErrorIconAlignment.MiddleLeft);
     }
 }
