@@ -203,13 +203,23 @@ public abstract partial class DeviceBase : DriverBase
     {
         float wanted = deviceModel.SamplingConfig.CurrentSamplingInterval.ToNanoseconds();
         int numSamples = deviceModel.SamplingConfig.CurrentNumSamples;
-        uint timebase = 0;
+        uint timebase = 0, last = int.MaxValue;
         float interval;
         int maxSamples;
-        while (driver.GetTimebase(timebase, numSamples, out interval, 0, out maxSamples, 0) == StandardDriverStatusCode.Ok && interval < wanted && timebase < 32)
+        // The intervals grow with the timebase: halve the span until the first one not below it.
+        while (timebase < last)
         {
-            timebase++;
+            uint middle = timebase + (last - timebase) / 2;
+            if (driver.GetTimebase(middle, numSamples, out interval, 0, out maxSamples, 0) == StandardDriverStatusCode.Ok && interval < wanted)
+            {
+                timebase = middle + 1;
+            }
+            else
+            {
+                last = middle;
+            }
         }
+        driver.GetTimebase(timebase, numSamples, out interval, 0, out maxSamples, 0);
         SamplingConfig sampling = deviceModel.SamplingConfig as SamplingConfig;
         if (sampling != null)
         {
