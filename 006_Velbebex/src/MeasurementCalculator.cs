@@ -79,9 +79,9 @@ internal static class MeasurementCalculator
 				if (measurement.GetMeasurementName == "MeasurementBurnTime")
 					return (end - peak) * sampleInterval;
 				// The burn line's voltage is the median after the peak, which the firing spike does not move.
-				float[] burn = new float[end - peak - 1];
-				if (burn.Length == 0)
+				if (end - peak < 2)
 					return double.NaN;
+				float[] burn = new float[end - peak - 1];
 				Array.Copy(samples, peak + 1, burn, 0, burn.Length);
 				Array.Sort(burn);
 				return burn[burn.Length / 2];
