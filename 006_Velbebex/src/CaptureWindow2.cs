@@ -24,7 +24,7 @@ internal partial class CaptureWindow2 : IDisposable {
     /// Read-only copies are never attached.
     /// </summary>
     private CaptureWindow2(CaptureWindow2 copySource, bool isReadonly) {
-        lock (copySource.deviceModel.Lock()) {
+        lock (copySource.deviceModel.Lock) {
             if (isReadonly) {
                 this.deviceModel = copySource.deviceModel.ReadOnlyCopy();
             }

@@ -219,7 +219,7 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 	{
 		get
 		{
-			return (m_filterManager != null && m_filterManager.a()) ? m_filterManager.a() : 0;
+			return (m_filterManager != null && m_filterManager.a()) ? m_filterManager.ExtraSamples : 0;
 		}
 	}
 
@@ -277,7 +277,7 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 					element = null;
 					break;
 				}
-				if (el.a() == elementId)
+				if (el.GetId() == elementId)
 				{
 					element = el;
 					break;
@@ -574,7 +574,7 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 		{
 			for (int i = 0; i < m_elements.Count; i++)
 			{
-				if (m_elements[i].a() == id)
+				if (m_elements[i].GetId() == id)
 				{
 					changed = m_iRead != i;
 					m_iRead = i;
@@ -595,7 +595,7 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 		{
 			foreach (BufferElement element in m_elements)
 			{
-				if (element.a() == id)
+				if (element.GetId() == id)
 				{
 					isActive = true;
 					break;
@@ -647,8 +647,8 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 			{
 				m_element = m_owner.m_elements[m_owner.m_iRead];
 			}
-			m_reader.a(m_element, m_element.a());
-			m_elementLength = m_element.a();
+			m_reader.a(m_element, m_element.GetId());
+			m_elementLength = m_element.GetSize();
 			m_processed = 0;
 			ProcessElement();
 		}
@@ -659,7 +659,7 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 			{
 				// Progress is the fraction of the element processed, 0 to 1; it divides by the
 				// element's reported length.
-				m_owner.m_progressChanged((float)processed / m_element.a());
+				m_owner.m_progressChanged((float)processed / m_element.GetSize());
 			}
 		}
 	}

@@ -5,6 +5,10 @@ using Velbebex.Common.Dal;
 /// </summary>
 internal class NullDataCacheAdapter : BufferElement
 {
+    public NullDataCacheAdapter(IDevice device, CaptureWindow2 storage) : base(storage, null, null)
+    {
+    }
+
     protected override void CacheData(CaptureData downloadedData)
     {
     }

@@ -1,0 +1,8 @@
+/// <summary>
+/// Which buffers a save writes.
+/// </summary>
+internal enum SavePreference
+{
+    CurrentBuffer,
+    AllBuffers
+}
