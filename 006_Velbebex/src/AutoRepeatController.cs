@@ -5,7 +5,7 @@ using Timer = System.Timers.Timer;
 /// Three timers: a start delay, then a delay before repeating, then the repeat itself. They raise
 /// events on thread-pool threads.
 /// </summary>
-class AutoRepeatController
+partial class AutoRepeatController
 {
     private readonly Timer startDelayTimer = new Timer();
     private readonly Timer repeatDelayTimer = new Timer();

@@ -35,11 +35,11 @@ internal partial class CaptureRateSettings : IDisposable {
     }
 
     public void SetMainsRate(CaptureRatePerSecond value) {
-        this.pluginCaptureRate.SetValue((int) value);
+        this.pluginCaptureRate.Value = (int) value;
     }
 
     public void SetBatteryRate(CaptureRatePerSecond value) {
-        this.batteryCaptureRate.SetValue((int) value);
+        this.batteryCaptureRate.Value = (int) value;
     }
 
     /// <summary>

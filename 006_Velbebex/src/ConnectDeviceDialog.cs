@@ -36,7 +36,7 @@ internal partial class ConnectDeviceDialog : DialogBase
         DeviceSeries[] supportedDevices = DeviceManager.GetSupportedSeries();
         // The series argument is all bits set by an unchecked cast from -1.
         DeviceManager.Instance.EnumerateSupportedDevices(
-            unchecked((DeviceSeries)-1), null, supportedDevices, checkBoxDontConnectOnStart.Checked);
+            unchecked((DeviceSeries)(-1)), null, supportedDevices, checkBoxDontConnectOnStart.Checked);
         EnableControls();
     }
 
@@ -63,9 +63,9 @@ internal partial class ConnectDeviceDialog : DialogBase
     private void OnEnumeratingDeviceFinished(bool enabled)
     {
         // OK stays disabled for an unsupported device even after enumeration ends.
-        base.okButton.Enabled = enabled && IsSupported();
+        base.GetOkButton().Enabled = enabled && IsSupported();
         errorProvider.SetError(
-                base.okButton, 
+                base.GetOkButton(), 
                 velbebexComboBoxSerialNumber.SelectedIndex < 0 || IsSupported() ? 
                 null : 
                 string.Format("The selected device is not supported by this version of {0}", AppInfo2.GetApplicationBrandName())
@@ -78,7 +78,7 @@ internal partial class ConnectDeviceDialog : DialogBase
     /// <param name="enumerating"></param>
     private void OnEnumeratingDevice(bool enumerating)
     {
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             // BeginInvoke returns at once, so the UI state changes later on the UI thread.
             UiInvoker.BeginOnUiThread(new MethodInvoker(() => OnEnumeratingDevice(enumerating)), null);
@@ -101,7 +101,7 @@ internal partial class ConnectDeviceDialog : DialogBase
     /// </summary>
     private void OnDeviceListChanged()
     {
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             // Invoke waits for the UI thread, unlike the enumeration callbacks.
             UiInvoker.InvokeOnUiThread(new MethodInvoker(OnDeviceListChanged), null);
@@ -135,9 +135,9 @@ internal partial class ConnectDeviceDialog : DialogBase
     /// Updates the controls once the devices have been enumerated.
     /// </summary>
     /// <param name="devices">List of available devices.</param>
-    private void OnEnumeratedDevice(IEnumerable<DeviceInfo> devices)
+    private void OnEnumeratedDevice(IEnumerable<DeviceHandle2> devices)
     {
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             UiInvoker.BeginOnUiThread(new MethodInvoker(() => OnEnumeratedDevice(devices)), null);
             return;
