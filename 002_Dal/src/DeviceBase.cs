@@ -30,19 +30,12 @@ public abstract partial class DeviceBase : DriverBase
         {
             siggens[i] = new SignalGenerator();
         }
-        defaults = new ScopeDefaults(definition);
+        defaults = definition.Series == DeviceSeries.PS2000 ? new PS2000TimingConfig(definition.Variant) : new DeviceDefaults();
+        defaults.SetValue(14, definition.InputRanges[definition.InputRanges.Count - 1]);
         featureRegistry = new FeatureRegistry(this);
         RegisterFeatures(definition);
         siggenHandler = new DirectSiggenDriver(this);
-    }
-
-    private sealed class ScopeDefaults : DeviceDefaults
-    {
-        public ScopeDefaults(DeviceRegistry.Definition definition)
-        {
-            Initialise();
-            SetValue(14, definition.InputRanges[definition.InputRanges.Count - 1]);
-        }
+        streamer = new Streamer(this);
     }
 
     private void RegisterFeatures(DeviceRegistry.Definition definition)
@@ -91,6 +84,14 @@ public abstract partial class DeviceBase : DriverBase
     protected bool HasDirectSiggen()
     {
         return driver.HasBuiltInSiggen;
+    }
+
+    /// <summary>
+    /// The unit's model group (DeviceRegistry) that picks its streamer.
+    /// </summary>
+    protected char ModelGroup
+    {
+        get { return DeviceRegistry.FindDefinition(Identity.Variant).ModelGroup; }
     }
 
     internal override int MinAdcCounts
@@ -202,13 +203,23 @@ public abstract partial class DeviceBase : DriverBase
     {
         float wanted = deviceModel.SamplingConfig.CurrentSamplingInterval.ToNanoseconds();
         int numSamples = deviceModel.SamplingConfig.CurrentNumSamples;
-        uint timebase = 0;
+        uint timebase = 0, last = int.MaxValue;
         float interval;
         int maxSamples;
-        while (driver.GetTimebase(timebase, numSamples, out interval, 0, out maxSamples, 0) == StandardDriverStatusCode.Ok && interval < wanted && timebase < 32)
+        // The intervals grow with the timebase: halve the span until the first one not below it.
+        while (timebase < last)
         {
-            timebase++;
+            uint middle = timebase + (last - timebase) / 2;
+            if (driver.GetTimebase(middle, numSamples, out interval, 0, out maxSamples, 0) == StandardDriverStatusCode.Ok && interval < wanted)
+            {
+                timebase = middle + 1;
+            }
+            else
+            {
+                last = middle;
+            }
         }
+        driver.GetTimebase(timebase, numSamples, out interval, 0, out maxSamples, 0);
         SamplingConfig sampling = deviceModel.SamplingConfig as SamplingConfig;
         if (sampling != null)
         {
