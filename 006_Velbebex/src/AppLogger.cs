@@ -22,4 +22,16 @@ internal static class AppLogger
             return instance;
         }
     }
+
+    /// <summary>
+    /// Saves the settings at the end of the program and drops the shared object.
+    /// </summary>
+    public static void Shutdown()
+    {
+        if (instance != null)
+        {
+            SettingsStore.Save();
+            instance = null;
+        }
+    }
 }

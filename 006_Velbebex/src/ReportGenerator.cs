@@ -85,7 +85,7 @@ internal partial class ReportGenerator : ExceptionReportWriter
           PutFile(Path.Combine(AppPaths.MyDocumentsLogFolder, @"UserLibrary.psprobe"), outStream);
           PutFile(SettingsPaths.PrimarySettingsPath, outStream);
           PutFile(SettingsPaths.FallbackSettingsPath, outStream);
-          CreateSupportTextFile(outStream, writer);
+          CreateSupportTextFile(writer);
           // Flushed before reading the memory buffer, otherwise text held in the writer would be
           // missing from readme.txt.
           writer.Flush();

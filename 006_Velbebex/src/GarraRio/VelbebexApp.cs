@@ -18,6 +18,33 @@ namespace GarraRio
             AppMain(null, false);
         }
 
+        /// <summary>
+        /// The first start runs the program; a later start hands its arguments to the first and ends.
+        /// </summary>
+        [STAThread]
+        private static void Main(string[] args)
+        {
+            SingleInstanceManager instance = new SingleInstanceManager();
+            instance.AddSecondInstanceHandler(OnInstanceStarted);
+            instance.ForwardArguments(args);
+        }
+
+        private static void OnInstanceStarted(object sender, SecondInstanceEventArgs e)
+        {
+            if (!e.NewInstance)
+            {
+                AppHost.OnSecondInstance(e.Args);
+            }
+            else if (e.Args == null || e.Args.Length == 0)
+            {
+                VelbebexApp_AppStarted();
+            }
+            else
+            {
+                AppMain(e.Args, false);
+            }
+        }
+
         public static bool HasStarted
         {
             get { return _hasStarted; }
@@ -66,7 +93,7 @@ namespace GarraRio
             {
                 bEnableContinueOnAppEnd = true;
                 Log.GetInstance().Close();
-                _exceptionHandler.Generate(Log.GetInstance());
+                _exceptionHandler.Generate(Log2.TraceFileName);
             }
 
             AppLogger.Shutdown();
@@ -77,7 +104,7 @@ namespace GarraRio
 
                 if (_applicationConduit != null && _applicationConduit.ExceptionCaught())
                 {
-                    _exceptionHandler.Generate(Log.GetInstance());
+                    _exceptionHandler.Generate(Log2.TraceFileName);
                 }
             }
         }

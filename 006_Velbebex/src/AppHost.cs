@@ -1,0 +1,131 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+
+/// <summary>
+/// Runs the command that the command line names, then the main window unless the command says
+/// otherwise.
+/// </summary>
+internal static class AppHost
+{
+    private static bool consoleMode;
+    private static bool startGui;
+    private static bool guiMode;
+    /// <summary> The file named on the command line, for the main window to open </summary>
+    private static string fileName;
+
+    public static bool IsGuiMode
+    {
+        get { return guiMode; }
+    }
+
+    internal static void AppMain(string[] args, bool consoleMode)
+    {
+        AppHost.consoleMode = consoleMode;
+        startGui = true;
+        fileName = null;
+        OpenTrace();
+
+        if (args != null && args.Length > 0)
+        {
+            CommandRouter router = new CommandRouter();
+            SwitchCommand command = router.Dispatch(args);
+            if (command == null)
+            {
+                // An unknown switch prints the usage, as /? does.
+                router.Dispatch(new[] { "/?" });
+            }
+            else
+            {
+                command.Execute();
+            }
+        }
+
+        if (startGui)
+        {
+            RunGui();
+        }
+    }
+
+    /// <summary> Sets the file to open </summary>
+    internal static void a(string path)
+    {
+        fileName = path;
+    }
+
+    /// <summary> Sets whether the main window is shown after the command </summary>
+    internal static void a(bool showGui)
+    {
+        startGui = showGui;
+    }
+
+    /// <summary> True when no main window runs, so views draw for the command line </summary>
+    internal static bool b()
+    {
+        return !guiMode;
+    }
+
+    /// <summary> True when a real console window is there to move the cursor in </summary>
+    internal static bool c()
+    {
+        return consoleMode && !Console.IsOutputRedirected;
+    }
+
+    /// <summary>
+    /// Runs the command line of a later start in this instance's main window.
+    /// </summary>
+    internal static void OnSecondInstance(string[] args)
+    {
+        Log.Write(TraceLevel.Info, "Started again with: " + string.Join(" ", args ?? new string[0]));
+        DropHostForm form = UiInvoker.SyncInvoker as DropHostForm;
+        if (form != null)
+        {
+            UiInvoker.BeginOnUiThread(new MethodInvoker(delegate
+            {
+                if (args != null && args.Length > 0)
+                {
+                    new CommandRouter().Dispatch(args);
+                }
+                form.Activate();
+            }), null);
+        }
+    }
+
+    private static void RunGui()
+    {
+        guiMode = true;
+        Application.EnableVisualStyles();
+        AutomationServer.StartIpcServer();
+        AutomationServer.StartTcpServer();
+        try
+        {
+            using (DropHostForm form = new DropHostForm())
+            {
+                UiInvoker.SyncInvoker = form;
+                Application.Run(form);
+            }
+        }
+        finally
+        {
+            new AutomationServer().StopTcpServer();
+            guiMode = false;
+        }
+    }
+
+    private static void OpenTrace()
+    {
+        if (Log2.TraceFileName != null)
+        {
+            return;
+        }
+        try
+        {
+            Log2.Open(new FileStream(Path.Combine(AppPaths.WritableDataFolder, "GarraRioTrace.xml"), FileMode.Create, FileAccess.Write, FileShare.Read));
+        }
+        catch (IOException)
+        {
+            // Another instance holds the trace file; this one runs without a trace.
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+
+/// <summary>
+/// "/n &lt;notes&gt;": starts the program with the notes to show in the capture window's notes panel.
+/// </summary>
+class NotesCommand : SwitchCommand
+{
+    public NotesCommand(string commandName) : base(commandName) {}
+
+    /// <summary> The notes given on the command line </summary>
+    internal static string Notes { get; private set; }
+
+    internal override void ShowCommandHelp()
+    {
+    }
+
+    internal override void Execute()
+    {
+    }
+
+    internal override void AcceptSwitch(string[] args)
+    {
+        if (args == null || args.Length <= 1)
+        {
+            return;
+        }
+        Notes = string.Join(" ", args, 1, args.Length - 1);
+        AppHost.a(true);
+    }
+}

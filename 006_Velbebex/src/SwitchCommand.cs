@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+/// <summary>
+/// A command of the command line, chosen by CommandRouter from its switch.
+/// </summary>
+abstract class SwitchCommand
+{
+    protected readonly string name;
+
+    /// <summary> The source files named on the command line </summary>
+    protected readonly List<string> aly = new List<string>();
+
+    /// <summary> The buffer option (/b) </summary>
+    protected int gbj;
+
+    protected SwitchCommand(string commandName)
+    {
+        name = commandName;
+    }
+
+    internal abstract void ShowCommandHelp();
+
+    internal abstract void Execute();
+
+    internal virtual void AcceptSwitch(string[] args)
+    {
+        aly.Clear();
+        ExtractSources(args);
+    }
+
+    /// <summary>
+    /// Takes every argument that is not a switch and names an existing file or folder.
+    /// </summary>
+    protected virtual void ExtractSources(string[] args)
+    {
+        if (args == null)
+        {
+            return;
+        }
+        foreach (string arg in args)
+        {
+            string path = arg.StartsWith("/") ? null : lfp(arg);
+            if (!string.IsNullOrEmpty(path))
+            {
+                aly.Add(path);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The full path of an existing file or folder (wildcards in the file name allowed), or null.
+    /// </summary>
+    internal static string lfp(string path)
+    {
+        try
+        {
+            string full = Path.GetFullPath(path.Trim().Trim('"'));
+            string folder = Path.GetDirectoryName(full);
+            if (File.Exists(full) || Directory.Exists(full) || (full.IndexOfAny(new[] { '*', '?' }) >= 0 && Directory.Exists(folder)))
+            {
+                return full;
+            }
+        }
+        catch (Exception)
+        {
+        }
+        return null;
+    }
+}

@@ -1,0 +1,13 @@
+using Velbebex.Common.Dal;
+
+/// <summary>
+/// Sets the device variant that the program opens by default.
+/// </summary>
+internal static class gO
+{
+    public static void lol(DeviceVariant device)
+    {
+        SettingsStore.GetInstance().SetValue("startupPreferenceSettings", "lastDeviceVariant", (int)device);
+        SettingsStore.Save();
+    }
+}
