@@ -63,15 +63,15 @@ public class SingleInstanceManager : MarshalByRefObject {
 
         //try to see if someone else already created an instance of this mutex - obtain the mutex
         //If the wait succeeds, we ourselves are the first instance and own the remote instance.
-        if (MutexAccess.WaitOne(globalATMmtx, 0, true)) {
+        // Under Mono a named mutex is per process, so a taken IPC port also marks a later launch.
+        if (MutexAccess.WaitOne(globalATMmtx, 0, true) && RegisterServer()) {
             // Only the process that wins the mutex publishes the server channel. Every later
             // launch takes the client branch.
             firstInstance = true;
-            RegisterServer();
             GC.KeepAlive(globalATMmtx);
         }
         else { //we will not own the remote instance (but can still use it)
-            IpcClientChannel clientChannel = new System.Runtime.Remoting.Channels.Ipc.IpcClientChannel(mutexName, null);
+            IpcClientChannel clientChannel = new System.Runtime.Remoting.Channels.Ipc.IpcClientChannel(mutexName, new BinaryClientFormatterSinkProvider());
             ChannelServices.RegisterChannel(clientChannel, false); 
         }
     }
@@ -108,7 +108,7 @@ public class SingleInstanceManager : MarshalByRefObject {
             return true;
             
         }
-        catch(RemotingException) { 
+        catch(Exception) { 
             //In some cases a previous instance of the application can get terminated.
             //In such a case we would not have executed the ReleaseMutex for the previous instance.
             //This means that when we come in here the second time / by third instance of app

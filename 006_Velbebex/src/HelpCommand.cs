@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using Velbebex.GarraRio.Properties;
-using Velbebex.Common.Automation;
 
 class HelpCommand : SwitchCommand
 {
