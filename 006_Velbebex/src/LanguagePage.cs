@@ -182,7 +182,7 @@ internal partial class LanguagePage : ChangeTrackedPage
         {
             if (item.Culture.Equals(culture))
             {
-                cultureSelector.Select(item);
+                cultureList.SetSelectedIndex(cultureList.GetItems().IndexOf(item));
                 break;
             }
         }
@@ -190,7 +190,7 @@ internal partial class LanguagePage : ChangeTrackedPage
 
     public override void Apply()
     {
-        CultureItem selected = cultureList.GetSelectedItem() as CultureItem;
+        CultureItem selected = cultureList.GetValue() as CultureItem;
         if (selected == null) { return; }
 
         SettingsStore.GetInstance().SetValue("culture", "Language", selected.Culture.Name);
@@ -215,7 +215,7 @@ internal partial class LanguagePage : ChangeTrackedPage
         string name = Thread.CurrentThread.CurrentUICulture.Name;
         SettingsStore.GetInstance().SetValue("culture", "Language", name);
         HasChanged = false;
-        cultureSelector.Select(FindCulture(name));
+        cultureList.SetSelectedIndex(cultureList.GetItems().IndexOf(FindCulture(name)));
     }
 
     public void ResetCultureFilter(bool showAll)

@@ -35,7 +35,7 @@ internal partial class MeasurementStoreController : ChangeTrackedPage
 
     public override void Apply()
     {
-        MaximumBufferSize.a(this.bufferLimit);
+        MaximumBufferSize.Value = this.bufferLimit;
         base.HasChanged = false;
         Log.Write(TraceLevel.Info, "Measurement Store Controller set to " + this.bufferLimit);
     }

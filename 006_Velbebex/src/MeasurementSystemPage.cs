@@ -25,7 +25,7 @@ internal partial class MeasurementSystemPage : ChangeTrackedPage
 
         foreach (MeasurementSystem system in _defaults.AllSystems)
         {
-            _view.Items().Add(_measurementSystemText.GetName(system));
+            _view.Items().Add(_measurementSystemText.GetResourceString(system));
         }
 
         SetMeasurementSystem(_measurementSystem);
@@ -43,7 +43,7 @@ internal partial class MeasurementSystemPage : ChangeTrackedPage
             _measurementSystem = system;
         }
 
-        _view.SetMeasurementSystem(_measurementSystemText.GetName(_measurementSystem));
+        _view.SetMeasurementSystem(_measurementSystemText.GetResourceString(_measurementSystem));
     }
 
     public override void Apply()

@@ -7,6 +7,11 @@ internal class MeasurementSystemSettings
     private readonly StoredSetting<MeasurementSystem> _measurementSystem;
     private ValueChangedHandler<bool> _changed;
 
+    private MeasurementSystemSettings()
+    {
+        _measurementSystem = new StoredSetting<MeasurementSystem>("system", "measurementsystem", MeasurementSystem.SystemDefault, delegate { AnnounceChange(); });
+    }
+
     /// <summary>
     /// Metric when chosen explicitly. When the setting holds the enum's default value, the current
     /// Windows region decides.

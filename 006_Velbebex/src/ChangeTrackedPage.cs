@@ -1,0 +1,4 @@
+internal abstract partial class ChangeTrackedPage
+{
+    public event ChangeHandler Changed;
+}

@@ -1,0 +1,4 @@
+internal partial class CollectionTimeUnitController
+{
+    private readonly PreferencesDialog guz;
+}

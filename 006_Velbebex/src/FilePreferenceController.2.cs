@@ -1,0 +1,4 @@
+internal partial class FilePreferenceController
+{
+    private readonly PreferencesDialog gvg;
+}

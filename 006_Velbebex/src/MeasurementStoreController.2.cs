@@ -1,0 +1,4 @@
+internal partial class MeasurementStoreController
+{
+    private readonly PreferencesDialog gvk;
+}

@@ -1,0 +1,4 @@
+internal partial class PrinterPreferencePage
+{
+    private readonly PreferencesDialog dialog;
+}

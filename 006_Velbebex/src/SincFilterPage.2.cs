@@ -1,0 +1,4 @@
+internal partial class SincFilterPage
+{
+    private readonly PreferencesDialog dialog;
+}
