@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Shows the release notes of the available software updates.
 /// </summary>
-public partial class ReleaseNotesForm : DialogBase
+internal partial class ReleaseNotesForm : DialogBase
 {
     private void OnDownloadClicked(object sender, EventArgs e)
     {
@@ -18,7 +18,7 @@ public partial class ReleaseNotesForm : DialogBase
     /// <summary>
     /// Adds a release with its new features and bug fixes to the release notes
     /// </summary>
-    public void AddReleaseNode(ReleaseCache.Release release)
+    public void AddReleaseNode(UpdateChecker2.ReleaseInfo release)
     {
         // May be called from a worker thread, so the call is re-run on the tree view's thread.
         if (this.releaseNotes.InvokeRequired)
@@ -33,10 +33,10 @@ public partial class ReleaseNotesForm : DialogBase
             Font nodeFont = releaseNotes.Font;
 
             StringBuilder title = new StringBuilder(80);
-            title.Append(string.Format("Release {0}{1}", release.ReleaseNumber, (release.IsBeta) ? " (Beta)" : ""));
+            title.Append(string.Format("Release {0}{1}", release.Index, (release.Beta) ? " (Beta)" : ""));
 
             // if this is the current version of the application then suggest to download new version
-            if (release.ReleaseNumber.CompareTo(_currentVersion.ToString(3)) == 0)
+            if (release.Index.CompareTo(_currentVersion.ToString(3)) == 0)
             {
                 title.Append(" [Click 'Download' button to get this Release]");
             }
@@ -44,13 +44,13 @@ public partial class ReleaseNotesForm : DialogBase
             TreeNode node = new TreeNode(title.ToString());
             node.NodeFont = new Font(nodeFont, FontStyle.Bold);
 
-            if (release.HasFeatures)
+            if (release.HasNewFeatures)
             {
                 TreeNode features = new TreeNode("New features");
                 features.NodeFont = new Font(nodeFont, FontStyle.Italic);
 
                 // new features - these have a url attached to it 
-                foreach (ReleaseCache.ReleaseFeature feature in release.Features)
+                foreach (UpdateChecker2.ReleaseNoteItem feature in release.NewFeatures)
                 {
                     TreeNode subnode = new TreeNode(feature.Text);
                     // Only feature nodes can carry a URL. It is kept in the tooltip, where
@@ -68,7 +68,7 @@ public partial class ReleaseNotesForm : DialogBase
             }
 
             // bug features - do not have a url
-            if (release.HasBugs)
+            if (release.HasBugFixes)
             {
                 TreeNode fixes = new TreeNode("Bug fixes");
                 fixes.NodeFont = new Font(nodeFont, FontStyle.Italic);
@@ -110,13 +110,13 @@ public partial class ReleaseNotesForm : DialogBase
     {
         set
         {
-            if (UiInvoker.InvokeRequired)
+            if (UiInvoker.IsInvokeRequired())
             {
                 UiInvoker.InvokeOnUiThread(new MethodInvoker(() => DownloadEnabled = value), null);
                 return;
             }
 
-            base.AcceptDialogButton.Enabled = value;
+            base.GetOkButton().Enabled = value;
         }
     }
 
@@ -124,19 +124,19 @@ public partial class ReleaseNotesForm : DialogBase
     {
         set
         {
-            if (UiInvoker.InvokeRequired)
+            if (UiInvoker.IsInvokeRequired())
             {
                 UiInvoker.InvokeOnUiThread(new MethodInvoker(() => CancelEnabled = value), null);
                 return;
             }
 
-            base.CancelDialogButton.Enabled = value;
+            base.GetCancelButton().Enabled = value;
         }
     }
 
     private void ExpandReleaseNotes()
     {
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             UiInvoker.InvokeOnUiThread(new MethodInvoker(this.ExpandReleaseNotes), null);
             return;
@@ -151,7 +151,7 @@ public partial class ReleaseNotesForm : DialogBase
 
     private void UpdateProgress() 
     {
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             UiInvoker.InvokeOnUiThread(new MethodInvoker(this.UpdateProgress), null);
             return;

@@ -100,4 +100,15 @@ class UpdateChecker
         get { return enabled; }
     }
     private readonly DateTime defaultCheckDate;
+
+    /// <summary>
+    /// Addresses on the maker's update server.
+    /// </summary>
+    internal static class UpdateUrls
+    {
+        public static string CheckForUpdate()
+        {
+            return Instance.LatestSoftwareInfo;
+        }
+    }
 }
