@@ -1,5 +1,6 @@
 using Velbebex.GarraRio.TestMenus;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
@@ -10,6 +11,26 @@ internal class SatelliteMenuDiffer : IDocumentLoader
     {
         this.followFileLinks = followFileLinks;
     }
+    /// <summary>
+    /// Loads a test menu whose companion files (menu.049.xml, keyed by dialing code) are whole
+    /// translated menus, and hands back for each language only the items that differ.
+    /// </summary>
+    public XmlDocument Load(string filePath, out Dictionary<string, XmlDocument> satellites)
+    {
+        Dictionary<string, XmlDocument> translations;
+        XmlDocument document = new TestMenuLoader(followFileLinks).Load(filePath, out translations);
+        satellites = new Dictionary<string, XmlDocument>();
+        TestMenu baseMenu = new TestMenu(document, satellites);
+        foreach (KeyValuePair<string, XmlDocument> translation in translations)
+        {
+            XmlDocument satellite = new XmlDocument();
+            satellite.AppendChild(satellite.CreateElement("testmenu"));
+            CompareItems(baseMenu, new TestMenu(translation.Value, new Dictionary<string, XmlDocument>()), satellite.DocumentElement);
+            satellites.Add(GetLanguageCode(translation.Key), satellite);
+        }
+        return document;
+    }
+
     private static string GetLanguageCode(string dialingCode)
     {
         string code = dialingCode;

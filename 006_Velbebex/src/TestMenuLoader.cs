@@ -24,7 +24,7 @@ internal class TestMenuLoader : IDocumentLoader
 		XmlDocument xmlDocument = this.LoadDocument(filePath, out satellites);
 		if (xmlDocument == null)
 		{
-			throw new GraphTransform(string.Format("Error Loading test menu {0}.", filePath));
+			throw new InvalidDataException(string.Format("Error Loading test menu {0}.", filePath));
 		}
 		if (this.followFileLinks)
 		{
@@ -171,10 +171,11 @@ internal class TestMenuLoader : IDocumentLoader
 		}
 		foreach (KeyValuePair<XmlNode, XmlElement> keyValuePair in dictionary)
 		{
-			keyValuePair.Value.ParentNode.InsertAfter(testMenuXmlDocument.ImportNode(keyValuePair.Key, true), keyValuePair.Value);
-			// After the first item from an include, the placeholder has already been removed, so
-			// later items from the same include find no parent here.
-			keyValuePair.Value.ParentNode.RemoveChild(keyValuePair.Value);
+			keyValuePair.Value.ParentNode.InsertBefore(testMenuXmlDocument.ImportNode(keyValuePair.Key, true), keyValuePair.Value);
+		}
+		foreach (XmlElement placeholder in new HashSet<XmlElement>(dictionary.Values))
+		{
+			placeholder.ParentNode.RemoveChild(placeholder);
 		}
 		foreach (Dictionary<string, XmlDocument> dictionary2 in list2)
 		{

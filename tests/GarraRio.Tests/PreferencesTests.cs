@@ -61,5 +61,38 @@ namespace GarraRio.Tests
             Assert.False(dueAfterDays(6));
             Assert.True(dueAfterDays(7));
         }
+        [Fact]
+        public void ATestMenuWithAnIncludeFileGivesTheIncludedItemsInPlace()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "testmenu-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "engine.xml"),
+                "<testmenu><caption>Engine</caption>" +
+                "<menuitem key=\"1\"><caption>Starting</caption><garrariofile>start.psdata</garrariofile></menuitem>" +
+                "<menuitem key=\"2\"><includefile>parts/charging.xml</includefile></menuitem>" +
+                "<menuitem key=\"3\"><caption>-</caption></menuitem></testmenu>");
+            File.WriteAllText(Path.Combine(folder, "engine.de.xml"),
+                "<testmenu><menuitem key=\"1\"><caption>Anlassen</caption></menuitem></testmenu>");
+            Directory.CreateDirectory(Path.Combine(folder, "parts"));
+            File.WriteAllText(Path.Combine(folder, "parts", "charging.xml"),
+                "<testmenu><menuitem key=\"4\"><caption>Alternator</caption></menuitem>" +
+                "<menuitem key=\"5\"><caption>Battery</caption></menuitem></testmenu>");
+
+            var opened = new List<string>();
+            ToolStripMenuItem menu = Assert.Single(TestMenu.CreateMenus(folder, item => opened.Add(item.GarraRioFile)));
+            var labels = new List<string>();
+            foreach (ToolStripItem item in menu.DropDownItems)
+            {
+                labels.Add(item is ToolStripSeparator ? "-" : item.Text);
+            }
+            Assert.Equal("Engine", menu.Text);
+            Assert.Equal(new[] { "Starting", "Alternator", "Battery", "-" }, labels);
+            menu.DropDownItems[0].PerformClick();
+            Assert.Equal(new[] { "start.psdata" }, opened);
+
+            Dictionary<string, System.Xml.XmlDocument> satellites;
+            var german = new TestMenu(new TestMenuLoader(true).Load(Path.Combine(folder, "engine.xml"), out satellites), satellites) { LanguageCode = "de" };
+            Assert.Equal("Anlassen", german.ChildItems[0].LabelName);
+        }
     }
 }
