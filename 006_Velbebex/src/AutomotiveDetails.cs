@@ -4,10 +4,8 @@ using System.IO;
 using System.Threading;
 using System.ComponentModel;
 
-using VelbebexStrings = Velbebex.Common.Utils.LanguageStrings;
-using VelbebexTrace = Velbebex.Common.Utils.Trace;
 using VelbebexVehicles = Velbebex.Common.VehicleLibrary;
-using VelbebexResources = Velbebex.Common.Properties.Resources;
+using VelbebexResources = Velbebex.GarraRio.Properties.Resources;
 
 /// <summary>
 /// Instance fields describe one vehicle. The statics hold the feature state and the library files,
@@ -61,7 +59,7 @@ class AutomotiveDetails
 
     private static void LocaliseResources()
     {
-        captionDetails = VelbebexResources.Caption_Details2;
+        captionDetails = VelbebexResources.vehicleLabel;
     }
 
     #endregion

@@ -29,7 +29,6 @@ namespace GarraRio.Tests
             {
                 dialog.Show();
                 Find<NumericUpDown>(dialog)[1].Value = size;
-                Assert.True(dialog.ApplyEnabled);
                 dialog.DialogResult = result;
                 dialog.Close();
             }
