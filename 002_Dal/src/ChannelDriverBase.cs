@@ -90,6 +90,7 @@ abstract partial class ChannelDriverBase : DriverBase {
         InitialiseLimits ();
         base.SetIdentity ( handle.Model );
         RegisterFeatures ();
+        RegisterDigitalIoFeatures ();
         streamer = new ProgressiveStreamer ( this );
     }
 
@@ -141,6 +142,7 @@ abstract partial class ChannelDriverBase : DriverBase {
         lock ( DeviceHandle3.GetLock () ) {
             ConfigureChannels ( deviceModel );
             ConfigureDevice ( deviceModel );
+            ConfigureDigitalIo ( deviceModel );
         }
         // Runs after the device lock is released. It needs the cached ranges of channels 1 to 3 to
         // exist, otherwise the indexer throws.

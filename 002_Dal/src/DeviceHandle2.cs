@@ -98,4 +98,13 @@ public abstract class DeviceHandle3 : DeviceHandle2
     public abstract void Stop();
 
     public abstract bool Ping();
+
+    public abstract void SetDigitalOutput(short line, bool high);
+
+    /// <summary>
+    /// Drives a line with a square wave high for dutyCycle percent of each period.
+    /// </summary>
+    public abstract void SetPwm(short line, int dutyCycle);
+
+    public abstract void SetLed(bool enabled, System.Drawing.Color colour);
 }

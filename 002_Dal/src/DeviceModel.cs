@@ -18,6 +18,8 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
     private ITriggerConfig triggerConfig;
     private IMemoryConfig memoryConfig;
     private IInteractionConfig interactionConfig;
+    private ReadOnlyCollection<IDigitalIo> digitalIoConfigs = new List<IDigitalIo>().AsReadOnly();
+    private global::LedConfig ledConfig;
     private int suspendCount;
     private ChangeCategories pendingChanges;
 
@@ -44,6 +46,13 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
             triggerConfig = copyFrom.triggerConfig.Clone(this);
             memoryConfig = copyFrom.memoryConfig.Clone(this);
             interactionConfig = copyFrom.interactionConfig.Clone(this);
+            List<IDigitalIo> lines = new List<IDigitalIo>();
+            foreach (IDigitalIo line in copyFrom.digitalIoConfigs)
+            {
+                lines.Add(line.Clone(this));
+            }
+            digitalIoConfigs = lines.AsReadOnly();
+            ledConfig = copyFrom.ledConfig == null ? null : copyFrom.ledConfig.Clone(this);
             UseMissingDataValue = copyFrom.UseMissingDataValue;
         }
     }
@@ -69,6 +78,14 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
                 triggerConfig = new TriggerConfiguration(this);
                 memoryConfig = new MemoryConfig(this);
                 interactionConfig = new ProbeChannel(this);
+                // A digital I/O line for each line the device offers a direction for.
+                List<IDigitalIo> lines = new List<IDigitalIo>();
+                while (device.Features.a(FeatureId.a(71, lines.Count)))
+                {
+                    lines.Add(new DigitalIo(lines.Count, this));
+                }
+                digitalIoConfigs = lines.AsReadOnly();
+                ledConfig = device.Features.a(FeatureId.a(global::LedConfig.EnabledFeature)) ? new global::LedConfig(this) : null;
                 pendingChanges |= ChangeCategories.Voltage;
             }
             finally
@@ -152,12 +169,12 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
 
     public ILedConfig LedConfig
     {
-        get { return null; }
+        get { return ledConfig; }
     }
 
     public ReadOnlyCollection<IDigitalIo> DigitalIoConfigs
     {
-        get { return new List<IDigitalIo>().AsReadOnly(); }
+        get { return digitalIoConfigs; }
     }
 
     public IInteractionConfig InteractionConfig

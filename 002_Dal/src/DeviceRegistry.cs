@@ -25,7 +25,7 @@ public static class DeviceRegistry
         Add(new Definition(DeviceVariant.PS2204, DeviceSeries.PS2000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 8000, 1, 'S'));
         Add(new Definition(DeviceVariant.PS2205, DeviceSeries.PS2000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16000, 1, 'S'));
         Add(new Definition(DeviceVariant.PS2205_03, DeviceSeries.PS2000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16000, 1, 'S'));
-        Add(new Definition(DeviceVariant.DrDaq, DeviceSeries.DrDaq, 4, IFeatureValue.InputRange.Range1V, IFeatureValue.InputRange.Range1V, 16000, 0, 'S'));
+        Add(new Definition(DeviceVariant.DrDaq, DeviceSeries.DrDaq, 4, IFeatureValue.InputRange.Range1V, IFeatureValue.InputRange.Range1V, 16000, 0, 'S', 4, 2));
         Add(new Definition(DeviceVariant.PS4224, DeviceSeries.PS4000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 0, 'S'));
         Add(new Definition(DeviceVariant.PS5204, DeviceSeries.PS5000, 2, IFeatureValue.InputRange.Range100mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'B'));
         Add(new Definition(DeviceVariant.PS6402, DeviceSeries.PS6000, 4, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'A'));
@@ -80,7 +80,7 @@ public static class DeviceRegistry
         private readonly int numSiggens;
         private readonly char modelGroup;
 
-        public Definition(DeviceVariant variant, DeviceSeries series, int numChannels, IFeatureValue.InputRange lowest, IFeatureValue.InputRange highest, int maxSamples, int numSiggens, char modelGroup)
+        public Definition(DeviceVariant variant, DeviceSeries series, int numChannels, IFeatureValue.InputRange lowest, IFeatureValue.InputRange highest, int maxSamples, int numSiggens, char modelGroup, int numDigitalIo = 0, int numPwm = 0)
         {
             this.modelGroup = modelGroup;
             this.variant = variant;
@@ -91,10 +91,15 @@ public static class DeviceRegistry
                 ranges.Add(new ChannelConfig(-rangeVolts[r], rangeVolts[r]));
             }
             inputRanges = ranges.AsReadOnly();
-            Capability[] caps = new Capability[numChannels];
+            // The digital I/O lines follow the channels; the first numPwm of them can also give PWM.
+            Capability[] caps = new Capability[numChannels + numDigitalIo];
             for (int ch = 0; ch < numChannels; ch++)
             {
                 caps[ch] = Capability.Analog;
+            }
+            for (int line = 0; line < numDigitalIo; line++)
+            {
+                caps[numChannels + line] = line < numPwm ? Capability.DigitalIo | Capability.Pwm : Capability.DigitalIo;
             }
             capabilities = new CapabilitySet(caps, series == DeviceSeries.Demo);
             this.maxSamples = maxSamples;

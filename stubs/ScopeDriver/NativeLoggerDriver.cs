@@ -3,7 +3,8 @@
 // unit is found. Channels are numbered from 1: channels 1 to 3 are sensor inputs (0 to 2.5 V,
 // one range), channel 4 the scope input (four ranges). Each channel carries a 50 Hz sine at
 // half its full scale, a quarter period after the channel before. Values are signed counts,
-// -2047 to 2047 over a range. Calls return 0 for success.
+// -2047 to 2047 over a range. Four digital outputs (the first two can give PWM) and an RGB LED
+// keep what they were last set to; ReadOutputs tells it. Calls return 0 for success.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,6 +20,8 @@ namespace ScopeDriver
 
         private const short MaxCode = 2047;
         private const int NumChannels = 4;
+        private const int NumOutputs = 4;
+        private const int NumPwm = 2;
         private static readonly float[] scopeRanges = { 1.25f, 2.5f, 5f, 10f };
 
         private static readonly Dictionary<short, Logger> units = new Dictionary<short, Logger>();
@@ -41,7 +44,7 @@ namespace ScopeDriver
             lock (units)
             {
                 handle = nextHandle++;
-                units[handle] = new Logger();
+                units[handle] = new Logger { Serial = serial };
             }
             return Ok;
         }
@@ -184,8 +187,56 @@ namespace ScopeDriver
             return Ok;
         }
 
+        public static int SetDigitalOutput(short handle, short line, bool high)
+        {
+            Logger unit = Get(handle);
+            if (unit == null) return InvalidHandle;
+            if (line < 0 || line >= NumOutputs) return InvalidParameter;
+            unit.Output[line] = high ? 100 : 0;
+            return Ok;
+        }
+
+        public static int SetPwm(short handle, short line, int dutyCycle)
+        {
+            Logger unit = Get(handle);
+            if (unit == null) return InvalidHandle;
+            if (line < 0 || line >= NumPwm || dutyCycle < 0 || dutyCycle > 100) return InvalidParameter;
+            unit.Output[line] = dutyCycle;
+            return Ok;
+        }
+
+        public static int SetLed(short handle, bool enabled, byte red, byte green, byte blue)
+        {
+            Logger unit = Get(handle);
+            if (unit == null) return InvalidHandle;
+            unit.Led = enabled ? (red << 16) | (green << 8) | blue : -1;
+            return Ok;
+        }
+
+        /// <summary>
+        /// Each output's share of time high in percent (0 or 100 for a plain output), and the LED's
+        /// colour as 0xRRGGBB, -1 while it is off.
+        /// </summary>
+        public static int ReadOutputs(string serial, out int[] outputs, out int led)
+        {
+            Logger unit = null;
+            lock (units)
+            {
+                foreach (Logger open in units.Values)
+                {
+                    if (open.Serial == serial) unit = open;
+                }
+            }
+            outputs = unit == null ? null : (int[])unit.Output.Clone();
+            led = unit == null ? -1 : unit.Led;
+            return unit == null ? InvalidHandle : Ok;
+        }
+
         private sealed class Logger
         {
+            public readonly int[] Output = new int[NumOutputs];
+            public int Led = -1;
+            public string Serial;
             private readonly Stopwatch clock = Stopwatch.StartNew();
             public readonly bool[] Enabled = new bool[NumChannels];
             public readonly short[] RangeCode = new short[NumChannels];

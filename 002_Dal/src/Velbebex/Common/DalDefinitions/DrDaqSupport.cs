@@ -94,5 +94,20 @@ namespace Velbebex.Common.DalDefinitions
         {
             return NativeLoggerDriver.Ping(handle) == NativeLoggerDriver.Ok;
         }
+
+        public override void SetDigitalOutput(short line, bool high)
+        {
+            Check(NativeLoggerDriver.SetDigitalOutput(handle, line, high));
+        }
+
+        public override void SetPwm(short line, int dutyCycle)
+        {
+            Check(NativeLoggerDriver.SetPwm(handle, line, dutyCycle));
+        }
+
+        public override void SetLed(bool enabled, System.Drawing.Color colour)
+        {
+            Check(NativeLoggerDriver.SetLed(handle, enabled, colour.R, colour.G, colour.B));
+        }
     }
 }

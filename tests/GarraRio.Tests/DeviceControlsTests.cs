@@ -1,0 +1,36 @@
+using System;
+using ScopeDriver;
+using Velbebex.Common.Dal;
+using Velbebex.Common.Dal.Settings;
+using Xunit;
+
+[Collection("GARRARIO_SCOPE")]
+public class DeviceControlsTests
+{
+    [Fact]
+    public void DigitalOutputAndPwmSetOnTheModelReachTheStandInUnit()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "DrDaq/DrDaq");
+        try
+        {
+            DeviceSelectionManager manager = new DeviceSelectionManager();
+            manager.EnumerateDevices(DeviceSeries.DrDaq, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            Assert.Equal(4, model.DigitalIoConfigs.Count);
+            model.DigitalIoConfigs[2].OutputValue = 1;
+            model.DigitalIoConfigs[0].Direction = DigitalIoDirection.Pwm;
+            model.DigitalIoConfigs[0].PwmDutyCycle = 30;
+            model.DigitalIoConfigs[3].Direction = DigitalIoDirection.Pwm;
+            int[] outputs;
+            int led;
+            NativeLoggerDriver.ReadOutputs(connection.DeviceId.SerialNumber, out outputs, out led);
+            Assert.Equal(new[] { 30, 0, 100, 0 }, outputs);
+            Assert.Equal(DigitalIoDirection.Out, model.DigitalIoConfigs[3].Direction);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+}
