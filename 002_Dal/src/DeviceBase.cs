@@ -54,6 +54,10 @@ public abstract partial class DeviceBase : DriverBase
         featureRegistry.Register<TriggerSource>(21, 0, QueryTriggerSources, new DefaultValueRule<TriggerSource>(new TriggerSourceFeature()));
         featureRegistry.Register<TriggerMode>(25, 0, delegate { return new List<TriggerMode> { TriggerMode.None, TriggerMode.Auto, TriggerMode.Repeat, TriggerMode.Single }; }, new DefaultValueRule<TriggerMode>(new TriggerModeFeature()));
         featureRegistry.Register<float>(26, 0, delegate { return new ValueRange<float>(0f, 100f); }, new ComparableValueRule<float>(new PreTriggerFeature()));
+        if (driver.HasProbeLight)
+        {
+            featureRegistry.Register<bool>(63, 0, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new ProbeLightFeature()));
+        }
     }
 
     private List<TriggerSource> QueryTriggerSources(IDeviceModel deviceModel, IFeatureHandle<TriggerSource> feature)
@@ -150,6 +154,10 @@ public abstract partial class DeviceBase : DriverBase
                 DriverThresholdDirection direction = properties.ThresholdDirection == TriggerThresholdDirection.Falling ? DriverThresholdDirection.Falling : DriverThresholdDirection.Rising;
                 short autoTriggerMs = (short)(trigger.CurrentMode == TriggerMode.Auto ? 100 : 0);
                 Check(driver.SetSimpleTrigger(true, (NativeDriver.Channel)source, (short)converter.ToAdcCounts(properties.LevelVolts), direction, 0, autoTriggerMs));
+            }
+            if (driver.HasProbeLight)
+            {
+                Check(driver.SetProbeLight(deviceModel.InteractionConfig.ProbeLightEnabled));
             }
         }
         DirectConfigureSiggen();

@@ -28,6 +28,19 @@ public abstract class DeviceHandle : DeviceHandle2, IScopeDriver
         get { return true; }
     }
 
+    /// <summary>
+    /// Whether the unit lights its probes (SetProbeLight).
+    /// </summary>
+    public virtual bool HasProbeLight
+    {
+        get { return false; }
+    }
+
+    public virtual StandardDriverStatusCode SetProbeLight(bool on)
+    {
+        throw new NotSupportedException();
+    }
+
     protected override void CloseUnit()
     {
         lock (syncRoot)

@@ -2,7 +2,8 @@
 // the USB units behind them). The environment variable GARRARIO_SCOPE names the one simulated
 // unit as "series/variant" (e.g. "PS4000/PS4224"); without it no unit is found. The unit's
 // channels carry a 1 kHz, 1 V sine, each a quarter period after the one before; channel A carries
-// the unit's signal generator instead while that is on. Calls return 0 for success.
+// the unit's signal generator instead while that is on. Its probe light keeps what it was last set
+// to (ProbeLight tells it). Calls return 0 for success.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -53,7 +54,7 @@ namespace ScopeDriver
                     lock (units)
                     {
                         handle = nextHandle++;
-                        units[handle] = new Unit();
+                        units[handle] = new Unit { Serial = serial };
                     }
                     return Ok;
                 }
@@ -314,8 +315,30 @@ namespace ScopeDriver
             return Ok;
         }
 
+        public static int SetProbeLight(short handle, bool on)
+        {
+            Unit unit = Get(handle);
+            if (unit == null) return InvalidHandle;
+            unit.ProbeLight = on;
+            return Ok;
+        }
+
+        public static bool ProbeLight(string serial)
+        {
+            lock (units)
+            {
+                foreach (Unit unit in units.Values)
+                {
+                    if (unit.Serial == serial) return unit.ProbeLight;
+                }
+            }
+            return false;
+        }
+
         private sealed class Unit
         {
+            public bool ProbeLight;
+            public string Serial;
             private readonly Stopwatch clock = Stopwatch.StartNew();
             public readonly bool[] Enabled = new bool[NumChannels];
             public readonly bool[] AcCoupled = new bool[NumChannels];

@@ -39,6 +39,16 @@ namespace Velbebex.Common.DalDefinitions
 
         protected abstract IDevice CreateDriver();
 
+        public override bool HasProbeLight
+        {
+            get { return true; }
+        }
+
+        public override StandardDriverStatusCode SetProbeLight(bool on)
+        {
+            return S(NativeScopeDriver.SetProbeLight(handle, on));
+        }
+
         private static StandardDriverStatusCode S(int status)
         {
             return (StandardDriverStatusCode)status;
