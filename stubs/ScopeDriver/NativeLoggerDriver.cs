@@ -214,7 +214,7 @@ namespace ScopeDriver
         }
 
         /// <summary>
-        /// Each output's share of time high in percent (0 or 100 for a plain output), and the LED's
+        /// Of the unit last opened with that serial number: each output's share of time high in percent (0 or 100 for a plain output), and the LED's
         /// colour as 0xRRGGBB, -1 while it is off.
         /// </summary>
         public static int ReadOutputs(string serial, out int[] outputs, out int led)

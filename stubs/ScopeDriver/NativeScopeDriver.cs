@@ -323,16 +323,20 @@ namespace ScopeDriver
             return Ok;
         }
 
+        /// <summary>
+        /// The probe light of the unit last opened with that serial number.
+        /// </summary>
         public static bool ProbeLight(string serial)
         {
+            bool on = false;
             lock (units)
             {
                 foreach (Unit unit in units.Values)
                 {
-                    if (unit.Serial == serial) return unit.ProbeLight;
+                    if (unit.Serial == serial) on = unit.ProbeLight;
                 }
             }
-            return false;
+            return on;
         }
 
         private sealed class Unit

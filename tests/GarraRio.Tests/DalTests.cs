@@ -4,6 +4,7 @@ using Velbebex.Common.Dal;
 using Velbebex.Common.DalDefinitions;
 using Xunit;
 
+[Collection("GARRARIO_SCOPE")]
 public class DalTests
 {
     private static IDeviceModel OpenDemo(out IDevice device)

@@ -2,6 +2,7 @@ using System;
 using ScopeDriver;
 using Velbebex.Common.Dal;
 using Velbebex.Common.Dal.Settings;
+using Velbebex.Common.Power;
 using Xunit;
 
 [Collection("GARRARIO_SCOPE")]
@@ -27,6 +28,32 @@ public class DeviceControlsTests
             NativeLoggerDriver.ReadOutputs(connection.DeviceId.SerialNumber, out outputs, out led);
             Assert.Equal(new[] { 30, 0, 100, 0 }, outputs);
             Assert.Equal(DigitalIoDirection.Out, model.DigitalIoConfigs[3].Direction);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+
+    [Fact]
+    public void ProbeLightFollowsThePreferenceOfThePowerSource()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "PS4000/PS4224");
+        try
+        {
+            DeviceSelectionManager manager = new DeviceSelectionManager();
+            manager.EnumerateDevices(DeviceSeries.PS4000, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            ProbeLightManager lights = new ProbeLightManager();
+            bool onMains = PowerModeMonitor.Instance.CurrentMode == PowerMode.Mains;
+            lights.SetMainsLight(!onMains);
+            lights.SetBatteryLight(onMains);
+            lights.Add(model.InteractionConfig);
+            Assert.False(NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber));
+            lights.SetMainsLight(onMains);
+            lights.SetBatteryLight(!onMains);
+            Assert.True(NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber));
         }
         finally
         {
