@@ -171,7 +171,7 @@ internal partial class ChannelData
     /// <summary>
     /// Returns bool value depends on Difference between Start and Endsample with currentzoomarea.
     /// </summary>
-    public bool IsWiderThanView(IScreenBounds<int> range)
+    public bool IsWiderThanView(IIndexBuffer<int> range)
     {
         // True when the selected span has more samples than the view has pixels.
         return (Math.Abs(range.Maximum - range.Minimum) > Math.Abs(_SmartView.ViewArea.Width));

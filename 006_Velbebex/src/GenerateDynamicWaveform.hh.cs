@@ -64,7 +64,7 @@ internal class WaveformSettings
     /// <summary>
     ///  Get minimum and maximum trigger frequency values for the Sample points
     /// </summary>
-    public IScreenBounds<int> NumSamplesRange
+    public IIndexBuffer<int> NumSamplesRange
     {
         get { return _SmartView.NumSamplesRange; }
     }
@@ -95,7 +95,7 @@ internal class WaveformSettings
     /// <summary>
     /// Give the minimum and Maximum Trigger cycles
     /// </summary>
-    public IScreenBounds<int> NumCyclesRange
+    public IIndexBuffer<int> NumCyclesRange
     {
         get { return _SmartView.NumCyclesRange; }
     }
@@ -125,7 +125,7 @@ internal class WaveformSettings
     /// <summary>
     /// Get minimum and maximum minimum voltages
     /// </summary>
-    public IScreenBounds<float> MinVoltageRange
+    public IIndexBuffer<float> MinVoltageRange
     {
         get { return _SmartView.MinVoltageRange; }
     }
@@ -154,7 +154,7 @@ internal class WaveformSettings
     /// <summary>
     /// Get minimum and maximum maximum voltages
     /// </summary>
-    public IScreenBounds<float> MaxVoltageRange
+    public IIndexBuffer<float> MaxVoltageRange
     {
         get { return _SmartView.MaxVoltageRange; }
     }

@@ -35,9 +35,9 @@ internal partial class WaveformEditor
 
 	private readonly WaveformGenerator generator;
 
-	private IScreenBounds<int> horizontalBounds;
+	private IIndexBuffer<int> horizontalBounds;
 
-	private IScreenBounds<int> verticalBounds;
+	private IIndexBuffer<int> verticalBounds;
 
 	private bool isLoaded;
 
@@ -67,7 +67,7 @@ internal partial class WaveformEditor
 		this.waveformChanged -= handler;
 	}
 
-	public IScreenBounds<int> HorizontalBounds
+	public IIndexBuffer<int> HorizontalBounds
 	{
 		get
 		{
@@ -75,7 +75,7 @@ internal partial class WaveformEditor
 		}
 	}
 
-	public IScreenBounds<int> VerticalBounds
+	public IIndexBuffer<int> VerticalBounds
 	{
 		get
 		{
