@@ -28,8 +28,8 @@ class AxisFormatter {
 	internal AxisValueDisplay CreateDisplay() {
 		return new AxisValueDisplay(axisFactoriser, this);
 	}
-	internal MultiplierDisplay CreateMultiplierDisplay() {
-		return new MultiplierDisplay(axisFactoriser, this);
+	internal ScaledAxisLabel CreateMultiplierDisplay() {
+		return new ScaledAxisLabel(axisFactoriser, this);
 	}
 	private double Multiplier() {
 		return axisFactoriser.Multiplier;

@@ -9,6 +9,6 @@ internal class ScaledAxisLabel : AxisValueDisplay {
             ratio /= 10d;
             digits++;
         }
-        return NumberFormatting.Format(displayValue, valueMultiplier, digits);
+        return formatter.FormatWithStrategy(value, valueMultiplier, digits);
     }
 }

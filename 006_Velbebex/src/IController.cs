@@ -1,0 +1,7 @@
+/// <summary>
+/// A presenter brought up to date from its model.
+/// </summary>
+internal interface IController
+{
+	void ModelUpdate();
+}
