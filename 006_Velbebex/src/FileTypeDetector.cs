@@ -1,3 +1,4 @@
+using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 
@@ -96,5 +97,21 @@ internal static class FileTypeDetector
         }
 
         return type;     
+    }
+
+    /// <summary>
+    /// The image format written for an image file type; other types are written as PNG.
+    /// </summary>
+    internal static ImageFormat GetImageFormat(FileType fileType)
+    {
+        switch (fileType)
+        {
+            case FileType.Gif:
+                return ImageFormat.Gif;
+            case FileType.Bmp:
+                return ImageFormat.Bmp;
+            default:
+                return ImageFormat.Png;
+        }
     }
 }

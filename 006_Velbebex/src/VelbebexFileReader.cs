@@ -32,7 +32,7 @@ internal partial class VelbebexFileReader : VelbebexFileLoaderBase, IDisposable
   /// Loads the data file
   /// </summary>
   /// <param name="stream">File stream to the data file</param>
-  public void Load(Stream stream)
+  public override void Load(Stream stream)
   {
     _reader = new BinaryReader(stream);
 
@@ -67,7 +67,7 @@ internal partial class VelbebexFileReader : VelbebexFileLoaderBase, IDisposable
     _isLoaded = true;
   }
 
-  public FileType FileType
+  public override FileType FileType
   {
     get
     {
@@ -109,7 +109,7 @@ internal partial class VelbebexFileReader : VelbebexFileLoaderBase, IDisposable
   /// <summary>
   /// Implement Dispose with standard pattern.
   /// </summary>
-  public void Dispose()
+  public override void Dispose()
   {
     Dispose(true);
     GC.SuppressFinalize(this);

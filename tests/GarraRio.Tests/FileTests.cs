@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Velbebex.Common.Dal;
+using Xunit;
+
+public class FileTests
+{
+    private static CaptureData Capture(float offset)
+    {
+        float[][] channels = { new float[] { offset, 1.5f, -2.25f }, null, new float[] { 0.5f, 0f, offset } };
+        return new CaptureData(channels, 3, DataRequestType.Block, new IndexRange(10, 13), 1, new DateTime(2026, 1, 2, 3, 4, 5));
+    }
+
+    private static void AssertSame(CaptureData expected, CaptureData actual)
+    {
+        Assert.Equal(expected.NumChannels, actual.NumChannels);
+        for (int channel = 0; channel < expected.NumChannels; channel++)
+        {
+            Assert.Equal(expected.GetChannel(channel), actual.GetChannel(channel));
+        }
+        Assert.Equal(expected.GetSampleCount(), actual.GetSampleCount());
+        Assert.Equal(expected.Indices, actual.Indices);
+        Assert.Equal(expected.CaptureTime, actual.CaptureTime);
+    }
+
+    private static List<CaptureData> Open(Stream file, VelbebexFileLoaderBase reader)
+    {
+        List<CaptureData> loaded = null;
+        Action<Stream> current = s => loaded = FileStreamHandler.ReadCaptures(s, false);
+        Action<Stream> legacy = s => loaded = FileStreamHandler.ReadCaptures(s, true);
+        DataLoaderRegistry.Instance.Register(current, legacy);
+        try
+        {
+            file.Position = 0;
+            reader.Load(file);
+        }
+        finally
+        {
+            DataLoaderRegistry.Instance.Unregister(current, legacy);
+        }
+        return loaded;
+    }
+
+    [Fact]
+    public void SavedCapturesOpenBackWithTheSameChannelsAndSamples()
+    {
+        MemoryStream file = new MemoryStream();
+        FileStreamHandler handler = new FileStreamHandler(file, FileType.Extended, true);
+        handler.WriteCapture(Capture(1f));
+        handler.WriteCapture(Capture(7f));
+        handler.Close();
+
+        VelbebexFileReader reader = new VelbebexFileReader();
+        List<CaptureData> loaded = Open(file, reader);
+        Assert.Equal(FileType.Extended, reader.FileType);
+        Assert.Equal(2, loaded.Count);
+        AssertSame(Capture(1f), loaded[0]);
+        AssertSame(Capture(7f), loaded[1]);
+    }
+
+    [Fact]
+    public void TruncatedDataFileIsRejected()
+    {
+        MemoryStream file = new MemoryStream();
+        FileStreamHandler handler = new FileStreamHandler(file, FileType.Basic, false);
+        handler.WriteCapture(Capture(1f));
+        handler.Close();
+        file.SetLength(file.Length - 4);
+
+        Assert.Throws<EndOfStreamException>(() => Open(file, new VelbebexFileReader()));
+    }
+
+    [Fact]
+    public void OlderLayoutIsRejectedByTheCurrentReaderAndReadByThePs5Reader()
+    {
+        MemoryStream file = new MemoryStream();
+        BinaryWriter writer = new BinaryWriter(file);
+        FileMagic.WriteHeaderD(writer);
+        writer.Write(1);
+        FileStreamHandler.WriteFrame(writer, Capture(3f));
+
+        Assert.Throws<UnrecognisedFileTypeException>(() => Open(file, new VelbebexFileReader()));
+        AssertSame(Capture(3f), Open(file, new Ps5FileReader())[0]);
+    }
+
+    [Fact]
+    public void CompressedBlockRoundTrips()
+    {
+        byte[] data = new byte[100000];
+        new Random(1).NextBytes(data);
+        MemoryStream stream = new MemoryStream();
+        BinaryWriter writer = new BinaryWriter(stream);
+        CompressedBlockStream blocks = new CompressedBlockStream();
+        blocks.WriteCompressedBlock(data, writer, true);
+
+        stream.Position = 0;
+        BinaryReader reader = new BinaryReader(stream);
+        Assert.Equal(data, blocks.ReadCompressedBlock(reader));
+    }
+
+    [Theory]
+    [InlineData("C:\\Temp\\a.PSDATA", (int)FileType.Waveform)]
+    [InlineData("b.psd", (int)FileType.Waveform)]
+    [InlineData("c.pss", (int)FileType.Settings)]
+    [InlineData("d.mat", (int)FileType.Mat)]
+    [InlineData("e.psreference", (int)FileType.Reference)]
+    [InlineData("f.doc", -1)]
+    public void FileTypeFollowsTheExtension(string name, int expected)
+    {
+        Assert.Equal(expected, (int)FileTypeDetector.DetectFileType(name));
+    }
+}
