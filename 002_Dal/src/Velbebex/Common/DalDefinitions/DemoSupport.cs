@@ -29,6 +29,7 @@ namespace Velbebex.Common.DalDefinitions
         private WaveType siggenWaveType;
         private short[] siggenWaveform;
         private bool triggerEnabled;
+        private uint triggerDelay;
         private int triggerChannel;
         private short triggerThreshold;
         private DriverThresholdDirection triggerDirection;
@@ -133,6 +134,7 @@ namespace Velbebex.Common.DalDefinitions
             triggerChannel = (int)source;
             triggerThreshold = threshold;
             triggerDirection = direction;
+            triggerDelay = delay;
             return StandardDriverStatusCode.Ok;
         }
 
@@ -189,7 +191,7 @@ namespace Velbebex.Common.DalDefinitions
                         : previous > triggerThreshold && current <= triggerThreshold;
                     if (crossed)
                     {
-                        start += i * intervalSeconds;
+                        start += (i + triggerDelay) * intervalSeconds;
                         break;
                     }
                 }
@@ -236,7 +238,16 @@ namespace Velbebex.Common.DalDefinitions
             return StandardDriverStatusCode.Ok;
         }
 
-        public override StandardDriverStatusCode RunStreaming(ref uint sampleInterval, IFeatureValue.TimeUnits sampleIntervalTimeUnits, uint maxPreTriggerSamples, uint maxPostTriggerSamples, bool autoStop, uint downSampleRatio, uint overviewBufferSize)
+        /// <summary>
+        /// The demo unit has no offset adjustment.
+        /// </summary>
+        public override StandardDriverStatusCode GetAnalogueOffsetRange(Coupling coupling, IFeatureValue.InputRange range, out float minAnalogOffset, out float maxAnalogOffset)
+        {
+            minAnalogOffset = maxAnalogOffset = 0f;
+            return StandardDriverStatusCode.Ok;
+        }
+
+        public override StandardDriverStatusCode RunStreaming(ref uint sampleInterval, IFeatureValue.TimeUnits sampleIntervalTimeUnits, uint maxPreTriggerSamples, uint maxPostTriggerSamples, bool autoStop, uint downSampleRatio, IFeatureValue.DownSampleRatioMode downSampleRatioMode, uint overviewBufferSize)
         {
             intervalSeconds = sampleInterval * Math.Pow(1000, (int)sampleIntervalTimeUnits - (int)IFeatureValue.TimeUnits.S);
             streamStart = Now;
@@ -338,8 +349,12 @@ namespace Velbebex.Common.DalDefinitions
             return StandardDriverStatusCode.Ok;
         }
 
+        /// <summary>
+        /// Samples between the trigger event and the trigger point.
+        /// </summary>
         public override StandardDriverStatusCode SetTriggerDelay(uint delay)
         {
+            triggerDelay = delay;
             return StandardDriverStatusCode.Ok;
         }
 
