@@ -212,7 +212,7 @@ internal partial class AxisPanner
     /// <param name="newMapper">
     /// The new mapper.
     /// </param>
-    public void SetTransform(IScreenBounds<double> newMapper)
+    public void SetTransform(IIndexBuffer<double> newMapper)
     {
         this.transform.SetScreenBounds(newMapper);
     }
@@ -223,7 +223,7 @@ internal partial class AxisPanner
     /// <returns>
     /// The screen bounds.
     /// </returns>
-    public IScreenBounds<double> GetTransform()
+    public IIndexBuffer<double> GetTransform()
     {
         return this.transform.GetScreenBounds();
     }

@@ -38,7 +38,7 @@ internal partial class AxisTransform : INotifyPropertyChanged
     /// <summary>
     /// The screen bounds.
     /// </summary>
-    private IScreenBounds<double> screenBounds;
+    private IIndexBuffer<double> screenBounds;
 
     /// <summary>
     /// The zero point.
@@ -317,7 +317,7 @@ internal partial class AxisTransform : INotifyPropertyChanged
     /// Gets the screen bounds.
     /// </summary>
     /// <returns>The screen bounds</returns>
-    public IScreenBounds<double> GetScreenBounds()
+    public IIndexBuffer<double> GetScreenBounds()
     {
         return this.screenBounds;
     }

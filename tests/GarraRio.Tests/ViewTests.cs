@@ -28,6 +28,26 @@ public class ViewTests
         Assert.Equal(new Rectangle(103, 0, 197, 200), right);
     }
 
+    [Fact]
+    public void ZoomAndPanMoveTheAxisMappingAndASavedStateUndoesThem()
+    {
+        AxisTransform transform = new AxisTransform();
+        transform.SetSpan(10);
+        transform.SetExtent(100);
+        transform.Zoom = 2;
+        Assert.Equal(20, transform.ToPixels(6), 9);
+        transform.Offset = 10;
+        Assert.Equal(40, transform.ToPixels(6), 9);
+        Assert.Equal(6, transform.ToValue(40), 9);
+        AxisState saved = new AxisState();
+        transform.SaveState(saved);
+        transform.Zoom = 4;
+        transform.Offset = 50;
+        transform.RestoreState(saved);
+        Assert.Equal(2, transform.Zoom);
+        Assert.Equal(40, transform.ToPixels(6), 9);
+    }
+
     private class Sized : IClientSized
     {
         public Rectangle Client;
