@@ -9,7 +9,7 @@ internal partial class DraggableSprite : SpriteBase, IDraggable
 {
 	#region Constructors
 
-	internal DraggableSprite(Rectangle hotspot, HostControl control, ZOrderLevel zOrder, SpriteCatalog.SpriteId spriteId)
+	internal DraggableSprite(Rectangle hotspot, HostControl control, ZOrder zOrder, SpriteCatalog.SpriteId spriteId)
 		: base(hotspot, control, zOrder)
 	{
 		aha = spriteId;

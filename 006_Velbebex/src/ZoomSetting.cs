@@ -1,0 +1,7 @@
+/// <summary>
+/// How a zoom state was reached.
+/// </summary>
+internal enum ZoomSetting
+{
+	Default
+}
