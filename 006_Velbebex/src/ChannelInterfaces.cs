@@ -35,9 +35,9 @@ internal interface IChannelSource
 
 internal interface IBufferIndexSet
 {
-    IBufferIndexSet Copy(IndexList<int> indices);
+    IBufferIndexSet Copy(IIndexBuffer<int> indices);
 
-    IndexList<int> Indices { get; }
+    IIndexBuffer<int> Indices { get; }
 
     uint BufferIndex { get; }
 }

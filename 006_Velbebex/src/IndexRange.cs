@@ -1,7 +1,7 @@
 /// <summary>
 /// The sample indices a capture holds; two ranges with the same ends are equal.
 /// </summary>
-internal class IndexRange : IIndexBuffer<uint>
+internal class IndexRange : IIndexBuffer<uint>, IIndexBuffer<int>
 {
     private readonly uint minimum;
     private readonly uint maximum;
@@ -20,6 +20,16 @@ internal class IndexRange : IIndexBuffer<uint>
     public uint Maximum
     {
         get { return maximum; }
+    }
+
+    int IIndexBuffer<int>.Minimum
+    {
+        get { return (int)minimum; }
+    }
+
+    int IIndexBuffer<int>.Maximum
+    {
+        get { return (int)maximum; }
     }
 
     public override bool Equals(object obj)

@@ -2,7 +2,7 @@ using System;
 
 internal partial class SampleLimitAdapter : ISampleSettings, IConfigurationSource, DeviceComponent
 {
-    private static readonly IValueRange<int> sampleCountRange;
+    private static readonly Range<int> sampleCountRange;
     private readonly WeakOwnerState ownerState;
     private bool isAttached;
     private readonly SampleCountFactory sampleCountFactory;
