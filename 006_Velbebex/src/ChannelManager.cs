@@ -44,7 +44,7 @@ internal partial class ChannelManager : IDisposable
     m_viewDataTransformFactory = viewDataTransformFactory;
     m_viewportParent = parent;
     m_models = modelProxy;
-    m_models.AddModelChangedHandler(new DeviceModelSelector.ModelChangedHandler(OnSetupChanged));
+    m_models.ModelChanged += new DeviceModelSelector.ModelChangedHandler(OnSetupChanged);
     UpdateChannels(addDeviceChannels);
   }
 
@@ -62,7 +62,7 @@ internal partial class ChannelManager : IDisposable
     session = 0;
     foreach (KeyValuePair<int, Channel2> kvp in m_sessionController)
     {
-      if (kvp.Value.a(channelReference))
+      if (kvp.Value.Guid == channelReference)
       {
         ret = kvp.Value;
         session = kvp.Key;
@@ -119,7 +119,7 @@ internal partial class ChannelManager : IDisposable
     List<Channel2> selectedChannels = new List<Channel2>();
     foreach (Channel2 channelController in m_sessionController.Values)
     {
-      if (channelController.a() && m_channelStates[channelController])
+      if (channelController.IsConnected && m_channelStates[channelController])
         selectedChannels.Add(channelController);
     }
     
@@ -133,7 +133,7 @@ internal partial class ChannelManager : IDisposable
     uint count = 0;
     foreach (Channel2 channelController in m_sessionController.Values)
     {
-      if (channelController.a() && m_channelStates[channelController])
+      if (channelController.IsConnected && m_channelStates[channelController])
         count++;
     }
     
@@ -145,7 +145,7 @@ internal partial class ChannelManager : IDisposable
     List<Channel2> selectedChannels = new List<Channel2>();
     foreach (Channel2 channelController in m_sessionController.Values)
     {
-      if (channelController.a())
+      if (channelController.IsConnected)
         selectedChannels.Add(channelController);
     }
 
@@ -193,7 +193,7 @@ internal partial class ChannelManager : IDisposable
       {
         foreach (KeyValuePair<Channel2, bool> kvp in m_channelStates)
         {
-          if (kvp.Key.a() && kvp.Value == true)
+          if (kvp.Key.IsConnected && kvp.Value == true)
             channelCount++;
         }
       }
@@ -325,7 +325,7 @@ internal partial class ChannelManager : IDisposable
     if (m_sessionController.TryGetValue(session, out controller) &&
         m_channelStates.TryGetValue(controller, out enable))
     {
-      if (controller.a())
+      if (controller.IsConnected)
         return enable;
 
       return false;
@@ -346,12 +346,12 @@ internal partial class ChannelManager : IDisposable
 
     m_models.ReapplyInitial();
 
-    m_models.CurrentModel().a().ValidateLimitSamples();
+    m_models.CurrentModel.GetActiveSampleSettings().ValidateLimitSamples();
   }
 
   public Channel2 GetSelectedChannel()
   {
-    return m_modelAgent.CurrentChild();
+    return m_modelAgent.CurrentChild;
   }
 
   private void ActiveChannelChanged()
