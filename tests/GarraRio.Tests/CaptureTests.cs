@@ -1,4 +1,7 @@
+using System;
+using System.Drawing;
 using System.Reflection;
+using System.Threading;
 using Velbebex.Common.Dal;
 using Xunit;
 
@@ -26,6 +29,47 @@ public class CaptureTests
             Invoke(dialog, "OkButtonClick");
             Assert.Same(demo, record.GetSelectedDevice());
         }
+    }
+
+    [Fact]
+    public void ACaptureGivesEachChannelThatIsOnTheDemoSignalAndOneTurnedOffIsAbsentFromTheNext()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        model.ChannelConfig(1).Enabled = true;
+        ChannelSource channelB = new ChannelRepository(model, new[] { Color.Blue, Color.Red }).a(1);
+
+        ChannelResult result = (ChannelResult)channelB.a(Capture(model));
+        Assert.Equal(1000, result.GetValues().Length);
+        // The demo unit's channel B is a 1 V sine of 1 kHz, its phase set by the time of capture.
+        float[] volts = result.GetValues();
+        double step = 2 * Math.PI * 1000 * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6, sin = 0, cos = 0;
+        for (int i = 0; i < volts.Length; i++)
+        {
+            sin += volts[i] * Math.Sin(step * i);
+            cos += volts[i] * Math.Cos(step * i);
+        }
+        for (int i = 0; i < volts.Length; i++)
+        {
+            Assert.InRange(volts[i] - Math.Sin(step * i + Math.Atan2(cos, sin)), -0.05, 0.05);
+        }
+
+        model.ChannelConfig(1).Enabled = false;
+        Assert.False(channelB.IsEnabled);
+        Assert.Null(channelB.a(Capture(model)));
+    }
+
+    private static CaptureSignature Capture(IDeviceModel model)
+    {
+        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+        DataBuffer data = null;
+        ManualResetEvent done = new ManualResetEvent(false);
+        DataRequest request = new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block);
+        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, request, 0);
+        Assert.True(done.WaitOne(5000));
+        CaptureData capture = CaptureData.FromBuffer(data, request);
+        return new CaptureSignature(capture, null, null, null, capture.CaptureTime);
     }
 
     private static object Field(object target, string name)
