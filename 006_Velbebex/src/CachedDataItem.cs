@@ -7,7 +7,7 @@ internal class CachedDataItem : CacheDataBase
 	/// <summary>
 	/// No data is kept; downloaded data is discarded.
 	/// </summary>
-	protected override void CacheData(DownloadedData data)
+	protected override void CacheData(CaptureData data)
 	{
 	} // CacheData
 

@@ -71,9 +71,9 @@ partial class TestDataStore : IDataReceiver, IDisposable
         {
             Interlocked.Decrement(ref outstandingRequests);
 
-            // Only results for which a() is false are queued for testing; otherwise the request
+            // Only results that are not empty are queued for testing; otherwise the request
             // just ends with the counter decremented.
-            if (!result.a())
+            if (!result.IsEmpty())
             {
                 worker.Enqueue(test, bufferId, result);
             }

@@ -35,7 +35,7 @@ internal sealed partial class WeakDataCache : CacheDataBase
     /// Stores a weak reference to the data in a class level collection.
     /// </summary>
     /// <param name="downloadedData">Data downloaded from the oscilloscope</param>
-    protected override void CacheData(DownloadedData downloadedData)
+    protected override void CacheData(CaptureData downloadedData)
     {
         lock (myPreviousData)
         {

@@ -1,0 +1,7 @@
+using System;
+using System.Collections.Generic;
+
+internal sealed partial class WeakDataCache
+{
+    private readonly LinkedList<WeakReference> myPreviousData = new LinkedList<WeakReference>();
+}
