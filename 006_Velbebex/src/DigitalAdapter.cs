@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Velbebex.Common;
-using Velbebex.Common.Colours;
-using Velbebex.Common.Dal.Interfaces;
 
 partial class DigitalAdapter
 {

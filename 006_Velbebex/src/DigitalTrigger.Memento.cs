@@ -138,7 +138,7 @@ internal partial class DigitalTriggerAdapter : TriggerAdapterBase
     {
         get
         {
-            return _simpleLogicAnalyser.AvailableCapabilities;
+            return _simpleLogicAnalyser.Capabilities;
         }
     }
 

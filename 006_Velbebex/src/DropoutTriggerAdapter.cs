@@ -17,8 +17,8 @@ internal partial class DropoutTriggerAdapter : TriggerAdapterBase
     {
         // Both child adapters receive the same source array, so the threshold and the dropout
         // direction always refer to the same channel.
-        myThresholdAdapter.SourceBindings = this.GetSources();
-        myDropoutAdapter.SourceBindings = this.GetSources();
+        ((ISourceBindable)myThresholdAdapter).SourceBindings = this.GetSources();
+        ((ISourceBindable)myDropoutAdapter).SourceBindings = this.GetSources();
     }
 
     /// <summary>
@@ -107,7 +107,7 @@ internal partial class DropoutTriggerAdapter : TriggerAdapterBase
         get
         {
             // The required capabilities come entirely from the dropout child adapter.
-            return myDropoutAdapter.SourceCapabilities;
+            return myDropoutAdapter.Capabilities;
         }
     }
 }

@@ -236,7 +236,7 @@ internal partial class LogicTriggerAdapter
         switch (type)
         {
             case TriggerChannelType.Channel:
-                str = ChannelNames.GetChannelString(sourceIndex, TriggerControl);
+                str = ChannelNames.FormatChannelLabel(sourceIndex);
                 break;
             case TriggerChannelType.External:
                 str = "Ext";
@@ -277,7 +277,7 @@ internal partial class LogicTriggerAdapter
         newSourcePin = new Dictionary<int, bool>();
 
         bool allUnused = true;
-        foreach (int i in TriggerController.ToTriggerMode(TriggerControl, SourceCapabilities.Logic))
+        foreach (int i in TriggerController.GetSources(TriggerControl, SourceCapabilities.Logic))
         {
             if (oldChannelsTriggered.ContainsKey(i))
             {

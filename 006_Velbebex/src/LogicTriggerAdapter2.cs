@@ -30,8 +30,8 @@ internal partial class LogicTriggerAdapter2 : TriggerAdapterBase
             DoUnbindFromSources();
         }
 
-        var sources = new System.Collections.Generic.List<int>(this.GetConfiguredSources());
-        this.SetSources(sources.ToArray());
+        var sources = new System.Collections.Generic.List<int>(myDeviceModel.TriggerConfig.AllSourceChannels);
+        this.ResetSources(sources.ToArray());
 
         if (myIsBound)
         {
@@ -123,7 +123,7 @@ internal partial class LogicTriggerAdapter2 : TriggerAdapterBase
         get
         {
             // Only configured channels whose logic state is set are reported as in use.
-            foreach (int source in this.GetConfiguredSources())
+            foreach (int source in myDeviceModel.TriggerConfig.AllSourceChannels)
             {
                 if (mySimpleLogicAdapter.GetState(source))
                 {
@@ -157,7 +157,7 @@ internal partial class LogicTriggerAdapter2 : TriggerAdapterBase
     /// </summary>
     public override SourceCapabilities RequiredSourceCapabilities
     {
-        get { return mySimpleLogicAdapter.SourceCapabilities; }
+        get { return mySimpleLogicAdapter.Capabilities; }
     }
 
     /// <summary>
@@ -187,12 +187,12 @@ internal partial class LogicTriggerAdapter2 : TriggerAdapterBase
         public LogicTriggerMemento(LogicTriggerAdapter2 logicTrigger)
         {
             myLogicState = logicTrigger.mySimpleLogicAdapter.CreateState();
-            TriggerConfiguration config = logicTrigger.myDeviceModel.TriggerConfig;
+            ITriggerConfig config = logicTrigger.myDeviceModel.TriggerConfig;
 
             myThresholdDirections = new Dictionary<int, TriggerThresholdDirection>();
             foreach (int channel in config.SourceChannels)
             {
-                myThresholdDirections[channel] = config.GetTriggerProperties(channel).GetDirection();
+                myThresholdDirections[channel] = config.GetTriggerProperties(channel).ThresholdDirection;
             }
 
             // Notifications are suspended while the hysteresis and logic analyser values are read,
@@ -212,7 +212,7 @@ internal partial class LogicTriggerAdapter2 : TriggerAdapterBase
             {
                 foreach (int channel in config.LogicAnalyserSourceChannels)
                 {
-                    myLogicAnalyserDirections[channel] = config.GetLogicAnalyserTriggerProperties(channel).GetDirection();
+                    myLogicAnalyserDirections[channel] = config.GetLogicAnalyserTriggerProperties(channel).Direction;
                 }
             }
 

@@ -1,5 +1,5 @@
 internal partial class PreTriggerCalculator : DeviceComponent {
-	private static IScreenBounds<float> timeBounds;
+	private static IIndexBuffer<float> timeBounds;
 
 	private IConfigurationSource timebaseSource;
 
@@ -15,8 +15,8 @@ internal partial class PreTriggerCalculator : DeviceComponent {
 	/// adds 100*5/1000 = 0.5.
 	/// </summary>
 	private void UpdatePreTrigger() {
-		float collectionTime = this.deviceModel.SamplingConfig.CalculateCollectionTime().ToUsAsFloat();
-		float totalTime = this.timebaseSource.TotalTime.ToUsAsFloat();
+		float collectionTime = this.deviceModel.SamplingConfig.CalculateCollectionTime().GetValueOrDefault() * 1e6f;
+		float totalTime = this.TimebaseTotalTime;
 		float position = totalTime * (this.triggerTime / collectionTime);
 		int samples = TriggerController.GetTriggerSamples(this.deviceModel, this.deviceModel.SamplingConfig.CurrentSamplingInterval) + ((this.sampleSource != null) ? this.sampleSource.ExtraSamples : 0);
 		int halfSamples = samples / 2;

@@ -108,9 +108,9 @@ internal partial class PulseWidthTriggerAdapter : DeviceComponent, ISourceBindab
         }
         // Suspended so the four trigger fields reach listeners as one change.
         deviceSettings.SuspendNotify();
-        TriggerConfiguration config = deviceSettings.TriggerConfig;
+        ITriggerConfig config = deviceSettings.TriggerConfig;
         config.GetTriggerProperties(triggerSource).ThresholdMode = mode;
-        config.GetTriggerProperties(triggerSource).Direction = triggerDirection;
+        config.GetTriggerProperties(triggerSource).ThresholdDirection = triggerDirection;
         config.PulseEnabled = pulseEnabled;
         config.PulseThresholdDirection = pulseDirection;
         deviceSettings.ResumeNotify();
@@ -122,7 +122,7 @@ internal partial class PulseWidthTriggerAdapter : DeviceComponent, ISourceBindab
     private int ValidateSource(int source)
     {
         int result = 0;
-        foreach (int available in TriggerController.ToTriggerMode(deviceSettings, Capabilities))
+        foreach (int available in TriggerController.GetSources(deviceSettings, Capabilities))
         {
             if (source == available)
             {

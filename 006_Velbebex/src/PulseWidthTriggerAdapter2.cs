@@ -43,12 +43,12 @@ internal partial class PulseWidthTriggerAdapter2 : TriggerAdapterBase
         // sources.
         if (myThresholdAdapter != null)
         {
-            myThresholdAdapter.SourceBindings = this.GetSources();
+            ((ISourceBindable)myThresholdAdapter).SourceBindings = this.GetSources();
         }
 
         if (myPulseDirectionAdapter != null)
         {
-            myPulseDirectionAdapter.SourceBindings = this.GetSources();
+            ((ISourceBindable)myPulseDirectionAdapter).SourceBindings = this.GetSources();
         }
     }
 
@@ -132,7 +132,7 @@ internal partial class PulseWidthTriggerAdapter2 : TriggerAdapterBase
         get
         {
             // The required capabilities come from the pulse direction child adapter.
-            return myPulseDirectionAdapter.SourceCapabilities;
+            return myPulseDirectionAdapter.Capabilities;
         }
     }
 }

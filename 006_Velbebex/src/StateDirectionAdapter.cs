@@ -85,14 +85,14 @@ internal partial class StateDirectionAdapter : DeviceComponent, ISourceBindable
 
     public TriggerThresholdDirection GetDirection()
     {
-        return owner.TriggerConfig.GetTriggerProperties(threshCondition).Direction;
+        return owner.TriggerConfig.GetTriggerProperties(threshCondition).ThresholdDirection;
     }
 
     public void SetDirection(TriggerThresholdDirection direction)
     {
         // Unavailable directions are snapped to the nearest offered one before being written.
         TriggerThresholdDirection snapped = BestAvailableDirection(direction);
-        owner.TriggerConfig.GetTriggerProperties(threshCondition).Direction = snapped;
+        owner.TriggerConfig.GetTriggerProperties(threshCondition).ThresholdDirection = snapped;
     }
 
     private static bool IsRisingOrFalling(TriggerThresholdDirection direction)

@@ -62,14 +62,14 @@ internal partial class ThresholdTriggerAdapter : DeviceComponent, ISourceBindabl
     /// </summary>
     public void LoadTriggerProperties()
     {
-        TriggerConfiguration config = settings.TriggerConfig;
-        upperThreshold = config.GetTriggerProperties(triggerSource).UpperThreshold;
+        ITriggerConfig config = settings.TriggerConfig;
+        upperThreshold = config.GetTriggerProperties(triggerSource).LevelVolts;
         if (config.SupportsWindowTrigger(triggerSource))
         {
-            lowerThreshold = config.GetTriggerProperties(triggerSource).LowerThreshold;
+            lowerThreshold = config.GetTriggerProperties(triggerSource).UpperLevelVolts;
         }
         triggerMode = config.GetTriggerProperties(triggerSource).ThresholdMode;
-        direction = config.GetTriggerProperties(triggerSource).Direction;
+        direction = config.GetTriggerProperties(triggerSource).ThresholdDirection;
         if (config.GetHasConfigurableHysteresis(triggerSource))
         {
             hysteresis = config.GetTriggerProperties(triggerSource).Hysteresis;

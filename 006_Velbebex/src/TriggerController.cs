@@ -218,7 +218,7 @@ internal partial class TriggerController : DeviceComponent {
 	/// <summary>
 	/// If the adapter's main source is this channel and it is no longer among the trigger sources,
 	/// the trigger is dropped to mode 0 and plain edge, moved to the first remaining source if one
-	/// exists. Logic adapters instead get the channel passed to SetChannel.
+	/// exists. Logic adapters instead mark the channel unused.
 	/// </summary>
 	public void SetMainSource(int channel) {
 		if (this.GetTriggerAdapter() != null) {
@@ -235,7 +235,7 @@ internal partial class TriggerController : DeviceComponent {
 				}
 			}
 			else if (this.GetTriggerAdapter().UsesLogicAdapter()) {
-				this.GetTriggerAdapter().SimpleLogicAdapter.SetChannel(channel, false);
+				this.GetTriggerAdapter().SimpleLogicAdapter.SetState(channel, false);
 			}
 		}
 	}

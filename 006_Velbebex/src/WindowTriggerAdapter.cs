@@ -17,8 +17,8 @@ internal partial class WindowTriggerAdapter : TriggerAdapterBase
     {
         // Both children share the single source, so the window thresholds and the direction stay
         // on one channel.
-        myThresholdAdapter.SourceBindings = this.GetSources();
-        myDirectionAdapter.SourceBindings = this.GetSources();
+        ((ISourceBindable)myThresholdAdapter).SourceBindings = this.GetSources();
+        ((ISourceBindable)myDirectionAdapter).SourceBindings = this.GetSources();
     }
 
     /// <summary>

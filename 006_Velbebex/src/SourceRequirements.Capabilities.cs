@@ -1,0 +1,4 @@
+internal partial class SourceRequirements
+{
+    private readonly SourceCapabilities sourceCapabilities;
+}
