@@ -1,0 +1,63 @@
+using System;
+using ScopeDriver;
+using Velbebex.Common.Dal;
+using Velbebex.Common.Dal.Settings;
+using Velbebex.Common.Power;
+using Xunit;
+
+[Collection("GARRARIO_SCOPE")]
+public class DeviceControlsTests
+{
+    [Fact]
+    public void DigitalOutputAndPwmSetOnTheModelReachTheStandInUnit()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "DrDaq/DrDaq");
+        try
+        {
+            DeviceSelectionManager manager = new DeviceSelectionManager();
+            manager.EnumerateDevices(DeviceSeries.DrDaq, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            Assert.Equal(4, model.DigitalIoConfigs.Count);
+            model.DigitalIoConfigs[2].OutputValue = 1;
+            model.DigitalIoConfigs[0].Direction = DigitalIoDirection.Pwm;
+            model.DigitalIoConfigs[0].PwmDutyCycle = 30;
+            model.DigitalIoConfigs[3].Direction = DigitalIoDirection.Pwm;
+            int[] outputs;
+            int led;
+            NativeLoggerDriver.ReadOutputs(connection.DeviceId.SerialNumber, out outputs, out led);
+            Assert.Equal(new[] { 30, 0, 100, 0 }, outputs);
+            Assert.Equal(DigitalIoDirection.Out, model.DigitalIoConfigs[3].Direction);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+
+    [Fact]
+    public void ProbeLightFollowsThePreferenceOfThePowerSource()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "PS4000/PS4224");
+        try
+        {
+            DeviceSelectionManager manager = new DeviceSelectionManager();
+            manager.EnumerateDevices(DeviceSeries.PS4000, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            ProbeLightManager lights = new ProbeLightManager();
+            bool onMains = PowerModeMonitor.Instance.CurrentMode == PowerMode.Mains;
+            lights.SetMainsLight(!onMains);
+            lights.SetBatteryLight(onMains);
+            lights.Add(model.InteractionConfig);
+            Assert.False(NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber));
+            lights.SetMainsLight(onMains);
+            lights.SetBatteryLight(!onMains);
+            Assert.True(NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+}
