@@ -1,5 +1,4 @@
 using Velbebex.Common;
-using TriggerDesign;
 
 /// <summary>
 /// Its static members are shared by every instance with the same T and not across different T.

@@ -1,0 +1,10 @@
+/// <summary>
+/// The edge a trigger marker shows.
+/// </summary>
+internal enum TriggerEdge
+{
+    Rising,
+    Falling,
+    RisingOrFalling,
+    FallingOrRising
+}
