@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Velbebex.Common.Dal;
 using Xunit;
@@ -109,5 +111,33 @@ public class FileTests
     public void FileTypeFollowsTheExtension(string name, int expected)
     {
         Assert.Equal(expected, (int)FileTypeDetector.DetectFileType(name));
+    }
+
+    [Fact]
+    public void AnimatedGifHoldsOneFramePerImage()
+    {
+        MemoryStream file = new MemoryStream();
+        ImageEncoder encoder = new ImageEncoder(file, ImageFormat.Gif, true);
+        foreach (Color colour in new[] { Color.Red, Color.Lime, Color.Blue })
+        {
+            using (Bitmap frame = new Bitmap(8, 6))
+            {
+                using (Graphics g = Graphics.FromImage(frame))
+                {
+                    g.Clear(colour);
+                }
+                encoder.AddFrame(frame);
+            }
+        }
+        encoder.Close();
+
+        file.Position = 0;
+        using (Image gif = Image.FromStream(file))
+        {
+            Assert.Equal(3, gif.GetFrameCount(FrameDimension.Time));
+            gif.SelectActiveFrame(FrameDimension.Time, 2);
+            Color pixel = new Bitmap(gif).GetPixel(4, 3);
+            Assert.True(pixel.B > 200 && pixel.R < 50 && pixel.G < 50);
+        }
     }
 }
