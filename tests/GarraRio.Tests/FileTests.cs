@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Xunit;
 
@@ -139,5 +140,24 @@ public class FileTests
             Color pixel = new Bitmap(gif).GetPixel(4, 3);
             Assert.True(pixel.B > 200 && pixel.R < 50 && pixel.G < 50);
         }
+    }
+
+    [Fact]
+    public void DroppingOneDataFileOpensItAndOtherDropsAreRefused()
+    {
+        List<string> opened = new List<string>();
+        using (DropHostForm form = new DropHostForm())
+        {
+            FileDropHandler handler = new FileDropHandler(opened.Add, form);
+            foreach (string[] files in new[] { new[] { "a.doc" }, new[] { "a.psdata", "b.psdata" }, new[] { "c.psdata" } })
+            {
+                DataObject data = new DataObject(DataFormats.FileDrop, files);
+                DragEventArgs e = new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+                handler.UpdateDragEffect(e);
+                Assert.Equal(files[0] == "c.psdata" ? DragDropEffects.Copy : DragDropEffects.None, e.Effect);
+                Assert.True(handler.HandleDragDrop(e));
+            }
+        }
+        Assert.Equal(new[] { "c.psdata" }, opened);
     }
 }
