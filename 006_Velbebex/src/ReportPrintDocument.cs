@@ -35,7 +35,7 @@ internal partial class ReportPrintDocument : PrintDocument
     private void UpdatePrinterCapabilities(PrintPageEventArgs e)
     {
         IntPtr hdc = e.Graphics.GetHdc();
-        PrinterCapabilities capabilities = new PrinterCapabilities(hdc);
+        PrinterCapabilities capabilities = new PrinterCapabilities(e.PageSettings);
         // Colour stays on only when the page asks for it and the printer supports it.
         e.PageSettings.Color &= capabilities.SupportsColor();
         Printable.SetPrintableArea(capabilities.GetPrintableArea());
