@@ -226,6 +226,7 @@ internal partial class FileLoader : IDisposable
             // already have been finalised.
             if (isDisposing)
             {
+                DataLoaderRegistry.Instance.Unregister(this.LoadCurrent, this.LoadLegacy);
                 if (this.isAttemptToOpenPs6File)
                 {
                     if (this.fileReader != null)
