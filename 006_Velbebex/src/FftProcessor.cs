@@ -28,19 +28,6 @@ internal partial class FftProcessor : IProcessingTimed, IDisposable
   private bool m_isFlushing;
   private readonly List<FftSubscription> m_readRequests;
 
-  #region FFTMode enum
-  //!
-  //! This enum defines all FFT display modes
-  //!
-  internal enum FFTMode
-  {
-    Magnitude, //!< FFT is magnitude
-    Average,   //!< Accumulate average FFT results 
-    PeakHold,  //!< Accumulate peak FFT results
-    Phase      //!< FFT is phase
-  };
-  #endregion
-
   private void Flush()
   {
     InvalidateData();
@@ -56,10 +43,10 @@ internal partial class FftProcessor : IProcessingTimed, IDisposable
   {
     get
     {
-      SpectrumSettings defaultChannelSource = m_channelSource.mch();
+      SpectrumSettings defaultChannelSource = m_channelSource.Clone();
 
       BufferElement element = m_circularBuffer.CurrentElement;
-      if (defaultChannelSource.a() == FFTMode.Average || defaultChannelSource.a() == FFTMode.PeakHold)
+      if (defaultChannelSource.GetDisplayMode() == FFTMode.Average || defaultChannelSource.GetDisplayMode() == FFTMode.PeakHold)
       {
         if (element != null )
         {

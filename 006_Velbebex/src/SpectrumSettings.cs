@@ -1,0 +1,181 @@
+using System;
+using System.Globalization;
+using Velbebex.Common;
+
+/// <summary>
+/// The spectrum view's settings: display mode, window, frequency band (the highest frequency
+/// shown), bin count, linear (0) or logarithmic (1) scale, the log unit (dBV, dBu, dBm, arbitrary
+/// dB) and the references the last two take.
+/// </summary>
+internal class SpectrumSettings
+{
+    private static readonly double[] maxFrequencies = { 1e3, 2e3, 5e3, 1e4, 2e4, 5e4, 1e5, 2e5, 5e5, 1e6, 2e6, 5e6, 1e7, 2e7, 5e7, 1e8 };
+
+    private readonly object syncRoot = new object();
+    private FftProcessor.FFTMode displayMode = FftProcessor.FFTMode.Magnitude;
+    private FastFourierTransform.FFTWindow windowType = FastFourierTransform.FFTWindow.BlackmanHarris;
+    private int frequencyBand = 8;
+    private int numBins = 1024;
+    private int scaleType = 1;
+    private int logUnit;
+    private double referenceImpedance = 50;
+    private double referenceVoltage = 1;
+
+    public event Action Changed;
+
+    public FftProcessor.FFTMode GetDisplayMode()
+    {
+        return displayMode;
+    }
+
+    public void SetDisplayMode(FftProcessor.FFTMode value)
+    {
+        lock (syncRoot) displayMode = value;
+        OnChanged();
+    }
+
+    public FastFourierTransform.FFTWindow GetWindowType()
+    {
+        return windowType;
+    }
+
+    public void SetWindowType(FastFourierTransform.FFTWindow value)
+    {
+        lock (syncRoot) windowType = value;
+        OnChanged();
+    }
+
+    public int GetFrequencyBand()
+    {
+        return frequencyBand;
+    }
+
+    public void SetFrequencyBand(int value)
+    {
+        lock (syncRoot) frequencyBand = Math.Max(0, Math.Min(maxFrequencies.Length - 1, value));
+        OnChanged();
+    }
+
+    /// <summary>
+    /// The highest frequency shown, in Hz; the device samples at twice this.
+    /// </summary>
+    public double GetMaxFrequency()
+    {
+        return maxFrequencies[frequencyBand];
+    }
+
+    public int GetNumBins()
+    {
+        return numBins;
+    }
+
+    public void SetNumBins(int value)
+    {
+        lock (syncRoot) numBins = value;
+        OnChanged();
+    }
+
+    public int GetScaleType()
+    {
+        return scaleType;
+    }
+
+    public void SetScaleType(int value)
+    {
+        lock (syncRoot) scaleType = value;
+        OnChanged();
+    }
+
+    public int GetLogUnit()
+    {
+        return logUnit;
+    }
+
+    public void SetLogUnit(int value)
+    {
+        lock (syncRoot) logUnit = value;
+        OnChanged();
+    }
+
+    /// <summary>
+    /// The dBm reference impedance in ohms; text that is no positive number is ignored.
+    /// </summary>
+    public string GetReferenceImpedance()
+    {
+        return referenceImpedance.ToString(CultureInfo.CurrentCulture);
+    }
+
+    public void SetReferenceImpedance(string text)
+    {
+        if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value) && value > 0)
+        {
+            lock (syncRoot) referenceImpedance = value;
+            OnChanged();
+        }
+    }
+
+    /// <summary>
+    /// The arbitrary-dB reference in volts; text that is no positive number is ignored.
+    /// </summary>
+    public string GetReferenceVoltage()
+    {
+        return referenceVoltage.ToString(CultureInfo.CurrentCulture);
+    }
+
+    public void SetReferenceVoltage(string text)
+    {
+        if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value) && value > 0)
+        {
+            lock (syncRoot) referenceVoltage = value;
+            OnChanged();
+        }
+    }
+
+    /// <summary>
+    /// A snapshot that later changes to this object don't reach; its Changed has no listeners.
+    /// </summary>
+    public SpectrumSettings Clone()
+    {
+        lock (syncRoot)
+        {
+            var copy = (SpectrumSettings)MemberwiseClone();
+            copy.Changed = null;
+            return copy;
+        }
+    }
+
+    /// <summary>
+    /// Takes every value of another settings object and tells the listeners once.
+    /// </summary>
+    public void CopyFrom(SpectrumSettings other)
+    {
+        lock (syncRoot)
+        {
+            displayMode = other.displayMode;
+            windowType = other.windowType;
+            frequencyBand = other.frequencyBand;
+            numBins = other.numBins;
+            scaleType = other.scaleType;
+            logUnit = other.logUnit;
+            referenceImpedance = other.referenceImpedance;
+            referenceVoltage = other.referenceVoltage;
+        }
+        OnChanged();
+    }
+
+    public override bool Equals(object obj)
+    {
+        var other = obj as SpectrumSettings;
+        return other != null && displayMode == other.displayMode && windowType == other.windowType && frequencyBand == other.frequencyBand && numBins == other.numBins && scaleType == other.scaleType && logUnit == other.logUnit && referenceImpedance == other.referenceImpedance && referenceVoltage == other.referenceVoltage;
+    }
+
+    public override int GetHashCode()
+    {
+        return displayMode.GetHashCode() ^ windowType.GetHashCode() ^ frequencyBand ^ numBins << 8 ^ scaleType << 4 ^ logUnit << 6;
+    }
+
+    private void OnChanged()
+    {
+        Changed?.Invoke();
+    }
+}
