@@ -850,25 +850,25 @@ internal class MeasurementRegistry
 	static MeasurementRegistry()
 	{
 		measurements = new System.Collections.ArrayList();
-		measurements.Add(new AcRmsMeasurement());
-		measurements.Add(new CycleTimeMeasurement());
-		measurements.Add(new DcAverageMeasurement());
-		measurements.Add(new DutyCycleMeasurement());
-		measurements.Add(new FallingRateMeasurement());
-		measurements.Add(new FallTimeMeasurement());
-		measurements.Add(new FrequencyMeasurement());
-		measurements.Add(new HighPulseWidthMeasurement());
-		measurements.Add(new LowPulseWidthMeasurement());
+		AddByName("AcRmsMeasurement");
+		AddByName("CycleTimeMeasurement");
+		AddByName("DcAverageMeasurement");
+		AddByName("DutyCycleMeasurement");
+		AddByName("FallingRateMeasurement");
+		AddByName("FallTimeMeasurement");
+		AddByName("FrequencyMeasurement");
+		AddByName("HighPulseWidthMeasurement");
+		AddByName("LowPulseWidthMeasurement");
 		measurements.Add(new MaximumMeasurement());
-		measurements.Add(new MinimumMeasurement());
-		measurements.Add(new PeakToPeakMeasurement());
-		measurements.Add(new RiseTimeMeasurement());
-		measurements.Add(new RisingRateMeasurement());
+		AddByName("MinimumMeasurement");
+		AddByName("PeakToPeakMeasurement");
+		AddByName("RiseTimeMeasurement");
+		AddByName("RisingRateMeasurement");
 		measurements.Add(new TrueAcVoltageMeasurement());
 		measurements.Add(new SpectrumFrequencyMeasurement());
 		measurements.Add(new SpectrumAmplitudeMeasurement());
-		measurements.Add(new AverageAmplitudeMeasurement());
-		measurements.Add(new TotalPowerMeasurement());
+		AddByName("AverageAmplitudeMeasurement");
+		AddByName("TotalPowerMeasurement");
 		measurements.Add(new ThdPercentMeasurement());
 		measurements.Add(new ThdMeasurement());
 		measurements.Add(new ThdnMeasurement());
@@ -876,7 +876,18 @@ internal class MeasurementRegistry
 		measurements.Add(new SinadMeasurement());
 		measurements.Add(new SnrMeasurement());
 		measurements.Add(new ImdMeasurement());
-		measurements.Add(new EdgeCountMeasurement());
+		AddByName("EdgeCountMeasurement");
+	}
+
+	/// <summary>
+	/// Adds a measurement type by its name; a type this build doesn't hold is left out.
+	/// </summary>
+	private static void AddByName(string typeName)
+	{
+		var measurement = System.Reflection.Assembly.GetExecutingAssembly().CreateInstance(typeName);
+		if (measurement != null) {
+			measurements.Add(measurement);
+		}
 	}
 
 	public static MeasurementBase FindByMeasurementName(string measurmentName)

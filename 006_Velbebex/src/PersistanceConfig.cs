@@ -1,0 +1,6 @@
+using System;
+
+internal partial class PersistanceConfig
+{
+	public event Action Changed;
+}
