@@ -9,7 +9,7 @@ partial class CanDecoder : PacketDecoderBase
 {
     private List<string> __FilterFields = null;
     private Dictionary<string, GridColumn> __ColumnProperties = null;
-    private Queue<IScreenBounds<uint>> __UsedPlotIndexBuffer = null;
+    private Queue<Range<uint>> __UsedPlotIndexBuffer = null;
     private int __NumberOfTimesSampledLow = 0;
     private float __HysteresisAbove = 0; // high threshold
     private float __HysteresisBelow = 0; // low threshold
@@ -58,7 +58,7 @@ partial class CanDecoder : PacketDecoderBase
     }
 
     /// <summary>
-    /// Only the two names from GetProtocolNames give a packet. Any other channel name gives null,
+    /// Only the two names from GetProtocolNames give a packet. Any other protocol name gives null,
     /// and CollectPackets then stops early.
     /// </summary>
     public PacketCANBase CreatePacket(string decoderName)
@@ -221,7 +221,7 @@ partial class CanDecoder : PacketDecoderBase
                 return;
             }
 
-            SerialPacket packetCANBase = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+            PacketCANBase packetCANBase = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
             if (packetCANBase == null)
             {
                 BlockingUpdate.SetProcessCompleted();
@@ -257,7 +257,7 @@ partial class CanDecoder : PacketDecoderBase
                 if (indexCounter == 1 && !foundInitialFrame)
                 {
                     currentPosition = index;
-                    PacketCANBase packetCANInitial = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+                    PacketCANBase packetCANInitial = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
 
                     // The true argument is passed here and in the dominant-bit case below. Only
                     // the trailing rebuild after the loop passes false.
@@ -346,7 +346,7 @@ partial class CanDecoder : PacketDecoderBase
                         // index still jumps to packetEnd.
                         if (packetEnd - index + 1 > 0)
                         {
-                            PacketCANBase packetCANIntermission = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+                            PacketCANBase packetCANIntermission = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
                             packetCANIntermission.ProcessSpecialPacket(indexCounter, index, packetEnd, packetType, false);
                             BlockingUpdate.AddPacket(packetCANIntermission);
                             indexCounter++;
@@ -358,7 +358,7 @@ partial class CanDecoder : PacketDecoderBase
                     {
                         if (packetEnd - index + 1 > 0)
                         {
-                            PacketCANBase packetCANError = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+                            PacketCANBase packetCANError = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
                             // Retrieve error type from errorType
                             if (errorPacket != null)
                                 packetCANError.ProcessErrorPacket(indexCounter, index, packetEnd, packetType, errorPacket.ErrorType, errorPacket.ErrorIndex);
@@ -375,7 +375,7 @@ partial class CanDecoder : PacketDecoderBase
                     {
                         if (packetEnd - index + 1 > 0)
                         {
-                            PacketCANBase packetCANOverload = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+                            PacketCANBase packetCANOverload = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
                             packetCANOverload.ProcessSpecialPacket(indexCounter, index, packetEnd, packetType, false);
                             BlockingUpdate.AddPacket(packetCANOverload);
                             indexCounter++;
@@ -387,7 +387,7 @@ partial class CanDecoder : PacketDecoderBase
                     {
                         currentPosition = index;
 
-                        PacketCANBase packetCANData = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+                        PacketCANBase packetCANData = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
 
                         // In this branch currentCANStatus is used as the sample index to search
                         // from.
@@ -418,7 +418,7 @@ partial class CanDecoder : PacketDecoderBase
                         // the sample is skipped.
                         if (packetCANBase.IsBitDominant(PacketData[index].Index) && indexCounter == 1)
                         {
-                            PacketCANBase packetCANErrorFrame = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+                            PacketCANBase packetCANErrorFrame = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
                             packetCANErrorFrame.ProcessUnknownPacket(indexCounter, 0, out packetEnd, true);
                             BlockingUpdate.AddPacket(packetCANErrorFrame);
                             indexCounter++;
@@ -443,7 +443,7 @@ partial class CanDecoder : PacketDecoderBase
                         int packetNumber = lastPacket.PacketNumber;
                         BlockingUpdate.DeletePacket(lastPacket);
 
-                        lastPacket = CreatePacket(((DecoderSettingsBase)DecodingDependant).GetChannel());
+                        lastPacket = CreatePacket(((DecoderSettingsBase)DecodingDependant).Protocol);
                         // currentPosition is the start of the last Data packet, or of the initial
                         // scan, not necessarily the start of the deleted packet.
                         lastPacket.ProcessUnknownPacket(packetNumber, currentPosition, out packetEnd, false);

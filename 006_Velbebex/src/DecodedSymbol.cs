@@ -1,5 +1,4 @@
 using Velbebex.GarraRio.SerialDecoding;
-using TriggerDesign;
 using System.Windows.Forms;
 
 /// <summary>

@@ -99,6 +99,18 @@ internal abstract class DecoderSettingsBase
 
 	public abstract float CalculateDisplayLocation();
 
+	/// <summary>
+	/// The rate of the list closest to the detected one; the detected one when the list is empty.
+	/// </summary>
+	public float GetSuitableBaudRateForDataRate(float detectedRate, List<float> rates)
+	{
+		float best = detectedRate;
+		foreach (float rate in rates)
+			if (best == detectedRate || System.Math.Abs(rate - detectedRate) < System.Math.Abs(best - detectedRate))
+				best = rate;
+		return best;
+	}
+
 	#region PublicGetterAndSetter
 
     /// <summary>

@@ -124,6 +124,18 @@ internal class GridColumn
         return this.initialDisplayFormat;
     }
 
+    public bool IsVisible { get { return this.visible; } }
+
+    public bool IsExpandable { get { return this.isExpandable; } }
+
+    public int Width { get { return this.width; } }
+
+    public bool DefaultVisible { get { return this.initialVisible; } }
+
+    public int DefaultWidth { get { return this.initialWidth; } }
+
+    public int DefaultIndex { get { return this.initialIndex; } }
+
     public bool GetInitialIsExpandable()
     {
         return this.initialIsExpandable;

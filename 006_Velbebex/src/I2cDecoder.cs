@@ -9,7 +9,7 @@ partial class I2cDecoder : PacketDecoderBase
 {
     private List<string> __FilterFields = null;
     private Dictionary<string, GridColumn> __ColumnProperties = null;
-    private Queue<IScreenBounds<uint>> __UsedPlotIndexBuffer = null;
+    private Queue<Range<uint>> __UsedPlotIndexBuffer = null;
     private float __HysteresisAbove = 0; // high threshold
     private float __HysteresisBelow = 0; // low threshold
     private bool __CanGoHigh = true;

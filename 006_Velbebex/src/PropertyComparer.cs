@@ -52,13 +52,13 @@ internal partial class PropertyComparer<T>:IComparer<T>
             
             if (content != null)
             {
-                stringX = content.GetPropertyContent(propertyDescriptor.DisplayName);
+                stringX = content.GetPropertyContentBasedOnDataProperty(propertyDescriptor.DisplayName);
             }
 
             content = y as PacketRecord;
             if (content != null)
             {
-                stringY = content.GetPropertyContent(propertyDescriptor.DisplayName);
+                stringY = content.GetPropertyContentBasedOnDataProperty(propertyDescriptor.DisplayName);
             }
 
             // if we can do comparsions as strings
@@ -112,7 +112,7 @@ internal partial class PropertyComparer<T>:IComparer<T>
 
         if (content != null)
         {
-            stringX = content.GetPropertyContent(
+            stringX = content.GetPropertyContentBasedOnDataProperty(
                 sortDesc.PropertyDescriptor.DisplayName);
         }
 
@@ -120,7 +120,7 @@ internal partial class PropertyComparer<T>:IComparer<T>
 
         if (content != null)
         {
-            stringY = content.GetPropertyContent(
+            stringY = content.GetPropertyContentBasedOnDataProperty(
                 sortDesc.PropertyDescriptor.DisplayName);
         }
 

@@ -23,7 +23,7 @@ internal partial class UartPacketDecoder : PacketDecoderBase
   /// <summary>
   /// Packet definition queue which will hold the definition of the packet to be decoded.
   /// </summary>
-  private Queue<IScreenBounds<uint>> _packetQueue;
+  private Queue<Range<uint>> _packetQueue;
 
   /// <summary>
   /// The level used to tell rising from falling edges.
@@ -64,7 +64,7 @@ internal partial class UartPacketDecoder : PacketDecoderBase
   public bool IsDecoderReady
   {
     // Ready only when a decode result exists and reports itself valid.
-    get { return _smartViewDecodeResult != null && _smartViewDecodeResult.IsValid(); }
+    get { return BlockingUpdate != null && BlockingUpdate.IsValid(); }
   }
 
   #endregion
@@ -211,29 +211,29 @@ internal partial class UartPacketDecoder : PacketDecoderBase
   {
     try
     {
-      if (_uploadedData == null || _uploadedData.Count <= 0)
+      if (PacketData == null || PacketData.Count <= 0)
       {
         // Every early exit both completes the decode result and raises the completion
         // notification.
-        _smartViewDecodeResult.CompleteDecodingProcess();
-        SmartViewSignalProcessingCompleteOccurs();
+        BlockingUpdate.SetProcessCompleted();
+        ProcessCompleted();
         return;
       }
 
       if (_settings == null)
       {
-        _smartViewDecodeResult.CompleteDecodingProcess();
-        SmartViewSignalProcessingCompleteOccurs();
+        BlockingUpdate.SetProcessCompleted();
+        ProcessCompleted();
         return;
       }
 
       // create the packet
-      SerialPacket packet = CreateUartPacket(_settings.SelectedProtocol, _settings.UArtParityDefinition, _settings.SerialBitOrdering, _settings.SerialIdleState);
+      SerialPacket packet = CreateUartPacket(_settings.Protocol, _settings.Parity, _settings.BitOrder, _settings.IdleState);
 
       if (packet == null)
       {
-        _smartViewDecodeResult.CompleteDecodingProcess();
-        SmartViewSignalProcessingCompleteOccurs();
+        BlockingUpdate.SetProcessCompleted();
+        ProcessCompleted();
         return;
       }
 
@@ -245,31 +245,31 @@ internal partial class UartPacketDecoder : PacketDecoderBase
 
       // The bit count is start + data + parity + stop, for example 1 + 8 + 1 + 1 = 11 with parity,
       // or 10 without.
-      int idleStateStopBitCount = _settings.UArtStopBits + 1;
-      if (_settings.UArtParityDefinition != SerialUARTParityDefinition.None)
+      int idleStateStopBitCount = _settings.StopBits + 1;
+      if (_settings.Parity != SerialUARTParityDefinition.None)
       {
         idleStateStopBitCount++;
       }
-      idleStateStopBitCount += _settings.UArtDataLength;
+      idleStateStopBitCount += _settings.DataBits;
 
       // This counts the same bits as idleStateStopBitCount. For 8 data bits, 1 stop bit and no
       // parity it gives 1 + 8 + 1 = 10.
-      int totalPacketLength = 1 + _settings.UArtDataLength + _settings.UArtStopBits;
-      if (_settings.UArtParityDefinition != SerialUARTParityDefinition.None)
+      int totalPacketLength = 1 + _settings.DataBits + _settings.StopBits;
+      if (_settings.Parity != SerialUARTParityDefinition.None)
       {
         totalPacketLength++;
       }
 
-      for (int i = 0; i < _uploadedData.Count; i++)
+      for (int i = 0; i < PacketData.Count; i++)
       {
         // This returns at once, so the completion notification after the loop is not raised on
         // this path.
-        if (_smartViewDecodeResult.ContinueDecodeRequested)
+        if (BlockingUpdate.DoWork())
           return;
 
         // A new packet object is made on each pass because a processed one is kept in the decode
         // result.
-        PacketUARTBase packetToProcess = CreateUartPacket(_settings.SelectedProtocol, _settings.UArtParityDefinition, _settings.SerialBitOrdering, _settings.SerialIdleState);
+        PacketUARTBase packetToProcess = CreateUartPacket(_settings.Protocol, _settings.Parity, _settings.BitOrder, _settings.IdleState);
 
         // does the start of our signal indicate a start bit?
         if (packetNumberIndex == 1)
@@ -278,12 +278,12 @@ internal partial class UartPacketDecoder : PacketDecoderBase
           startIndex = firstEdge;
 
           //seek to next suggested edge if start bit is valid
-          if (packetToProcess.IsValidPacketStartAndEnd(startIndex, totalPacketLength, _settings.UArtStopBits))
+          if (packetToProcess.IsValidPacketStartAndEnd(startIndex, totalPacketLength, _settings.StopBits))
           {
             // On success, i is set to the word's last sample, and the loop increment moves past
             // it.
-            packetToProcess.ProcessWordPacket(packetNumberIndex, startIndex, out endIndex, _settings.UArtParityDefinition, _settings.UArtStopBits, idleStateStopBitCount);
-            _smartViewDecodeResult.Add(packetToProcess);
+            packetToProcess.ProcessWordPacket(packetNumberIndex, startIndex, out endIndex, _settings.Parity, _settings.StopBits, idleStateStopBitCount);
+            BlockingUpdate.AddPacket(packetToProcess);
             packetNumberIndex++;
             //If the packet was valid, go to the end of the packet
             //the for loop will move it to the next i after that
@@ -300,14 +300,14 @@ internal partial class UartPacketDecoder : PacketDecoderBase
           // it this packet at all in that case.
           if (!packetToProcess.IsTimeSpacingFound(startIndex, out endIndex, idleStateStopBitCount))
           {
-            if (packetToProcess.IsValidPacketStartAndEnd(startIndex, totalPacketLength, _settings.UArtStopBits))
+            if (packetToProcess.IsValidPacketStartAndEnd(startIndex, totalPacketLength, _settings.StopBits))
             {
               // The inclusive span must hold a whole word. For example, start 100 and end 109 give
               // 10 samples, which is enough for 10 bits.
               if (startIndex != endIndex && endIndex - startIndex + 1 >= totalPacketLength)
               {
-                packetToProcess.ProcessWordPacket(packetNumberIndex, startIndex, out endIndex, _settings.UArtParityDefinition, _settings.UArtStopBits, idleStateStopBitCount);
-                _smartViewDecodeResult.Add(packetToProcess);
+                packetToProcess.ProcessWordPacket(packetNumberIndex, startIndex, out endIndex, _settings.Parity, _settings.StopBits, idleStateStopBitCount);
+                BlockingUpdate.AddPacket(packetToProcess);
                 packetNumberIndex++;
 
                 //If the packet was valid, then skip to the end
@@ -329,12 +329,12 @@ internal partial class UartPacketDecoder : PacketDecoderBase
       }
 
       // Finit
-      SmartViewSignalProcessingCompleteOccurs();
+      ProcessCompleted();
     }
     catch (Exception)
     {
       // Finit
-      SmartViewSignalProcessingCompleteOccurs();
+      ProcessCompleted();
       // Any exception ends the decode after raising completion. Words already added stay in the
       // result.
       return;
@@ -464,12 +464,12 @@ internal partial class UartPacketDecoder : PacketDecoderBase
   public override float FindClosestBaudRate(float detectedBaudRate)
   {
     // With no suggested rates or no settings, the detected rate is returned unchanged.
-    if (_suggestedBaudRates.Count <= 0 || _settings == null)
+    if (__AvailableDataRates.Count <= 0 || _settings == null)
     {
       return detectedBaudRate;
     }
 
-    return _settings.FindClosestBitrate(detectedBaudRate, _suggestedBaudRates);
+    return _settings.GetSuitableBaudRateForDataRate(detectedBaudRate, __AvailableDataRates);
   }
 
   /// <summary>
@@ -503,7 +503,7 @@ internal partial class UartPacketDecoder : PacketDecoderBase
   public override void Dispose()
   {
     _noDisplayFrames = null;
-    _suggestedBaudRates = null;
+    __AvailableDataRates = null;
     _columnProperties = null;
 
     _levelAnalysis = null;

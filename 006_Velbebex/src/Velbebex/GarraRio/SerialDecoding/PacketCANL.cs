@@ -242,7 +242,7 @@ namespace Velbebex.GarraRio.SerialDecoding
 
 		public override bool IsBitDominant(DecodedSymbol bit)
 		{
-			if (bit.BitValue == this.DominantBit())
+			if (bit.SignalCharacter == this.DominantBit())
 			{
 				return true;
 			}
@@ -260,7 +260,7 @@ namespace Velbebex.GarraRio.SerialDecoding
 
 		public override bool IsBitRecessive(DecodedSymbol bit)
 		{
-			if (bit.BitValue == this.RecessiveBit())
+			if (bit.SignalCharacter == this.RecessiveBit())
 			{
 				return true;
 			}

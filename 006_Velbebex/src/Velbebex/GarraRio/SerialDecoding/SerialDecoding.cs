@@ -52,7 +52,8 @@ namespace Velbebex.GarraRio.SerialDecoding
         Invalid,
         Success,
         Error,
-        PossibleError
+        PossibleError,
+        UnknownCAN
     }
 
     internal enum SerialSPIChipSelActiveEdge

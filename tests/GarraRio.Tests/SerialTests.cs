@@ -1,0 +1,149 @@
+#if SERIAL_DECODING_BUILT
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Velbebex.GarraRio.SerialDecoding;
+using Xunit;
+
+public class SerialTests
+{
+    const int Spb = 10;           // samples per bit
+    const float Interval = 1e-6f; // 1 us per sample: 100 kbit/s
+
+    // One sample run per bit character: '1' = 3.3 V, '0' = 0 V.
+    static float[] Wave(string bits, int spb = Spb)
+    {
+        return bits.SelectMany(b => Enumerable.Repeat(b == '1' ? 3.3f : 0f, spb)).ToArray();
+    }
+
+    static List<SerialPacket> Decode(string protocol, DecoderSettingsBase settings, params float[][] channels)
+    {
+        settings.GetType().GetField("Bit").SetValue(settings, Spb * Interval);
+        PacketDecoderBase decoder = DecoderFactory.CreateDecoder(protocol);
+        decoder.UpdateSettings(settings);
+        decoder.LoadSamples(channels, Interval, 1.65f, 0.2f, false);
+        decoder.CreateColumnProperties();
+        return decoder.Decode(0);
+    }
+
+    static string Field(SerialPacket p, string name) => p.PacketInfo.GetPropertyContentBasedOnDataProperty(name);
+
+    static string Uart(int value, bool evenParity)
+    {
+        string data = new string(Enumerable.Range(0, 8).Select(i => (value >> i & 1) == 1 ? '1' : '0').ToArray());
+        int ones = data.Count(c => c == '1');
+        return "0" + data + ((ones % 2 == 1) == evenParity ? "1" : "0") + "1";
+    }
+
+    [Fact]
+    public void UartBytesWithEvenParityDecodeAndAWrongParityIsFlagged()
+    {
+        var settings = (UartDecoderSettings)DecoderFactory.CreateSettings("RS232/UART", new Channel2(), new ChannelStore());
+        settings.Parity = SerialUARTParityDefinition.EvenParity;
+        var packets = Decode("RS232/UART", settings, Wave("111" + Uart(0x48, true) + "11" + Uart(0x69, false) + "111"));
+        Assert.Equal(new[] { "48", "69" }, packets.Select(p => Field(p, "DATA")));
+        Assert.Equal("-", Field(packets[0], "Error"));
+        Assert.Equal("Parity error", Field(packets[1], "Error"));
+    }
+
+    // I2C: SCL and SDA bit strings at half-bit resolution, built from a list of (start, bytes, stop).
+    static void I2cWrite(byte[] bytes, bool[] acks, out string scl, out string sda)
+    {
+        var c = new System.Text.StringBuilder("1111"); var d = new System.Text.StringBuilder("1100");
+        void Bit(bool b) { c.Append("0011"); d.Append(b ? "1111" : "0000"); }
+        for (int i = 0; i < bytes.Length; i++)
+        {
+            for (int k = 7; k >= 0; k--) Bit((bytes[i] >> k & 1) == 1);
+            Bit(!acks[i]);
+        }
+        c.Append("0111"); d.Append("0001");
+        c.Append("1111"); d.Append("1111");
+        scl = c.ToString(); sda = d.ToString();
+    }
+
+    [Fact]
+    public void I2cTransfersGiveAddressDataAndANackedAddressIsAnError()
+    {
+        I2cWrite(new byte[] { 0x50 << 1, 0xA5, 0x3C }, new[] { true, true, true }, out string scl1, out string sda1);
+        I2cWrite(new byte[] { 0x21 << 1 | 1 }, new[] { false }, out string scl2, out string sda2);
+        var settings = DecoderFactory.CreateSettings("I2C", new Channel2(), new ChannelStore());
+        var packets = Decode("I2C", settings, Wave(scl1 + scl2, 5), Wave(sda1 + sda2, 5));
+        Assert.Equal(2, packets.Count);
+        Assert.Equal(new[] { "50", "Write", "A5 3C", "ACK ACK ACK", "Data" },
+            new[] { "Address", "ReadWrite", "DATA", "Ack", "Frame" }.Select(n => Field(packets[0], n)));
+        Assert.Equal(new[] { "21", "Read", "Error" }, new[] { "Address", "ReadWrite", "Frame" }.Select(n => Field(packets[1], n)));
+    }
+
+    // CAN bits (logical, 1 = recessive) of a standard data frame, stuffed, with CRC; ack dominant.
+    static string CanFrame(int id, byte[] data, bool ack = true, bool badCrc = false)
+    {
+        var bits = new List<int> { 0 };
+        for (int k = 10; k >= 0; k--) bits.Add(id >> k & 1);
+        bits.AddRange(new[] { 0, 0, 0 });
+        for (int k = 3; k >= 0; k--) bits.Add(data.Length >> k & 1);
+        foreach (byte b in data) for (int k = 7; k >= 0; k--) bits.Add(b >> k & 1);
+        int crc = 0;
+        foreach (int b in bits) { int fb = b ^ (crc >> 14 & 1); crc = (crc << 1) & 0x7FFF; if (fb == 1) crc ^= 0x4599; }
+        if (badCrc) crc ^= 1;
+        for (int k = 14; k >= 0; k--) bits.Add(crc >> k & 1);
+        var stuffed = new System.Text.StringBuilder(); int run = 0, last = -1;
+        foreach (int b in bits)
+        {
+            stuffed.Append(b); run = b == last ? run + 1 : 1; last = b;
+            if (run == 5) { stuffed.Append(1 - b); last = 1 - b; run = 1; }
+        }
+        return stuffed + "1" + (ack ? "0" : "1") + "1" + "1111111";
+    }
+
+    [Fact]
+    public void CanLowFramesGiveIdAndDataAndABadCrcIsFlagged()
+    {
+        string idle = new string('1', 12);
+        var settings = DecoderFactory.CreateSettings("CAN Low", new Channel2(), new ChannelStore());
+        var packets = Decode("CAN Low", settings,
+            Wave(idle + CanFrame(0x123, new byte[] { 0x11, 0x22 }) + "111" + CanFrame(0x7F0, new byte[] { 0xAB }, badCrc: true) + idle));
+        var frames = packets.Where(p => p.Frame != "Interframe").ToList();
+        Assert.Equal(new[] { "123", "7F0" }, frames.Select(p => Field(p, "ID")));
+        Assert.Equal("11 22", Field(frames[0], "DATA"));
+        Assert.Equal("-", Field(frames[0], "Error"));
+        Assert.Equal("CRC Error", Field(frames[1], "Error"));
+    }
+
+    [Fact]
+    public void SpiBytesAreReadOnTheClockEdgeWhileChipSelectIsActive()
+    {
+        string data = "", clock = "", cs = "1";
+        foreach (byte b in new byte[] { 0x9A, 0x01 })
+            for (int k = 7; k >= 0; k--) { char bit = (b >> k & 1) == 1 ? '1' : '0'; data += new string(bit, 2); clock += "01"; cs += "00"; }
+        var settings = DecoderFactory.CreateSettings("SPI", new Channel2(), new ChannelStore());
+        var packets = Decode("SPI", settings, Wave("0" + data + "0"), Wave("0" + clock + "0"), Wave(cs + "1"));
+        Assert.Equal("9A 01", Field(Assert.Single(packets), "DATA"));
+    }
+
+    static string LinByte(int value) => "0" + new string(Enumerable.Range(0, 8).Select(i => (value >> i & 1) == 1 ? '1' : '0').ToArray()) + "1";
+
+    [Fact]
+    public void LinFrameGivesIdDataAndChecksumAndABadChecksumIsFlagged()
+    {
+        // ID 0x10 has protected identifier 0x50; classic checksum of 01 02 is FC.
+        string header = "111" + new string('0', 13) + "1" + LinByte(0x55) + LinByte(0x50);
+        var settings = DecoderFactory.CreateSettings("LIN", new Channel2(), new ChannelStore());
+        var packets = Decode("LIN", settings, Wave(header + LinByte(0x01) + LinByte(0x02) + LinByte(0xFC) + "1111" + header + LinByte(0x01) + LinByte(0xFD) + "1111"));
+        Assert.Equal(2, packets.Count);
+        Assert.Equal(new[] { "10", "01 02", "FC", "-" }, new[] { "FrameIDBits", "DATA", "Checksum", "Error" }.Select(n => Field(packets[0], n)));
+        Assert.Equal("Checksum error", Field(packets[1], "Error"));
+    }
+
+    [Fact]
+    public void PacketListFilterKeepsOnlyMatchingRows()
+    {
+        var settings = (UartDecoderSettings)DecoderFactory.CreateSettings("RS232/UART", new Channel2(), new ChannelStore());
+        settings.Parity = SerialUARTParityDefinition.EvenParity;
+        var packets = Decode("RS232/UART", settings, Wave("11" + Uart(0x41, true) + Uart(0x42, true) + Uart(0x41, true) + "11"));
+        var list = new FilterableBindingList<PacketUARTBaseDefinition>();
+        foreach (var p in packets) list.Add((PacketUARTBaseDefinition)p.PacketInfo);
+        list.ApplyFilter(new Dictionary<string, DictionaryEntry> { { "DATA", new DictionaryEntry("AND", new[] { "41" }) } });
+        Assert.Equal(new[] { "1", "3" }, list.Select(r => r.PacketNumber));
+    }
+}
+#endif
