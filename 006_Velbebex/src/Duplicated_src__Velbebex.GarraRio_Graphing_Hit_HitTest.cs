@@ -98,6 +98,6 @@ internal class ChartToolTip : IToolTipLocatable
 	///<summary>
 	///  Gets the hit location.
 	///</summary>
-	public ILocationProvider Location { get { return new SpecifiedPoint(hitPoint, 3); } }
+	public ILocationProvider Location { get { return new SpecifiedPoint(hitPoint, LocationSpec.Both); } }
 	#endregion
 }

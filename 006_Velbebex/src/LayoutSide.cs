@@ -12,7 +12,7 @@ internal partial class LayoutSide
 
     private LayoutElement[] slots;
 
-    internal LayoutSide(Log side, AxisLayout axisLayout, System.Collections.Generic.Dictionary<System.Guid, Series> axisTable, bool allowAdjustments)
+    internal LayoutSide(AxisSide side, AxisLayout axisLayout, System.Collections.Generic.Dictionary<System.Guid, Series> axisTable, bool allowAdjustments)
     {
         this.side = side;
         this.axisLayout = axisLayout;
@@ -57,7 +57,7 @@ internal partial class LayoutSide
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public Log Side()
+    public AxisSide Side()
     {
         return side;
     }

@@ -66,7 +66,7 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
         {
             return new SpecifiedPoint(new System.Drawing.Point((int)myOwnersCursor.X, 
                                                     (int)myOwnersCursor.Y), 
-                                                    3);
+                                                    LocationSpec.Both);
         }
     }
 

@@ -8,7 +8,11 @@ internal partial class SideMargins
 
     private float bottomMargin;
 
-    public SideMargins(Log side, TextStyle justify)
+    private readonly AxisSide side;
+
+    private readonly TextStyle justify;
+
+    public SideMargins(AxisSide side, TextStyle justify)
     {
         this.side = side;
         this.justify = justify;
@@ -26,7 +30,7 @@ internal partial class SideMargins
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public Log Side()
+    public AxisSide Side()
     {
         return side;
     }

@@ -5,7 +5,7 @@ internal sealed class SmallMarker : LabelStyle
 {
     private float extent;
 
-    public System.Drawing.SizeF Size
+    public override System.Drawing.SizeF Size
     {
         get
         {

@@ -91,7 +91,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     public override ILocationProvider GetToolTipLocation()
     {
-        return new SpecifiedPoint(Point.Round(new PointF(0f, ToolTipY())), 2);
+        return new SpecifiedPoint(Point.Round(new PointF(0f, ToolTipY())), LocationSpec.Y);
     }
 
     protected override double QuantiseValue(double value)

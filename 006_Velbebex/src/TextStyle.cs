@@ -1,0 +1,8 @@
+/// <summary>
+/// Horizontal justification of axis label text.
+/// </summary>
+internal enum TextStyle
+{
+    Left,
+    Right
+}
