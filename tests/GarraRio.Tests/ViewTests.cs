@@ -1,4 +1,5 @@
 using System.Drawing;
+using Velbebex.GarraRio.Graphing;
 using Xunit;
 
 public class ViewTests
@@ -53,5 +54,49 @@ public class ViewTests
         public Rectangle Client;
         public void SetMinimumSize(Size size) { }
         public Rectangle GetClientRectangle() { return Client; }
+    }
+
+    [Fact]
+    public void AnOverlappedUnitLabelMovesBelowTheTopLabelAndHidesWhatItCovers()
+    {
+        AxisLabel top = new AxisLabel("10", 0, new SizeF(20, 12), true, false);
+        AxisLabel next = new AxisLabel("8", 0, new SizeF(20, 12), true, false);
+        top.SetTop(0);
+        next.SetTop(14);
+        AxisLabel unit = new AxisLabel("V", 0, new SizeF(20, 12), true, true);
+        LabelLayout layout = new LabelLayout();
+        layout.Layout(unit, new System.Collections.ArrayList { top, next });
+        Assert.False(layout.IsClear);
+        Assert.Equal(13f, unit.Top);
+        Assert.Equal(new object[] { top }, layout.Info);
+    }
+
+    [Fact]
+    public void ABatchOfColourChangesRedrawsOnce()
+    {
+        PreferenceStore store = PreferenceStore.Instance;
+        Color old = store.GetColourPreferences()[ColourPreference.GridLine][0];
+        int redraws = 0;
+        System.Action count = () => redraws++;
+        store.ColourChangeRequest += count;
+        ColourConfig config = new ColourConfig();
+        try
+        {
+            store.BeginBatch();
+            store.SetColour(ColourPreference.GridLine, 0, Color.Olive);
+            store.SetThickness(LineThicknessPreference.Channel, 3);
+            Assert.Equal(0, redraws);
+            store.EndBatch();
+            Assert.Equal(1, redraws);
+            Assert.Equal(Color.Olive.ToArgb(), config.GridColour.ToArgb());
+            Assert.Equal(3f, config.LineWidth);
+        }
+        finally
+        {
+            store.ColourChangeRequest -= count;
+            store.SetColour(ColourPreference.GridLine, 0, old);
+            store.SetThickness(LineThicknessPreference.Channel, store.GetDefault(LineThicknessPreference.Channel));
+            config.Dispose();
+        }
     }
 }
