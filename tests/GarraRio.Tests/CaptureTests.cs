@@ -44,15 +44,18 @@ public class CaptureTests
         Assert.Equal(1000, result.GetValues().Length);
         // The demo unit's channel B is a 1 V sine of 1 kHz, its phase set by the time of capture.
         float[] volts = result.GetValues();
-        double step = 2 * Math.PI * 1000 * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6, sin = 0, cos = 0;
+        double step = 2 * Math.PI * 1000 * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6;
+        double ss = 0, cc = 0, sc = 0, vs = 0, vc = 0;
         for (int i = 0; i < volts.Length; i++)
         {
-            sin += volts[i] * Math.Sin(step * i);
-            cos += volts[i] * Math.Cos(step * i);
+            double sin = Math.Sin(step * i), cos = Math.Cos(step * i);
+            ss += sin * sin; cc += cos * cos; sc += sin * cos; vs += volts[i] * sin; vc += volts[i] * cos;
         }
+        double a = (vs * cc - vc * sc) / (ss * cc - sc * sc), c = (vc * ss - vs * sc) / (ss * cc - sc * sc);
+        Assert.InRange(Math.Sqrt(a * a + c * c), 0.98, 1.02);
         for (int i = 0; i < volts.Length; i++)
         {
-            Assert.InRange(volts[i] - Math.Sin(step * i + Math.Atan2(cos, sin)), -0.05, 0.05);
+            Assert.InRange(volts[i] - a * Math.Sin(step * i) - c * Math.Cos(step * i), -0.02, 0.02);
         }
 
         model.ChannelConfig(1).Enabled = false;
