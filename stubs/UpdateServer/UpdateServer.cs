@@ -41,6 +41,8 @@ namespace UpdateServer
                 string path = Path.GetFullPath(Path.Combine(folder, Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'))));
                 using (HttpListenerResponse response = context.Response)
                 {
+                    // One request a connection, so no client reuses a connection of a closed server.
+                    response.KeepAlive = false;
                     if (!path.StartsWith(folder + Path.DirectorySeparatorChar) || !File.Exists(path))
                     {
                         response.StatusCode = 404;

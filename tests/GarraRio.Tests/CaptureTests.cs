@@ -44,15 +44,19 @@ public class CaptureTests
         Assert.Equal(1000, result.GetValues().Length);
         // The demo unit's channel B is a 1 V sine of 1 kHz, its phase set by the time of capture.
         float[] volts = result.GetValues();
-        double step = 2 * Math.PI * 1000 * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6, sin = 0, cos = 0;
+        double step = 2 * Math.PI * 1000 * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6;
+        double ss = 0, cc = 0, sc = 0, ys = 0, yc = 0;
         for (int i = 0; i < volts.Length; i++)
         {
-            sin += volts[i] * Math.Sin(step * i);
-            cos += volts[i] * Math.Cos(step * i);
+            double s = Math.Sin(step * i), c = Math.Cos(step * i);
+            ss += s * s; cc += c * c; sc += s * c; ys += volts[i] * s; yc += volts[i] * c;
         }
+        // Least-squares fit of a * sin + b * cos: a 1 V amplitude and samples close to the fit.
+        double a = (ys * cc - yc * sc) / (ss * cc - sc * sc), b = (yc * ss - ys * sc) / (ss * cc - sc * sc);
+        Assert.InRange(Math.Sqrt(a * a + b * b), 0.98, 1.02);
         for (int i = 0; i < volts.Length; i++)
         {
-            Assert.InRange(volts[i] - Math.Sin(step * i + Math.Atan2(cos, sin)), -0.05, 0.05);
+            Assert.InRange(volts[i] - (a * Math.Sin(step * i) + b * Math.Cos(step * i)), -0.05, 0.05);
         }
 
         model.ChannelConfig(1).Enabled = false;

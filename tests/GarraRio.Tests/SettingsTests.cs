@@ -3,6 +3,10 @@ using System.IO;
 using System.Text;
 using Xunit;
 
+// The program keeps its settings, device registry and demo unit in process-wide singletons, so
+// the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace GarraRio.Tests
 {
     public class SettingsTests

@@ -32,6 +32,7 @@ namespace GarraRio.Tests
             var monitor = new CrashMonitor(writer);
 
             Application.OnThreadException(new InvalidOperationException("thrown"));
+            Application.DoEvents(); // takes the monitor's quit message, which would end the next test's dialog
             Assert.True(monitor.ExceptionCaught());
             writer.Generate(trace);
 
