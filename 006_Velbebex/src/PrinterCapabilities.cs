@@ -20,11 +20,16 @@ internal sealed class PrinterCapabilities
     }
 
     /// <summary>
-    /// The printable size in hundredths of an inch, turned with the page.
+    /// The printable size in hundredths of an inch, turned with the page; the whole page where the
+    /// printer reports no printable area (Mono).
     /// </summary>
     public SizeF GetPrintableArea()
     {
         RectangleF area = pageSettings.PrintableArea;
+        if (area.IsEmpty)
+        {
+            return pageSettings.Bounds.Size;
+        }
         return pageSettings.Landscape ? new SizeF(area.Height, area.Width) : area.Size;
     }
 }

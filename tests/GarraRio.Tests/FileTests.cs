@@ -160,4 +160,47 @@ public class FileTests
         }
         Assert.Equal(new[] { "c.psdata" }, opened);
     }
+
+    private sealed class ThreePages : IPrintable
+    {
+        public readonly List<int> Pages = new List<int>();
+        public SizeF Area;
+        public bool Ended;
+
+        public void PrintPage(System.Drawing.Printing.PrintPageEventArgs e, int pageIndex, System.Drawing.Printing.PrinterSettings printerSettings)
+        {
+            Pages.Add(pageIndex);
+            e.HasMorePages = pageIndex < 2;
+        }
+
+        public void EndPrint()
+        {
+            Ended = true;
+        }
+
+        public void SetPrintableArea(SizeF size)
+        {
+            Area = size;
+        }
+    }
+
+    [Fact]
+    public void ReportPrintsToPreviewPageByPageInLandscape()
+    {
+        // Mono prints (and previews) only through an installed CUPS printer, e.g. cups-pdf.
+        if (System.Drawing.Printing.PrinterSettings.InstalledPrinters.Count == 0)
+        {
+            return;
+        }
+        ThreePages report = new ThreePages();
+        ReportPrintDocument document = new ReportPrintDocument(report);
+        System.Drawing.Printing.PreviewPrintController preview = new System.Drawing.Printing.PreviewPrintController();
+        document.PrintController = preview;
+        document.Print();
+
+        Assert.Equal(new[] { 0, 1, 2 }, report.Pages);
+        Assert.Equal(3, preview.GetPreviewPageInfo().Length);
+        Assert.True(report.Ended);
+        Assert.True(report.Area.Width > report.Area.Height);
+    }
 }
