@@ -203,4 +203,21 @@ public class FileTests
         Assert.True(report.Ended);
         Assert.True(report.Area.Width > report.Area.Height);
     }
+
+    [Fact]
+    public void ReportTextWrapsToThePageWidthAtSpacesAndKeepsItsLineBreaks()
+    {
+        TextBlock block = new TextBlock();
+        block.SetText("Engine idle test, cylinder two misfires under load\n\nNotes");
+        float width = block.MeasureTextSizeF(0, 1).Width / 3;
+        block.LayoutWithWidth(width);
+
+        Assert.True(block.LineCount > 4);
+        for (int line = 0; line < block.LineCount; line++)
+        {
+            Assert.True(block.MeasureTextSizeF(line, 1).Width <= width);
+        }
+        Assert.Equal(block.LineCount, block.CountWrappedLines(width));
+        Assert.Equal(0f, block.MeasureTextSizeF(block.LineCount - 2, 1).Width);
+    }
 }
