@@ -220,4 +220,21 @@ public class FileTests
         Assert.Equal(block.LineCount, block.CountWrappedLines(width));
         Assert.Equal(0f, block.MeasureTextSizeF(block.LineCount - 2, 1).Width);
     }
+
+    [Fact]
+    public void SeveralBuffersGoToZeroPaddedNumberedFiles()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "FileTests-set");
+        Directory.CreateDirectory(folder);
+        CaptureFileSet set = new CaptureFileSet(10, Path.Combine(folder, "run.csv"), "csv", true);
+        Assert.True(set.EnsureOpen());
+        set.NextStream(false);
+        set.WriteText("first");
+        set.CloseFiles();
+
+        Assert.Equal("first", File.ReadAllText(Path.Combine(folder, "run_01.csv")));
+        Assert.True(File.Exists(Path.Combine(folder, "run_10.csv")));
+        Assert.Equal(10, CaptureFileSet.GetLastIndex(Path.Combine(folder, "run.csv"), "csv"));
+        Directory.Delete(folder, true);
+    }
 }
