@@ -13,6 +13,23 @@ internal class PeakResults
 
     private bool isReady;
 
+    private readonly SpectrumSettings settings;
+
+    public PeakResults(int channelCount, SpectrumSettings settings)
+    {
+        this.channelCount = channelCount;
+        this.channelPeaks = new FrequencyPeak[channelCount][];
+        this.settings = settings;
+    }
+
+    /// <summary>
+    /// The spectrum settings the peaks were found under.
+    /// </summary>
+    public SpectrumSettings GetSettings()
+    {
+        return settings;
+    }
+
     public void SetChannelPeaks(int channel, FrequencyPeak[] peaks)
     {
         channelPeaks[channel] = peaks;

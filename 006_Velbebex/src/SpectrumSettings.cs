@@ -9,7 +9,7 @@ using Velbebex.Common;
 /// </summary>
 internal class SpectrumSettings
 {
-    private static readonly double[] maxFrequencies = { 1e3, 2e3, 5e3, 1e4, 2e4, 5e4, 1e5, 2e5, 5e5, 1e6, 2e6, 5e6, 1e7, 2e7, 5e7, 1e8 };
+    private static readonly float[] maxFrequencies = { 1e3f, 2e3f, 5e3f, 1e4f, 2e4f, 5e4f, 1e5f, 2e5f, 5e5f, 1e6f, 2e6f, 5e6f, 1e7f, 2e7f, 5e7f, 1e8f };
 
     private readonly object syncRoot = new object();
     private FftProcessor.FFTMode displayMode = FftProcessor.FFTMode.Magnitude;
@@ -59,7 +59,7 @@ internal class SpectrumSettings
     /// <summary>
     /// The highest frequency shown, in Hz; the device samples at twice this.
     /// </summary>
-    public double GetMaxFrequency()
+    public float GetMaxFrequency()
     {
         return maxFrequencies[frequencyBand];
     }
