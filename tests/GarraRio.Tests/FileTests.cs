@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Xunit;
 
@@ -109,5 +112,52 @@ public class FileTests
     public void FileTypeFollowsTheExtension(string name, int expected)
     {
         Assert.Equal(expected, (int)FileTypeDetector.DetectFileType(name));
+    }
+
+    [Fact]
+    public void AnimatedGifHoldsOneFramePerImage()
+    {
+        MemoryStream file = new MemoryStream();
+        ImageEncoder encoder = new ImageEncoder(file, ImageFormat.Gif, true);
+        foreach (Color colour in new[] { Color.Red, Color.Lime, Color.Blue })
+        {
+            using (Bitmap frame = new Bitmap(8, 6))
+            {
+                using (Graphics g = Graphics.FromImage(frame))
+                {
+                    g.Clear(colour);
+                }
+                encoder.AddFrame(frame);
+            }
+        }
+        encoder.Close();
+
+        file.Position = 0;
+        using (Image gif = Image.FromStream(file))
+        {
+            Assert.Equal(3, gif.GetFrameCount(FrameDimension.Time));
+            gif.SelectActiveFrame(FrameDimension.Time, 2);
+            Color pixel = new Bitmap(gif).GetPixel(4, 3);
+            Assert.True(pixel.B > 200 && pixel.R < 50 && pixel.G < 50);
+        }
+    }
+
+    [Fact]
+    public void DroppingOneDataFileOpensItAndOtherDropsAreRefused()
+    {
+        List<string> opened = new List<string>();
+        using (DropHostForm form = new DropHostForm())
+        {
+            FileDropHandler handler = new FileDropHandler(opened.Add, form);
+            foreach (string[] files in new[] { new[] { "a.doc" }, new[] { "a.psdata", "b.psdata" }, new[] { "c.psdata" } })
+            {
+                DataObject data = new DataObject(DataFormats.FileDrop, files);
+                DragEventArgs e = new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+                handler.UpdateDragEffect(e);
+                Assert.Equal(files[0] == "c.psdata" ? DragDropEffects.Copy : DragDropEffects.None, e.Effect);
+                Assert.True(handler.HandleDragDrop(e));
+            }
+        }
+        Assert.Equal(new[] { "c.psdata" }, opened);
     }
 }
