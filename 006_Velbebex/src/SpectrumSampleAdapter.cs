@@ -81,7 +81,7 @@ internal partial class SpectrumSampleAdapter : ISampleSettings, IConfigurationSo
         {
             updating = true;
             bool changed = UpdateTargetCount();
-            changed |= UpdateSampleCount(sampleCountFactory, force);
+            changed |= UpdateSampleCount(force);
             NotifyConfigured();
             updating = false;
         }
