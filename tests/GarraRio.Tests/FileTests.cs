@@ -160,4 +160,81 @@ public class FileTests
         }
         Assert.Equal(new[] { "c.psdata" }, opened);
     }
+
+    private sealed class ThreePages : IPrintable
+    {
+        public readonly List<int> Pages = new List<int>();
+        public SizeF Area;
+        public bool Ended;
+
+        public void PrintPage(System.Drawing.Printing.PrintPageEventArgs e, int pageIndex, System.Drawing.Printing.PrinterSettings printerSettings)
+        {
+            Pages.Add(pageIndex);
+            e.HasMorePages = pageIndex < 2;
+        }
+
+        public void EndPrint()
+        {
+            Ended = true;
+        }
+
+        public void SetPrintableArea(SizeF size)
+        {
+            Area = size;
+        }
+    }
+
+    [Fact]
+    public void ReportPrintsToPreviewPageByPageInLandscape()
+    {
+        // Mono prints (and previews) only through an installed CUPS printer, e.g. cups-pdf.
+        if (System.Drawing.Printing.PrinterSettings.InstalledPrinters.Count == 0)
+        {
+            return;
+        }
+        ThreePages report = new ThreePages();
+        ReportPrintDocument document = new ReportPrintDocument(report);
+        System.Drawing.Printing.PreviewPrintController preview = new System.Drawing.Printing.PreviewPrintController();
+        document.PrintController = preview;
+        document.Print();
+
+        Assert.Equal(new[] { 0, 1, 2 }, report.Pages);
+        Assert.Equal(3, preview.GetPreviewPageInfo().Length);
+        Assert.True(report.Ended);
+        Assert.True(report.Area.Width > report.Area.Height);
+    }
+
+    [Fact]
+    public void ReportTextWrapsToThePageWidthAtSpacesAndKeepsItsLineBreaks()
+    {
+        TextBlock block = new TextBlock();
+        block.SetText("Engine idle test, cylinder two misfires under load\n\nNotes");
+        float width = block.MeasureTextSizeF(0, 1).Width / 3;
+        block.LayoutWithWidth(width);
+
+        Assert.True(block.LineCount > 4);
+        for (int line = 0; line < block.LineCount; line++)
+        {
+            Assert.True(block.MeasureTextSizeF(line, 1).Width <= width);
+        }
+        Assert.Equal(block.LineCount, block.CountWrappedLines(width));
+        Assert.Equal(0f, block.MeasureTextSizeF(block.LineCount - 2, 1).Width);
+    }
+
+    [Fact]
+    public void SeveralBuffersGoToZeroPaddedNumberedFiles()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "FileTests-set");
+        Directory.CreateDirectory(folder);
+        CaptureFileSet set = new CaptureFileSet(10, Path.Combine(folder, "run.csv"), "csv", true);
+        Assert.True(set.EnsureOpen());
+        set.NextStream(false);
+        set.WriteText("first");
+        set.CloseFiles();
+
+        Assert.Equal("first", File.ReadAllText(Path.Combine(folder, "run_01.csv")));
+        Assert.True(File.Exists(Path.Combine(folder, "run_10.csv")));
+        Assert.Equal(10, CaptureFileSet.GetLastIndex(Path.Combine(folder, "run.csv"), "csv"));
+        Directory.Delete(folder, true);
+    }
 }
