@@ -237,4 +237,20 @@ public class FileTests
         Assert.Equal(10, CaptureFileSet.GetLastIndex(Path.Combine(folder, "run.csv"), "csv"));
         Directory.Delete(folder, true);
     }
+
+    [Fact]
+    public void NextAndPreviousFileFollowTheNumbersInTheNames()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "FileTests-adjacent");
+        Directory.CreateDirectory(folder);
+        foreach (string name in new[] { "run1.psd", "run2.psdata", "run10.psdata", "notes.txt" })
+        {
+            File.WriteAllText(Path.Combine(folder, name), "");
+        }
+        UserFileSession.LastFilePath = Path.Combine(folder, "run2.psdata");
+
+        Assert.Equal(Path.Combine(folder, "run10.psdata"), UserFileSession.GetAdjacentFile(false));
+        Assert.Equal(Path.Combine(folder, "run1.psd"), UserFileSession.GetAdjacentFile(true));
+        Directory.Delete(folder, true);
+    }
 }
