@@ -6,7 +6,7 @@ using Velbebex.GarraRio.Properties;
 /// <summary>
 /// The main window: the menu, the document area that holds the capture windows, and the status bar.
 /// </summary>
-internal class DropHostForm : Form
+internal partial class DropHostForm : Form
 {
     private readonly MenuStrip menu;
     private readonly ToolStripMenuItem exitItem;
@@ -14,6 +14,13 @@ internal class DropHostForm : Form
     private readonly StatusStrip statusBar;
     private readonly ToolStripStatusLabel statusLabel;
     private readonly Interactor interactor;
+    private readonly FileDropHandler fileDropHandler;
+    private readonly ProbeLightManager probeLights;
+    /// <summary> Checks for updates once the window is up, when a check is due </summary>
+    private readonly System.Windows.Forms.Timer autoUpdateTimer;
+    /// <summary> Counts BlockReconnect down, one tick a second </summary>
+    private readonly System.Windows.Forms.Timer reconnectTimer;
+    private bool reconnectPending;
 
     public DropHostForm()
     {
@@ -21,8 +28,19 @@ internal class DropHostForm : Form
         ToolStripMenuItem fileMenu = new ToolStripMenuItem("&File");
         exitItem = new ToolStripMenuItem("E&xit", null, delegate { Close(); });
         exitItem.Name = "Exit";
+        ToolStripMenuItem preferencesItem = new ToolStripMenuItem("&Preferences...", null, delegate { new PreferencesDialog().ShowDialog(this); });
+        preferencesItem.Name = "Preferences";
+        fileMenu.DropDownItems.Add(preferencesItem);
         fileMenu.DropDownItems.Add(exitItem);
         menu.Items.Add(fileMenu);
+        ToolStripMenuItem helpMenu = new ToolStripMenuItem("&Help");
+        ToolStripMenuItem updatesItem = new ToolStripMenuItem("Check for &updates", null, delegate { ReleaseNotesForm.CheckForUpdates(this, false); });
+        updatesItem.Name = "CheckForUpdates";
+        ToolStripMenuItem aboutItem = new ToolStripMenuItem(string.Format(AppConfig.GetString("About"), AppInfo2.GetApplicationBrandName()), null, delegate { new AboutDialog().ShowDialog(this); });
+        aboutItem.Name = "About";
+        helpMenu.DropDownItems.Add(updatesItem);
+        helpMenu.DropDownItems.Add(aboutItem);
+        menu.Items.Add(helpMenu);
 
         documentArea = new Panel();
         documentArea.Dock = DockStyle.Fill;
@@ -40,8 +58,25 @@ internal class DropHostForm : Form
         Size = new Size(1024, 768);
         SetTitle(null);
 
+        probeLights = new ProbeLightManager();
+        autoUpdateTimer = new System.Windows.Forms.Timer();
+        autoUpdateTimer.Interval = 2000;
+        autoUpdateTimer.Tick += OnAutoUpdateTick;
+        reconnectTimer = new System.Windows.Forms.Timer();
+        reconnectTimer.Interval = 1000;
+        reconnectTimer.Tick += OnReconnectTick;
+
+        fileDropHandler = new FileDropHandler(OpenFile, this);
+        AllowDrop = true;
+        DragEnter += delegate(object sender, DragEventArgs e) { fileDropHandler.UpdateDragEffect(e); };
+        DragOver += delegate(object sender, DragEventArgs e) { fileDropHandler.UpdateDragEffect(e); };
+        DragDrop += delegate(object sender, DragEventArgs e) { fileDropHandler.HandleDragDrop(e); };
+
         interactor = new Interactor("MainWindow");
         interactor.AddAction(exitItem.Name, exitItem.PerformClick);
+        interactor.AddAction(preferencesItem.Name, preferencesItem.PerformClick);
+        interactor.AddAction(updatesItem.Name, updatesItem.PerformClick);
+        interactor.AddAction(aboutItem.Name, aboutItem.PerformClick);
         interactor.AddInput("Title", SetTitle);
         interactor.AddOutput("Title", () => Text);
     }
@@ -51,6 +86,75 @@ internal class DropHostForm : Form
     /// busy.
     /// </summary>
     public int BlockReconnect { get; set; }
+
+    /// <summary> The probe lights of the devices opened in this window </summary>
+    internal ProbeLightManager ProbeLights
+    {
+        get { return probeLights; }
+    }
+
+    public FileDropHandler GetFileDragDropHandler()
+    {
+        return fileDropHandler;
+    }
+
+    /// <summary>
+    /// A lost device asks to be reconnected; while reconnecting is blocked the request waits for
+    /// DoReconnect or the end of the blocked seconds.
+    /// </summary>
+    internal void RequestReconnect()
+    {
+        if (BlockReconnect > 0)
+        {
+            reconnectPending = true;
+        }
+        else
+        {
+            ReconnectDevices();
+        }
+    }
+
+    /// <summary> Ends the block and reconnects a device that was lost meanwhile </summary>
+    public void DoReconnect()
+    {
+        BlockReconnect = 0;
+        if (reconnectPending)
+        {
+            reconnectPending = false;
+            ReconnectDevices();
+        }
+    }
+
+    public void StopAutoUpdateTimer()
+    {
+        autoUpdateTimer.Stop();
+    }
+
+    partial void ReconnectDevices();
+
+    partial void OpenDocument(string fileName);
+
+    private void OpenFile(string fileName)
+    {
+        OpenDocument(fileName);
+    }
+
+    private void OnAutoUpdateTick(object sender, EventArgs e)
+    {
+        StopAutoUpdateTimer();
+        if (UpdateChecker.Instance.CheckDue)
+        {
+            ReleaseNotesForm.CheckForUpdates(this, UpdateChecker.Instance.UpdatesSilent);
+        }
+    }
+
+    private void OnReconnectTick(object sender, EventArgs e)
+    {
+        if (BlockReconnect > 0 && --BlockReconnect == 0)
+        {
+            DoReconnect();
+        }
+    }
 
     /// <summary>
     /// Shows the brand name, followed by the title when there is one.
@@ -70,11 +174,15 @@ internal class DropHostForm : Form
         base.OnLoad(e);
         InteractionRegistry.Instance.Register(interactor, interactor.Id);
         RegisterInteractions(this);
+        autoUpdateTimer.Start();
+        reconnectTimer.Start();
     }
 
     protected override void OnFormClosed(FormClosedEventArgs e)
     {
         InteractionRegistry.Instance.RemoveByPrefix(interactor.Id);
+        autoUpdateTimer.Dispose();
+        reconnectTimer.Dispose();
         base.OnFormClosed(e);
     }
 

@@ -168,46 +168,6 @@ partial class CaptureRateMonitor : IDataReceiver
     }
 }
 
-/// <summary> Base class for the operations on a range of buffers </summary>
-abstract partial class FileOperation
-{
-    /// <summary> Name of the viewport </summary>
-    protected string viewportName;
-
-    /// <summary> Name of the source file </summary>
-    protected string sourceFile;
-
-    /// <summary> Index of the first buffer </summary>
-    protected int initialBufferIndex;
-
-    /// <summary> The number of files </summary>
-    protected int numFiles;
-
-    /// <summary> The range of buffers to use </summary>
-    protected IScreenBounds<int> bufferRange;
-
-    /// <summary> Execute the command </summary>
-    public abstract void Execute(InterfaceManager interfaceManager, bool fileLoaded);
-
-    /// <summary> Write the completion message to the console </summary>
-    protected void WriteCompletionMessage()
-    {
-        System.Console.WriteLine();
-        ConsoleProgress.WriteLine(Velbebex.GarraRio.Properties.Resources.cZ() + " " + sourceFile + ".");
-    }
-
-    /// <summary> Show the progress for the source file </summary>
-    protected virtual void OnSuccess()
-    {
-        ConsoleProgress.DrawProgressBar(sourceFile);
-    }
-
-    /// <summary> Constructor </summary>
-    protected FileOperation()
-    {
-    }
-}
-
 /// <summary> A data receiver that stops the capture once data is received </summary>
 class StopOnDataReceiver : IDataReceiver
 {
@@ -239,7 +199,7 @@ partial class ImageExportOperation : FileOperation
 
     /// <summary> Constructor </summary>
     public ImageExportOperation(string sourceFile, int initialBufferIndex, int numFiles,
-        string destinationFolder, string destinationFileType, QuietMode quietMode, IScreenBounds<int> bufferRange, SavePreference savePreference, bool destinationIsFolder, bool isAnimatedImageType, string viewportName)
+        string destinationFolder, string destinationFileType, QuietMode quietMode, IIndexBuffer<int> bufferRange, SavePreference savePreference, bool destinationIsFolder, bool isAnimatedImageType, string viewportName)
     {
         this.sourceFile = sourceFile;
         this.savePreference = savePreference;
@@ -316,23 +276,12 @@ partial class ImageExportOperation : FileOperation
     }
 }
 
-/// <summary> An operation that cancels the current command </summary>
-class CancelOperation : FileOperation
-{
-    /// <summary> Execute the command </summary>
-    public override void Execute(InterfaceManager interfaceManager, bool fileLoaded)
-    {
-        interfaceManager.r(false);
-        status = OperationStatus.Failed;
-    }
-}
-
 /// <summary> An operation that loads data from a file </summary>
 partial class LoadFileOperation : FileOperation
 {
     /// <summary> Constructor </summary>
     public LoadFileOperation(string sourceFile, int initialBufferIndex, int numFiles, SavePreference savePreference,
-        string viewPortName, IScreenBounds<int> bufferRange)
+        string viewPortName, IIndexBuffer<int> bufferRange)
     {
         this.sourceFile = sourceFile;
         this.initialBufferIndex = initialBufferIndex;
@@ -374,35 +323,6 @@ partial class LoadFileOperation : FileOperation
     }
 }
 
-static class ChannelNames
-{
-    private static readonly string[] channelIds;
-
-    static ChannelNames()
-    {
-        channelIds = new string[] {
-            Velbebex.GarraRio.Properties.Resources.ql(), 
-            Velbebex.GarraRio.Properties.Resources.qn(),
-            Velbebex.GarraRio.Properties.Resources.qo(), 
-            Velbebex.GarraRio.Properties.Resources.qp() };
-    }
-
-
-    /// <summary> Get the channel label </summary>
-    public static string FormatChannelLabel(int channel)
-    {
-        // Channel indexes are zero-based but shown one-based, so channel 0 is labelled with 1.
-        return string.Format(Velbebex.GarraRio.Properties.Resources.bP(), channel + 1);
-    }
-
-    /// <summary> Get the channel title </summary>
-    public static string FormatChannelTitle(int channel)
-    {
-        // The title uses the same one-based numbering as the label.
-        return string.Format(Velbebex.GarraRio.Properties.Resources.kj(), channel + 1);
-    }
-}
-
 /// <summary> A row header cell that draws the error icon at a fixed position </summary>
 class ErrorIconRowHeaderCell : System.Windows.Forms.DataGridViewRowHeaderCell
 {
@@ -428,56 +348,4 @@ class ErrorIconRowHeaderCell : System.Windows.Forms.DataGridViewRowHeaderCell
         // This public method lets code outside the cell call the base painting directly.
         base.PaintErrorIcon(graphics, clipBounds, cellValueBounds, errorText);
     }
-}
-
-class GuiItemSettings
-{
-    /// <summary> Constructor </summary>
-    private GuiItemSettings() { }
-
-    /// <summary>
-    /// The private constructor means this is the only instance. All settings are read from and
-    /// written to SettingsStore on each access, so no values are cached here.
-    /// </summary>
-    public readonly static GuiItemSettings Instance = new GuiItemSettings();
-
-    /// <summary> Get whether or not auto size the columns </summary>
-    public bool MeasurementsAutoSizeColumns
-    {
-        // If the setting is not stored, columns auto-size by default. The font size index defaults
-        // to 0 and the properties box defaults to hidden.
-        get { return SettingsStore.GetInstance().GetBool("guiitems", "measurementsautosizecolumns", true); }
-        set { SettingsStore.GetInstance().SetValue("guiitems", "measurementsautosizecolumns", value); }
-    }
-
-
-    /// <summary> Get the font size index </summary>
-    public int MeasurementsFontSizeIndex
-    {
-        get { return SettingsStore.GetInstance().GetInt("guiitems", "measurementsfontsizeindex", 0); }
-        set { SettingsStore.GetInstance().SetValue("guiitems", "measurementsfontsizeindex", value); }
-    }
-
-    /// <summary> Get whether or not the view properties box is visible </summary>
-    public bool ViewPropertiesVisible
-    {
-        get { return SettingsStore.GetInstance().GetBool("guiitems", "viewpropertiesvisible", false); }
-        set
-        {
-            // The old value must be read before the write, so that the event fires only on a real
-            // change and not on every assignment.
-            bool isVisibleOld = this.ViewPropertiesVisible;
-
-            SettingsStore.GetInstance().SetValue("guiitems", "viewpropertiesvisible", value);
-
-            if (isVisibleOld != value && viewPropertiesVisibleChanged != null)
-            {
-                //inform of the change
-                viewPropertiesVisibleChanged(value);
-            }
-        }
-    }
-
-    /// <summary> An event that indicates the view is visible/invisible </summary>
-    ValueChangedHandler<bool> viewPropertiesVisibleChanged;
 }
