@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 
 /// <summary>
@@ -14,10 +15,18 @@ internal static class AppHost
     private static bool guiMode;
     /// <summary> The file named on the command line, for the main window to open </summary>
     private static string fileName;
+    /// <summary> The hub of the main window </summary>
+    private static InterfaceManager hub;
 
     public static bool IsGuiMode
     {
         get { return guiMode; }
+    }
+
+    /// <summary> The active document window; IsNull while none is open </summary>
+    internal static IDocumentWindow Current
+    {
+        get { return hub.a(); }
     }
 
     internal static void AppMain(string[] args, bool consoleMode)
@@ -83,9 +92,14 @@ internal static class AppHost
         {
             UiInvoker.BeginOnUiThread(new MethodInvoker(delegate
             {
+                fileName = null;
                 if (args != null && args.Length > 0)
                 {
                     new CommandRouter().Dispatch(args);
+                }
+                if (fileName != null)
+                {
+                    hub.lmy(fileName);
                 }
                 form.Activate();
             }), null);
@@ -95,6 +109,7 @@ internal static class AppHost
     private static void RunGui()
     {
         guiMode = true;
+        Thread.CurrentThread.CurrentUICulture = LanguagePage.GetCurrentCulture();
         Application.EnableVisualStyles();
         AutomationServer.StartIpcServer();
         AutomationServer.StartTcpServer();
@@ -103,6 +118,12 @@ internal static class AppHost
             using (DropHostForm form = new DropHostForm())
             {
                 UiInvoker.SyncInvoker = form;
+                hub = form.InterfaceManager;
+                if (fileName != null)
+                {
+                    string file = fileName;
+                    form.Shown += delegate { hub.lmy(file); };
+                }
                 Application.Run(form);
             }
         }
