@@ -1,0 +1,44 @@
+using System.Drawing;
+using System.Threading;
+using Velbebex.Common.Dal;
+using Xunit;
+
+public class AnalysisTests
+{
+    [Fact]
+    public void MathsChannelIsItsFormulaOverTheCapturedChannels()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        model.ChannelConfig(0).Enabled = true;
+        model.ChannelConfig(1).Enabled = true;
+        ChannelRepository repository = new ChannelRepository(model, new[] { Color.Blue, Color.Red });
+        ChannelNode maths = new ChannelNode(repository.lsr().Count, new MathsFormula("{A}-{B}", Color.Green, "Difference", null, null), repository, model);
+
+        CaptureSignature capture = Capture(model);
+        float[] a = ((ChannelResult)repository.a(0).a(capture)).GetValues();
+        float[] b = ((ChannelResult)repository.a(1).a(capture)).GetValues();
+        float[] difference = ((ChannelResult)maths.a(capture)).GetValues();
+
+        Assert.NotEqual(a, b);
+        Assert.Equal(a.Length, difference.Length);
+        for (int i = 0; i < a.Length; i++)
+        {
+            Assert.Equal(a[i] - b[i], difference[i], 4);
+        }
+        Assert.Null(new ChannelNode(3, new MathsFormula("{A}-{D}", Color.Green, "Unknown", null, null), repository, model).a(capture));
+    }
+
+    private static CaptureSignature Capture(IDeviceModel model)
+    {
+        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+        DataBuffer data = null;
+        ManualResetEvent done = new ManualResetEvent(false);
+        DataRequest request = new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block);
+        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, request, 0);
+        Assert.True(done.WaitOne(5000));
+        CaptureData capture = CaptureData.FromBuffer(data, request);
+        return new CaptureSignature(capture, null, null, null, capture.CaptureTime);
+    }
+}
