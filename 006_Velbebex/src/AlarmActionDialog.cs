@@ -2,17 +2,17 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-public partial class AlarmActionDialog : DialogBase
+internal partial class AlarmActionDialog : DialogBase
 {
     /// <summary>
     /// Reads and writes the selection through AlarmActionStore, so the value is cast back from
     /// whatever item that store holds.
     /// </summary>
-    public Alarm.AlarmAction Action
+    public AlarmRegistry.AlarmAction Action
     {
         get
         {
-            return (Alarm.AlarmAction)AlarmActionStore.GetSelectedItem();
+            return (AlarmRegistry.AlarmAction)AlarmActionStore.GetSelectedItem();
         }
         private set
         {
@@ -72,7 +72,7 @@ public partial class AlarmActionDialog : DialogBase
             new FileInfo(this.FilePath);
             // The two save actions are accepted even when PathChecker rejects the path, provided
             // the FileInfo constructor did not throw.
-            return PathChecker.IsValidSave(this.FilePath) || (this.Action == Alarm.AlarmAction.SaveAll || this.Action == Alarm.AlarmAction.SaveCurrent);
+            return PathChecker.IsValidSave(this.FilePath) || (this.Action == AlarmRegistry.AlarmAction.SaveAll || this.Action == AlarmRegistry.AlarmAction.SaveCurrent);
         }
         catch (ArgumentException)
         {
@@ -95,9 +95,9 @@ public partial class AlarmActionDialog : DialogBase
     /// <summary>
     /// These four actions write no file, so the path box is ignored for them.
     /// </summary>
-    private static bool AlarmActionNeedsNoFileName(Alarm.AlarmAction alarmAction)
+    private static bool AlarmActionNeedsNoFileName(AlarmRegistry.AlarmAction alarmAction)
     {
-        return alarmAction == Alarm.AlarmAction.Beep || alarmAction == Alarm.AlarmAction.Restart || (alarmAction == Alarm.AlarmAction.Stop || alarmAction == Alarm.AlarmAction.DigitalOut);
+        return alarmAction == AlarmRegistry.AlarmAction.Beep || alarmAction == AlarmRegistry.AlarmAction.Restart || (alarmAction == AlarmRegistry.AlarmAction.Stop || alarmAction == AlarmRegistry.AlarmAction.DigitalOut);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ using Velbebex.Common.Dal.Settings;
 /// <summary>
 /// Dialog for editing the alarm actions of each device.
 /// </summary>
-public partial class AlarmsDialog : DialogBase
+internal partial class AlarmsDialog : DialogBase
 {
     /// <summary>
     /// Builds the list text for one action. A digital-output action whose port is outside the
@@ -20,11 +20,11 @@ public partial class AlarmsDialog : DialogBase
         AlarmSettings.ActionItem action = e.ListItem as AlarmSettings.ActionItem;
         if (action == null) return;
 
-        TypeConverter converter = TypeDescriptor.GetConverter(typeof(AlarmSettings.AlarmAction));
+        TypeConverter converter = TypeDescriptor.GetConverter(typeof(AlarmRegistry.AlarmAction));
 
         switch (action.ActionType)
         {
-            case AlarmSettings.AlarmAction.DigitalOut:
+            case AlarmRegistry.AlarmAction.DigitalOut:
                 if (action.DigitalOutPort < 0 || action.DigitalOutPort >= _deviceSettings.DigitalIoConfigs.Count) return;
                 // "PWM" remains when the port offers no BinaryOut direction. Otherwise the
                 // alarm-configurable line number is shown.
@@ -149,7 +149,7 @@ public partial class AlarmsDialog : DialogBase
         // A new action starts as a Beep on port 0, low, with no argument. Modify relies on a
         // selection, which UpdateButtonState guarantees by enabling that button only when an item
         // is selected.
-        AlarmSettings.AlarmAction type = AlarmSettings.AlarmAction.Beep;
+        AlarmRegistry.AlarmAction type = AlarmRegistry.AlarmAction.Beep;
         int port = 0;
         bool isHigh = false;
         string argument = null;
