@@ -51,7 +51,7 @@ internal partial class MaskEditorForm : FloatingPanel
 		{
 			masksBindingSource.Position = masksBindingSource.Count - 1;
 		}
-		removeButton.a(true);
+		removeButton.Enabled = true;
 		OnMaskPositionChanged(sender, e);
 	}
 
@@ -157,7 +157,7 @@ internal partial class MaskEditorForm : FloatingPanel
 		previewControl.Refresh();
 		// Remove stays enabled with more than three points or more than one mask, matching the
 		// delete rule that drops a mask below three points.
-		removeButton.Enabled = (pointsBindingSource.Count > 3 || maskSet.a().Count > 1);
+		removeButton.Enabled = (pointsBindingSource.Count > 3 || maskSet.Polygons.Count > 1);
 	}
 
 	private readonly BindingNavigator navigator;

@@ -1,0 +1,133 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+
+/// <summary>
+/// MaskEditorForm's controls: the mask's polygons to pick from, the points of the picked polygon in
+/// a grid with insert/delete, and a preview of the mask.
+/// </summary>
+internal partial class MaskEditorForm
+{
+	private Mask maskSet;
+	private readonly ToolStripButton removeButton;
+	private readonly Panel previewControl;
+	private readonly DataGridView grid;
+
+	/// <summary> Raised when points are inserted or deleted </summary>
+	public event Action pointsChanged;
+
+	public MaskEditorForm()
+	{
+		pointsBindingSource = new BindingSource();
+		masksBindingSource = new BindingSource();
+		contentPanel = new Panel { Size = new Size(220, 260) };
+
+		ComboBox masks = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Top, DataSource = masksBindingSource, FormattingEnabled = true };
+		masks.Format += delegate(object sender, ListControlConvertEventArgs e) { e.Value = "Polygon " + (masksBindingSource.IndexOf(e.ListItem) + 1); };
+
+		navigator = new BindingNavigator(false) { BindingSource = pointsBindingSource, Dock = DockStyle.Top };
+		ToolStripButton insertButton = new ToolStripButton("Insert");
+		insertButton.Click += OnInsertPointClick;
+		removeButton = new ToolStripButton("Delete");
+		removeButton.Click += OnDeletePointClick;
+		navigator.Items.AddRange(new ToolStripItem[] { navigator.PositionItem = new ToolStripTextBox { AutoSize = false, Width = 40 }, navigator.CountItem = new ToolStripLabel(), insertButton, removeButton });
+
+		grid = new DataGridView { Dock = DockStyle.Top, Height = 110, AutoGenerateColumns = false, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, DataSource = pointsBindingSource };
+		grid.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "X", DataPropertyName = "X", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
+		grid.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Y", DataPropertyName = "Y", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
+		grid.DataError += OnGridDataError;
+		grid.CellParsing += OnCellParsing;
+
+		previewControl = new Panel { Dock = DockStyle.Fill, BackColor = Color.White };
+		previewControl.Paint += OnPreviewPaint;
+
+		contentPanel.Controls.AddRange(new Control[] { previewControl, grid, navigator, masks });
+		masksBindingSource.PositionChanged += OnMaskPositionChanged;
+		pointsBindingSource.PositionChanged += OnPointPositionChanged;
+		pointsBindingSource.PositionChanged += delegate { previewControl.Refresh(); };
+		pointsBindingSource.ListChanged += OnPointsListChanged;
+		SetMaximizeButtonVisible(false);
+		SetRaiseOnPress(true);
+		SetAutoFitToChild(true);
+		AttachChildControl(contentPanel);
+	}
+
+	/// <summary>
+	/// Edits the polygons of the mask.
+	/// </summary>
+	public void SetMask(Mask mask)
+	{
+		maskSet = mask;
+		masksBindingSource.DataSource = mask.Polygons;
+		BindSelectedMask();
+	}
+
+	private void BindSelectedMask()
+	{
+		Polyline polygon = masksBindingSource.Current as Polyline;
+		// Without a polygon there are no points to edit, and nothing listens for the empty list.
+		pointsBindingSource.RaiseListChangedEvents = polygon != null;
+		pointsBindingSource.DataSource = polygon == null ? null : (object)polygon.Points;
+		pointsBindingSource.RaiseListChangedEvents = true;
+		previewControl.Refresh();
+	}
+
+	/// <summary>
+	/// The points are values, so an edited coordinate is written back to the polygon here.
+	/// </summary>
+	private void OnCellParsing(object sender, DataGridViewCellParsingEventArgs e)
+	{
+		Polyline polygon = masksBindingSource.Current as Polyline;
+		if (polygon == null || !float.TryParse(Convert.ToString(e.Value), NumberStyles.Float, CultureInfo.CurrentCulture, out float value))
+		{
+			return;
+		}
+		PointF point = polygon[e.RowIndex];
+		polygon.SetPoint(e.RowIndex, e.ColumnIndex == 0 ? new PointF(value, point.Y) : new PointF(point.X, value));
+		e.Value = value;
+		e.ParsingApplied = true;
+	}
+
+	/// <summary>
+	/// Draws every polygon fitted to the preview; the picked polygon and point are highlighted.
+	/// </summary>
+	private void OnPreviewPaint(object sender, PaintEventArgs e)
+	{
+		if (maskSet == null || maskSet.PolygonCount == 0)
+		{
+			return;
+		}
+		RectangleF bounds = RectangleF.Empty;
+		foreach (Polyline polygon in maskSet.Polygons)
+		{
+			RectangleF box = RectangleF.FromLTRB(polygon.MinX, polygon.MinY, polygon.MaxX, polygon.MaxY);
+			bounds = bounds.IsEmpty ? box : RectangleF.Union(bounds, box);
+		}
+		float sx = (previewControl.Width - 8) / Math.Max(bounds.Width, float.Epsilon);
+		float sy = (previewControl.Height - 8) / Math.Max(bounds.Height, float.Epsilon);
+		foreach (Polyline polygon in maskSet.Polygons)
+		{
+			if (polygon.Count < 2)
+			{
+				continue;
+			}
+			PointF[] points = new PointF[polygon.Count];
+			for (int i = 0; i < points.Length; i++)
+			{
+				points[i] = new PointF(4 + (polygon[i].X - bounds.Left) * sx, previewControl.Height - 4 - (polygon[i].Y - bounds.Top) * sy);
+			}
+			bool current = ReferenceEquals(polygon, masksBindingSource.Current);
+			using (Brush brush = new SolidBrush(Color.FromArgb(96, current ? Color.Red : Color.Gray)))
+			{
+				e.Graphics.FillPolygon(brush, points);
+			}
+			e.Graphics.DrawPolygon(current ? Pens.Red : Pens.Gray, points);
+			if (current && pointsBindingSource.Position >= 0 && pointsBindingSource.Position < points.Length)
+			{
+				PointF p = points[pointsBindingSource.Position];
+				e.Graphics.FillRectangle(Brushes.Black, p.X - 2, p.Y - 2, 5, 5);
+			}
+		}
+	}
+}
