@@ -61,10 +61,10 @@ internal partial class AlarmRegistry
                     new SoundPlayer(action.FilePath).Play();
                     break;
                 case AlarmAction.Stop:
-                    m_interfaceManager.SetRunning(false);
+                    m_interfaceManager.q(false);
                     break;
                 case AlarmAction.Restart:
-                    m_interfaceManager.SetRunning(true);
+                    m_interfaceManager.q(true);
                     break;
                 case AlarmAction.RunExe:
                     ExecutablePathParser command = new ExecutablePathParser(SmartReplace(action.FilePath, source, false));
