@@ -63,9 +63,21 @@ internal partial class MaskEditorForm
 		BindSelectedMask();
 	}
 
+	/// <summary>
+	/// The picked polygon, read by position: the list may be resetting while the position changes.
+	/// </summary>
+	private Polyline CurrentPolygon
+	{
+		get
+		{
+			int position = masksBindingSource.Position;
+			return position >= 0 && position < masksBindingSource.Count ? masksBindingSource[position] as Polyline : null;
+		}
+	}
+
 	private void BindSelectedMask()
 	{
-		Polyline polygon = masksBindingSource.Current as Polyline;
+		Polyline polygon = CurrentPolygon;
 		// Without a polygon there are no points to edit, and nothing listens for the empty list.
 		pointsBindingSource.RaiseListChangedEvents = polygon != null;
 		pointsBindingSource.DataSource = polygon == null ? null : (object)polygon.Points;
@@ -78,7 +90,7 @@ internal partial class MaskEditorForm
 	/// </summary>
 	private void OnCellParsing(object sender, DataGridViewCellParsingEventArgs e)
 	{
-		Polyline polygon = masksBindingSource.Current as Polyline;
+		Polyline polygon = CurrentPolygon;
 		if (polygon == null || !float.TryParse(Convert.ToString(e.Value), NumberStyles.Float, CultureInfo.CurrentCulture, out float value))
 		{
 			return;
@@ -117,7 +129,7 @@ internal partial class MaskEditorForm
 			{
 				points[i] = new PointF(4 + (polygon[i].X - bounds.Left) * sx, previewControl.Height - 4 - (polygon[i].Y - bounds.Top) * sy);
 			}
-			bool current = ReferenceEquals(polygon, masksBindingSource.Current);
+			bool current = ReferenceEquals(polygon, CurrentPolygon);
 			using (Brush brush = new SolidBrush(Color.FromArgb(96, current ? Color.Red : Color.Gray)))
 			{
 				e.Graphics.FillPolygon(brush, points);

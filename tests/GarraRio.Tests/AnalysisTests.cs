@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using System.Drawing;
 using System.Threading;
 using Velbebex.Common.Dal;
@@ -40,5 +42,28 @@ public class AnalysisTests
         Assert.True(done.WaitOne(5000));
         CaptureData capture = CaptureData.FromBuffer(data, request);
         return new CaptureSignature(capture, null, null, null, capture.CaptureTime);
+    }
+}
+
+public class MaskEditorTests
+{
+    [Fact]
+    public void DeletingAPolygonBelowThreePointsRemovesIt()
+    {
+        Mask mask = new Mask("m", EngineeringUnit.Seconds, EngineeringUnit.Volts);
+        mask.Polygons.Add(new Polyline(new[] { new PointF(0, 0), new PointF(1, 1), new PointF(2, 0) }));
+        mask.Polygons.Add(new Polyline(new[] { new PointF(5, 5), new PointF(6, 6), new PointF(7, 5), new PointF(6, 4) }));
+        MaskEditorForm editor = new MaskEditorForm();
+        editor.SetMask(mask);
+
+        editor.SelectIndex(1);
+        typeof(MaskEditorForm).GetMethod("OnDeletePointClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { null, EventArgs.Empty });
+        Assert.Equal(2, mask.PolygonCount);
+        Assert.Equal(3, mask.GetPolygon(1).Count);
+
+        editor.SelectIndex(0);
+        typeof(MaskEditorForm).GetMethod("OnDeletePointClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { null, EventArgs.Empty });
+        Assert.Equal(1, mask.PolygonCount);
+        Assert.Equal(3, mask.GetPolygon(0).Count);
     }
 }
