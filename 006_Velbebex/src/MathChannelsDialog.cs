@@ -42,7 +42,7 @@ internal partial class MathChannelsDialog : DialogBase
     /// </summary>
     private void SetupMathsChannelTree()
     {
-        foreach (ChannelBase channel in AppContext.GetInstance().ChannelRepository.GetChannels())
+        foreach (ChannelSource channel in AppHost.Current.ChannelRepository.lsr())
         {
             ChannelNode mc = channel as ChannelNode;
 
