@@ -2,6 +2,8 @@ using Velbebex.GarraRio;
 
 internal interface IMeasurementsView
 {
+	System.Windows.Forms.DataGridView Grid { get; }
+
 	/// <summary>
 	/// Opens the add, edit and delete dialogs for measurements and sets the font size and view
 	/// type.

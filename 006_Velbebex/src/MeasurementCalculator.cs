@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Velbebex.Common;
+using Velbebex.Common.Interfaces;
 using Velbebex.GarraRio.ProcessingBlocks.Measurements;
 
 /// <summary>
@@ -66,6 +67,24 @@ internal static class MeasurementCalculator
 				for (int i = first; i <= last; i++)
 					square += (samples[i] - mean) * (samples[i] - mean);
 				return Math.Sqrt(square / (last - first + 1));
+			case "MeasurementAreaUnderWaveForm":
+				double area = 0;
+				for (int i = first; i <= last; i++)
+					area += samples[i];
+				return area * sampleInterval;
+			case "MeasurementMinMaxVoltage":
+			case "MeasurementOvershoot":
+				float low = samples[first], high = samples[first];
+				for (int i = first; i <= last; i++)
+				{
+					low = Math.Min(low, samples[i]);
+					high = Math.Max(high, samples[i]);
+				}
+				if (measurement.GetMeasurementName == "MeasurementMinMaxVoltage")
+					return high - low;
+				// How far the peak goes above the top level, in percent of the pulse's height.
+				new MeasurementDependency().Calculate(samples, first, last, out float baseLevel, out float topLevel);
+				return topLevel > baseLevel ? 100.0 * (high - topLevel) / (topLevel - baseLevel) : double.NaN;
 			case "MeasurementBurnTime":
 			case "MeasurementBurnVoltage":
 				// The spark burns from the firing peak until the voltage first falls to zero or below.

@@ -32,7 +32,7 @@ internal partial class MeasurementManager : IMeasurementManager, IDisposable
     lock (m_histogramLock)
     {
       if (m_buffersProcessingCount == 0)
-        m_measurementStore.FlushAll();
+        FlushStatistics();
       else
         m_resetPending = true;
     }
@@ -59,17 +59,17 @@ internal partial class MeasurementManager : IMeasurementManager, IDisposable
   private bool NewMeasurementAllowed()
   {
     // A new measurement needs either of the two marker states to be true.
-    return MeasurementHost.a().a().b() || MeasurementHost.a().b().b();
+    return MeasurementHost.PrimaryPair.Line1().IsFloatValueSet() || MeasurementHost.PrimaryPair.Line2().IsFloatValueSet();
   }
 
   private static void LogMeasurement(Measurement setting, string value)
   {
     Log.Write(TraceLevel.Info, value);
     Log.Write(TraceLevel.Info, "Name = " + setting.GetFriendlyMeasurementName);
-    Log.Write(TraceLevel.Info, "Channel = " + setting.a());
+    Log.Write(TraceLevel.Info, "Channel = " + setting.Channel);
     // A threshold of zero or below is logged as "None".
-    Log.Write(TraceLevel.Info, "Threshold level = " + (setting.a() > 0 ? setting.a().ToString() : "None"));
-    Log.Write(TraceLevel.Info, "Lowpass filter = " + setting.a());
+    Log.Write(TraceLevel.Info, "Threshold level = " + (setting.Threshold > 0 ? setting.Threshold.ToString() : "None"));
+    Log.Write(TraceLevel.Info, "Lowpass filter = " + setting.Lowpass);
     Log.Write(TraceLevel.Info, "Measurement Complete");
   }
 
@@ -88,7 +88,7 @@ internal partial class MeasurementManager : IMeasurementManager, IDisposable
                                MeasurementHost,
                                Provider,
                                SyncRoot,
-                               Model.CurrentModel(),
+                               Model.CurrentModel,
                                isDeepMemoryDeviceConnected
                                );
 
@@ -128,7 +128,7 @@ internal partial class MeasurementManager : IMeasurementManager, IDisposable
 
   public void UpdateMarkers()
   {
-    m_sideTracker.Update(MeasurementHost.a());
+    m_sideTracker.Update(MeasurementHost.PrimaryPair);
   }
 
   private static void IgnoreSyncNode(BufferSynchroniser.SyncNode node)

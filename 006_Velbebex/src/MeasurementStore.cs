@@ -30,7 +30,7 @@ partial class MeasurementStore
             modelAdapters = deviceModelAdapters;
             // The property reads modelAdapters, so this must come after the assignment above or it
             // would dereference null.
-            int numChannels = DeviceAdapters.model.NumChannels;
+            int numChannels = DeviceAdapters.a().NumChannels;
             for (int channel = 0; channel < numChannels; channel++)
             {
                 modifiedResults.Add(channel, new ChannelStore(defaulStatSize));

@@ -47,7 +47,7 @@ internal class MeasurementView : LayoutHost, IDisposable
         }
     }
 
-    public ChannelLayout ChannelLayout
+    public MeasurementGridPresenter ChannelLayout
     {
         get
         {
@@ -75,7 +75,7 @@ internal class MeasurementView : LayoutHost, IDisposable
     {
         get
         {
-            return windowHost.ChannelLayout.MeasurementManager;
+            return windowHost.ChannelLayout.GetMeasurementManager();
         }
     }
 

@@ -8,7 +8,7 @@ partial class MeasurementsMenuPresenter : VisibilityPresenterBase, IModelPresent
     #region Fields
 
     private readonly IMeasurementsView2 view;
-    private ChannelLayout model;
+    private MeasurementGridPresenter model;
 
     #endregion
 
@@ -35,7 +35,7 @@ partial class MeasurementsMenuPresenter : VisibilityPresenterBase, IModelPresent
     public void SetFontSizeIndex(int index)
     {
         // Throws if no model has been set; the same holds for the other public methods here.
-        model.CurrentFontSizeIndex = index;
+        model.SetFontSizeIndex(index);
     }
 
     /// <summary>
@@ -43,7 +43,7 @@ partial class MeasurementsMenuPresenter : VisibilityPresenterBase, IModelPresent
     /// </summary>
     public void SetColumnWidthAuto(bool auto)
     {
-        model.ColumnWidthIsAuto = auto;
+        model.SetAutoSizeColumns(auto);
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ partial class MeasurementsMenuPresenter : VisibilityPresenterBase, IModelPresent
     /// </summary>
     public void AddMeasurement()
     {
-        model.ShowAddDialog();
+        model.AddMeasurement();
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ partial class MeasurementsMenuPresenter : VisibilityPresenterBase, IModelPresent
     /// </summary>
     public void EditMeasurement()
     {
-        model.ShowEditDialog();
+        model.EditSelectedMeasurement();
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ partial class MeasurementsMenuPresenter : VisibilityPresenterBase, IModelPresent
     /// </summary>
     public void RemoveMeasurement()
     {
-        model.DeleteMeasurement();
+        model.DeleteSelectedMeasurement();
     }
 
     #endregion
@@ -89,8 +89,8 @@ partial class MeasurementsMenuPresenter : VisibilityPresenterBase, IModelPresent
         // Without a model only the enabled state is updated and the font sizes are not populated.
         if (HasModel())
         {
-            view.PopulateFontSizes(model.GetFontSizesChoices(), model.CurrentFontSizeIndex);
-            view.SetAutoWidthToggle(model.ColumnWidthIsAuto);
+            view.PopulateFontSizes(model.GetFontSizes(), model.GetFontSizeIndex());
+            view.SetAutoWidthToggle(model.IsAutoSizeColumns());
         }
     }
 

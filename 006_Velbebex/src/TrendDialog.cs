@@ -37,7 +37,7 @@ internal partial class TrendDialog : DialogBase
         SelectionContext selection,
         ExistingMeasurement measurement,
         ViewType viewType,
-        MeasurementOptions options)
+        HarmonicSettings options)
     {
         return new TrendDialog(
             AppConfig.GetString("Dialogs.EditMeasurement.EditMeasurement"),
@@ -71,9 +71,9 @@ internal partial class TrendDialog : DialogBase
     }
 
 
-    private static bool RequiresHarmonicOptions(Measurement measurement)
+    private static bool RequiresHarmonicOptions(MeasurementBase measurement)
     {
-        HarmonicMeasurement harmonic = measurement as HarmonicMeasurement;
+        SpectrumMeasurementCommon harmonic = measurement as SpectrumMeasurementCommon;
         return harmonic != null && harmonic.RequiresHarmonicOptions;
     }
 

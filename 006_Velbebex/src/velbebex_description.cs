@@ -278,7 +278,7 @@ internal class Histogram
 
     private void CalculateHistogram()
     {
-        float[] data = measurementStore.GetValues(processedMeasuremeents.MeasurementScope, processedMeasuremeents.TraceIndex);
+        float[] data = measurementStore.GetValues((int)processedMeasuremeents.MeasurementScope, processedMeasuremeents.TraceIndex);
         // With no stored values for this scope and trace, the bins, minimum and maximum are left
         // unchanged.
         if (data == null)
