@@ -85,10 +85,10 @@ partial class ImageRenderer
             bitmapLogs = GetImageLogViewer(width, height, allMsos, includeHistory, legends, out cursorReadout, captureCursorReadout, captureLogViewer);
         }
 
-        if (captureLogViewer && m_store.MSOStore != null && m_store.MSOStore.d())
+        if (captureLogViewer && m_store.MSOStore != null && m_store.MSOStore.IsDigitalVisible())
         {
             RectangleF cursorReadoutScope2;
-            if (m_store.MSOStore.d())
+            if (m_store.MSOStore.IsDigitalVisible())
             {
                 bitmapHistory = GetImageOscilloscopeView(width, height, allMsos, includeHistory, legends, out cursorReadoutScope2, captureCursorReadout);
                 Dispose();

@@ -98,7 +98,7 @@ internal class MsoChannelBuilder
     private void AddChannelColumns(IDictionary<int, AcquisitionResult> results)
     {
         MsoStore store = window.CurrentViewportChild.MSOStore;
-        if (!store.IsEnabled)
+        if (!store.IsEnabled())
         {
             return;
         }

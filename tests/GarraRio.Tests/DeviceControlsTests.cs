@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using Velbebex.Common.DalDefinitions;
 using ScopeDriver;
 using Velbebex.Common.Dal;
 using Velbebex.Common.Dal.Settings;
@@ -59,5 +61,43 @@ public class DeviceControlsTests
         {
             Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
         }
+    }
+
+    private static int Crossings(IDeviceModel model)
+    {
+        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+        DataBuffer data = null;
+        ManualResetEvent done = new ManualResetEvent(false);
+        int n = model.SamplingConfig.CurrentNumSamples;
+        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)n, 1, DataRequestType.Block), 0);
+        Assert.True(done.WaitOne(5000));
+        short[] counts = data.Channel(0);
+        int crossings = 0;
+        for (int i = 1; i < counts.Length; i++)
+        {
+            if ((counts[i - 1] < 0) != (counts[i] < 0))
+            {
+                crossings++;
+            }
+        }
+        return crossings;
+    }
+
+    [Fact]
+    public void ASiggenFrequencySetThroughTheControllerChangesTheDemoSignal()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        ((TriggerConfiguration)model.TriggerConfig).Mode = TriggerMode.Auto;
+        SiggenHost siggen = new SiggenHost(model, 0);
+        siggen.SetSiggenOn(true);
+        siggen.SwitchToWaveType(WaveType.Square);
+        siggen.SetFrequency(1000f);
+        int slow = Crossings(model);
+        siggen.SetFrequency(3000f);
+        int fast = Crossings(model);
+        Assert.True(slow > 0);
+        Assert.InRange(fast, 3 * slow - 2, 3 * slow + 2);
     }
 }

@@ -11,6 +11,7 @@ namespace Velbebex.Common.DalDefinitions
 		RampUp,
 		RampDown,
 		DcVoltage,
-		Arbitrary
+		Arbitrary,
+		ArbitraryWaveform
 	}
 }
