@@ -135,7 +135,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
         graphView.EnableDrawUpdate = true;
         graphView.GetData().SetInteractive(true);
         graphView.GetData().ReloadSeries();
-        graphView.GetMeasurementHost().GetStatistics().ResetStats();
+        graphView.GetMeasurementHost.MeasurementManager.ResetStats();
 
         if (graphView.GetSiblingGraph() != null)
         {

@@ -252,13 +252,13 @@ internal partial class GraphView2 : ScopeViewBase
 
 
 
-    public ChannelLayout GetMeasurementsView
+    public MeasurementGridPresenter GetMeasurementsView
     {
         get
         {
             if (this.measurementHost != null)
             {
-                return this.measurementHost.GetLayout();
+                return this.measurementHost.ChannelLayout;
             }
             else
             {

@@ -698,7 +698,7 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 
 			if (channelInfo != null)
 			{
-                ((GraphView2)viewportChild).GetMeasurementHost().a().RemoveForChannel(channelInfo);
+                ((GraphView2)viewportChild).GetMeasurementHost.MeasurementManager.RemoveForChannel(channelInfo);
 			}
 		}
 	}
