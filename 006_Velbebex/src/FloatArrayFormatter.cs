@@ -22,4 +22,35 @@ internal static class FloatArrayFormatter
         }
         return builder.ToString();
     }
+
+    /// <summary>Asks for a waveform file (one value per line or separated by commas, spaces or
+    /// tabs) and sends its values to the generator as its arbitrary waveform.</summary>
+    /// <returns>the values, or null when no file was chosen or it held no number</returns>
+    internal static float[] importArbWavePoints(System.Windows.Forms.IWin32Window owner, IParentHost host)
+    {
+        using (System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog())
+        {
+            dialog.Filter = "(*.csv;*.txt)|*.csv;*.txt|(*.*)|*.*";
+            if (dialog.ShowDialog(owner) != System.Windows.Forms.DialogResult.OK)
+            {
+                return null;
+            }
+            System.Collections.Generic.List<float> points = new System.Collections.Generic.List<float>();
+            foreach (string item in System.IO.File.ReadAllText(dialog.FileName).Split(new[] { '\r', '\n', ',', ' ', '\t', ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+            {
+                float value;
+                if (float.TryParse(item, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                {
+                    points.Add(value);
+                }
+            }
+            if (points.Count == 0)
+            {
+                return null;
+            }
+            float[] samples = WaveformMath.Normalize(points.ToArray(), false);
+            host.SetArbitraryWaveform(samples);
+            return samples;
+        }
+    }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// A bit pattern that the binary/hex entry dialog loads into the pattern formatter.
+/// </summary>
+internal class PatternData
+{
+}
