@@ -27,7 +27,7 @@ internal partial class AwgToolbarController
         if (document != null)
         {
             this.settings = document;
-            this.settings.Waveform(this);
+            this.settings.Waveform = this;
             // ikv comes from the document and must be assigned before InitializeView, which draws
             // through it.
             this.ikv = this.settings.IsPending().a();
@@ -39,13 +39,13 @@ internal partial class AwgToolbarController
     {
         this.ikt.i.Enabled = enabled;
         // The button state is mirrored into the settings so the two cannot drift apart.
-        this.settings.IsPending(enabled);
+        this.settings.IsPending = enabled;
     }
 
     public void SetSecondaryEnabled(bool enabled)
     {
         this.ikt.j.Enabled = enabled;
-        this.settings.IsActive(enabled);
+        this.settings.IsActive = enabled;
     }
 
     public void SetOptionEnabled(bool enabled)
@@ -65,16 +65,16 @@ internal partial class AwgToolbarController
     private void OnUndoClick(object sender, EventArgs e)
     {
         // An index of zero means there is nothing left to undo. The click then does nothing.
-        if (this.settings.IsPending().a().a() > 0)
+        if (this.settings.Editor.History.Index > 0)
         {
-            this.settings.IsPending().a().b();
+            this.settings.Editor.History.Undo();
             // A successful undo always leaves something to redo.
             this.SetSecondaryEnabled(true);
             ikv.b().b();
             this.ikv.c().h();
             // Undo is disabled once the index reaches zero, so the guard above is a second line of
             // defence.
-            if (this.settings.IsPending().a().a() <= 0)
+            if (this.settings.Editor.History.Index <= 0)
             {
                 this.SetPrimaryEnabled(false);
             }
@@ -84,15 +84,15 @@ internal partial class AwgToolbarController
     private void OnRedoClick(object sender, EventArgs e)
     {
         // Redo is only allowed while the index is below the history count.
-        if (this.settings.IsPending().a().a() < this.settings.IsPending().a().a().Count)
+        if (this.settings.Editor.History.Index < this.settings.Editor.History.Entries.Count)
         {
-            this.settings.IsPending().a().mcz();
+            this.settings.Editor.History.Redo();
             this.SetPrimaryEnabled(true);
             ikv.b().b();
             this.ikv.c().h();
             // Redo is disabled at the last entry. With a count of 5, it turns off once the index
             // is 4 or more.
-            if (this.settings.IsPending().a().a() >= this.settings.IsPending().a().a().Count - 1)
+            if (this.settings.Editor.History.Index >= this.settings.Editor.History.Entries.Count - 1)
             {
                 this.SetSecondaryEnabled(false);
             }

@@ -293,7 +293,7 @@ internal partial class WaveformEditor
 	}
 
 	/// <summary>
-	/// Only BITSTREAM takes its samples from the parent host; every other type, including
+	/// Only BITSTREAM takes its samples from the logic signal settings; every other type, including
 	/// MANUALDRAW and UNKNOWN, goes through DrawWaveType.
 	/// </summary>
 	public void ApplyWaveType()
@@ -308,7 +308,7 @@ internal partial class WaveformEditor
 			this.DrawWaveType(this.waveform.DataSettings.WaveType);
 			return;
 		}
-		float[] array = this.parent.a().a().a(this.waveform.DataSettings.NumSamples);
+		float[] array = this.logicSettings.ConvertToVoltages(this.waveform.DataSettings.NumSamples);
 		this.waveform.DataPoints = new SamplePoints(array);
 	}
 
