@@ -47,9 +47,17 @@ public abstract partial class DeviceBase : DriverBase
             featureRegistry.Register<bool>(ChannelEnabledFeature, ch, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new ChannelEnabledFeature(), true));
             featureRegistry.Register<ChannelConfig>(14, ch, delegate { return new List<ChannelConfig>(definition.InputRanges); }, new DefaultValueRule<ChannelConfig>(new RangeInputFeature()));
             featureRegistry.Register<Coupling>(17, ch, delegate { return new List<Coupling>(definition.Couplings); }, new DefaultValueRule<Coupling>(new CouplingFeature(), Coupling.Dc1MOhm));
-            featureRegistry.Register<TriggerThresholdMode>(35, ch, delegate { return new List<TriggerThresholdMode> { TriggerThresholdMode.Level }; }, new DefaultValueRule<TriggerThresholdMode>(new ThresholdModeFeature()));
+            featureRegistry.Register<TriggerThresholdMode>(35, ch, delegate { return driver.HasAdvancedTrigger ? new List<TriggerThresholdMode> { TriggerThresholdMode.Level, TriggerThresholdMode.Window } : new List<TriggerThresholdMode> { TriggerThresholdMode.Level }; }, new DefaultValueRule<TriggerThresholdMode>(new ThresholdModeFeature()));
             featureRegistry.Register<float>(38, ch, delegate { return new ValueRange<float>(0f, 10f); }, new ComparableValueRule<float>(new HysteresisFeature()));
-            featureRegistry.Register<TriggerThresholdDirection>(40, ch, delegate { return new List<TriggerThresholdDirection> { TriggerThresholdDirection.Rising, TriggerThresholdDirection.Falling }; }, new DefaultValueRule<TriggerThresholdDirection>(new ThresholdDirectionFeature()));
+            featureRegistry.Register<TriggerThresholdDirection>(40, ch, delegate { return driver.HasAdvancedTrigger ? new List<TriggerThresholdDirection>((TriggerThresholdDirection[])Enum.GetValues(typeof(TriggerThresholdDirection))) : new List<TriggerThresholdDirection> { TriggerThresholdDirection.Rising, TriggerThresholdDirection.Falling }; }, new DefaultValueRule<TriggerThresholdDirection>(new ThresholdDirectionFeature()));
+        }
+        if (driver.HasAdvancedTrigger)
+        {
+            featureRegistry.Register<bool>(27, 0, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new TimeDelayEnabledFeature()));
+            featureRegistry.Register<TriggerSource>(42, 0, QueryTriggerSources, new DefaultValueRule<TriggerSource>(new PulseSourceFeature()));
+            featureRegistry.Register<bool>(45, 0, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new PulseEnabledFeature()));
+            featureRegistry.Register<PulseWidthQualifierType>(46, 0, delegate { return new List<PulseWidthQualifierType>((PulseWidthQualifierType[])Enum.GetValues(typeof(PulseWidthQualifierType))); }, new DefaultValueRule<PulseWidthQualifierType>(new PulseWidthQualifierFeature()));
+            featureRegistry.Register<TriggerThresholdDirection>(47, 0, delegate { return new List<TriggerThresholdDirection> { TriggerThresholdDirection.Rising, TriggerThresholdDirection.Falling, TriggerThresholdDirection.RisingOrFalling, TriggerThresholdDirection.Enter, TriggerThresholdDirection.Exit }; }, new DefaultValueRule<TriggerThresholdDirection>(new PulseThresholdDirectionFeature()));
         }
         featureRegistry.Register<TriggerSource>(21, 0, QueryTriggerSources, new DefaultValueRule<TriggerSource>(new TriggerSourceFeature()));
         featureRegistry.Register<TriggerMode>(25, 0, delegate { return new List<TriggerMode> { TriggerMode.None, TriggerMode.Auto, TriggerMode.Repeat, TriggerMode.Single }; }, new DefaultValueRule<TriggerMode>(new TriggerModeFeature()));
@@ -153,7 +161,15 @@ public abstract partial class DeviceBase : DriverBase
                 IVoltageConverter converter = VoltageConverterFactory.CreateConverter(deviceModel.ChannelConfig(source), false);
                 DriverThresholdDirection direction = properties.ThresholdDirection == TriggerThresholdDirection.Falling ? DriverThresholdDirection.Falling : DriverThresholdDirection.Rising;
                 short autoTriggerMs = (short)(trigger.CurrentMode == TriggerMode.Auto ? 100 : 0);
-                Check(driver.SetSimpleTrigger(true, (NativeDriver.Channel)source, (short)converter.ToAdcCounts(properties.LevelVolts), direction, 0, autoTriggerMs));
+                if (driver.HasAdvancedTrigger)
+                {
+                    Check(driver.SetAdvancedTrigger(ToCondition((TriggerConfiguration)trigger, source, converter, autoTriggerMs)));
+                    Check(driver.SetTriggerDelay(trigger.CurrentTimeDelayEnabled ? (uint)Math.Max(0f, ((TriggerConfiguration)trigger).TriggerDelay) : 0));
+                }
+                else
+                {
+                    Check(driver.SetSimpleTrigger(true, (NativeDriver.Channel)source, (short)converter.ToAdcCounts(properties.LevelVolts), direction, 0, autoTriggerMs));
+                }
             }
             if (driver.HasProbeLight)
             {
@@ -161,6 +177,29 @@ public abstract partial class DeviceBase : DriverBase
             }
         }
         DirectConfigureSiggen();
+    }
+
+    private static TriggerCondition ToCondition(TriggerConfiguration trigger, int source, IVoltageConverter converter, short autoTriggerMs)
+    {
+        TriggerConfiguration.ChannelTrigger properties = trigger.GetTriggerProperties(source);
+        TriggerCondition condition = new TriggerCondition();
+        condition.Channel = source;
+        condition.Mode = properties.ThresholdMode;
+        condition.Direction = properties.ThresholdDirection;
+        short first = (short)converter.ToAdcCounts(properties.LevelVolts);
+        short second = properties.ThresholdMode == TriggerThresholdMode.Window ? (short)converter.ToAdcCounts(properties.UpperLevelVolts) : first;
+        condition.Lower = Math.Min(first, second);
+        condition.Upper = Math.Max(first, second);
+        condition.PulseEnabled = trigger.PulseEnabled;
+        if (condition.PulseEnabled)
+        {
+            condition.PulseType = trigger.PulseType;
+            condition.PulseDirection = trigger.PulseThresholdDirection;
+            condition.PulseLower = (uint)Math.Max(0f, trigger.LowerPulseWidth);
+            condition.PulseUpper = (uint)Math.Max(0f, trigger.UpperPulseWidth);
+        }
+        condition.AutoTriggerMs = autoTriggerMs;
+        return condition;
     }
 
     public override void SiggenConfigure()

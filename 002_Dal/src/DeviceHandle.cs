@@ -41,6 +41,19 @@ public abstract class DeviceHandle : DeviceHandle2, IScopeDriver
         throw new NotSupportedException();
     }
 
+    /// <summary>
+    /// Whether the unit triggers on windows, states, runts and qualified pulses (SetAdvancedTrigger).
+    /// </summary>
+    public virtual bool HasAdvancedTrigger
+    {
+        get { return false; }
+    }
+
+    public virtual StandardDriverStatusCode SetAdvancedTrigger(TriggerCondition condition)
+    {
+        throw new NotSupportedException();
+    }
+
     protected override void CloseUnit()
     {
         lock (syncRoot)

@@ -44,6 +44,7 @@ internal partial class PreTriggerCalculator {
 		set {
 			float earliest = -this.deviceModel.TriggerConfig.CurrentPreTrigger / 100f * this.CollectionTimeUs;
 			this.timeDelay = Math.Max(value, earliest);
+			((TriggerConfiguration)this.deviceModel.TriggerConfig).TriggerDelay = this.timeDelay / this.IntervalUs;
 		}
 	}
 
@@ -57,6 +58,7 @@ internal partial class PreTriggerCalculator {
 	public void SetLowerTime(float value) {
 		this.lowerTime = Math.Min(Math.Max(value, 0f), this.CollectionTimeUs);
 		this.upperTime = Math.Max(this.upperTime, this.lowerTime);
+		this.WritePulseWidths();
 	}
 
 	public float GetUpperTime() {
@@ -65,6 +67,22 @@ internal partial class PreTriggerCalculator {
 
 	public void SetUpperTime(float value) {
 		this.upperTime = Math.Min(Math.Max(value, this.lowerTime), this.CollectionTimeUs);
+		this.WritePulseWidths();
+	}
+
+	private float IntervalUs {
+		get {
+			return this.deviceModel.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds();
+		}
+	}
+
+	/// <summary>
+	/// The device takes the widths in samples.
+	/// </summary>
+	private void WritePulseWidths() {
+		TriggerConfiguration config = (TriggerConfiguration)this.deviceModel.TriggerConfig;
+		config.LowerPulseWidth = this.lowerTime / this.IntervalUs;
+		config.UpperPulseWidth = this.upperTime / this.IntervalUs;
 	}
 
 	/// <summary>

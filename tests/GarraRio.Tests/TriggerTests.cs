@@ -63,14 +63,48 @@ public class TriggerTests
     }
 
     [Fact]
-    public void TheDemoUnitOffersOnlyTheEdgeTypesAndRefusesTheOthers()
+    public void TheDemoUnitOffersTheAnalogTypesAndRefusesThoseNeedingALogicAnalyser()
     {
         TriggerController controller = AttachedController(OpenDemo());
-        Assert.Equal(new List<AdvancedTriggerType> { AdvancedTriggerType.NonAdvancedEdge, AdvancedTriggerType.Edge }, new List<AdvancedTriggerType>(controller.GetAvailableTypes()));
-        controller.SetAdvancedType(AdvancedTriggerType.PulseWidth);
+        List<AdvancedTriggerType> types = new List<AdvancedTriggerType>(controller.GetAvailableTypes());
+        Assert.Contains(AdvancedTriggerType.Runt, types);
+        Assert.DoesNotContain(AdvancedTriggerType.Logic, types);
+        controller.SetAdvancedType(AdvancedTriggerType.Digital);
         Assert.Equal(AdvancedTriggerType.NonAdvancedEdge, controller.GetAdvancedType());
-        controller.SetAdvancedType(AdvancedTriggerType.Edge);
-        Assert.Equal(AdvancedTriggerType.Edge, controller.GetAdvancedType());
+        controller.SetAdvancedType(AdvancedTriggerType.Window);
+        Assert.Equal(AdvancedTriggerType.Window, controller.GetAdvancedType());
+    }
+
+    [Theory]
+    [InlineData((int)AdvancedTriggerType.Window, TriggerThresholdMode.Window, false)]
+    [InlineData((int)AdvancedTriggerType.PulseWidth, TriggerThresholdMode.Level, true)]
+    [InlineData((int)AdvancedTriggerType.Runt, TriggerThresholdMode.Window, false)]
+    [InlineData((int)AdvancedTriggerType.WindowDropout, TriggerThresholdMode.Window, true)]
+    public void EachAdvancedTypeWritesItsThresholdModeAndPulseQualifier(int type, TriggerThresholdMode mode, bool pulse)
+    {
+        IDeviceModel model = OpenDemo();
+        TriggerController controller = AttachedController(model);
+        controller.TriggerConfig.Mode = TriggerMode.Repeat;
+        controller.SetAdvancedType((AdvancedTriggerType)type);
+        int source = controller.GetTriggerAdapter().MainSource;
+        Assert.Equal(mode, model.TriggerConfig.GetTriggerProperties(source).ThresholdMode);
+        Assert.Equal(pulse, model.TriggerConfig.PulseEnabled);
+    }
+
+    [Fact]
+    public void APulseWidthTriggerFiresAtTheEndOfAQualifyingPulse()
+    {
+        IDeviceModel model = OpenDemo();
+        TriggerController controller = AttachedController(model);
+        controller.TriggerConfig.Mode = TriggerMode.Repeat;
+        controller.SetAdvancedType(AdvancedTriggerType.PulseWidth);
+        controller.GetTriggerAdapter().SetSources(new[] { 1 });
+        controller.TriggerConfig.PulseType = PulseWidthQualifierType.GreaterThan;
+        controller.GetPreTriggerCalculator().SetLowerTime(300f);
+        Assert.Equal(TriggerThresholdDirection.Falling, model.TriggerConfig.GetTriggerProperties(1).ThresholdDirection);
+        float[] volts = CaptureVolts(model, 1);
+        Assert.InRange(volts[0], -0.05f, 0.05f);
+        Assert.True(volts[5] < volts[0]);
     }
 
     [Fact]

@@ -102,6 +102,27 @@ namespace Velbebex.Common.Dal {
             }
         }
 
+        /// <summary>
+        /// Trigger delay in samples; the pulse widths in samples need a pulse qualifier.
+        /// </summary>
+        public float TriggerDelay
+        {
+            get { return aqx; }
+            set { a(value, false); }
+        }
+
+        public float LowerPulseWidth
+        {
+            get { return m_pulseQualifierProps.ase; }
+            set { b(value, false); }
+        }
+
+        public float UpperPulseWidth
+        {
+            get { return m_pulseQualifierProps.b; }
+            set { c(value, false); }
+        }
+
         private void b(float lowerWidth, bool assist)
         {
             lock (m_parent.Lock)

@@ -33,6 +33,7 @@ namespace Velbebex.Common.DalDefinitions
         private int triggerChannel;
         private short triggerThreshold;
         private DriverThresholdDirection triggerDirection;
+        private TriggerCondition condition;
         private double intervalSeconds;
         private double blockStart;
         private int blockPreTrigger;
@@ -135,6 +136,20 @@ namespace Velbebex.Common.DalDefinitions
             triggerThreshold = threshold;
             triggerDirection = direction;
             triggerDelay = delay;
+            condition = null;
+            return StandardDriverStatusCode.Ok;
+        }
+
+        public override bool HasAdvancedTrigger
+        {
+            get { return true; }
+        }
+
+        public override StandardDriverStatusCode SetAdvancedTrigger(TriggerCondition trigger)
+        {
+            triggerEnabled = true;
+            triggerChannel = trigger.Channel;
+            condition = trigger;
             return StandardDriverStatusCode.Ok;
         }
 
@@ -182,18 +197,18 @@ namespace Velbebex.Common.DalDefinitions
             double start = Now;
             if (triggerEnabled)
             {
-                for (int i = 1; i < 100000; i++)
+                TriggerCondition trigger = condition;
+                if (trigger == null)
                 {
-                    short previous = Counts(triggerChannel, start + (i - 1) * intervalSeconds);
-                    short current = Counts(triggerChannel, start + i * intervalSeconds);
-                    bool crossed = triggerDirection == DriverThresholdDirection.Rising
-                        ? previous < triggerThreshold && current >= triggerThreshold
-                        : previous > triggerThreshold && current <= triggerThreshold;
-                    if (crossed)
-                    {
-                        start += (i + triggerDelay) * intervalSeconds;
-                        break;
-                    }
+                    trigger = new TriggerCondition();
+                    trigger.Direction = triggerDirection == DriverThresholdDirection.Rising ? TriggerThresholdDirection.Rising : TriggerThresholdDirection.Falling;
+                    trigger.Lower = trigger.Upper = triggerThreshold;
+                }
+                double from = start;
+                int i = trigger.Find(delegate(int n) { return Counts(triggerChannel, from + n * intervalSeconds); }, 100000);
+                if (i > 0)
+                {
+                    start += (i + triggerDelay) * intervalSeconds;
                 }
             }
             blockStart = start - preTriggerSamples * intervalSeconds;
@@ -361,7 +376,7 @@ namespace Velbebex.Common.DalDefinitions
         public override StandardDriverStatusCode IsTriggerOrPulseWidthQualifierEnabled(out bool enabledTrigger, out bool pulseWidthQualifierEnabled)
         {
             enabledTrigger = triggerEnabled;
-            pulseWidthQualifierEnabled = false;
+            pulseWidthQualifierEnabled = condition != null && condition.PulseEnabled;
             return StandardDriverStatusCode.Ok;
         }
     }
