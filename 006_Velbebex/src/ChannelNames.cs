@@ -1,4 +1,4 @@
-static class ChannelNames
+static partial class ChannelNames
 {
     private static readonly string[] channelIds;
 

@@ -35,7 +35,7 @@ internal partial class ThresholdDragger : IDisposable
 
     private void CompleteDrag()
     {
-        int channel = TriggerDirectionNames.GetChannelNumber(_markTrigHandler.GetDeviceModelAdapters());
+        int channel = TriggerDirectionNames.GetMainSource(_markTrigHandler.GetDeviceModelAdapters());
         PointF bounds = _adornmentGeometry.Bounds;
         // The final bounds are clamped, converted from pixels to an axis value, and applied before
         // the snapshot ends and the strategy is unlocked.

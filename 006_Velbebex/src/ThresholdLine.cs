@@ -42,7 +42,7 @@ internal partial class ThresholdLine
 
     public int GetCurrentChannelNumber()
     {
-        return TriggerDirectionNames.GetChannelNumber(GetCurrentGraph());
+        return TriggerDirectionNames.GetMainSource(GetCurrentGraph());
     }
 
     /// <summary>

@@ -31,12 +31,12 @@ internal partial class TriggerControl : VisibilityPresenterBase
 
         // Set even when the name is rejected and nothing else changes.
         this.MasterIndex = 1;
-        System.Collections.ObjectModel.ReadOnlyCollection<int> indexes = TriggerDirectionNames.GetTriggerSources(this.m_TriggerFacade);
+        System.Collections.ObjectModel.ReadOnlyCollection<int> indexes = TriggerDirectionNames.GetSourceChannels(this.m_TriggerFacade);
         // The name's position in m_SourceChannelNames is used as an index into the source indexes,
         // so both lists must be in the same order.
         if (indexes.Count > 0 && index >= 0 && index <= (indexes.Count - 1))
         {
-            this.m_TriggerFacade.GetTrigger().GetAdapter().SetSources(new int[] { indexes[index] });
+            this.m_TriggerFacade.GetTriggerController().GetTriggerAdapter().SetSources(new int[] { indexes[index] });
             this.SendModelUpdated();
         }
     }
@@ -52,22 +52,22 @@ internal partial class TriggerControl : VisibilityPresenterBase
         if (Modeindex >= this.M_AllTriggerModes.Count)
             Modeindex = this.M_AllTriggerModes.IndexOf(TriggerMode.Repeat);
 
-        this.m_TriggerFacade.GetTrigger().TriggerConfig.Mode = this.M_AllTriggerModes[Modeindex];
+        this.m_TriggerFacade.GetTriggerController().TriggerConfig.Mode = this.M_AllTriggerModes[Modeindex];
     }
 
     public TriggerThresholdDirection GetTriggerDirection
     {
-        get { return this.m_TriggerFacade.GetTrigger().GetAdapter().DirectionAdapter.GetDirection(); }
+        get { return this.m_TriggerFacade.GetTriggerController().GetTriggerAdapter().DirectionAdapter.GetDirection(); }
     }
 
     public TriggerThresholdDirection SetThresholdDirection
     {
-        set { this.m_TriggerFacade.GetTrigger().GetAdapter().DirectionAdapter.SetDirection(value); }
+        set { this.m_TriggerFacade.GetTriggerController().GetTriggerAdapter().DirectionAdapter.SetDirection(value); }
     }
 
     public void SetTimeDelayEnabled(bool bEnableTriggerDelay)
     {
-        this.m_TriggerFacade.GetTrigger().TriggerConfig.TimeDelayEnabled = bEnableTriggerDelay;
+        this.m_TriggerFacade.GetTriggerController().TriggerConfig.TimeDelayEnabled = bEnableTriggerDelay;
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ internal partial class TriggerControl : VisibilityPresenterBase
         bool isAdvanced = false;
         if (currentFacade != null)
         {
-            isAdvanced = (currentFacade.GetTrigger().GetAdvancedType() != AdvancedTriggerType.NonAdvancedEdge);
+            isAdvanced = (currentFacade.GetTriggerController().GetAdvancedType() != AdvancedTriggerType.NonAdvancedEdge);
         }
         return isAdvanced;
     }
@@ -118,7 +118,7 @@ internal partial class TriggerControl : VisibilityPresenterBase
     {
         if (this.m_TriggerFacade != null)
         {
-            TriggerConfiguration triggerState = this.m_TriggerFacade.GetTrigger().TriggerConfig;
+            TriggerConfiguration triggerState = this.m_TriggerFacade.GetTriggerController().TriggerConfig;
             this.m_UCTriggerEdge1.PopulateDelayTriggerSwitch(triggerState.CurrentTimeDelayEnabled);
         }
     }
@@ -131,7 +131,7 @@ internal partial class TriggerControl : VisibilityPresenterBase
         get
         {
             // Copied so that removing Advanced does not change the facade's list.
-            List<TriggerMode> returnTriggerModeList = new List<TriggerMode>(this.m_TriggerFacade.GetTrigger().TriggerConfig.ModeChoices);
+            List<TriggerMode> returnTriggerModeList = new List<TriggerMode>(this.m_TriggerFacade.GetTriggerController().TriggerConfig.ModeChoices);
             if (!OperatingModeSettings.Instance.GetRapidTrigger())
             {
                 // Remove Advanced mode option from list
@@ -153,7 +153,7 @@ internal partial class TriggerControl : VisibilityPresenterBase
 
             // A current mode that is not offered, e.g. Advanced once removed, gives -1 and falls
             // back to Auto.
-            int writeMode = this.M_AllTriggerModes.IndexOf(this.m_TriggerFacade.GetTrigger().TriggerConfig.CurrentMode);
+            int writeMode = this.M_AllTriggerModes.IndexOf(this.m_TriggerFacade.GetTriggerController().TriggerConfig.CurrentMode);
             if (writeMode < 0)
             {
                 // Safe to switch to auto.
@@ -173,9 +173,9 @@ internal partial class TriggerControl : VisibilityPresenterBase
         if (this.m_TriggerFacade != null)
         {
             // Populate the source selection combobox
-            System.Collections.ObjectModel.ReadOnlyCollection<int> indexes = TriggerDirectionNames.GetTriggerSources(this.m_TriggerFacade);
-            List<string> lNames = new List<string>(TriggerDirectionNames.GetTriggerSourceNames(this.m_TriggerFacade, indexes));
-            int activeSrc = TriggerDirectionNames.GetActiveSource(this.m_TriggerFacade);
+            System.Collections.ObjectModel.ReadOnlyCollection<int> indexes = TriggerDirectionNames.GetSourceChannels(this.m_TriggerFacade);
+            List<string> lNames = new List<string>(TriggerDirectionNames.GetSourceNames(this.m_TriggerFacade, indexes));
+            int activeSrc = TriggerDirectionNames.GetMainSource(this.m_TriggerFacade);
             // No active source falls back to the first offered source, or 0 when none are offered.
             if ( activeSrc < 0 )
             {

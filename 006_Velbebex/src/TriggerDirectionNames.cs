@@ -12,9 +12,9 @@ internal class TriggerDirectionNames
 	public static int GetMainSource(CaptureWindow2 window)
 	{
 		int result = -1;
-		if (window.a().a().HasMainSource)
+		if (window.GetTriggerController().GetTriggerAdapter().HasMainSource)
 		{
-			result = window.a().a().MainSource;
+			result = window.GetTriggerController().GetTriggerAdapter().MainSource;
 		}
 		return result;
 	}
@@ -25,9 +25,9 @@ internal class TriggerDirectionNames
 	public static int GetDigitalMainSource(CaptureWindow2 window)
 	{
 		int result = -1;
-		if (window.a().a().a() == AdvancedTriggerType.Digital)
+		if (window.GetTriggerController().GetAdvancedType() == AdvancedTriggerType.Digital)
 		{
-			result = window.a().a().MainSource;
+			result = window.GetTriggerController().GetTriggerAdapter().MainSource;
 		}
 		return result;
 	}
@@ -43,7 +43,7 @@ internal class TriggerDirectionNames
 		{
 			return null;
 		}
-		TriggerConfiguration config = window.a().TriggerConfig;
+		TriggerConfiguration config = window.GetTriggerController().TriggerConfig;
 		ReadOnlyCollection<int> channels = null;
 		if (config != null)
 		{
@@ -74,7 +74,7 @@ internal class TriggerDirectionNames
 		List<string> names = new List<string>();
 		foreach (int channel in channels)
 		{
-			names.Add(ChannelNames.f(channel, window.a()));
+			names.Add(ChannelNames.GetSourceName(channel, window.a()));
 		}
 		return names.ToArray();
 	}
@@ -92,7 +92,7 @@ internal class TriggerDirectionNames
 		List<string> labels = new List<string>();
 		foreach (int channel in channels)
 		{
-			labels.Add(ChannelNames.a(channel, window.a()));
+			labels.Add(ChannelNames.FormatChannelLabel(channel));
 		}
 		return labels.ToArray();
 	}

@@ -12,9 +12,9 @@ partial class TriggerSettingsReader
         _deviceModelAdapters = deviceModelAdapters;
     }
 
-    public CaptureWindow2 GetDeviceModelAdapters
+    public CaptureWindow2 GetDeviceModelAdapters()
     {
-        get { return _deviceModelAdapters; }
+        return _deviceModelAdapters;
     }
 
     /// <summary>
@@ -22,12 +22,12 @@ partial class TriggerSettingsReader
     /// </summary>
     public Nullable<float> GetHysteresis()
     {
-        int triggerSource = TriggerDirectionNames.GetTriggerSource(_deviceModelAdapters);
+        int triggerSource = TriggerDirectionNames.GetMainSource(_deviceModelAdapters);
 
         Nullable<float> hysteresis = null;
         if (triggerSource > -1)
         {
-            hysteresis = _deviceModelAdapters.Model.TriggerConfig.GetTriggerProperties(triggerSource).Hysteresis;
+            hysteresis = _deviceModelAdapters.GetTriggerController().TriggerConfig.GetTriggerProperties(triggerSource).Hysteresis;
         }
 
         return hysteresis;
@@ -51,13 +51,13 @@ partial class TriggerSettingsReader
     {
         get
         {
-            int triggerSource = TriggerDirectionNames.GetTriggerSource(_deviceModelAdapters);
+            int triggerSource = TriggerDirectionNames.GetMainSource(_deviceModelAdapters);
 
             bool showIndicator = false;
 
             if (triggerSource > -1)
             {
-                TriggerConfiguration triggerConfig = _deviceModelAdapters.Model.TriggerConfig;
+                TriggerConfiguration triggerConfig = _deviceModelAdapters.GetTriggerController().TriggerConfig;
                 // The bound check keeps the index within the configured sources before properties
                 // are read.
                 if (IsTriggerTypeChannelSource && triggerSource < triggerConfig.NumSources)
@@ -81,13 +81,13 @@ partial class TriggerSettingsReader
     {
         get
         {
-            int triggerSource = TriggerDirectionNames.GetTriggerSource(_deviceModelAdapters);
+            int triggerSource = TriggerDirectionNames.GetMainSource(_deviceModelAdapters);
 
             bool showTrigger = false;
 
             if (triggerSource > -1)
             {
-                var triggerConfig = _deviceModelAdapters.Model.TriggerConfig;
+                var triggerConfig = _deviceModelAdapters.GetTriggerController().TriggerConfig;
 
                 if (IsTriggerTypeChannelSource && triggerSource < triggerConfig.NumSources)
                 {
@@ -112,7 +112,7 @@ partial class TriggerSettingsReader
     {
         get
         {
-            switch (_deviceModelAdapters.TriggerAdapter.AdvancedTriggerType)
+            switch (_deviceModelAdapters.GetTriggerController().GetAdvancedType())
             {
                 case AdvancedTriggerType.Edge:
                 case AdvancedTriggerType.PulseWidth:

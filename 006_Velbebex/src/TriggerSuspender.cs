@@ -14,7 +14,7 @@ partial class TriggerSuspender
     /// </summary>
     public void Apply(CaptureWindow2 source, CaptureWindow2 target)
     {
-        TriggerConfiguration config = source.a().TriggerConfig;
+        TriggerConfiguration config = source.GetTriggerController().TriggerConfig;
         savedMode = config.CurrentMode;
         config.Mode = default(TriggerMode);
         a(source, target.a());

@@ -40,7 +40,7 @@ internal class TriggerThresholdPresenter : IController
         List<TriggerThresholdDirection> list = new List<TriggerThresholdDirection>(triggerConfigAdapter.GetThresholdDirectionChoices(source));
         // Display names depend on the either-edge mode as well as the choices, so switching mode
         // can relabel the list even when the choices stay the same.
-        string[] array = TriggerDirectionNames.GetDisplayStrings(list, modelProvider.DeviceModelAdapters.Settings.TriggerConfig.GetTriggerProperties(source).EitherEdge == TriggerThresholdMode.SingleNegativeOrPositive);
+        string[] array = TriggerDirectionNames.GetDirectionLabels(list, modelProvider.DeviceModelAdapters.Settings.TriggerConfig.GetTriggerProperties(source).EitherEdge == TriggerThresholdMode.SingleNegativeOrPositive);
 
         // The list is repopulated only when the names change, so a routine model refresh does not
         // reset the user's selection.
