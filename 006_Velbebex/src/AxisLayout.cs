@@ -27,7 +27,7 @@ internal partial class AxisLayout
     public void ResizeWidth(float width)
     {
         clientSize.Width = (int)width;
-        renderOptions.Arrange(width, ContentWidth());
+        renderOptions.GetSlots().Arrange(width);
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ internal partial class AxisLayout
     [System.Runtime.CompilerServices.SpecialName]
     internal SlotLayout Slots()
     {
-        return renderOptions.Slots();
+        return renderOptions.GetSlots();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -103,12 +103,12 @@ internal partial class AxisLayout
     {
         scale = axesVisible ? value : 0f;
 
-        foreach (LayoutElement element in renderOptions.Slots().LeftSlots())
+        foreach (LayoutElement element in renderOptions.GetSlots().LeftSlots())
         {
             element.ApplyScale(scale);
         }
 
-        foreach (LayoutElement element in renderOptions.Slots().RightSlots())
+        foreach (LayoutElement element in renderOptions.GetSlots().RightSlots())
         {
             element.ApplyScale(scale);
         }
@@ -128,7 +128,7 @@ internal partial class AxisLayout
     [System.Runtime.CompilerServices.SpecialName]
     private GraphStyle Style()
     {
-        return appearance.Style();
+        return appearance.GetStyle();
     }
 
     /// <summary>
@@ -137,8 +137,8 @@ internal partial class AxisLayout
     /// </summary>
     private void UpdateHeights()
     {
-        System.Drawing.SizeF labelSize = axesVisible ? labelMetrics.StandardSize() : System.Drawing.Size.Empty;
-        int height = (int)System.Math.Round(labelSize.Height * 2f + this.Style().AxisPadding());
+        System.Drawing.SizeF labelSize = axesVisible ? StandardLabelSize() : System.Drawing.Size.Empty;
+        int height = (int)System.Math.Round(labelSize.Height * 2f + this.Style().LabelPadding);
 
         if (height != axisHeight)
         {
@@ -149,7 +149,7 @@ internal partial class AxisLayout
         // gap.
         if (!fullAxisHeight)
         {
-            axisHeight = (int)this.Style().LabelGap();
+            axisHeight = (int)this.Style().LabelGap;
         }
 
         footerHeight = labelSize.Height;
@@ -158,7 +158,7 @@ internal partial class AxisLayout
 
     private void LayoutSides(float extent)
     {
-        System.Drawing.SizeF labelSize = labelMetrics.StandardSize();
+        System.Drawing.SizeF labelSize = StandardLabelSize();
         this.PositionSides(labelSize, extent);
     }
 
@@ -179,7 +179,7 @@ internal partial class AxisLayout
         region.Width(width);
         region.OffsetX(offsetX);
         region.EndOffsetX(offsetX);
-        region.OffsetY(this.Style().AxisPadding());
+        region.OffsetY(this.Style().LabelPadding);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -201,7 +201,7 @@ internal partial class AxisLayout
     [System.Runtime.CompilerServices.SpecialName]
     private float Top()
     {
-        return Style().Margin();
+        return Style().LabelGap;
     }
 
     /// <summary>
@@ -215,12 +215,12 @@ internal partial class AxisLayout
 
         if (left < 0f)
         {
-            left = this.Style().TitleGap();
+            left = this.Style().TitleGap;
         }
 
         if (!axesVisible)
         {
-            left = this.Style().Margin();
+            left = this.Style().LabelGap;
         }
 
         return left;
@@ -236,12 +236,12 @@ internal partial class AxisLayout
 
         if (right < 0f)
         {
-            right = clientSize.Width - this.Style().TitleGap();
+            right = clientSize.Width - this.Style().TitleGap;
         }
 
         if (!axesVisible)
         {
-            right = clientSize.Width - this.Style().Margin();
+            right = clientSize.Width - this.Style().LabelGap;
         }
 
         return System.Math.Max(0f, right - ContentLeft());

@@ -65,7 +65,7 @@ internal partial class AxisPanner
     {
         // The separation is the rocker bar width as a percentage, scaled by the dot offset and the
         // aspect ratio.
-        double sep = this.graphTransform.GetRockerBarWidth() / 100 * this.graphTransform.GetDotOffset() * this.graphTransform.GetAspectRatio();
+        double sep = this.graphTransform.Offset() / 100 * this.graphTransform.PixelSize() * this.graphTransform.Zoom();
 
         double offsetFrequency = this.ValueToPercent(lambda) + sep;
 
@@ -161,7 +161,7 @@ internal partial class AxisPanner
     /// <returns>The value of the zoom adjusted according to the aspect ratio.</returns>
     private double GetZoom()
     {
-        return this.transform.Zoom * this.graphTransform.GetAspectRatio();
+        return this.transform.Zoom * this.graphTransform.Zoom();
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ internal partial class AxisPainterFactory
 	/// </summary>
 	public AxisPanner PaintFor(Series axisData)
 	{
-		AxisRenderer renderer = axisSet.FindRenderer(axisData);
+		AxisPresenter renderer = axisSet.FindRenderer(axisData);
 		if (renderer != null)
 		{
 			return renderer.CreatePainter(graphRedraw, yTransform);

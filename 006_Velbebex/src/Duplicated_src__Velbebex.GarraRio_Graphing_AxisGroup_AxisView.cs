@@ -28,7 +28,7 @@ internal partial class AxisView : System.IDisposable
 	public double ValueToPosition(double value)
 	{
 		double points = pointScale.ToAxisUnits(value);
-		double result = axisTransform.ToValue(points) + Bounds.Scale.Origin;
+		double result = axisTransform.ToValue(points) + Bounds.Scale.Base;
 		return result;
 	}
 
@@ -47,7 +47,7 @@ internal partial class AxisView : System.IDisposable
 	{
 		// The origin is removed before the inverse transform, reversing the steps of
 		// ValueToPosition.
-		double pixels = axisTransform.ToPixels(position - Bounds.Scale.Origin);
+		double pixels = axisTransform.ToPixels(position - Bounds.Scale.Base);
 		double result = pointScale.FromAxisUnits(pixels);
 		return result;
 	}
@@ -62,7 +62,7 @@ internal partial class AxisView : System.IDisposable
 
 	public AxisPanner CreatePainter(UpdateScope scope, GraphTransform yTransform, float[] gridIntervals)
 	{
-		return new AxisPanner(axisTransform, Bounds, scope, yTransform);
+		return new AxisPanner(axisTransform, axisTransform.Extent, scope, yTransform);
 	}
 
 	public void ClearDirty()

@@ -91,5 +91,9 @@ internal partial class ElementCollection : IDisposable
 
     private partial class ZorderComparer : IComparer<IGraphicSelectable>
     {
+        public int Compare(IGraphicSelectable first, IGraphicSelectable second)
+        {
+            return CompareZorder(first, second);
+        }
     }
 }

@@ -11,7 +11,7 @@ using Velbebex.Common;
 internal class GraphRenderOptions {
 	public GraphRenderOptions(AppearanceProxy appearanceProxy, ChannelManager viewChannelStore, bool showAxes) {
 		this.showAxes = showAxes;
-		slotLayout = new AxisSlotLayout(new AxisSlots(), appearanceProxy);
+		slotLayout = new AxisSlotLayout(new SlotLayout(), appearanceProxy);
 		slotOffsets = new SlotOffsets();
 		channels = viewChannelStore;
 	}
@@ -32,7 +32,7 @@ internal class GraphRenderOptions {
 	public int GetSeriesIndex(Series series) {
 		return slotLayout.IndexOf(series);
 	}
-	public AxisSlots GetSlots() {
+	public SlotLayout GetSlots() {
 		if (slotLayout == null) {
 			return null;
 		}

@@ -31,6 +31,11 @@ internal class GraphTransform
 		offset = value;
 	}
 
+	public double PixelSize()
+	{
+		return pixelSize;
+	}
+
 	public void SetPixelSize(double value)
 	{
 		pixelSize = value;

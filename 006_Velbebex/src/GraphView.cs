@@ -50,7 +50,7 @@ internal partial class GraphView : IDisposable {
 	}
 	private void ApplyStyle() {
 		GraphStyle style = appearance.GetStyle();
-		plotArea.SetColours(new PlotColours(style.BackgroundColour(), style.GridColour(), style.TextColour()));
+		plotArea.SetColours(new PlotColours(style.BackgroundColour, style.GridColour, style.TextColour));
 		this.Redraw();
 	}
 	public bool IsClipped {
@@ -94,11 +94,11 @@ internal partial class GraphView : IDisposable {
 			}
 		}
 		axisLayout.ApplyLayout((float)graphSize.Height, !siblingShowsScope);
-		axisSet.SetHeight(axisLayout.PlotBounds().Height);
-		this.GetYTransform().SetPixelSize((double)axisLayout.PlotBounds().Height);
+		axisSet.SetHeight(axisLayout.PlotArea().Height);
+		this.GetYTransform().SetPixelSize((double)axisLayout.PlotArea().Height);
 		axisSet.Arrange();
-		axisSet.TimeAxisView().SetPlotArea(axisLayout.XAxisRow().View(), axisLayout.PlotBounds().Width);
-		plotArea.SetBounds(axisLayout.PlotBounds());
+		axisSet.TimeAxisView().SetPlotArea(axisLayout.XAxisRow().View(), axisLayout.PlotArea().Width);
+		plotArea.SetBounds(axisLayout.PlotArea());
 		plotArea.SetGridLines(axisSet.TimeAxisView().Ticks());
 		plotArea.Update();
 		axisSet.SetPlotArea(plotArea.Bounds());
@@ -175,7 +175,7 @@ internal partial class GraphView : IDisposable {
 	}
 	public ZoomPanDragHandler CreatePainter() {
 		ZoomController zoom = CreateZoomController();
-		GraphPan pan = new GraphPan(this.GetYTransform(), this.GetXTransform(), axisLayout.PlotBounds().Size);
+		GraphPan pan = new GraphPan(this.GetYTransform(), this.GetXTransform(), axisLayout.PlotArea().Size);
 		return new ZoomPanDragHandler(zoom, pan, updateScope);
 	}
 	/// <summary>
@@ -232,8 +232,8 @@ internal partial class GraphView : IDisposable {
 		AxisView view;
 		foreach (Series series in axisSet.AllSeries()) {
 			view = axisSet.ViewFor(series);
-			view.Offset(0d);
-			view.Zoom(1d);
+			view.Offset = 0d;
+			view.Zoom = 1d;
 		}
 		Refresh();
 	}
@@ -266,7 +266,7 @@ internal partial class GraphView : IDisposable {
 	public bool SetGraphSize(Size size) {
 		graphSize = size;
 		axisLayout.SetClientSize(size);
-		axisLayout.ApplyScale(layoutMetrics.StandardSize().Width);
+		axisLayout.ApplyScale(axisLayout.StandardLabelSize().Width);
 		return true;
 	}
 	internal IEnumerable<Series> GetSeries() {
@@ -351,7 +351,7 @@ internal partial class GraphView : IDisposable {
 		if (view == null) {
 			return null;
 		}
-		return view.Transform();
+		return view.Transform;
 	}
 	public void SetViewMinY(double value) {
 		viewBounds.SetMinY(value);
@@ -367,7 +367,7 @@ internal partial class GraphView : IDisposable {
 	/// </summary>
 	public void SetSeriesOffset(Series series, double offset) {
 		if (series != null) {
-			axisSet.ViewFor(series).Offset(offset);
+			axisSet.ViewFor(series).Offset = offset;
 			Refresh();
 		}
 	}
@@ -379,19 +379,19 @@ internal partial class GraphView : IDisposable {
 	}
 	public double GetSeriesScale(Series series) {
 		if (series != null) {
-			return axisSet.ViewFor(series).Offset();
+			return axisSet.ViewFor(series).Offset;
 		}
 		return 0;
 	}
 	public void SetSeriesScale(Series series, double scale) {
 		if (series != null) {
-			axisSet.ViewFor(series).Zoom(scale);
+			axisSet.ViewFor(series).Zoom = scale;
 			Refresh();
 		}
 	}
 	public double GetSeriesMultiplier(Series series) {
 		if (series != null) {
-			return axisSet.ViewFor(series).Zoom();
+			return axisSet.ViewFor(series).Zoom;
 		}
 		return 1;
 	}
@@ -475,7 +475,7 @@ internal partial class GraphView : IDisposable {
 		if (!sharedAxis) {
 			LayoutColumnElement leftColumn;
 			LayoutColumnElement rightColumn;
-			for (int slot = 0; slot < AxisSlots.SlotCount; slot = slot + 1) {
+			for (int slot = 0; slot < SlotLayout.SlotCount; slot = slot + 1) {
 				leftColumn = new LayoutColumnElement(axisLayout.LeftSide(), slot, drawingFactory, chart, axisPainters);
 				layers.AddElement(leftColumn);
 				rightColumn = new LayoutColumnElement(axisLayout.RightSide(), slot, drawingFactory, chart, axisPainters);
@@ -526,7 +526,7 @@ internal partial class GraphView : IDisposable {
 	private readonly AxisSet axisSet;
 	private readonly AxisRowRenderer axisRowRenderer;
 	private readonly AxisPainterFactory axisPainters;
-	private readonly GraphHost host;
+	private readonly IGraphHost host;
 	private readonly UpdateScope updateScope;
 	private readonly AxisLabelFormatter labelFormatter;
 	private readonly ViewBounds viewBounds;

@@ -9,6 +9,8 @@ internal interface IGraphicSelectable
 
 	void SetClip(Velbebex.GarraRio.Drawing.Clipper clipper);
 
+	Velbebex.GarraRio.Drawing.ZOrder Zorder { get; }
+
 	bool NeedsRecreate { get; }
 
 	bool NeedsComplete { get; }

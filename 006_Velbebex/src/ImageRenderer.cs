@@ -146,11 +146,11 @@ partial class ImageRenderer
     {
         if (m_store != null)
         {
-            m_store.GetChannelSettings().b();
+            m_store.GetChannelSettings().Restore();
         }
         if (m_secondaryStore != null)
         {
-            m_secondaryStore.GetChannelSettings().b();
+            m_secondaryStore.GetChannelSettings().Restore();
         }
     }
 

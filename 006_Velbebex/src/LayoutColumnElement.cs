@@ -11,6 +11,7 @@ internal partial class LayoutColumnElement : IGraphicSelectable, IDraggable
     private AxisPanner activePanner;
     private readonly ChartBase columnRenderer;
     private readonly AxisPainterFactory axisPanFactory;
+    private readonly DrawingFactory gyt;
 
     public LayoutColumnElement(LayoutSide layoutSide, int columnNumber, DrawingFactory drawingFactory, ChartBase columnRenderer, AxisPainterFactory axisPanFactory)
     {
@@ -68,15 +69,15 @@ internal partial class LayoutColumnElement : IGraphicSelectable, IDraggable
     {
         LayoutElement element = this.layoutSide.SlotAt(this.columnNumber);
         // Uses the first series id of the slot; an empty list throws here.
-        Guid seriesId = element.a()[0];
+        Guid seriesId = element.AxisIds()[0];
         // An unknown or null series leaves no panner, so MoveBy and EndDrag do nothing.
-        if (!this.layoutSide.a().ContainsKey(seriesId))
+        if (!this.layoutSide.AxisTable().ContainsKey(seriesId))
         {
             this.activePanner = null;
         }
         else
         {
-            Series series = this.layoutSide.a()[seriesId];
+            Series series = this.layoutSide.AxisTable()[seriesId];
             if (series != null)
             {
                 this.activePanner = this.axisPanFactory.PaintFor(series);
@@ -121,7 +122,7 @@ internal partial class LayoutColumnElement : IGraphicSelectable, IDraggable
     {
         get
         {
-            return this.layoutSide.a();
+            return this.layoutSide.AllowAdjustments();
         }
     }
 

@@ -140,16 +140,16 @@ internal partial class LayoutSide
     {
         LayoutElement[] elements = SideSlots();
         LayoutElement element = elements[index];
-        AxisRenderer renderer = axes.FindRenderer(axisTable[element.AxisIds()[0]]);
-        renderer.AxisView.Offset(offset);
+        AxisPresenter renderer = axes.FindRenderer(axisTable[element.AxisIds()[0]]);
+        renderer.AxisView.Offset = offset;
     }
 
     public void SetSlotZoom(int index, double zoom, AxisSet axes)
     {
         LayoutElement[] elements = SideSlots();
         LayoutElement element = elements[index];
-        AxisRenderer renderer = axes.FindRenderer(axisTable[element.AxisIds()[0]]);
-        renderer.AxisView.Zoom(zoom);
+        AxisPresenter renderer = axes.FindRenderer(axisTable[element.AxisIds()[0]]);
+        renderer.AxisView.Zoom = zoom;
     }
 
     public void SetMargins(float left, float right)

@@ -83,13 +83,13 @@ internal partial class MarkerGroup : IToolTipLocatable{
         axisList = new List<Series>(graphView.GetSeries());
     }
     private AxisLayout Layout(){
-        return graphView.Layout;
+        return graphView.GetAxisLayout();
     }
     private GraphSurface Canvas(){
-        return graphView.Surface;
+        return graphView.GetSurface();
     }
     private IGraphHost Frame(){
-        return graphView.Host;
+        return graphView.GetHost();
     }
     /// <summary>
     /// An empty boundary skips the reload and reports that nothing changed.

@@ -24,4 +24,16 @@ internal class SeriesRegistry : IIndexedDrawable
     {
         return seriesByIndex.ContainsKey(index);
     }
+
+    /// <summary>
+    /// Draws the data of the series registered at the index, if it has any.
+    /// </summary>
+    public void Draw(int index, GraphView graph)
+    {
+        Series series;
+        if (seriesByIndex.TryGetValue(index, out series) && series.RenderState() != null)
+        {
+            series.RenderState().Draw(graph, series);
+        }
+    }
 }

@@ -38,7 +38,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     private float AxisTop()
     {
-        LayoutItem layoutItem = Host.AxisLayout.GetLayoutItem(axisData);
+        LayoutItem layoutItem = Host.AxisLayout.FindView(axisData);
         // A series with no layout item gives NaN, so any position worked out from it is NaN too.
         if (layoutItem == null)
         {
@@ -50,7 +50,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     protected override Point IndicatorPosition()
     {
-        LayoutItem layoutItem = Host.AxisLayout.GetLayoutItem(axisData);
+        LayoutItem layoutItem = Host.AxisLayout.FindView(axisData);
         if (layoutItem == null)
         {
             // Falls back to (0,0) when the axis has no layout item.
@@ -124,15 +124,15 @@ internal sealed partial class VerticalMarker : AxisSample
     {
         if (isPlaced)
         {
-            if (MarkerPosition < Host.AxisLayout.PlotBounds.Top)
+            if (MarkerPosition < Host.AxisLayout.PlotArea().Top)
             {
-                RectangleF plotBounds = Host.AxisLayout.PlotBounds;
+                RectangleF plotBounds = Host.AxisLayout.PlotArea();
                 return plotBounds.Top;
             }
 
-            if (MarkerPosition > Host.AxisLayout.PlotBounds.Bottom)
+            if (MarkerPosition > Host.AxisLayout.PlotArea().Bottom)
             {
-                return Host.AxisLayout.PlotBounds.Bottom;
+                return Host.AxisLayout.PlotArea().Bottom;
             }
 
             return MarkerPosition;

@@ -23,7 +23,7 @@ internal partial class ZoomController {
   /// </summary>
   public void ZoomXAt(float x, double factor) {
     double zoom = Math.Min(xTransform.Zoom() * factor, maxXZoom);
-    double shift = OffsetFromCentreX(x) / axisLayout.PlotBounds().Width * 100d / xTransform.Zoom();
+    double shift = OffsetFromCentreX(x) / axisLayout.PlotArea().Width * 100d / xTransform.Zoom();
     SetXZoom(zoom);
     xTransform.SetOffset(xTransform.Offset() - shift);
   }
@@ -33,7 +33,7 @@ internal partial class ZoomController {
   /// </summary>
   public void ZoomYAt(float y, double factor) {
     double zoom = Math.Min(yTransform.Zoom() * factor, maxYZoom);
-    double shift = OffsetFromCentreY(y) / axisLayout.PlotBounds().Height * 100d / yTransform.Zoom();
+    double shift = OffsetFromCentreY(y) / axisLayout.PlotArea().Height * 100d / yTransform.Zoom();
     SetYZoom(zoom);
     yTransform.SetOffset(yTransform.Offset() + shift);
   }
@@ -71,7 +71,7 @@ internal partial class ZoomController {
   }
 
   private PointF Centre() {
-    RectangleF bounds = axisLayout.PlotBounds();
+    RectangleF bounds = axisLayout.PlotArea();
     return new PointF(bounds.Width / 2 + bounds.Left, bounds.Height / 2 + bounds.Top);
   }
 

@@ -17,6 +17,23 @@ public class ViewTests
     }
 
     [Fact]
+    public void AxisColumnsPackLeftFromTheStartAndRightFromTheFarEdge()
+    {
+        SlotLayout slots = new SlotLayout();
+        foreach (LayoutElement element in slots.AllSlots())
+        {
+            element.ApplyScale(10f);
+        }
+        slots.LeftSlots()[0].AxisIds().Add(System.Guid.NewGuid());
+        slots.RightSlots()[1].AxisIds().Add(System.Guid.NewGuid());
+        slots.RightSlots()[3].AxisIds().Add(System.Guid.NewGuid());
+        slots.Arrange(100f);
+        Assert.Equal(10f, slots.LeftEnd());
+        Assert.Equal(80f, slots.RightStart());
+        Assert.Equal(10f, slots.RightSlots()[1].Offset());
+    }
+
+    [Fact]
     public void GridCellsLieBetweenTheSplitters()
     {
         Sized client = new Sized { Client = new Rectangle(0, 0, 300, 200) };
