@@ -17,7 +17,7 @@ internal partial class CircularBufferProcessor : IProcessingTimed, IDisposable
   private static void ProcessRequest(CaptureSignature request, TestResultCallback resultResultCallback, CircularBufferProcessor thisPtr, Channel2 alernateXAxis)
   {
     IBufferIndexSet obj = null;
-    if (!request.a())
+    if (request.a() != null)
     {
       obj = thisPtr.m_channelDataSource.a(request);
       // With an alternate X axis the result must be a ChannelResult and the X data must be

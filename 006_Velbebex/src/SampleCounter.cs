@@ -1,0 +1,4 @@
+internal class SampleCounter
+{
+    public int Total;
+}
