@@ -8,7 +8,7 @@ using System.Threading;
 /// <remarks>
 /// Currently it is just a wrapper around a simple count of sub-elements.
 /// </remarks>
-internal class BufferSynchroniser {
+internal partial class BufferSynchroniser {
 
     #region Data
 
@@ -67,7 +67,7 @@ internal class BufferSynchroniser {
     public uint Current {
         // Returns uint.MaxValue when there is no current element, so callers can tell "none" apart
         // from sequence zero.
-        get { return manager.CurrentElement == null ? uint.MaxValue : manager.CurrentElement.SequenceId; }
+        get { return manager.CurrentElement == null ? uint.MaxValue : manager.CurrentElement.GetId(); }
     }
 
     internal uint CurrentUsableCount {
@@ -75,12 +75,12 @@ internal class BufferSynchroniser {
             var element = manager.CurrentElement;
             if (element == null)
                 return 0;
-            var extra = element.DataAcquirer.Settings.ExtraSamples;
+            var extra = element.GetStorage().GetActiveSampleSettings().ExtraSamples;
             // The first ExtraSamples sequences are warm-ups and count as unusable. For example,
             // sequence 7 with 3 extra samples gives 4 usable.
-            if (element.SequenceId < extra)
+            if (element.GetId() < extra)
                 return 0; // All warmups!
-            return (uint)(element.SequenceId - extra);
+            return (uint)(element.GetId() - extra);
         }
     }
 

@@ -23,6 +23,27 @@ internal class DataPool
 	private readonly object syncRoot = new object();
 
 	/// <summary>
+	/// The time work has been outstanding: runs from the first sync node until none is left.
+	/// </summary>
+	private readonly System.Diagnostics.Stopwatch busyClock = new System.Diagnostics.Stopwatch();
+
+	public void Start()
+	{
+		lock (syncRoot)
+		{
+			busyClock.Start();
+		}
+	}
+
+	public void Pause()
+	{
+		lock (syncRoot)
+		{
+			busyClock.Stop();
+		}
+	}
+
+	/// <summary>
 	/// The flag is passed by ref, so each handler in the chain sees, and may change, the value left
 	/// by the ones before it.
 	/// </summary>
