@@ -63,7 +63,43 @@ public class CaptureTests
         Assert.Null(channelB.a(Capture(model)));
     }
 
+    [Fact]
+    public void RepeatCapturesFillTheCircularBufferAndWrapAndTheNavigatorStepsThroughTheNewest()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        CaptureWindow2 window = new CaptureWindow2(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
+        window.AttachComponents();
+        DataPool pool = new DataPool();
+        CircularBuffer buffer = new CircularBuffer(window, null, pool, 4);
+        uint[] ids = new uint[6];
+        for (int i = 0; i < ids.Length; i++)
+        {
+            BufferElement element = new DataCacheAdapter(window.CloneReadOnly(), pool, null, CaptureDataOf(model));
+            ids[i] = element.GetId();
+            buffer.AddElement(element);
+            Assert.Equal(ids[i], buffer.CurrentElement.GetId());
+        }
+        // A full ring keeps its write slot free, so the newest three of four slots are shown.
+        Assert.Equal(3, buffer.NumElements);
+        buffer.Seek(BufferPosition.First);
+        Assert.Equal(ids[3], buffer.CurrentElement.GetId());
+        buffer.Seek(BufferPosition.Next);
+        Assert.Equal(ids[4], buffer.CurrentElement.GetId());
+        buffer.Seek(BufferPosition.Last);
+        Assert.Equal(ids[5], buffer.CurrentElement.GetId());
+        buffer.Seek(BufferPosition.Previous);
+        Assert.Equal(ids[4], buffer.CurrentElement.GetId());
+    }
+
     private static CaptureSignature Capture(IDeviceModel model)
+    {
+        CaptureData capture = CaptureDataOf(model);
+        return new CaptureSignature(capture, null, null, null, capture.CaptureTime);
+    }
+
+    private static CaptureData CaptureDataOf(IDeviceModel model)
     {
         model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
         DataBuffer data = null;
@@ -71,8 +107,7 @@ public class CaptureTests
         DataRequest request = new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block);
         model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, request, 0);
         Assert.True(done.WaitOne(5000));
-        CaptureData capture = CaptureData.FromBuffer(data, request);
-        return new CaptureSignature(capture, null, null, null, capture.CaptureTime);
+        return CaptureData.FromBuffer(data, request);
     }
 
     private static object Field(object target, string name)
