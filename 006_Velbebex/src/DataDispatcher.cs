@@ -42,7 +42,7 @@ internal sealed partial class DataDispatcher : IDisposable {
         bool isProgressive = element is DataCacheAdapter;
         newViewData &= !(element is NullDataCacheAdapter);
         // The dispatcher's forced flag is passed in the running slot of the state.
-        AcquisitionState state = new AcquisitionState(element.DeviceModel, element.TimeStamp, isProgressive, newViewData, newlyCapturedData, forced, newProgressive, loaded);
+        AcquisitionState state = new AcquisitionState(element.GetStorage(), element.GetTimestamp(), isProgressive, newViewData, newlyCapturedData, forced, newProgressive, loaded);
         // Receivers can attach child nodes to this node. Disposing it once all receivers have been
         // called lets it finish when those children finish.
         using (BufferSynchroniser.SyncNode node = new BufferSynchroniser.SyncNode(synchroniser)) {
