@@ -21,11 +21,10 @@ internal partial class LinDecoderChannel : DecoderSettingsBase
     {
         get
         {
-            // A bit slot time of zero returns 0 rather than dividing by zero. For 52,083 ns this
-            // returns about 1.92e-5 per nanosecond.
-            if (_bitSlotTime.Nanoseconds != 0)
+            // A bit slot time of zero returns 0. For 52,083 ns this returns about 5.2e-5 s.
+            if (_bitSlotTime.ToNanoseconds() != 0)
             {
-                return 1 / (float)(_bitSlotTime.Nanoseconds);
+                return _bitSlotTime.ToNanoseconds() / 1e9f;
             }
             else
             {

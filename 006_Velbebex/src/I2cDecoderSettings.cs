@@ -13,7 +13,7 @@ partial class I2cDecoderSettings : DecoderSettingsBase {
     public override Control Control {
         get {
             if (settingsControl != null) {
-                return settingsControl.DecoderPresenter();
+                return settingsControl.Panel();
             }
 
             return null;

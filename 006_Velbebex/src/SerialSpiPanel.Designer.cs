@@ -42,7 +42,7 @@ internal partial class SerialSpiPanel
     /// Sets the advanced settings dialog.
     /// </summary>
     /// <param name="dialog">The dialog.</param>
-    public void SetDialog(SerialSpiDialog dialog)
+    public void SetDialog(SpiSettingsDialog dialog)
     {
         m_dialog = dialog;
     }

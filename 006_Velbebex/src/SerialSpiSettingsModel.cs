@@ -39,7 +39,7 @@ internal partial class SerialSpiSettingsModel
     /// <summary>
     /// Gets the advanced settings dialog.
     /// </summary>
-    public SerialSpiDialog Dialog
+    public SpiSettingsDialog Dialog
     {
         get { return m_controller; }
     }
@@ -152,7 +152,7 @@ internal partial class SerialSpiSettingsModel
         m_bitOrderMap = ChannelSettings.FromEnum(typeof(SerialBitOrdering));
         m_smartView = parentsmartView;
         m_model = settings;
-        m_controller = new SerialSpiDialog(this);
+        m_controller = new SpiSettingsDialog(this);
         m_samplingEdge = m_model.SPISamplingEdge;
         m_chipSelActiveEdge = m_model.SPIChipSelActiveEdge;
         m_wordLength = m_model.WordLength;

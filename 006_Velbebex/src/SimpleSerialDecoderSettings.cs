@@ -11,7 +11,7 @@ partial class SimpleSerialDecoderSettings : DecoderSettingsBase {
     public override Control Control {
         get {
             if (settingsControl != null) {
-                return settingsControl.AutoDetector();
+                return settingsControl.Panel();
             }
 
             return null;
