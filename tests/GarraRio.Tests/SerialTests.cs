@@ -18,13 +18,15 @@ public class SerialTests
 
     static List<SerialPacket> Decode(string protocol, DecoderSettingsBase settings, params float[][] channels)
     {
-        settings.GetType().GetField("Bit").SetValue(settings, Spb * Interval);
+        settings.GetType().GetProperty("BitRate").SetValue(settings, 1f / (Spb * Interval), null);
         PacketDecoderBase decoder = DecoderFactory.CreateDecoder(protocol);
         decoder.UpdateSettings(settings);
         decoder.LoadSamples(channels, Interval, 1.65f, 0.2f, false);
         decoder.CreateColumnProperties();
         return decoder.Decode(0);
     }
+
+    static Channel2 Channel() => new Channel2(new ChannelSource(0, 0, null, System.Drawing.Color.Blue), null, null, null, null);
 
     static string Field(SerialPacket p, string name) => p.PacketInfo.GetPropertyContentBasedOnDataProperty(name);
 
@@ -38,7 +40,7 @@ public class SerialTests
     [Fact]
     public void UartBytesWithEvenParityDecodeAndAWrongParityIsFlagged()
     {
-        var settings = (UartDecoderSettings)DecoderFactory.CreateSettings("RS232/UART", new Channel2(), new ChannelStore());
+        var settings = (UartDecoderSettings)DecoderFactory.CreateSettings("RS232/UART", Channel(), new ChannelStore());
         settings.Parity = SerialUARTParityDefinition.EvenParity;
         var packets = Decode("RS232/UART", settings, Wave("111" + Uart(0x48, true) + "11" + Uart(0x69, false) + "111"));
         Assert.Equal(new[] { "48", "69" }, packets.Select(p => Field(p, "DATA")));
@@ -66,7 +68,7 @@ public class SerialTests
     {
         I2cWrite(new byte[] { 0x50 << 1, 0xA5, 0x3C }, new[] { true, true, true }, out string scl1, out string sda1);
         I2cWrite(new byte[] { 0x21 << 1 | 1 }, new[] { false }, out string scl2, out string sda2);
-        var settings = DecoderFactory.CreateSettings("I2C", new Channel2(), new ChannelStore());
+        var settings = DecoderFactory.CreateSettings("I2C", Channel(), new ChannelStore());
         var packets = Decode("I2C", settings, Wave(scl1 + scl2, 5), Wave(sda1 + sda2, 5));
         Assert.Equal(2, packets.Count);
         Assert.Equal(new[] { "50", "Write", "A5 3C", "ACK ACK ACK", "Data" },
@@ -99,7 +101,7 @@ public class SerialTests
     public void CanLowFramesGiveIdAndDataAndABadCrcIsFlagged()
     {
         string idle = new string('1', 12);
-        var settings = DecoderFactory.CreateSettings("CAN Low", new Channel2(), new ChannelStore());
+        var settings = DecoderFactory.CreateSettings("CAN Low", Channel(), new ChannelStore());
         var packets = Decode("CAN Low", settings,
             Wave(idle + CanFrame(0x123, new byte[] { 0x11, 0x22 }) + "111" + CanFrame(0x7F0, new byte[] { 0xAB }, badCrc: true) + idle));
         var frames = packets.Where(p => p.Frame != "Interframe").ToList();
@@ -115,7 +117,9 @@ public class SerialTests
         string data = "", clock = "", cs = "1";
         foreach (byte b in new byte[] { 0x9A, 0x01 })
             for (int k = 7; k >= 0; k--) { char bit = (b >> k & 1) == 1 ? '1' : '0'; data += new string(bit, 2); clock += "01"; cs += "00"; }
-        var settings = DecoderFactory.CreateSettings("SPI", new Channel2(), new ChannelStore());
+        var settings = (SpiDecoderSettings)DecoderFactory.CreateSettings("SPI", Channel(), new ChannelStore());
+        settings.IsSecondaryEnabled = true;
+        settings.BitOrder = SerialBitOrdering.MSB;
         var packets = Decode("SPI", settings, Wave("0" + data + "0"), Wave("0" + clock + "0"), Wave(cs + "1"));
         Assert.Equal("9A 01", Field(Assert.Single(packets), "DATA"));
     }
@@ -127,7 +131,8 @@ public class SerialTests
     {
         // ID 0x10 has protected identifier 0x50; classic checksum of 01 02 is FC.
         string header = "111" + new string('0', 13) + "1" + LinByte(0x55) + LinByte(0x50);
-        var settings = DecoderFactory.CreateSettings("LIN", new Channel2(), new ChannelStore());
+        var settings = (LinDecoderChannel)DecoderFactory.CreateSettings("LIN", Channel(), new ChannelStore());
+        settings.Checksum = SerialLINChecksum.Classic;
         var packets = Decode("LIN", settings, Wave(header + LinByte(0x01) + LinByte(0x02) + LinByte(0xFC) + "1111" + header + LinByte(0x01) + LinByte(0xFD) + "1111"));
         Assert.Equal(2, packets.Count);
         Assert.Equal(new[] { "10", "01 02", "FC", "-" }, new[] { "FrameIDBits", "DATA", "Checksum", "Error" }.Select(n => Field(packets[0], n)));
@@ -137,7 +142,7 @@ public class SerialTests
     [Fact]
     public void PacketListFilterKeepsOnlyMatchingRows()
     {
-        var settings = (UartDecoderSettings)DecoderFactory.CreateSettings("RS232/UART", new Channel2(), new ChannelStore());
+        var settings = (UartDecoderSettings)DecoderFactory.CreateSettings("RS232/UART", Channel(), new ChannelStore());
         settings.Parity = SerialUARTParityDefinition.EvenParity;
         var packets = Decode("RS232/UART", settings, Wave("11" + Uart(0x41, true) + Uart(0x42, true) + Uart(0x41, true) + "11"));
         var list = new FilterableBindingList<PacketUARTBaseDefinition>();
