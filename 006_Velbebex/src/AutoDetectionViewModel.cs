@@ -42,8 +42,8 @@ internal partial class AutoDetectionViewModel {
     public AutoDetectionViewModel(LinDecoderChannel settings) {
         bjv = settings;
         statusPresenter = new StatusPresenter(this);
-        enabled = ((DecoderSettingsBase)bjv).IsEnabled();
-        running = ((DecoderSettingsBase)bjv).IsModified();
+        enabled = ((DecoderSettingsBase)bjv).IsEnabled;
+        running = ((DecoderSettingsBase)bjv).IsModified;
         bitTimingIndex = ((DecoderSettingsBase)bjv).BitTimingIndex;
         bkb = bjv.GetChannel();
         bkc = bjv.BitOrdering;
@@ -57,8 +57,8 @@ internal partial class AutoDetectionViewModel {
     /// Unlike Refresh, this also clears isShutDown.
     /// </summary>
     public void Reset() {
-        enabled = ((DecoderSettingsBase)bjv).IsEnabled();
-        running = ((DecoderSettingsBase)bjv).IsModified();
+        enabled = ((DecoderSettingsBase)bjv).IsEnabled;
+        running = ((DecoderSettingsBase)bjv).IsModified;
         bitTimingIndex = ((DecoderSettingsBase)bjv).BitTimingIndex;
         bkb = bjv.GetChannel();
         bkc = bjv.BitOrdering;
@@ -70,8 +70,8 @@ internal partial class AutoDetectionViewModel {
         isShutDown = false;
     }
     public void Refresh() {
-        enabled = ((DecoderSettingsBase)bjv).IsEnabled();
-        running = ((DecoderSettingsBase)bjv).IsModified();
+        enabled = ((DecoderSettingsBase)bjv).IsEnabled;
+        running = ((DecoderSettingsBase)bjv).IsModified;
         bitTimingIndex = ((DecoderSettingsBase)bjv).BitTimingIndex;
         bkb = bjv.GetChannel();
         bkc = bjv.BitOrdering;
@@ -120,8 +120,8 @@ internal partial class AutoDetectionViewModel {
     /// With no listener attached nothing is raised. Listeners receive null as the argument.
     /// </summary>
     private void RaiseChannelsChanged() {
-        if (((DecoderSettingsBase)bjv).ChannelsChanged != null) {
-            ((DecoderSettingsBase)bjv).ChannelsChanged.Invoke(null);
+        if (((DecoderSettingsBase)bjv).ParentCallback != null) {
+            ((DecoderSettingsBase)bjv).ParentCallback.Invoke(null);
         }
     }
     private void StopDetection() {

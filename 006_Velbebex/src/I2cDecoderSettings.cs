@@ -95,7 +95,7 @@ partial class I2cDecoderSettings : DecoderSettingsBase {
     /// </summary>
     public override bool AreSettingsValid {
         get {
-            return settingsControl != null && settingsControl.ThirdMessage();
+            return settingsControl != null && settingsControl.c();
         }
     }
 

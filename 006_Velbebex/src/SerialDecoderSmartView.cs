@@ -229,10 +229,10 @@ internal partial class SerialDecoderSmartView
   /// </summary>
   private void NotifyChannelUpdate()
   {
-    if (_settings.ChannelsChanged != null)
+    if (_settings.ParentCallback != null)
     {
       // The listener is called with a null argument.
-      _settings.ChannelsChanged.Invoke(null);
+      _settings.ParentCallback.Invoke(null);
     }
   }
 

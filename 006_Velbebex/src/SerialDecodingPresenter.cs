@@ -107,9 +107,9 @@ internal partial class SerialDecodingPresenter
         _settings = settings;
         msoPanel = new SmartValueEditor(this);
 
-        _editable = settings.Editable();
-        _changesAllowed = settings.ChangesAllowed();
-        _sampleRate = settings.BitTimingIndex();
+        _editable = settings.IsEnabled;
+        _changesAllowed = settings.IsModified;
+        _sampleRate = settings.BitTimingIndex;
         selectedChannel = settings.GetChannel();
         receivedDefinition = settings.TriggerDefinitionLastAccepted;
         newDefinition = settings.TriggerDefinitionLastFromGui;
@@ -126,9 +126,9 @@ internal partial class SerialDecodingPresenter
     /// </summary>
     public void ReloadSettings()
     {
-        _editable = _settings.Editable();
-        _changesAllowed = _settings.ChangesAllowed();
-        _sampleRate = _settings.BitTimingIndex();
+        _editable = _settings.IsEnabled;
+        _changesAllowed = _settings.IsModified;
+        _sampleRate = _settings.BitTimingIndex;
         selectedChannel = _settings.GetChannel();
         receivedDefinition = _settings.TriggerDefinitionLastAccepted;
         newDefinition = _settings.TriggerDefinitionLastFromGui;
@@ -143,9 +143,9 @@ internal partial class SerialDecodingPresenter
 
     public void ReloadSettingsKeepingPresenter()
     {
-        _editable = _settings.Editable();
-        _changesAllowed = _settings.ChangesAllowed();
-        _sampleRate = _settings.BitTimingIndex();
+        _editable = _settings.IsEnabled;
+        _changesAllowed = _settings.IsModified;
+        _sampleRate = _settings.BitTimingIndex;
         selectedChannel = _settings.GetChannel();
         receivedDefinition = _settings.TriggerDefinitionLastAccepted;
         newDefinition = _settings.TriggerDefinitionLastFromGui;
@@ -218,9 +218,9 @@ internal partial class SerialDecodingPresenter
 
     private void invokeTriggerDefinition()
     {
-        if (_settings.TriggerDefinition() != null)
+        if (_settings.ParentCallback != null)
         {
-            _settings.TriggerDefinition().Invoke(null);
+            _settings.ParentCallback.Invoke(null);
         }
     }
 

@@ -67,9 +67,9 @@ internal partial class SerialDecodingSettingsViewModel
         _settings = settings;
         msoPanel = new SmartTextEditor(this);
 
-        _editable = settings.Editable();
-        _changesAllowed = settings.ChangesAllowed();
-        _sampleRate = settings.BitTimingIndex();
+        _editable = settings.IsEnabled;
+        _changesAllowed = settings.IsModified;
+        _sampleRate = settings.BitTimingIndex;
         receivedDefinition = settings.TriggerDefinitionLastAccepted;
         newDefinition = settings.TriggerDefinitionLastFromGui;
         isTriggerDefinedInDiagram = settings.IsTriggerDefinedInDiagram;
@@ -83,9 +83,9 @@ internal partial class SerialDecodingSettingsViewModel
     /// </summary>
     public void ReloadSettings()
     {
-        _editable = _settings.Editable();
-        _changesAllowed = _settings.ChangesAllowed();
-        _sampleRate = _settings.BitTimingIndex();
+        _editable = _settings.IsEnabled;
+        _changesAllowed = _settings.IsModified;
+        _sampleRate = _settings.BitTimingIndex;
         receivedDefinition = _settings.TriggerDefinitionLastAccepted;
         newDefinition = _settings.TriggerDefinitionLastFromGui;
         isTriggerDefinedInDiagram = _settings.IsTriggerDefinedInDiagram;
@@ -95,9 +95,9 @@ internal partial class SerialDecodingSettingsViewModel
 
     public void ReloadSettingsKeepingMessages()
     {
-        _editable = _settings.Editable();
-        _changesAllowed = _settings.ChangesAllowed();
-        _sampleRate = _settings.BitTimingIndex();
+        _editable = _settings.IsEnabled;
+        _changesAllowed = _settings.IsModified;
+        _sampleRate = _settings.BitTimingIndex;
         receivedDefinition = _settings.TriggerDefinitionLastAccepted;
         newDefinition = _settings.TriggerDefinitionLastFromGui;
         isTriggerDefinedInDiagram = _settings.IsTriggerDefinedInDiagram;
@@ -143,9 +143,9 @@ internal partial class SerialDecodingSettingsViewModel
     /// </summary>
     private void invokeTriggerDefinition()
     {
-        if (_settings.TriggerDefinition() != null)
+        if (_settings.ParentCallback != null)
         {
-            _settings.TriggerDefinition().Invoke(null);
+            _settings.ParentCallback.Invoke(null);
         }
     }
 
