@@ -7,12 +7,12 @@ internal class CaptureWindowContextMenu
 {
     private readonly FileDropHandler fileDragDropHandler;
     private readonly PropertiesPanelHost captureWindowSmartView;
-    private readonly UpdateNotifier synchroniser;
+    private readonly BufferSynchroniser synchroniser;
     private readonly AlarmRegistry alarmController;
     private readonly ContextMenuStrip contextMenuStrip;
     private readonly StopOnDataReceiver commandLineHandler;
 
-    internal CaptureWindowContextMenu(PropertiesPanelHost captureWindowSmartView, FileDropHandler fileDragDropHandler, UpdateNotifier synchroniserUpdateNotifier, AlarmRegistry alarmController, StopOnDataReceiver commandLineHandler, ContextMenuStrip contextMenuStrip)
+    internal CaptureWindowContextMenu(PropertiesPanelHost captureWindowSmartView, FileDropHandler fileDragDropHandler, BufferSynchroniser synchroniserUpdateNotifier, AlarmRegistry alarmController, StopOnDataReceiver commandLineHandler, ContextMenuStrip contextMenuStrip)
     {
         this.captureWindowSmartView = captureWindowSmartView;
         this.contextMenuStrip = contextMenuStrip;

@@ -41,6 +41,10 @@ internal partial class DropHostForm : Form
         helpMenu.DropDownItems.Add(updatesItem);
         helpMenu.DropDownItems.Add(aboutItem);
         menu.Items.Add(helpMenu);
+        if (AutomotiveModeSettings.IsAutomotiveMode)
+        {
+            AddAutomotiveMenus();
+        }
 
         documentArea = new Panel();
         documentArea.Dock = DockStyle.Fill;

@@ -24,6 +24,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
     private readonly SincFilterPage sincFilter;
     private readonly MeasurementStoreController measurementStore;
     private readonly FilePreferenceController filePreference;
+    private readonly WaveformBufferController waveformBuffer;
     private readonly PrinterPreferencePage printerPreferences;
     private readonly LanguagePage language;
 
@@ -33,6 +34,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
     private readonly CheckBox sincActiveBox;
     private readonly NumericUpDown bufferLimitBox = NumberBox(1, 10000);
     private readonly NumericUpDown filesBox = NumberBox(1, 10000);
+    private readonly NumericUpDown waveformBufferBox = NumberBox(1, 10000);
     private readonly TextBox noticeBox = new TextBox { Width = 240 };
     private readonly TextBox websiteBox = new TextBox { Width = 240 };
     private readonly TextBox telephoneBox = new TextBox { Width = 240 };
@@ -86,6 +88,10 @@ internal class PreferencesDialog : DialogBase, IApplyable
         filePreference = new FilePreferenceController(this);
         filesBox.ValueChanged += delegate { filePreference.SetPreferenceValue((int)filesBox.Value); };
 
+        AddRow(samplingSheet, waveformBufferBox, "WaveformBufferSize");
+        waveformBuffer = new WaveformBufferController(this);
+        waveformBufferBox.ValueChanged += delegate { waveformBuffer.SetWaveformBufferSize((int)waveformBufferBox.Value); };
+
         AddRow(printingSheet, noticeBox, "UserNotice");
         AddRow(printingSheet, websiteBox, "CompanyWebsite");
         AddRow(printingSheet, telephoneBox, "CompanyTelephone");
@@ -101,7 +107,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
         CheckBox showAll = AddCheck(languagesSheet, "ShowAllLanguages");
         language = new LanguagePage(cultureList, showAll);
 
-        foreach (IPreferenceController page in new IPreferenceController[] { operatingMode, collectionTimeUnit, measurementSystem, sincFilter, measurementStore, filePreference, printerPreferences, language })
+        foreach (IPreferenceController page in new IPreferenceController[] { operatingMode, collectionTimeUnit, measurementSystem, sincFilter, measurementStore, filePreference, waveformBuffer, printerPreferences, language })
         {
             pages.Add(page);
         }
@@ -131,6 +137,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
         sincFilter.LoadSettings();
         measurementStore.LoadFromStore();
         filePreference.LoadFromStore();
+        waveformBuffer.LoadFromStore();
         printerPreferences.LoadPreferences();
         language.SelectCurrentCulture();
         pages.SetAllChanged(false);
@@ -166,6 +173,11 @@ internal class PreferencesDialog : DialogBase, IApplyable
     public void a(bool useRealTime)
     {
         realTimeBox.Checked = useRealTime;
+    }
+
+    public void a(int bufferCount)
+    {
+        waveformBufferBox.Value = bufferCount;
     }
 
     public void c(int count)

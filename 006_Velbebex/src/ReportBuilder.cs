@@ -34,7 +34,7 @@ internal partial class ReportBuilder : DisplaySettings, IPrintable
 
     public ReportBuilder(AutomotiveDetails automotiveDetails)
     {
-        if (AutomotiveDetails.IsPresent())
+        if (AutomotiveDetails.AutomotiveFeatureEnabled)
         {
             AddCustomerDataToCustomerDataTable(automotiveDetails);
         }
@@ -145,7 +145,7 @@ internal partial class ReportBuilder : DisplaySettings, IPrintable
     {
         _customerDetails = new DataTable("** Customer Details **");
 
-        if (!AutomotiveDetails.IsPresent())
+        if (!AutomotiveDetails.AutomotiveFeatureEnabled)
         {
             return;
         }
@@ -156,28 +156,28 @@ internal partial class ReportBuilder : DisplaySettings, IPrintable
         _customerDetails.Columns.Add("RightFields");
 
         // The name gets a trailing space only when present, e.g. "Pump 42" or just "42".
-        string part = (automotiveDetails.PartName() != null
-                            ? automotiveDetails.PartName() + " "
+        string part = (automotiveDetails.Make != null
+                            ? automotiveDetails.Make + " "
                             : string.Empty) +
-                      (automotiveDetails.PartNumber() != null
-                            ? automotiveDetails.PartNumber().ToString()
+                      (automotiveDetails.Model != null
+                            ? automotiveDetails.Model.ToString()
                             : string.Empty);
 
         // A row is added only when at least one of its two fields has a value, and a label is
         // shown only beside a non-empty field.
-        if (!string.IsNullOrEmpty(automotiveDetails.FuelType()) || !string.IsNullOrEmpty(part))
-            _customerDetails.Rows.Add(!string.IsNullOrEmpty(automotiveDetails.FuelType()) ? Resources.fuelTypeLabel : string.Empty,
-                       automotiveDetails.FuelType(), !string.IsNullOrEmpty(part) ? Resources.partLabel : string.Empty, part);
+        if (!string.IsNullOrEmpty(automotiveDetails.Fuel) || !string.IsNullOrEmpty(part))
+            _customerDetails.Rows.Add(!string.IsNullOrEmpty(automotiveDetails.Fuel) ? Resources.fuelTypeLabel : string.Empty,
+                       automotiveDetails.Fuel, !string.IsNullOrEmpty(part) ? Resources.partLabel : string.Empty, part);
 
-        if (!string.IsNullOrEmpty(automotiveDetails.EngineFamily()) || !string.IsNullOrEmpty(automotiveDetails.Operation()))
-            _customerDetails.Rows.Add(!string.IsNullOrEmpty(automotiveDetails.EngineFamily()) ? Resources.engineFamilyLabel : string.Empty,
-                       automotiveDetails.EngineFamily(), !string.IsNullOrEmpty(automotiveDetails.Operation()) ? Resources.operationLabel : string.Empty,
-                       automotiveDetails.Operation());
+        if (!string.IsNullOrEmpty(automotiveDetails.Engine) || !string.IsNullOrEmpty(automotiveDetails.Details))
+            _customerDetails.Rows.Add(!string.IsNullOrEmpty(automotiveDetails.Engine) ? Resources.engineFamilyLabel : string.Empty,
+                       automotiveDetails.Engine, !string.IsNullOrEmpty(automotiveDetails.Details) ? Resources.operationLabel : string.Empty,
+                       automotiveDetails.Details);
 
-        if (!string.IsNullOrEmpty(automotiveDetails.Vehicle()) || !string.IsNullOrEmpty(automotiveDetails.Cylinder()))
-            _customerDetails.Rows.Add(!string.IsNullOrEmpty(automotiveDetails.Vehicle()) ? Resources.vehicleLabel : string.Empty,
-                       automotiveDetails.Vehicle(), !string.IsNullOrEmpty(automotiveDetails.Cylinder()) ? Resources.cylinderLabel : string.Empty,
-                       automotiveDetails.Cylinder());
+        if (!string.IsNullOrEmpty(automotiveDetails.Description) || !string.IsNullOrEmpty(automotiveDetails.Notes))
+            _customerDetails.Rows.Add(!string.IsNullOrEmpty(automotiveDetails.Description) ? Resources.vehicleLabel : string.Empty,
+                       automotiveDetails.Description, !string.IsNullOrEmpty(automotiveDetails.Notes) ? Resources.cylinderLabel : string.Empty,
+                       automotiveDetails.Notes);
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ internal partial class SerialSettingsPanel : UserControl
   /// Attaches the settings dialog
   /// </summary>
   /// <param name="dialog">Reference to the dialog</param>
-  public void SetSettingsDialog(SettingsDialog dialog)
+  public void SetSettingsDialog(UartSettingsDialog dialog)
   {
     // This must be called before RefreshAll or the detect handler runs. Both use the dialog
     // without a null check.

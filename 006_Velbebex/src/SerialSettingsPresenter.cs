@@ -78,7 +78,7 @@ internal partial class SerialSettingsPresenter
   /// <summary>
   /// Gets the reference to the dialog handling the user selectable parameters
   /// </summary>
-  public SettingsDialog ParameterWizard
+  public UartSettingsDialog ParameterWizard
   {
     get { return _parameterWizard; }
   }
@@ -197,7 +197,7 @@ internal partial class SerialSettingsPresenter
 
     _parentSmartView = parentSmartView;
     _settings = settings;
-    _parameterWizard = new SettingsDialog(this);
+    _parameterWizard = new UartSettingsDialog(this);
 
     // do an initial load of the settings into the class
     _idleState = _settings.SerialIdleState;

@@ -1,0 +1,4 @@
+internal partial class WaveformBufferController
+{
+    private readonly PreferencesDialog gwu;
+}
