@@ -124,7 +124,7 @@ internal partial class ColourPageView : PreferenceControl
 
     public void SetImageList(ImageList imageList)
     {
-        _colourTree.SetImageList(imageList);
+        _colourTree.ImageList = imageList;
     }
 
     /// <summary>

@@ -17,6 +17,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
     private readonly TabPage samplingSheet;
     private readonly TabPage printingSheet;
     private readonly TabPage languagesSheet;
+    private readonly ColourPageView colourPage = new ColourPageView { Dock = DockStyle.Fill };
 
     private readonly OperatingModePage operatingMode;
     private readonly CollectionTimeUnitController collectionTimeUnit;
@@ -50,6 +51,9 @@ internal class PreferencesDialog : DialogBase, IApplyable
         samplingSheet = AddSheet("Sampling");
         printingSheet = AddSheet("Printing");
         languagesSheet = AddSheet("Languages");
+        TabPage coloursSheet = new TabPage(text.GetString("Colours"));
+        coloursSheet.Controls.Add(colourPage);
+        tabs.TabPages.Add(coloursSheet);
         tabs.Dock = DockStyle.Fill;
         Button resetButton = new Button { Text = text.GetString("Reset"), Dock = DockStyle.Bottom };
         resetButton.Click += delegate { pages.ResetAll(); };
@@ -107,7 +111,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
         CheckBox showAll = AddCheck(languagesSheet, "ShowAllLanguages");
         language = new LanguagePage(cultureList, showAll);
 
-        foreach (IPreferenceController page in new IPreferenceController[] { operatingMode, collectionTimeUnit, measurementSystem, sincFilter, measurementStore, filePreference, waveformBuffer, printerPreferences, language })
+        foreach (IPreferenceController page in new IPreferenceController[] { operatingMode, collectionTimeUnit, measurementSystem, sincFilter, measurementStore, filePreference, waveformBuffer, printerPreferences, language, colourPage.Controller })
         {
             pages.Add(page);
         }
@@ -140,6 +144,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
         waveformBuffer.LoadFromStore();
         printerPreferences.LoadPreferences();
         language.SelectCurrentCulture();
+        colourPage.ReloadColours();
         pages.SetAllChanged(false);
     }
 

@@ -301,7 +301,7 @@ internal partial class TraceColourPage : ChangeTrackedPage
     {
         // The cast assumes the lookup returns a LineThicknessPreference value for every name shown
         // in the line list.
-        LineThicknessPreference selection = (LineThicknessPreference)_lineNameLookup.GetValue(intent);
+        LineThicknessPreference selection = (LineThicknessPreference)_lineNameLookup.GetEnumValue(intent);
 
         if (_lineSelection != selection)
         {
@@ -348,13 +348,13 @@ internal partial class TraceColourPage : ChangeTrackedPage
             case ColourPreference.Mask:
             case ColourPreference.MaskFail:
             case ColourPreference.PersistenceHot:
-                name = String.Format("{0} {1}", _colourNamesLookup.GetName(indexedColour.Preference), ChannelNames.GetMaskName(indexedColour.Index, _channels));
+                name = String.Format("{0} {1}", _colourNamesLookup.GetResourceString(indexedColour.Preference), ChannelNames.GetMaskName(indexedColour.Index, _channels));
                 break;
             case ColourPreference.PersistenceTepid:
             case ColourPreference.PersistenceCool:
                 throw new NotImplementedException("Should not be requesting these resources");
             default:
-                name = _colourNamesLookup.GetName(indexedColour.Preference);
+                name = _colourNamesLookup.GetResourceString(indexedColour.Preference);
                 break;
         }
 
@@ -365,7 +365,7 @@ internal partial class TraceColourPage : ChangeTrackedPage
     private void UpdateLineSelection()
     {
         UpdateLineSizeSelection();
-        _view.SelectLine(_lineNameLookup.GetName(_lineSelection));
+        _view.SelectLine(_lineNameLookup.GetResourceString(_lineSelection));
     }
 
     /// <summary>
@@ -653,8 +653,8 @@ internal partial class TraceColourPage : ChangeTrackedPage
 
         foreach (LineThicknessPreference preference in Enum.GetValues(typeof(LineThicknessPreference)))
         {
-            itemsList.Add(_lineNameLookup.GetName(preference));
-            imageList.Images.Add(_lineNameLookup.GetName(preference), LineImage(_lineSizes[preference], Colour(preference), imageList.ImageSize));
+            itemsList.Add(_lineNameLookup.GetResourceString(preference));
+            imageList.Images.Add(_lineNameLookup.GetResourceString(preference), LineImage(_lineSizes[preference], Colour(preference), imageList.ImageSize));
         }
 
         _view.SetLineItems(itemsList.ToArray(), imageList);

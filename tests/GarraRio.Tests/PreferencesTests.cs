@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
+using Velbebex.GarraRio.Graphing;
 using Xunit;
 
 namespace GarraRio.Tests
@@ -45,6 +47,24 @@ namespace GarraRio.Tests
 
             ChangeBufferSizeAndClose(12, DialogResult.Cancel);
             Assert.Equal(37, MeasurementStoreController.MaximumBufferSize.Value);
+        }
+
+        [Fact]
+        public void AColourChosenOnTheColourPageIsStoredOnApply()
+        {
+            var store = PreferenceStore.Instance;
+            Color before = store.GetColourPreferences()[ColourPreference.Background][0];
+            using (var view = new ColourPageView())
+            {
+                var page = (TraceColourPage)view.Controller;
+                view.ReloadColours();
+                page.SelectKey("Background");
+                page.SetDefaultColourName("Red");
+                Assert.Equal(before, store.GetColourPreferences()[ColourPreference.Background][0]);
+                page.Apply();
+            }
+            Assert.Equal(Color.Red.ToArgb(), store.GetColourPreferences()[ColourPreference.Background][0].ToArgb());
+            store.SetColour(ColourPreference.Background, 0, before);
         }
 
         [Fact]
