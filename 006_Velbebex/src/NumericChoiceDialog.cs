@@ -11,23 +11,23 @@ internal partial class NumericChoiceDialog : Form
 
 	public int FirstValue
 	{
-		get { return (int)ark.k(); }
+		get { return ark.Value; }
 		set
 		{
 			// Only values already in the control's list are accepted; anything else throws rather
 			// than being clamped.
-			if (!ark.f().Contains(value)) { throw new ArgumentException(); }
-			ark.b(value);
+			if (!ark.List.Contains(value)) { throw new ArgumentException(); }
+			ark.Value = value;
 		}
 	}
 
 	public int SecondValue
 	{
-		get { return (int)arl.k(); }
+		get { return arl.Value; }
 		set
 		{
-			if (!arl.f().Contains(value)) { throw new ArgumentException(); }
-			arl.b(value);
+			if (!arl.List.Contains(value)) { throw new ArgumentException(); }
+			arl.Value = value;
 		}
 	}
 
