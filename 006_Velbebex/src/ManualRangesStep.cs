@@ -57,7 +57,7 @@ internal partial class ManualRangesStep : BaseInteriorStep
 
 		InitializeComponent();
 
-		_rangesListBox.SetSmallImageList(new ImageList());
+		_rangesListBox.SmallImageList = new ImageList();
 		// Build up the list of ranges on the device with the current variant highl
 		PopulateRangeLists(_sequencer.CurrentRanges());
 
@@ -81,7 +81,7 @@ internal partial class ManualRangesStep : BaseInteriorStep
 	
 	private void PopulateCurrentVariant()
 	{
-		var connectedVariants = AppLogger.GetInstance().EnabledVariants;
+		var connectedVariants = AppLogger.Instance.EnabledVariants;
 		_variantsList.AddItems(connectedVariants);
 		_variantsList.SelectItem(_variant);	
 	}

@@ -379,9 +379,9 @@ internal partial class MeasurementScaleDialog : DialogBase
         {
             // Inputs and Scaled are read at the same index, so both must be at least as long as
             // Inputs.
-            for (int i = 0; i < configLUT.Inputs.Length; i++)
+            for (int i = 0; i < configLUT.Input.Length; i++)
             {
-                lut.Add(new LookupEntry((decimal)configLUT.Inputs.GetValue(i), (decimal)configLUT.Scaled.GetValue(i)));
+                lut.Add(new LookupEntry((decimal)configLUT.Input.GetValue(i), (decimal)configLUT.Scaled.GetValue(i)));
             }
         }
     }

@@ -97,7 +97,7 @@ internal partial class ProbeScalingStep : BaseInteriorStep
 	/// </summary>
 	private void OpenLookUpTable()
 	{
-		var dialog = new DataLoaderRegistry(_wizardData, _sequencer.CurrentLookUpTable());
+		var dialog = new MeasurementScaleDialog(_wizardData, _sequencer.CurrentLookUpTable());
 		dialog.StartPosition = FormStartPosition.CenterParent;
 
 		// This is a bit nasty, but it makes the help reset to the correct page each
@@ -127,7 +127,7 @@ internal partial class ProbeScalingStep : BaseInteriorStep
 	protected override void OnShowStep(TSWizards.ShowStepEventArgs e)
 	{
 		base.OnShowStep(e);
-		_probeChannelsLabel.Text = _wizardData.ActiveChannels().Description();
+		_probeChannelsLabel.Text = _wizardData.CurrentVariant().ToString();
 	}
 	#endregion
 

@@ -63,6 +63,41 @@ public class DeviceControlsTests
         }
     }
 
+    [Fact]
+    public void CustomProbeScaledInTheWizardScalesAChannelAndSurvivesSaveAndLoad()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IChannelConfig channel = manager.SelectDevice(null, false, false, null).Open().CreateModel(false).ChannelConfig(0);
+        string path = System.IO.Path.GetTempFileName();
+        try
+        {
+            WizardSequencer sequencer = new WizardSequencer(new CustomProbesWizard(), null, DeviceVariant.Demo);
+            ProbeSetting probe = sequencer.a();
+            probe.SetLocalizedName("Clamp");
+            sequencer.SetCurrentLookUpTable(new ScalingTable(new decimal[] { -10, 10 }, new decimal[] { -100, 300 }, 0, 0));
+            probe.SetScaling(sequencer.CurrentLookUpTable(), true);
+            sequencer.ScaleRanges();
+            ProbeRegistry.Instance.LibraryProbes.Add(probe);
+            ProbeRegistry.Instance.SaveLibrary(path);
+            ProbeRegistry.Instance.LoadLibrary(path);
+            ProbeSetting loaded = ProbeRegistry.Instance.LibraryProbes[0];
+            Assert.NotSame(probe, loaded);
+            Assert.Equal("Clamp", loaded.GetLocalizedName());
+            channel.Probe = loaded;
+            ProbeRangeInfo range = Array.Find(channel.ProbeRangeChoices, r => r.InputRange.Max.Value == 1f);
+            Assert.Equal(80f, range.ScaledRange.Min.Value, 3);
+            Assert.Equal(120f, range.ScaledRange.Max.Value, 3);
+            Assert.Equal(110f, channel.Probe.ScalingForCurrentLegacySetting.Scale(0.5f), 3);
+            Assert.Equal(probe.Translation.Count, loaded.Translation.Count);
+        }
+        finally
+        {
+            ProbeRegistry.Instance.LibraryProbes.Clear();
+            System.IO.File.Delete(path);
+        }
+    }
+
     private static int Crossings(IDeviceModel model)
     {
         model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);

@@ -238,10 +238,10 @@ namespace Velbebex.GarraRio
 		/// </summary>
 		void UpdateJumpButtonVisibility()
 		{
-			// The button shows only while _jumpEnabled is set and _probe.a() is false. It is
+			// The button shows only while _jumpEnabled is set and _probe.AutoManageRanges is false. It is
 			// worked out only when the step is shown, so clearing _jumpEnabled takes effect the
 			// next time the step appears.
-			_jumpToCustomRanges.Visible = _jumpEnabled && ! _probe.a();
+			_jumpToCustomRanges.Visible = _jumpEnabled && ! _probe.AutoManageRanges;
 		}
 
 		/// <summary>
@@ -252,7 +252,7 @@ namespace Velbebex.GarraRio
 		void OnJumpButtonClick( object sender, EventArgs e )
 		{
 			// Shows the custom ranges step in the wizard
-			_sequencer.b();
+			_sequencer.GoBack();
 
 			// Disables the button on this step
 			_jumpEnabled = false;
@@ -602,7 +602,7 @@ namespace Velbebex.GarraRio
 		/// </summary>
 		void LoadState()
 		{
-			if ( _probe.a() )
+			if ( _probe.AutoManageRanges )
 			{
 				_autoManageRadio.Checked = true;
 			}
@@ -613,9 +613,9 @@ namespace Velbebex.GarraRio
 
 			// The check box is loaded only when ranges are auto-managed. Otherwise it keeps
 			// whatever state it already had, and validation ignores it anyway.
-			if ( _probe.a() )
+			if ( _probe.AutoManageRanges )
 			{
-				_autoRangingCheck.Checked = _probe.b();
+				_autoRangingCheck.Checked = _probe.AutoRanging;
 			}
 		}
 
@@ -690,13 +690,13 @@ namespace Velbebex.GarraRio
 		protected override void OnValidateStep( CancelEventArgs e )
 		{
 			bool bAutoRange = _autoManageRadio.Checked;
-			_probe.a( bAutoRange );
+			_probe.AutoManageRanges = bAutoRange;
 			// The second flag can only be true when ranges are auto-managed. For example, manual
 			// management with the box still ticked stores false and false.
-			_probe.b( bAutoRange && _autoRangingCheck.Checked );
+			_probe.AutoRanging = bAutoRange && _autoRangingCheck.Checked;
 
 			// Indicates whether the custom ranges step is still required
-			_sequencer.lgq();
+			_sequencer.ApplyStepLinks();
 		}
 
 		/// <summary>
@@ -935,8 +935,8 @@ namespace Velbebex.GarraRio
 		/// </summary>
 		void LoadState()
 		{
-			_name.Text = _probe.a();
-			_description.Text = _probe.b();
+			_name.Text = _probe.GetLocalizedName();
+			_description.Text = _probe.GetLocalizedDescription();
 		}
 
 		/// <summary>
@@ -965,10 +965,10 @@ namespace Velbebex.GarraRio
 				UiLog.Write( "Probe description step: Validation cancelled (no probe name)." );
 				return;
 			}
-			else if ( _sequencer.a() || ! _sequencer.a( _name.Text ) )
+			else if ( _sequencer.Welcome || ! _sequencer.MatchesProbeName( _name.Text ) )
 			{
 				// Compresses the probe name to fit the rules and warns the user
-				string sFormattedName = BufferPosition.a( _name.Text );
+				string sFormattedName = _sequencer.FormatProbeName( _name.Text );
 				// A name that the formatter changes cancels the step and puts the new text in the
 				// box, so the user sees it before continuing. Pressing Next again passes here only
 				// when the formatter returns the text unchanged.
@@ -985,12 +985,12 @@ namespace Velbebex.GarraRio
 
 				// This is reached only inside the branch above. When neither sequencer check
 				// holds, the probe's name is not written.
-				_probe.a( sFormattedName );
+				_probe.SetLocalizedName( sFormattedName );
 			}
 
 			// Any early return above skips this line, so a cancelled step leaves the probe's
 			// previous description in place.
-			_probe.b( _description.Text );
+			_probe.SetLocalizedDescription( _description.Text );
 
 			// Records the step of the wizard
 			UiLog.Write( "Probe description step: Step validated." );
