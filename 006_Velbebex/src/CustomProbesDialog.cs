@@ -27,8 +27,8 @@ internal partial class CustomProbesDialog : Form
 
 	private void AddNewProbe()
 	{
-		var probePropertiesDialog = new ProbeEditDialog();
-		var probePropertiesViewModel = new ProbeEditor(probePropertiesDialog, null, atb);
+		var probePropertiesDialog = new CustomProbesWizard();
+		var probePropertiesViewModel = new WizardSequencer(probePropertiesDialog, null, atb);
 
 		// The flag is raised while the edit dialog is modal, so help requests here do not also
 		// open this dialog's help.
@@ -39,9 +39,9 @@ internal partial class CustomProbesDialog : Form
 		// The probe is added and logged only on OK; a cancelled edit leaves the library unchanged.
 		if (dialogResult == DialogResult.OK)
 		{
-			NumericChoiceDialog.a().a().b(probePropertiesViewModel.a());
-			NumericChoiceDialog.a().a();
-			UiLog.Write("Custom probes dialog: Probe '{0}' Guid({1}) added to library", probePropertiesViewModel.a().a(), probePropertiesViewModel.a().a());
+			ProbeRegistry.Instance.LibraryProbes.Add(probePropertiesViewModel.a());
+			ProbeRegistry.Instance.SaveLibrary(LibraryPath);
+			UiLog.Write("Custom probes dialog: Probe '{0}' Guid({1}) added to library", probePropertiesViewModel.a().GetLocalizedName(), probePropertiesViewModel.a().Guid);
 			asy.b(probePropertiesViewModel.a());
 		}
 	} // AddNewProbe
@@ -159,7 +159,7 @@ internal partial class CustomProbesDialog : Form
 			// do not feed back into it.
 			if (options.Length > 0)
 			{
-				UiLog.Write("Custom probes dialog: Probe '{0}' Guid({1}) selected from tree view" + options, asy.a().a(), asy.a().a());
+				UiLog.Write("Custom probes dialog: Probe '{0}' Guid({1}) selected from tree view" + options, asy.a().GetLocalizedName(), asy.a().Guid);
 				asx.a(asy.a());
 			}
 		}

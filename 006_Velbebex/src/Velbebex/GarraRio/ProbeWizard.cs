@@ -9,7 +9,7 @@ namespace Velbebex.GarraRio
 	/// <summary>
 	/// Displays a color-coded tree that shows your existing custom probes
 	/// </summary>
-	class ProbeTreePanel
+	partial class ProbeTreePanel
 	{
 		ProbeTreeModel _model;
 		readonly TreeView _tree;
