@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 internal partial class BufferSynchroniser
 {
@@ -16,6 +17,11 @@ internal partial class BufferSynchroniser
         this.ctor = new Object();
     }
 
+    internal BufferElement CurrentElement
+    {
+        get { return manager.CurrentElement; }
+    }
+
     internal partial class SyncNode
     {
         /// <summary>
@@ -28,7 +34,7 @@ internal partial class BufferSynchroniser
             ValueChangedHandler<SyncNode> callback;
             lock (mutex)
             {
-                if (finished || active || wip != null || queue.Count > 0 || dependents.Count > 0)
+                if (finished || active || running || requests > 0 || wip != null || queue.Count > 0 || dependents.Count > 0)
                     return;
                 finished = true;
                 callback = synchronised;
@@ -54,9 +60,81 @@ internal partial class BufferSynchroniser
             DoWork(new AcquisitionResult(data, item.Header.Signature));
         }
 
+        private bool running;
+        private int requests;
+
+        /// <summary>
+        /// Queues the reading of the source's data in the buffer element bufferId; callback gets it
+        /// (no data when the element is gone or the node was cancelled) on the node's worker thread.
+        /// </summary>
+        public void Request(IChannelSource source, uint bufferId, TestResultCallback callback)
+        {
+            BufferElement element = parent.manager.GetElement(bufferId);
+            ItemHeader header = new ItemHeader();
+            header.SequenceId = bufferId;
+            QueuedItem item = new QueuedItem(source, callback, header);
+            if (element == null)
+            {
+                Enqueue(item);
+                return;
+            }
+            lock (mutex)
+                requests++;
+            element.a(new SampleRequest((uint)element.GetSize()), delegate(CaptureSignature signature)
+            {
+                header.Signature = signature;
+                lock (mutex)
+                    requests--;
+                Enqueue(item);
+            }, false);
+        }
+
+        private void Enqueue(QueuedItem item)
+        {
+            lock (mutex)
+            {
+                queue.Enqueue(item);
+                if (running)
+                    Monitor.PulseAll(mutex);
+                else
+                    StartQueue();
+            }
+        }
+
+        /// <summary>
+        /// Runs the queue on a pool thread; once the node is disposed a null entry ends it.
+        /// </summary>
+        private void StartQueue()
+        {
+            running = true;
+            if (!active)
+                queue.Enqueue(null);
+            ThreadPool.QueueUserWorkItem(RunQueue);
+        }
+
+        private void RunQueue(object state)
+        {
+            Synchronise(state);
+            lock (mutex)
+            {
+                running = false;
+                if (queue.Count > 0)
+                    StartQueue();
+            }
+            this.CheckFinished();
+        }
+
         private partial class QueuedItem
         {
             public readonly ItemHeader Header;
+
+            public QueuedItem(IChannelSource buffer, TestResultCallback callback, ItemHeader header)
+            {
+                Buffer = buffer;
+                Frame = buffer.DataSource;
+                Callback = callback;
+                Header = header;
+            }
         }
 
         private class ItemHeader

@@ -176,8 +176,13 @@ internal partial class BufferSynchroniser {
         /// After disposal the node is inactive; CheckFinished then decides whether it can complete.
         /// </summary>
         public void Dispose() {
-            lock (mutex)
+            lock (mutex) {
                 this.active = false;
+                if (running) {
+                    queue.Enqueue(null);
+                    Monitor.PulseAll(mutex);
+                }
+            }
             GC.SuppressFinalize(this);
             this.CheckFinished();
         }

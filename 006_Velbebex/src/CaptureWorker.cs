@@ -19,7 +19,7 @@ internal partial class CaptureWorker : IJob
     /// </summary>
     private void CopyCaptureSettings()
     {
-        this.captureSettings = this.captureWindow.GetCaptureSettings().Copy();
+        this.captureSettings = this.captureWindow.a().Copy();
     }
 
     private void StartCapture()

@@ -33,7 +33,7 @@ internal sealed partial class DataDispatcher : IDisposable {
     /// Captured publications always count as new view data, unless the current element is a null
     /// cache.
     /// </summary>
-    private void PublishCaptured(bool newlyCapturedData, bool newProgressive) {
+    internal void PublishCaptured(bool newlyCapturedData, bool newProgressive) {
         this.Dispatch(true, newlyCapturedData, newProgressive, false);
     }
 

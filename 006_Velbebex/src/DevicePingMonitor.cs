@@ -36,8 +36,8 @@ internal partial class DevicePingMonitor : IDisposable {
         }
     }
 
-    public bool IsActive {
-        get { return isActive; }
+    public bool IsActive() {
+        return isActive;
     }
 
     private void StartPing() {
@@ -45,7 +45,7 @@ internal partial class DevicePingMonitor : IDisposable {
             if (!isActive && !timerElapsed) {
                 // The device ping timer is started only while the monitor is neither active nor
                 // already elapsed.
-                captureWindow.Model.Device.StartPingTimer(true, true);
+                captureWindow.a().Device.StartPingTimer(true, true);
             }
             // The handler is invoked directly only after the timer has elapsed, while the monitor
             // is active and ping notification is on.

@@ -64,33 +64,70 @@ public class CaptureTests
     }
 
     [Fact]
-    public void RepeatCapturesFillTheCircularBufferAndWrapAndTheNavigatorStepsThroughTheNewest()
+    public void RunFillsTheCircularBufferAndWrapsAndTheNavigatorStepsThroughTheNewest()
+    {
+        CaptureWindow2 window = DemoWindow();
+        DataPool pool = new DataPool();
+        CircularBuffer buffer = new CircularBuffer(window, null, pool, 4);
+        System.Collections.Generic.List<uint> ids = new System.Collections.Generic.List<uint>();
+        buffer.DisplayChanged += delegate { lock (ids) { ids.Add(buffer.CurrentElement.GetId()); } };
+        DevicePingMonitor monitor = Monitor(window, buffer, pool);
+        monitor.Start();
+        Assert.True(SpinWait.SpinUntil(delegate { lock (ids) { return ids.Count >= 6; } }, 20000));
+        monitor.Stop();
+        Assert.False(monitor.IsActive());
+        Thread.Sleep(300);
+        uint[] shown;
+        lock (ids) { shown = ids.ToArray(); }
+        Assert.Equal(window.a().SamplingConfig.CurrentNumSamples, buffer.CurrentElement.GetSize());
+        // A full ring keeps its write slot free, so the newest three of four slots are shown.
+        Assert.Equal(3, buffer.NumElements);
+        int n = shown.Length;
+        buffer.Seek(BufferPosition.First);
+        Assert.Equal(shown[n - 3], buffer.CurrentElement.GetId());
+        buffer.Seek(BufferPosition.Next);
+        Assert.Equal(shown[n - 2], buffer.CurrentElement.GetId());
+        buffer.Seek(BufferPosition.Last);
+        Assert.Equal(shown[n - 1], buffer.CurrentElement.GetId());
+        buffer.Seek(BufferPosition.Previous);
+        Assert.Equal(shown[n - 2], buffer.CurrentElement.GetId());
+    }
+
+    [Fact]
+    public void ASingleTriggerRunStopsAfterOneCapture()
+    {
+        CaptureWindow2 window = DemoWindow();
+        window.GetTriggerController().TriggerConfig.Mode = TriggerMode.Single;
+        DataPool pool = new DataPool();
+        CircularBuffer buffer = new CircularBuffer(window, null, pool, 4);
+        DevicePingMonitor monitor = Monitor(window, buffer, pool);
+        monitor.Start();
+        Assert.True(SpinWait.SpinUntil(delegate { return !monitor.IsActive(); }, 10000));
+        Thread.Sleep(300);
+        Assert.Equal(1, buffer.NumElements);
+    }
+
+    private static CaptureWindow2 DemoWindow()
     {
         DeviceSelectionManager manager = new DeviceSelectionManager();
         manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
         IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
         CaptureWindow2 window = new CaptureWindow2(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
         window.AttachComponents();
-        DataPool pool = new DataPool();
-        CircularBuffer buffer = new CircularBuffer(window, null, pool, 4);
-        uint[] ids = new uint[6];
-        for (int i = 0; i < ids.Length; i++)
-        {
-            BufferElement element = new DataCacheAdapter(window.CloneReadOnly(), pool, null, CaptureDataOf(model));
-            ids[i] = element.GetId();
-            buffer.AddElement(element);
-            Assert.Equal(ids[i], buffer.CurrentElement.GetId());
-        }
-        // A full ring keeps its write slot free, so the newest three of four slots are shown.
-        Assert.Equal(3, buffer.NumElements);
-        buffer.Seek(BufferPosition.First);
-        Assert.Equal(ids[3], buffer.CurrentElement.GetId());
-        buffer.Seek(BufferPosition.Next);
-        Assert.Equal(ids[4], buffer.CurrentElement.GetId());
-        buffer.Seek(BufferPosition.Last);
-        Assert.Equal(ids[5], buffer.CurrentElement.GetId());
-        buffer.Seek(BufferPosition.Previous);
-        Assert.Equal(ids[4], buffer.CurrentElement.GetId());
+        return window;
+    }
+
+    private static DevicePingMonitor Monitor(CaptureWindow2 window, CircularBuffer buffer, DataPool pool)
+    {
+        BufferSynchroniser synchroniser = new BufferSynchroniser(buffer, pool, null, new AutoRepeatController(pool, new NoProgress()));
+        return new DevicePingMonitor(window, buffer, new DataDispatcher(buffer, synchroniser), pool, null);
+    }
+
+    private class NoProgress : oa
+    {
+        public void a(bool shown) { }
+        public void a(uint done, uint total) { }
+        public bool a() { return false; }
     }
 
     private static CaptureSignature Capture(IDeviceModel model)
