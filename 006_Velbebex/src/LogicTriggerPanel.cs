@@ -47,8 +47,7 @@ internal partial class LogicTriggerPanel : UserControl
         InitializeComponent();
 
         chkMrkDigChannels.Text = Resources.musView;
-        chkMrkDigChannels.AddCheckedHandler(ChkMarkDigitalChannelsCheckChanged);
-        chkMrkDigChannels.AddUncheckedHandler(ChkMarkDigitalChannelsCheckChanged);
+        chkMrkDigChannels.AddCheckedChangedHandler(ChkMarkDigitalChannelsCheckChanged);
 
         this.mixedSignalTriggerDatagrid.Rows.Clear();
         this.channelNumbers.Clear();
@@ -76,7 +75,7 @@ internal partial class LogicTriggerPanel : UserControl
         var checkbox = (VisualCheckBox) sender;
 
         if ((modelProvider != null) && (modelProvider.DeviceModelAdapters != null) &&
-            (modelProvider.DeviceModelAdapters.ActiveDevice != null) && (modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig != null))
+            (modelProvider.DeviceModelAdapters.a() != null) && (modelProvider.DeviceModelAdapters.a().TriggerConfig != null))
         {
             string decode = string.Empty;
             // Index 0 is binary entry; any other index means the field holds hex and is widened to
@@ -507,7 +506,7 @@ internal partial class LogicTriggerPanel : UserControl
     private void UpdateCheckboxOption(bool value)
     {
         if ((modelProvider == null) || (modelProvider.DeviceModelAdapters == null) ||
-                (modelProvider.DeviceModelAdapters.ActiveDevice == null) || (modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig == null))
+                (modelProvider.DeviceModelAdapters.a() == null) || (modelProvider.DeviceModelAdapters.a().TriggerConfig == null))
         {
             return;
         }
@@ -515,7 +514,7 @@ internal partial class LogicTriggerPanel : UserControl
         bool verify = false;
         for (int i = 0; i < channelNumbers.Count; i++)
         {
-            if (modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig.GetLogicAnalyserTriggerProperties(channelNumbers[i]).Direction
+            if (modelProvider.DeviceModelAdapters.a().TriggerConfig.GetLogicAnalyserTriggerProperties(channelNumbers[i]).Direction
                 != LogicAnalyserTriggerDirection.DontCare)
             {
                 verify = true;
@@ -552,7 +551,7 @@ internal partial class LogicTriggerPanel : UserControl
             UpdateTriggerState(newstuff.ToString());
 
         }
-        controller.SetChannelTrigger(modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig.GetLogicAnalyserSourceIndex(), value);
+        controller.SetChannelTrigger(modelProvider.DeviceModelAdapters.a().TriggerConfig.GetLogicAnalyserSourceIndex(), value);
         controller.SetSimpleMode(txtTriggerText.GetSelectedIndex());
     }
 

@@ -29,7 +29,7 @@ internal class PulseWidthController
     private void UpdateTime2Visibility()
     {
         bool flag = false;
-        if (host.IsPulseWidthActive() && host.DeviceModelAdapters.Settings.TriggerAdapter.HasAnalogSources)
+        if (host.IsPulseWidthActive() && host.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().HasAnalogSources)
         {
             // Only GreaterThan and InRange show the second time field.
             flag = (pulseTypes[pulseTypeIndex] == PulseWidthQualifierType.GreaterThan || pulseTypes[pulseTypeIndex] == PulseWidthQualifierType.InRange);
@@ -85,7 +85,7 @@ internal class PulseWidthController
 	}
     private void UpdateConditions()
     {
-        TriggerConfiguration triggerConfig = Adapters.Settings.TriggerConfig;
+        TriggerConfiguration triggerConfig = Adapters.GetTriggerController().TriggerConfig;
 
         // With no pulse qualifier the lists stay as they were, and pulseTypes may still be null.
         if (triggerConfig.HasPulseQualifier == false)
@@ -108,7 +108,7 @@ internal class PulseWidthController
         }
 
         // Gives -1 when the configured pulse type is not among the choices.
-        int num = Array.IndexOf(pulseTypeChoices, Adapters.Settings.TriggerConfig.PulseType);
+        int num = Array.IndexOf(pulseTypeChoices, Adapters.GetTriggerController().TriggerConfig.PulseType);
 
         if (pulseTypeIndex != num)
         {
@@ -127,7 +127,7 @@ internal class PulseWidthController
         }
 
         pulseTypeIndex = index;
-        Adapters.Settings.TriggerConfig.PulseType = pulseTypes[index];
+        Adapters.GetTriggerController().TriggerConfig.PulseType = pulseTypes[index];
         Log.Write(TraceLevel.Info, "Pulse Type changed to: " + pulseTypes[index]);
     }
 }

@@ -23,19 +23,19 @@ internal class SourcePagesController : IEnableable, IController
 		// shown.
 		pages.Clear();
 		view.ClearTabs();
-        IEnumerable<int> numbers = modelProvider.DeviceModelAdapters.Settings.TriggerAdapter.AnalogSources;
+        IEnumerable<int> numbers = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().AnalogSources;
 		foreach (int current in numbers)
 		{
-            bool isInputChannel = modelProvider.DeviceModelAdapters.Settings.TriggerConfig.GetSourceType(current) == TriggerChannelType.InputChannel;
-            string sourceName = ChannelNames.GetSourceName(current, modelProvider.DeviceModelAdapters.Settings);
+            bool isInputChannel = modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig.GetSourceType(current) == TriggerChannelType.InputChannel;
+            string sourceName = ChannelNames.GetSourceName(current, modelProvider.DeviceModelAdapters.a());
 			pages.Add(view.CreateSourceSettingsPage(current, sourceName, isInputChannel, modelProvider));
 		}
         // The digital page is added only when logic analysers exist and the adapter lists at least
         // one of them; it is always the last page.
-        if (modelProvider.DeviceModelAdapters.Settings.NumLogicAnalysers > 0)
+        if (modelProvider.DeviceModelAdapters.a().TriggerConfig.NumLogicAnalyserSources > 0)
         {
             List<int> list = new List<int>();
-            foreach (var num in modelProvider.DeviceModelAdapters.Settings.TriggerAdapter.LogicAnalysers)
+            foreach (var num in modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().LogicAnalysers)
             {
                 list.Add(num);
 
@@ -49,7 +49,7 @@ internal class SourcePagesController : IEnableable, IController
 	}
 	private void UpdateSourcesTested()
 	{
-        TriggerAdapterBase triggerAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerAdapter;
+        TriggerAdapterBase triggerAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter();
 		foreach (int current in triggerAdapter.AnalogSources)
 		{
             // Ticks each source's logic checkbox from the combined-logic state.
@@ -58,7 +58,7 @@ internal class SourcePagesController : IEnableable, IController
 	}
 	private void UpdateLogicOperation()
 	{
-		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerAdapter.SimpleLogicAdapter;
+		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
 		view.SetLogicOperation(simpleLogicAdapter.GetOperation());
 	}
 	public void Initialize()
@@ -67,7 +67,7 @@ internal class SourcePagesController : IEnableable, IController
 	}
 	public void SetLogicEnabled(bool isEnabled)
 	{
-		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerAdapter.SimpleLogicAdapter;
+		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
 		simpleLogicAdapter.UseSimpleOperations(isEnabled);
 	}
 	/// <summary>
@@ -75,12 +75,12 @@ internal class SourcePagesController : IEnableable, IController
 	/// </summary>
 	public void SetSourceTested(int source, bool isChecked)
 	{
-		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerAdapter.SimpleLogicAdapter;
+		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
 		simpleLogicAdapter.SetState(source, isChecked);
 	}
 	public void SetLogicOperation(SimpleLogicOperation logicOperation)
 	{
-		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerAdapter.SimpleLogicAdapter;
+		LogicTriggerAdapter simpleLogicAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
 		simpleLogicAdapter.SetOperation(logicOperation);
 	}
     public bool Enabled

@@ -30,39 +30,39 @@ internal partial class StandardTriggerView : UserControl, ITriggerConditionView
 
 	public void PopulateSources(IEnumerable<string> sources)
 	{
-		sourceComboBox.g().Clear();
+		sourceComboBox.Items.Clear();
 		foreach (string text in sources)
 		{
-			sourceComboBox.g().Add(text);
+			sourceComboBox.Items.Add(text);
 		}
 	}
 
 	public void PopulateDirections(IEnumerable<string> directions)
 	{
-		directionComboBox.g().Clear();
+		directionComboBox.Items.Clear();
 		foreach (string text in directions)
 		{
-			directionComboBox.g().Add(text);
+			directionComboBox.Items.Add(text);
 		}
 	}
 
 	public void PopulateConditions(IEnumerable<string> choices)
 	{
-		conditionComboBox.g().Clear();
+		conditionComboBox.Items.Clear();
 		foreach (string text in choices)
 		{
-			conditionComboBox.g().Add(text);
+			conditionComboBox.Items.Add(text);
 		}
 	}
 
 	public void SetSource(int sourceIndex)
 	{
-		sourceComboBox.a(sourceIndex);
+		sourceComboBox.SelectedIndex = sourceIndex;
 	}
 
 	public void SetDirection(int index)
 	{
-		directionComboBox.a(index);
+		directionComboBox.SelectedIndex = index;
 	}
 
 	public void SetSmartView(IPulseWidthHost smartView)
@@ -89,7 +89,7 @@ internal partial class StandardTriggerView : UserControl, ITriggerConditionView
 
 	public void SetCondition(int index)
 	{
-		conditionComboBox.a(index);
+		conditionComboBox.SelectedIndex = index;
 	}
 
 	public bool PwqTypeVisible

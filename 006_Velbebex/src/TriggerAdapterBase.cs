@@ -206,6 +206,24 @@ internal abstract class TriggerAdapterBase : DeviceComponent
         get { return GetSources(); }
     }
 
+    /// <summary>
+    /// The channel sources the trigger offers (input, aux, external); none for a digital trigger.
+    /// </summary>
+    public IEnumerable<int> AnalogSources
+    {
+        get { return (RequiredSourceCapabilities & SourceCapabilities.Digital) != 0 ? new int[0] : (IEnumerable<int>)deviceModel.TriggerConfig.SourceChannels; }
+    }
+
+    public bool HasAnalogSources
+    {
+        get { return AnalogSources.GetEnumerator().MoveNext(); }
+    }
+
+    public IEnumerable<int> LogicAnalysers
+    {
+        get { return deviceModel.TriggerConfig.LogicAnalyserSourceChannels; }
+    }
+
     public virtual int MainSource
     {
         get { return sources.Length > 0 ? sources[0] : -1; }

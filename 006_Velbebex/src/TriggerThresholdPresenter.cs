@@ -25,7 +25,7 @@ internal class TriggerThresholdPresenter : IController
         view = gui;
         this.modelProvider = modelProvider;
         this.source = source;
-        view.HysteresisVisible = this.modelProvider.DeviceModelAdapters.Settings.TriggerConfig.GetHasConfigurableHysteresis(this.source);
+        view.HysteresisVisible = this.modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig.GetHasConfigurableHysteresis(this.source);
         directions = new List<TriggerThresholdDirection>();
 
         // Starting empty means the first ModelUpdate always sees changed names and fills the
@@ -36,11 +36,11 @@ internal class TriggerThresholdPresenter : IController
 
     private void UpdateDirections()
     {
-        TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerConfig;
+        TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig;
         List<TriggerThresholdDirection> list = new List<TriggerThresholdDirection>(triggerConfigAdapter.GetThresholdDirectionChoices(source));
         // Display names depend on the either-edge mode as well as the choices, so switching mode
         // can relabel the list even when the choices stay the same.
-        string[] array = TriggerDirectionNames.GetDirectionLabels(list, modelProvider.DeviceModelAdapters.Settings.TriggerConfig.GetTriggerProperties(source).EitherEdge == TriggerThresholdMode.SingleNegativeOrPositive);
+        string[] array = TriggerDirectionNames.GetDirectionLabels(list, modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig.GetTriggerProperties(source).ThresholdMode == TriggerThresholdMode.SingleNegativeOrPositive);
 
         // The list is repopulated only when the names change, so a routine model refresh does not
         // reset the user's selection.
@@ -48,7 +48,7 @@ internal class TriggerThresholdPresenter : IController
         {
             // If the stored direction is not among the choices, the index is -1 and is passed to
             // the view as it is.
-            directionIndex = list.IndexOf(triggerConfigAdapter.GetTriggerProperties(source).Direction);
+            directionIndex = list.IndexOf(triggerConfigAdapter.GetTriggerProperties(source).ThresholdDirection);
             directions.Clear();
             directions.AddRange(list);
             directionNames = array;
@@ -61,8 +61,8 @@ internal class TriggerThresholdPresenter : IController
     {
         if (view.HasThresholdMode)
         {
-            TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerConfig;
-            TriggerThresholdMode eitherEdge = triggerConfigAdapter.GetTriggerProperties(source).EitherEdge;
+            TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig;
+            TriggerThresholdMode eitherEdge = triggerConfigAdapter.GetTriggerProperties(source).ThresholdMode;
             view.SetThresholdMode(eitherEdge);
             if (view.HasThreshold2)
             {
@@ -77,19 +77,27 @@ internal class TriggerThresholdPresenter : IController
     /// </summary>
     public void SetThresholdMode(TriggerThresholdMode mode)
     {
-        TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerConfig;
-        TriggerThresholdProperties triggerProperties = triggerConfigAdapter.GetTriggerProperties(source);
-        triggerProperties.EitherEdge = mode;
+        TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig;
+        TriggerConfiguration.ChannelTrigger triggerProperties = triggerConfigAdapter.GetTriggerProperties(source);
+        triggerProperties.ThresholdMode = mode;
     }
 
     public void SetDirection(int index)
     {
         directionIndex = index;
-        TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.Settings.TriggerConfig;
-        TriggerThresholdProperties triggerProperties = triggerConfigAdapter.GetTriggerProperties(source);
+        TriggerConfiguration triggerConfigAdapter = modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig;
+        TriggerConfiguration.ChannelTrigger triggerProperties = triggerConfigAdapter.GetTriggerProperties(source);
         // The index must lie inside the direction list built by the last UpdateDirections, or this
         // throws.
-        triggerProperties.Direction = directions[directionIndex];
+        triggerProperties.ThresholdDirection = directions[directionIndex];
+    }
+
+    /// <summary>
+    /// The source's trigger properties, for the view's level and hysteresis fields.
+    /// </summary>
+    public TriggerConfiguration.ChannelTrigger Properties
+    {
+        get { return modelProvider.DeviceModelAdapters.GetTriggerController().TriggerConfig.GetTriggerProperties(source); }
     }
 
     public void ModelUpdate()

@@ -47,14 +47,14 @@ internal class TriggerPresenter : IController
 
         // With no logic analysers or no channels, state stays empty and the panel's editors are
         // disabled.
-        if (this.modelProvider.DeviceModelAdapters.ActiveDevice.NumLogicAnalysers > 0)
+        if (this.modelProvider.DeviceModelAdapters.a().NumLogicAnalysers > 0)
         {
             var portLabels = new List<char>();
 
-            foreach (int channel in this.modelProvider.DeviceModelAdapters.ActiveDevice.LogicAnalyserConfig.GetChannelIndices())
+            foreach (int channel in this.modelProvider.DeviceModelAdapters.a().TriggerConfig.LogicAnalyserSourceChannels)
             {
                 channelNumbers.Add(channel);
-                portLabels.Add(ChannelPortLabel(this.modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig.GetLogicAnalyserTriggerProperties(channel).Direction));
+                portLabels.Add(ChannelPortLabel(this.modelProvider.DeviceModelAdapters.a().TriggerConfig.GetLogicAnalyserTriggerProperties(channel).Direction));
             }
             if (channelNumbers.Count > 0)
             {
@@ -71,11 +71,11 @@ internal class TriggerPresenter : IController
                     returnChannelPortLabel.Append(element);
                 }
                 int savedMode = 0;
-                LogicTriggerAdapter adapter = this.modelProvider.DeviceModelAdapters.ActiveDevice.LogicAnalyserConfig.SimpleLogicAdapter;
+                LogicTriggerAdapter adapter = this.modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
                 if (adapter != null)
                 {
-                    savedMode = adapter.ChannelIndex;
-                    savedPattern = adapter.Label;
+                    savedMode = adapter.GetChannelIndex();
+                    savedPattern = adapter.GetLabel();
                 }
                 string pattern = returnChannelPortLabel.ToString();
                 // A saved label is used only when its length matches the current channel count, so
@@ -110,7 +110,7 @@ internal class TriggerPresenter : IController
 
     public void SetSimplePattern(string value)
     {
-        LogicTriggerAdapter adapter = modelProvider.DeviceModelAdapters.ActiveDevice.LogicAnalyserConfig.SimpleLogicAdapter;
+        LogicTriggerAdapter adapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
         adapter.SetLabel(value);
     }
 
@@ -123,12 +123,12 @@ internal class TriggerPresenter : IController
         var returnValue = new StringBuilder();
         var channels = new List<int>();
         var portLabels = new List<char>();
-        if (modelProvider.DeviceModelAdapters.ActiveDevice.NumLogicAnalysers > 0)
+        if (modelProvider.DeviceModelAdapters.a().NumLogicAnalysers > 0)
         {
-            foreach (int channel in modelProvider.DeviceModelAdapters.ActiveDevice.LogicAnalyserConfig.GetChannelIndices())
+            foreach (int channel in modelProvider.DeviceModelAdapters.a().TriggerConfig.LogicAnalyserSourceChannels)
             {
                 channels.Add(channel);
-                portLabels.Add(ChannelPortLabel(modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig.GetLogicAnalyserTriggerProperties(channel).Direction));
+                portLabels.Add(ChannelPortLabel(modelProvider.DeviceModelAdapters.a().TriggerConfig.GetLogicAnalyserTriggerProperties(channel).Direction));
             }
             if (channels.Count > 0)
             {
@@ -153,15 +153,15 @@ internal class TriggerPresenter : IController
     /// </summary>
     public void SetChannelDirection(char state, int value)
     {
-        if (modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig.GetLogicAnalyserTriggerProperties(value) != null)
+        if (modelProvider.DeviceModelAdapters.a().TriggerConfig.GetLogicAnalyserTriggerProperties(value) != null)
         {
-            modelProvider.DeviceModelAdapters.ActiveDevice.TriggerConfig.GetLogicAnalyserTriggerProperties(value).SetDirection(ChannelUnitFromChar(state));
+            modelProvider.DeviceModelAdapters.a().TriggerConfig.GetLogicAnalyserTriggerProperties(value).ApplyDirection(ChannelUnitFromChar(state));
         }
     }
 
     public void SetSimpleMode(int value)
     {
-        LogicTriggerAdapter adapter = modelProvider.DeviceModelAdapters.ActiveDevice.LogicAnalyserConfig.SimpleLogicAdapter;
+        LogicTriggerAdapter adapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
         adapter.SetChannelIndex(value);
     }
 
