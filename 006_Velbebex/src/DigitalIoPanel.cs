@@ -21,7 +21,7 @@ internal partial class DigitalIoPanel : UserControl
         }
         else
         {
-            onOff.DigitalOutputValue(channelSettings.Value(portControl.Direction));
+            onOff.DigitalOutputValue(channelSettings.GetResourceString(portControl.Direction));
 
             onOff.Enabled = portControl.Available;
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Popup listing the digital I/O panels
 /// </summary>
-internal class DigitalIoPopup : ITabHost
+internal partial class DigitalIoPopup : ITabHost
 {
   #region Fields
   /// <summary>

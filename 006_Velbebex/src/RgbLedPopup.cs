@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-internal class RgbLedPopup : UserControl
+internal partial class RgbLedPopup : UserControl
 {
     private readonly RgbLedBinding binding;
     private IContainer components;

@@ -38,6 +38,33 @@ public class DeviceControlsTests
     }
 
     [Fact]
+    public void DigitalIoPanelOnOffAndLedPopupReachTheStandInUnit()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "DrDaq/DrDaq");
+        try
+        {
+            DeviceSelectionManager manager = new DeviceSelectionManager();
+            manager.EnumerateDevices(DeviceSeries.DrDaq, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            DigitalIoPanel panel = new DigitalIoPanel(model.DigitalIoConfigs[2]);
+            ((SectionDivider)panel.Controls[2]).OnOffButton.Checked = true;
+            RgbLedBinding led = new RgbLedBinding((LedConfig)model.LedConfig, "LED");
+            led.ControlColour(System.Drawing.Color.FromArgb(0, 0, 255));
+            led.EnabledState(true);
+            int[] outputs;
+            int colour;
+            NativeLoggerDriver.ReadOutputs(connection.DeviceId.SerialNumber, out outputs, out colour);
+            Assert.Equal(100, outputs[2]);
+            Assert.Equal(0x0000FF, colour);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+
+    [Fact]
     public void ProbeLightFollowsThePreferenceOfThePowerSource()
     {
         Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "PS4000/PS4224");
