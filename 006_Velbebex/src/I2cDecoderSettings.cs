@@ -13,7 +13,7 @@ partial class I2cDecoderSettings : DecoderSettingsBase {
     public override Control Control {
         get {
             if (settingsControl != null) {
-                return settingsControl.DecoderPresenter();
+                return settingsControl.Panel();
             }
 
             return null;
@@ -95,7 +95,7 @@ partial class I2cDecoderSettings : DecoderSettingsBase {
     /// </summary>
     public override bool AreSettingsValid {
         get {
-            return settingsControl != null && settingsControl.ThirdMessage();
+            return settingsControl != null && settingsControl.c();
         }
     }
 
