@@ -101,9 +101,9 @@ internal partial class MarkerGroup : IToolTipLocatable{
         for (int i = 0; i < count; i++){
             AxisSample o;
             if (isPertAxis){
-                o = AxisSample.Create(Layout(), this, cs, markerPair);
+                o = AxisSample.Create(Frame(), this, cs, markerPair);
             } else{
-                o = AxisSample.Create(Layout(), this, markerPair);
+                o = AxisSample.Create(Frame(), this, markerPair);
             }
             o.SetHoverHandler(new AxisSample.MarkerCallback(OnMarkerHover));
             o.SetClickHandler(new AxisSample.MarkerCallback(OnMarkerClick));

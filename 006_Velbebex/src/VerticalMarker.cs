@@ -33,7 +33,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     protected override float PositionAtValue(double value)
     {
-        return Host.GetPointTransformFor(axisData).ValueToScreen(value);
+        return Host.GetPointTransformFor(axisData).ToPixel(value);
     }
 
     private float AxisTop()
@@ -154,7 +154,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     protected override double CalculateValue(PointF location)
     {
-        return Host.GetPointTransformFor(axisData).ScreenToValue(location.Y);
+        return Host.GetPointTransformFor(axisData).ToAxisValue(location.Y);
     }
 
     protected override double NormalisedVal(double value)
@@ -182,7 +182,7 @@ internal sealed partial class VerticalMarker : AxisSample
     /// </summary>
     protected override int CalculateDragBackOnDistance(float overValue)
     {
-        return (int)(graphControl.ClientBounds.Height - Math.Round((double)overValue));
+        return (int)(graphControl.InnerArea.Height - Math.Round((double)overValue));
     }
 
     /// <summary>

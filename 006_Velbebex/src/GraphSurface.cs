@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The graph's drawing surface: the editors (rulers, handles, labels) placed on the graph, handed
+/// on to the plot control it is bound to, and the repaint requests of the graph.
+/// </summary>
+internal class GraphSurface
+{
+    private readonly List<IGraphicSelectable> editors = new List<IGraphicSelectable>();
+    private PlotSurfaceBase plot;
+    private bool suppressed;
+
+    public void AddEditor(IGraphicSelectable editor)
+    {
+        if (editors.Contains(editor))
+        {
+            return;
+        }
+        editors.Add(editor);
+        if (plot != null)
+        {
+            plot.AddElement(editor);
+        }
+        Repaint();
+    }
+
+    public void RemoveEditor(IGraphicSelectable editor)
+    {
+        if (!editors.Remove(editor))
+        {
+            return;
+        }
+        if (plot != null)
+        {
+            plot.RemoveElement(editor);
+        }
+        Repaint();
+    }
+
+    /// <summary>
+    /// Binds the surface to a plot control, which then holds every editor for hit testing.
+    /// </summary>
+    public void a(PlotSurfaceBase surface, bool withEditors)
+    {
+        plot = surface;
+        if (withEditors)
+        {
+            foreach (IGraphicSelectable editor in editors)
+            {
+                surface.AddElement(editor);
+            }
+        }
+    }
+
+    public void SuppressUpdates(bool suppress)
+    {
+        suppressed = suppress;
+        if (!suppress)
+        {
+            Repaint();
+        }
+    }
+
+    public void Repaint()
+    {
+        if (suppressed)
+        {
+            return;
+        }
+        if (plot != null)
+        {
+            plot.RequestRedraw();
+            plot.Invalidate();
+        }
+    }
+}
