@@ -67,8 +67,8 @@ internal partial class FftProcessor : IProcessingTimed, IDisposable
           }
 
           // Process another element if we need to
-          if (totalAccumulate < element.a())
-            return Math.Max((uint)m_circularBuffer.NumElements, element.a() - totalAccumulate);
+          if (totalAccumulate < m_circularBuffer.ElementCount)
+            return Math.Max((uint)m_circularBuffer.NumElements, m_circularBuffer.ElementCount - totalAccumulate);
         }
       }
 
