@@ -112,6 +112,21 @@ namespace ScopeDriver
             unit.Threshold = threshold;
             unit.Rising = rising;
             unit.TriggerDelay = delay;
+            unit.Condition = null;
+            return Ok;
+        }
+
+        /// <summary>
+        /// An advanced trigger: find gives the first sample (from 1) at which the condition fires
+        /// on the given counts of the channel, or -1.
+        /// </summary>
+        public static int SetConditionTrigger(short handle, int channel, Func<Func<int, short>, int, int> find)
+        {
+            Unit unit = Get(handle);
+            if (unit == null) return InvalidHandle;
+            unit.TriggerEnabled = true;
+            unit.TriggerChannel = channel;
+            unit.Condition = find;
             return Ok;
         }
 
@@ -200,7 +215,16 @@ namespace ScopeDriver
             if (preTrigger + postTrigger > max) return InvalidParameter;
             unit.Interval = ns * 1e-9;
             double start = unit.Now;
-            if (unit.TriggerEnabled)
+            if (unit.TriggerEnabled && unit.Condition != null)
+            {
+                double from = start;
+                int i = unit.Condition(delegate(int n) { return unit.Counts(unit.TriggerChannel, from + n * unit.Interval); }, 100000);
+                if (i > 0)
+                {
+                    start += (i + unit.TriggerDelay) * unit.Interval;
+                }
+            }
+            else if (unit.TriggerEnabled)
             {
                 for (int i = 1; i < 100000; i++)
                 {
@@ -349,6 +373,7 @@ namespace ScopeDriver
             public readonly float[] RangeVolts = { 5f, 5f, 5f, 5f };
             public readonly short[][] Buffers = new short[NumChannels][];
             public bool TriggerEnabled, Rising, Ready, Streaming, SiggenOn;
+            public Func<Func<int, short>, int, int> Condition;
             public int TriggerChannel, SiggenWave;
             public short Threshold;
             public uint TriggerDelay, Segments = 1, Captures = 1, StreamTotal, StreamDelivered;

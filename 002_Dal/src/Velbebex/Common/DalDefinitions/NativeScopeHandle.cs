@@ -74,6 +74,16 @@ namespace Velbebex.Common.DalDefinitions
             return S(NativeScopeDriver.SetSimpleTrigger(handle, enabled, (int)source, threshold, direction == DriverThresholdDirection.Rising, delay, autoTriggerMs));
         }
 
+        public override bool HasAdvancedTrigger
+        {
+            get { return true; }
+        }
+
+        public override StandardDriverStatusCode SetAdvancedTrigger(TriggerCondition condition)
+        {
+            return S(NativeScopeDriver.SetConditionTrigger(handle, condition.Channel, condition.Find));
+        }
+
         public override StandardDriverStatusCode SetDataBuffer(NativeDriver.Channel channel, short[] buffer, int bufferLth, ushort segmentIndex)
         {
             return S(NativeScopeDriver.SetDataBuffer(handle, (int)channel, buffer));

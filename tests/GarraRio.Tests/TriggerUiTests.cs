@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Velbebex.Common.Dal;
+using Velbebex.GarraRio.DeviceConfiguration.Adapters.TriggerAdapters;
+using Velbebex.GarraRio.Gui;
+using Xunit;
+
+[Collection("GARRARIO_SCOPE")]
+public class TriggerUiTests
+{
+    private class Provider : IDeviceModelProvider
+    {
+        public CaptureWindow2 DeviceModelAdapters { get; set; }
+
+        public void Refresh()
+        {
+        }
+    }
+
+    private static IDeviceModel Open(DeviceSeries series)
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(series, null, new DeviceSeries[0], series == DeviceSeries.None);
+        return manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+    }
+
+    private static Provider Window(IDeviceModel model)
+    {
+        CaptureWindow2 window = new CaptureWindow2(model, CaptureWindowType.Scope);
+        window.AttachComponents();
+        window.GetTriggerController().TriggerConfig.Mode = TriggerMode.Repeat;
+        return new Provider { DeviceModelAdapters = window };
+    }
+
+    [Fact]
+    public void TheStandardViewsConditionAndThresholdReachTheConfiguration()
+    {
+        Provider provider = Window(Open(DeviceSeries.None));
+        TriggerController controller = provider.DeviceModelAdapters.GetTriggerController();
+        controller.SetAdvancedType(AdvancedTriggerType.PulseWidth);
+        StandardTriggerView view = new StandardTriggerView();
+        IPulseWidthHost host = new IPulseWidthHost(provider, view, AdvancedTriggerType.PulseWidth);
+        PulseWidthController conditions = new PulseWidthController(host, view);
+        host.a(conditions);
+        view.SetSmartView(host);
+        conditions.SetCondition(new List<PulseWidthQualifierType>(controller.TriggerConfig.PulseTypeChoices).IndexOf(PulseWidthQualifierType.InRange));
+        host.Threshold1 = 0.25f;
+        Assert.Equal(PulseWidthQualifierType.InRange, controller.TriggerConfig.PulseType);
+        Assert.Equal(0.25f, controller.TriggerConfig.GetTriggerProperties(controller.GetTriggerAdapter().MainSource).LevelVolts);
+    }
+
+    [Fact]
+    public void ADirectionPickedOnALogicSourcePageReachesThatSource()
+    {
+        Provider provider = Window(Open(DeviceSeries.None));
+        InputChannelSettingsPanel page = new InputChannelSettingsPanel(1, provider);
+        List<TriggerThresholdDirection> choices = new List<TriggerThresholdDirection>(provider.DeviceModelAdapters.GetTriggerController().TriggerConfig.GetThresholdDirectionChoices(1));
+        page.Controller.SetDirection(choices.IndexOf(TriggerThresholdDirection.Falling));
+        Assert.Equal(TriggerThresholdDirection.Falling, provider.DeviceModelAdapters.a().TriggerConfig.GetTriggerProperties(1).ThresholdDirection);
+    }
+
+    /// <summary>
+    /// The stand-in's sine has 500 µs half periods: a pulse longer than 450 µs qualifies only when
+    /// the widths in samples match the unit's own timebase.
+    /// </summary>
+    [Fact]
+    public void TheStandInUnitFiresAPulseWidthTriggerAtTheEndOfAQualifyingPulse()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "PS4000/PS4224");
+        try
+        {
+            IDeviceModel model = Open(DeviceSeries.PS4000);
+            TriggerController controller = Window(model).DeviceModelAdapters.GetTriggerController();
+            controller.SetAdvancedType(AdvancedTriggerType.PulseWidth);
+            controller.GetTriggerAdapter().SetSources(new[] { 1 });
+            controller.TriggerConfig.PulseType = PulseWidthQualifierType.GreaterThan;
+            controller.GetPreTriggerCalculator().SetLowerTime(450f);
+            model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+            DataBuffer data = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block), 0);
+            Assert.True(done.WaitOne(5000));
+            float[] volts = new float[data.NumSamples];
+            VoltageConverterFactory.CreateConverter(model.ChannelConfig(1), false).ToVolts(data.Channel(1), volts, volts.Length);
+            Assert.InRange(volts[0], -0.05f, 0.05f);
+            Assert.True(volts[5] < volts[0]);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+}
