@@ -14,7 +14,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 	/// </summary>
 	private static Dictionary<AdvancedTriggerType, Image> triggerImages = AdvancedTriggerPresenter.LoadTriggerImages();
 
-	private static ChannelSettings triggerTypeNames = ChannelSettings.a(typeof(AdvancedTriggerType));
+	private static ChannelSettings triggerTypeNames = ChannelSettings.Create(typeof(AdvancedTriggerType));
 
 	private readonly IAdvancedTriggerView view;
 
@@ -43,7 +43,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 
 	public string TriggerDescription = "";
 
-	public CaptureWindow2 DeviceModelAdapters => this.ipf.a();
+	public CaptureWindow2 DeviceModelAdapters => this.ipf.TriggerFacade;
 
 	public TriggerControl AdapterSource
 	{
@@ -85,10 +85,10 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 	/// </summary>
 	private void UpdateTriggerTypes(bool force)
 	{
-		bool changed = this.DeviceModelAdapters.a().a() != this.currentType;
-		if (force || AdvancedTriggerPresenter.a(this.DeviceModelAdapters.a().a(), this.triggerTypes))
+		bool changed = this.DeviceModelAdapters.GetTriggerController().GetAdvancedType() != this.currentType;
+		if (force || AdvancedTriggerPresenter.a(this.DeviceModelAdapters.GetTriggerController().GetAvailableTypes(), this.triggerTypes))
 		{
-			this.triggerTypes = new List<AdvancedTriggerType>(this.DeviceModelAdapters.a().a());
+			this.triggerTypes = new List<AdvancedTriggerType>(this.DeviceModelAdapters.GetTriggerController().GetAvailableTypes());
 			this.view.PopulateAdvTriggerTypes(this.triggerTypes, AdvancedTriggerPresenter.triggerTypeNames, AdvancedTriggerPresenter.triggerImages);
 			changed = true;
 		}
@@ -100,7 +100,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 		// Index of the previous type in the newly rebuilt list, or -1 when that type is no longer
 		// present.
 		int previousIndex = this.triggerTypes.IndexOf(this.currentType);
-		this.currentType = this.DeviceModelAdapters.a().a();
+		this.currentType = this.DeviceModelAdapters.GetTriggerController().GetAdvancedType();
 		int index = this.triggerTypes.IndexOf(this.currentType);
 		if (previousIndex != index || previousType != this.currentType)
 		{
@@ -119,7 +119,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 	/// </summary>
 	private void UpdateSubView(bool force)
 	{
-		if (force || this.DeviceModelAdapters.a().a() != this.shownType)
+		if (force || this.DeviceModelAdapters.GetTriggerController().GetAdvancedType() != this.shownType)
 		{
 			switch (this.currentType)
 			{
@@ -155,7 +155,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 		}
 		this.shownType = this.currentType;
 		this.subView = logicView;
-		this.activeController = logicView.LogicPresenter();
+		this.activeController = logicView.LogicPresenter;
 	}
 
 	private void ShowDigitalView()
@@ -236,7 +236,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 		standardView.Time1Visible = time1Visible;
 		standardView.Time2Visible = false;
 		standardView.DirectionVisible = directionVisible;
-		_ = this.DeviceModelAdapters.a().a().a()[0];
+		_ = this.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().GetSources()[0];
 		IPulseWidthHost pulseWidthHost = new IPulseWidthHost(this, standardView, this.currentType);
 		PulseWidthController dwellTriggerGui = new PulseWidthController(pulseWidthHost, standardView);
 		// Time limits are wired only for types that show the Time1 field.
@@ -349,7 +349,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 		if (!this.IsUpdating && index >= 0 && index < this.triggerTypes.Count && this.currentType != this.triggerTypes[index])
 		{
 			this.currentType = this.triggerTypes[index];
-			this.DeviceModelAdapters.a().a(this.currentType);
+			this.DeviceModelAdapters.GetTriggerController().SetAdvancedType(this.currentType);
 			this.UpdateModel(TriggerControl.IsAdvancedTrigger(this.DeviceModelAdapters), false);
 			Log.Write(TraceLevel.Info, "Trigger Type Changed to: " + this.currentType);
 		}
@@ -360,7 +360,7 @@ internal partial class AdvancedTriggerPresenter : IDeviceModelProvider
 		if (show)
 		{
 			// Enum.Parse throws when the name is not an AdvancedTriggerType.
-			string description = AdvancedTriggerPresenter.triggerTypeNames.a((AdvancedTriggerType)Enum.Parse(typeof(AdvancedTriggerType), triggerType));
+			string description = AdvancedTriggerPresenter.triggerTypeNames.GetResourceString((AdvancedTriggerType)Enum.Parse(typeof(AdvancedTriggerType), triggerType));
 			this.TriggerDescription = description;
 		}
 		else

@@ -71,6 +71,6 @@ internal partial class MarkerStateWriter
     if (this.modelSelector.CurrentModel() == null)
       return;
 
-    this.seriesIndex = TriggerDirectionNames.IndexOf(this.modelSelector.CurrentModel());
+    this.seriesIndex = TriggerDirectionNames.GetMainSource(this.modelSelector.CurrentModel());
   }
 }

@@ -12,7 +12,7 @@ internal class TriggerPresenterBuilder
 		dialog.a(presenter);
 		TriggerControl control = new TriggerControl(controller, presenter, interfaceManager);
 		controller.a(control);
-		presenter.AdapterSource(control);
+		presenter.AdapterSource = control;
 		toolbarSet.a(control);
 	}
 }
