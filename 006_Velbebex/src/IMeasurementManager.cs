@@ -38,6 +38,11 @@ internal interface IMeasurementManager
 	void NewDataProcessedEventHandler();
 
 	/// <summary>
+	/// Measures a new capture with every measurement.
+	/// </summary>
+	void ProcessCapture(CaptureSignature capture);
+
+	/// <summary>
 	/// Clears the statistics gathered so far.
 	/// </summary>
 	void ResetStats();

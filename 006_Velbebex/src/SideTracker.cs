@@ -17,8 +17,8 @@ internal class SideTracker
     /// </summary>
     public void Update(MarkerPair pair)
     {
-        _changed[0] = UpdateSide(pair.GetFirst(), 0);
-        _changed[1] = UpdateSide(pair.GetSecond(), 1);
+        _changed[0] = UpdateSide(pair.Line1(), 0);
+        _changed[1] = UpdateSide(pair.Line2(), 1);
         _isActive = _changed[0] || _changed[1];
     }
 
@@ -45,16 +45,16 @@ internal class SideTracker
     private bool UpdateSide(AxisSample sample, int side)
     {
         bool changed = false;
-        if (sample.IsVisible() != _visible[side])
+        if (sample.IsFloatValueSet() != _visible[side])
         {
-            _visible[side] = sample.IsVisible();
+            _visible[side] = sample.IsFloatValueSet();
             changed = true;
         }
         // The value is compared exactly, so any difference counts as a change, including a change
         // to a hidden marker.
-        if (sample.GetValue() != _values[side])
+        if (sample.Data() != _values[side])
         {
-            _values[side] = sample.GetValue();
+            _values[side] = sample.Data();
             changed = true;
         }
         return changed;

@@ -13,8 +13,8 @@ internal partial class TrendDialog : DialogBase
     /// Creates a dialog for adding a new measurement.
     /// </summary>
     public static TrendDialog Add(
-        ProcessingContext context,
-        SelectionContext selection,
+        ChannelManager context,
+        IMeasurementManager selection,
         ViewType viewType)
     {
         // A null measurement and null options mark the dialog as adding, not editing.
@@ -33,8 +33,8 @@ internal partial class TrendDialog : DialogBase
     /// </summary>
     /// <param name="measurement">The measurement to edit.</param>
     public static TrendDialog Edit(
-        ProcessingContext context,
-        SelectionContext selection,
+        ChannelManager context,
+        IMeasurementManager selection,
         ExistingMeasurement measurement,
         ViewType viewType,
         HarmonicSettings options)
