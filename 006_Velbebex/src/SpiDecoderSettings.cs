@@ -220,7 +220,7 @@ partial class SpiDecoderSettings : DecoderSettingsBase {
         sampleRateSetting = this.f();
         thresholdSetting = this.g();
         polaritySetting = this.j();
-        bitTimingIndex = this.store.mbz();
+        bitTimingIndex = this.store.KeepFirstXPackets;
         // The clock is picked after the channel is set by the base constructor, since the search
         // skips that channel.
         primaryChannel = FindPrimaryChannel();

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using Velbebex.GarraRio.SerialDecoding;
+
+/// <summary>
+/// The serial-decoding cache of one channel: its decoder and settings, the packets of the last
+/// decoded buffer, and the packet table shown as a tab of the lower section.
+/// </summary>
+internal class DataCache : IDisposable
+{
+    private readonly ChannelStore store;
+    private readonly Channel2 channel;
+    private readonly object sync = new object();
+    private PacketDecoderBase decoder;
+    private DecoderSettingsBase settings;
+    private PacketTableModel table;
+    private List<SerialPacket> packets = new List<SerialPacket>();
+    private float scale = 1f;
+
+    public DataCache(ChannelStore store, Channel2 channel)
+    {
+        this.store = store;
+        this.channel = channel;
+    }
+
+    public PacketDecoderBase Decoder { get { return decoder; } }
+
+    public DecoderSettingsBase Settings { get { return settings; } }
+
+    public bool IsRunning { get { return decoder != null && settings != null && settings.IsEnabled; } }
+
+    public bool IsPaused { get; set; }
+
+    /// <summary>The sample interval of the decoded capture, set by the window with its timebase.</summary>
+    public float SampleInterval { get; set; }
+
+    public float Hysteresis { get; set; }
+
+    /// <summary>One sample: packet times closer than this are the same time.</summary>
+    public float TimeTolerance { get { return SampleInterval; } }
+
+    /// <summary>Raised with the packets of each decoded buffer.</summary>
+    public event Action<DataCache, List<SerialPacket>> PacketsUpdated;
+
+    /// <summary>
+    /// Creates the protocol's decoder and settings for the channel; an unknown protocol leaves none.
+    /// </summary>
+    public void SetProtocol(string protocol)
+    {
+        lock (sync)
+        {
+            if (decoder != null)
+                decoder.Dispose();
+            if (settings != null)
+                settings.Dispose();
+            decoder = DecoderFactory.CreateDecoder(protocol);
+            settings = decoder == null ? null : DecoderFactory.CreateSettings(protocol, channel, store);
+            if (settings == null)
+                decoder = null;
+            packets = new List<SerialPacket>();
+        }
+    }
+
+    public List<SerialPacket> GetPackets()
+    {
+        lock (sync)
+            return packets;
+    }
+
+    public float GetScale()
+    {
+        return scale;
+    }
+
+    public void SetScale(float value)
+    {
+        scale = value;
+    }
+
+    public PacketTableModel ScopeView()
+    {
+        if (table == null && decoder != null)
+            table = new PacketTableModel(this);
+        return table;
+    }
+
+    /// <summary>
+    /// Reads the current buffer of the channel and its settings' other channels and decodes it.
+    /// </summary>
+    public void Process(BufferSynchroniser synchroniser)
+    {
+        if (!IsRunning || IsPaused)
+            return;
+        uint bufferId = synchroniser.Current;
+        List<Channel2> sources = new List<Channel2>();
+        sources.Add(channel);
+        sources.AddRange(settings.OtherChannels);
+        float[][] samples = new float[sources.Count][];
+        int remaining = sources.Count;
+        using (BufferSynchroniser.SyncNode node = new BufferSynchroniser.SyncNode(synchroniser))
+        {
+            for (int i = 0; i < sources.Count; i++)
+            {
+                int index = i;
+                node.Request(sources[i], bufferId, delegate(AcquisitionResult result)
+                {
+                    ChannelResult data = result.Data as ChannelResult;
+                    samples[index] = data == null ? null : data.GetValues();
+                    if (--remaining == 0 && Array.IndexOf(samples, null) < 0)
+                        Decode(samples, bufferId);
+                });
+            }
+        }
+    }
+
+    /// <summary>Decodes the samples of one buffer with the current settings.</summary>
+    public List<SerialPacket> Decode(float[][] samples, uint bufferId)
+    {
+        List<SerialPacket> decoded;
+        lock (sync)
+        {
+            decoder.UpdateSettings(settings);
+            decoder.LoadSamples(samples, SampleInterval, settings.DisplayLocation, Hysteresis, false);
+            decoded = decoder.Decode(bufferId);
+            packets = decoded;
+        }
+        Action<DataCache, List<SerialPacket>> handler = PacketsUpdated;
+        if (handler != null)
+            handler(this, decoded);
+        return decoded;
+    }
+
+    /// <summary>Drops the packets of the previous decode.</summary>
+    public void Invalidate()
+    {
+        lock (sync)
+            packets = new List<SerialPacket>();
+    }
+
+    public void Dispose()
+    {
+        if (decoder != null)
+            decoder.Dispose();
+        if (settings != null)
+            settings.Dispose();
+    }
+}
