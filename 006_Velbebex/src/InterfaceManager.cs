@@ -1,124 +1,15 @@
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using Velbebex.Common.Dal;
-
 /// <summary>
 /// The program's hub: the open document windows and the active one, the capture, and the console
 /// operations (ConsoleProgress.messageQueue) run one at a time. Without a main window it serves the
 /// command line.
 /// </summary>
-internal class InterfaceManager
+internal partial class InterfaceManager
 {
     private readonly DropHostForm mainWindow;
-    /// <summary> The active window; IsNull while no window is open </summary>
-    private readonly CaptureWindowProxy activeWindow = new CaptureWindowProxy();
-    private readonly List<IDocumentWindow> windows = new List<IDocumentWindow>();
-    /// <summary> The console operation that runs </summary>
-    private FileOperation operation;
 
     public InterfaceManager(DropHostForm mainWindow)
     {
         this.mainWindow = mainWindow;
-    }
-
-    /// <summary> The active window, never null </summary>
-    public IDocumentWindow a()
-    {
-        return activeWindow;
-    }
-
-    /// <summary> The active window, or null when none is open </summary>
-    public IDocumentWindow ActiveWindow
-    {
-        get { return activeWindow.GetWrapped; }
-    }
-
-    public IDocumentWindow Instance()
-    {
-        return ActiveWindow;
-    }
-
-    public IDocumentWindow GetActiveDocument()
-    {
-        return ActiveWindow;
-    }
-
-    /// <summary> The window whose views are selected </summary>
-    public IDocumentWindow Selection
-    {
-        get { return ActiveWindow; }
-    }
-
-    /// <summary> Adds an opened window and makes it the active one </summary>
-    public void Add(IDocumentWindow window)
-    {
-        windows.Add(window);
-        window.CaptureReconnect += OnCaptureReconnect;
-        activeWindow.SetWrapped(window);
-    }
-
-    /// <summary> Starts or stops the capture of the active window </summary>
-    public void q(bool running)
-    {
-        CaptureWindow window = ActiveWindow as CaptureWindow;
-        if (window == null)
-        {
-            return;
-        }
-        if (running)
-        {
-            window.Start();
-        }
-        else
-        {
-            window.Stop();
-        }
-    }
-
-    /// <summary>
-    /// Ends the console operation that runs and executes the next one queued; fileLoaded tells it
-    /// whether a file is loaded for it.
-    /// </summary>
-    public void r(bool fileLoaded)
-    {
-        operation = ConsoleProgress.messageQueue.Count > 0 ? ConsoleProgress.messageQueue.Dequeue() : null;
-        if (operation != null)
-        {
-            operation.Execute(this, fileLoaded);
-        }
-    }
-
-    /// <summary>
-    /// Loads a data file into new windows; the console operation that asked for it then runs on with
-    /// the file loaded (or not, when the load failed).
-    /// </summary>
-    public void lmy(string fileName)
-    {
-        bool loaded = false;
-        using (FileLoader loader = new FileLoader())
-        {
-            try
-            {
-                loaded = loader.Open(fileName);
-                foreach (IDocumentWindow window in loader.ChannelValues)
-                {
-                    Add(window);
-                }
-            }
-            catch (IOException e)
-            {
-                Log.Write(TraceLevel.Warning, "Could not load " + fileName, e);
-                if (mainWindow != null)
-                {
-                    CustomMessageBox.Show(mainWindow, e.Message, mainWindow.Text);
-                }
-            }
-        }
-        if (operation != null)
-        {
-            operation.Execute(this, loaded);
-        }
     }
 
     /// <summary> Opens the probes manager </summary>
@@ -130,36 +21,8 @@ internal class InterfaceManager
         }
     }
 
-    /// <summary> A file could not be written: the console operation fails and the next one runs </summary>
-    public void NotifyFileError()
-    {
-        r(false);
-    }
-
     public static string DeviceSerialNumber(DeviceIdentity id)
     {
-        return id.SerialNumber;
-    }
-
-    /// <summary> A window lost its device: the main window reconnects it unless that is blocked </summary>
-    private void OnCaptureReconnect(bool lost)
-    {
-        if (lost && mainWindow != null)
-        {
-            UiInvoker.BeginOnUiThread(new System.Windows.Forms.MethodInvoker(mainWindow.RequestReconnect), null);
-        }
-    }
-
-    /// <summary> Reconnects the devices of the open windows </summary>
-    public void Reconnect()
-    {
-        foreach (IDocumentWindow window in windows)
-        {
-            CaptureWindow captureWindow = window as CaptureWindow;
-            if (captureWindow != null)
-            {
-                captureWindow.Reconnect();
-            }
-        }
+        return System.Text.Encoding.ASCII.GetString(id.Serial).TrimEnd('\0');
     }
 }

@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// The hub's document half: the open windows, the active one and their captures.
+/// </summary>
+internal partial class InterfaceManager
+{
+    /// <summary> The active window; IsNull while no window is open </summary>
+    private readonly CaptureWindowProxy activeWindow = new CaptureWindowProxy();
+    private readonly List<IDocumentWindow> windows = new List<IDocumentWindow>();
+
+    /// <summary> The active window, never null </summary>
+    public IDocumentWindow a()
+    {
+        return activeWindow;
+    }
+
+    /// <summary> The active window, or null when none is open </summary>
+    public IDocumentWindow ActiveWindow
+    {
+        get { return activeWindow.GetWrapped; }
+    }
+
+    public IDocumentWindow Instance()
+    {
+        return ActiveWindow;
+    }
+
+    public IDocumentWindow GetActiveDocument()
+    {
+        return ActiveWindow;
+    }
+
+    /// <summary> The window whose views are selected </summary>
+    public IDocumentWindow Selection
+    {
+        get { return ActiveWindow; }
+    }
+
+    /// <summary> Adds an opened window and makes it the active one </summary>
+    public void Add(IDocumentWindow window)
+    {
+        windows.Add(window);
+        window.CaptureReconnect += OnCaptureReconnect;
+        activeWindow.SetWrapped(window);
+    }
+
+    /// <summary> Starts or stops the capture of the active window </summary>
+    public void q(bool running)
+    {
+        CaptureWindow window = ActiveWindow as CaptureWindow;
+        if (window == null)
+        {
+            return;
+        }
+        if (running)
+        {
+            window.Start();
+        }
+        else
+        {
+            window.Stop();
+        }
+    }
+
+    /// <summary>
+    /// Loads a data file into new windows; the console operation that asked for it then runs on with
+    /// the file loaded (or not, when the load failed).
+    /// </summary>
+    public void lmy(string fileName)
+    {
+        bool loaded = false;
+        using (FileLoader loader = new FileLoader())
+        {
+            try
+            {
+                loaded = loader.Open(fileName);
+                foreach (IDocumentWindow window in loader.ChannelValues)
+                {
+                    Add(window);
+                }
+            }
+            catch (IOException e)
+            {
+                Log.Write(TraceLevel.Warning, "Could not load " + fileName, e);
+                if (mainWindow != null)
+                {
+                    CustomMessageBox.Show(mainWindow, e.Message, mainWindow.Text);
+                }
+            }
+        }
+        if (operation != null)
+        {
+            operation.Execute(this, loaded);
+        }
+    }
+
+    /// <summary> A window lost its device: the main window reconnects it unless that is blocked </summary>
+    private void OnCaptureReconnect(bool lost)
+    {
+        if (lost && mainWindow != null)
+        {
+            UiInvoker.BeginOnUiThread(new System.Windows.Forms.MethodInvoker(mainWindow.RequestReconnect), null);
+        }
+    }
+
+    /// <summary> Reconnects the devices of the open windows </summary>
+    public void Reconnect()
+    {
+        foreach (IDocumentWindow window in windows)
+        {
+            CaptureWindow captureWindow = window as CaptureWindow;
+            if (captureWindow != null)
+            {
+                captureWindow.Reconnect();
+            }
+        }
+    }
+}
