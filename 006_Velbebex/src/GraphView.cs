@@ -207,7 +207,7 @@ internal partial class GraphView : IDisposable {
 		return axisLayout.XAxisRow().View().Transform();
 	}
 	internal bool ContainsSeries(Series series) {
-		return !(axisSet.FindAxisFor(series) == null);
+		return !(axisSet.FindRenderer(series) == null);
 	}
 	/// <summary>
 	/// Only the zoom factors go back to 1. Offsets are kept.

@@ -63,12 +63,12 @@ internal sealed partial class VerticalMarker : AxisSample
 
     protected override double MaxVisible
     {
-        get { return Host.AxisSet.GetAxis(axisData).AxisView.VisibleRange.Maximum; }
+        get { return Host.AxisSet.FindRenderer(axisData).AxisView.VisibleRange.Maximum; }
     }
 
     protected override double MinVisible
     {
-        get { return Host.AxisSet.GetAxis(axisData).AxisView.VisibleRange.Minimum; }
+        get { return Host.AxisSet.FindRenderer(axisData).AxisView.VisibleRange.Minimum; }
     }
 
     /// <summary>
@@ -96,7 +96,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     protected override double QuantiseValue(double value)
     {
-        return Host.AxisSet.GetAxis(axisData).AxisView.Quantise(value);
+        return Host.AxisSet.FindRenderer(axisData).AxisView.Quantise(value);
     }
 
     protected override string TraceName
@@ -108,7 +108,7 @@ internal sealed partial class VerticalMarker : AxisSample
     {
         // currentValue is held normalised to the visible range and is turned back into a real axis
         // value here.
-        get { return Host.AxisSet.GetAxis(axisData).AxisView.VisibleRange.ToRealValue(currentValue); }
+        get { return Host.AxisSet.FindRenderer(axisData).AxisView.VisibleRange.ToRealValue(currentValue); }
     }
 
     protected override string FormatUsing(AxisLabelFormatter formatter, double value)
@@ -159,7 +159,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     protected override double NormalisedVal(double value)
     {
-        return Host.AxisSet.GetAxis(axisData).AxisView.VisibleRange.Normalise(value);
+        return Host.AxisSet.FindRenderer(axisData).AxisView.VisibleRange.Normalise(value);
     }
 
     /// <summary>

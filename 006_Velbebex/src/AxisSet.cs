@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+using Velbebex;
+
+/// <summary>
+/// The graph's axes: the time axis plus one presenter per series, in the order the series were added.
+/// </summary>
+internal class AxisSet : IDisposable {
+	public AxisSet(AxisPresenter timeAxis, AxisFactoriser factoriser, INumberFormatter numberFormatter) {
+		this.timeAxis = timeAxis;
+		this.factoriser = factoriser;
+		this.numberFormatter = numberFormatter;
+	}
+	public AxisPresenter TimeAxis() {
+		return timeAxis;
+	}
+	public AxisView TimeAxisView() {
+		return timeAxis.AxisView;
+	}
+	public AxisFactoriser AxisFactoriser() {
+		return factoriser;
+	}
+	public INumberFormatter NumberFormatter() {
+		return numberFormatter;
+	}
+	public IEnumerable<Series> AllSeries() {
+		return order;
+	}
+	/// <summary>
+	/// Null when the series has no axis in this set.
+	/// </summary>
+	public AxisPresenter FindRenderer(Series series) {
+		AxisPresenter presenter;
+		if (series != null && presenters.TryGetValue(series, out presenter)) {
+			return presenter;
+		}
+		return null;
+	}
+	public AxisView ViewFor(Series series) {
+		AxisPresenter presenter = FindRenderer(series);
+		return presenter == null ? null : presenter.AxisView;
+	}
+	public Series FindSeries(IChannelSource source) {
+		foreach (Series series in order) {
+			if (series.IsSourceOf(source)) {
+				return series;
+			}
+		}
+		return null;
+	}
+	public void AddAxis(Series series) {
+		if (!presenters.ContainsKey(series)) {
+			presenters.Add(series, new AxisPresenter(series, factoriser, numberFormatter));
+			order.Add(series);
+		}
+	}
+	/// <summary>
+	/// Keeps the axes of series still present, disposes those of series that are gone and adds the new ones.
+	/// </summary>
+	public void SetSeries(ICollection<Series> series) {
+		foreach (Series old in order.ToArray()) {
+			if (!series.Contains(old)) {
+				presenters[old].Dispose();
+				presenters.Remove(old);
+				order.Remove(old);
+			}
+		}
+		foreach (Series item in series) {
+			AddAxis(item);
+		}
+	}
+	public void SetHeight(float height) {
+		size = new SizeF(size.Width, height);
+	}
+	public void SetPlotArea(RectangleF area) {
+		plotArea = area;
+		size = area.Size;
+	}
+	/// <summary>
+	/// Measures then arranges every series axis against the plot area.
+	/// </summary>
+	public void Arrange() {
+		foreach (Series series in order) {
+			presenters[series].Measure(size, 0f);
+			presenters[series].Arrange(plotArea.Location, size);
+		}
+	}
+	public void Dispose() {
+		foreach (AxisPresenter presenter in presenters.Values) {
+			presenter.Dispose();
+		}
+		presenters.Clear();
+		order.Clear();
+	}
+	private readonly AxisPresenter timeAxis;
+	private readonly AxisFactoriser factoriser;
+	private readonly INumberFormatter numberFormatter;
+	private readonly Dictionary<Series, AxisPresenter> presenters = new Dictionary<Series, AxisPresenter>();
+	private readonly List<Series> order = new List<Series>();
+	private RectangleF plotArea;
+	private SizeF size;
+}
