@@ -14,7 +14,7 @@ internal class DataSetZOrderElement : IGraphicSelectable
         this.graph = graph;
         // Shares the graph's map of data-set index to z value, so all elements of a graph edit the
         // same map.
-        this.zOrders = graph.a();
+        this.zOrders = graph.GetChannelOrder();
         this.dataSetIndex = dataSetIndex;
         if (!this.zOrders.ContainsKey(dataSetIndex))
         {

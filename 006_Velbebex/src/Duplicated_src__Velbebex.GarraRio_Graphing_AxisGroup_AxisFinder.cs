@@ -10,9 +10,9 @@ internal class AxisFinder
 	internal Series FindAxisById(int id)
 	{
 		// Null slots are skipped, and null is returned when no series matches.
-		foreach (Series axisData in graph.AllAxisData)
+		foreach (Series axisData in graph.GetSeries())
 		{
-			if (axisData != null && axisData.Index == id)
+			if (axisData != null && axisData.Index() == id)
 			{
 				return axisData;
 			}
@@ -22,7 +22,7 @@ internal class AxisFinder
 
 	internal Series FindFirstAxis()
 	{
-		foreach (Series axisData in graph.AllAxisData)
+		foreach (Series axisData in graph.GetSeries())
 		{
 			if (axisData != null)
 			{

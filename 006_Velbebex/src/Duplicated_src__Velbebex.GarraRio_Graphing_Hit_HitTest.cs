@@ -29,9 +29,9 @@ internal class ChartToolTip : IToolTipLocatable
 			dictionary.Add("Time", timeString);
 		}
 
-		if (!graph.IsSingleAxis)
+		if (!graph.HasSharedAxis())
 		{
-			foreach (Series axisData in graph.AxisData.Values)
+			foreach (Series axisData in graph.GetSeries())
 			{
 				AxisTransform2 transform = graph.Axes.GetTransform(axisData);
 				// NaN is passed when the series has no transform, and the formatter decides what
@@ -69,7 +69,7 @@ internal class ChartToolTip : IToolTipLocatable
 		if (dictionary.ContainsKey("Time"))
 		{
 			// This is the XY list, so use CH1, CH2.
-			if (!graph.IsSingleAxis)
+			if (!graph.HasSharedAxis())
 			{
 				// In multi-axis mode the time row has no label, only a leading tab.
 				timeColumn = string.Format("\t{0}", dictionary["Time"]);

@@ -250,7 +250,7 @@ internal class AxisDataRegistry
 	/// </summary>
 	public Dictionary<Guid, Series> AxisData
 	{
-		get { return graph.AxisData; }
+		get { return graph.GetSeriesById(); }
 	}
 
 	public void RedrawAll()
@@ -323,7 +323,7 @@ internal class AxisDataRegistry
 		Guid guid;
 		foreach (Series series in registry.AxisData.Values)
 		{
-			guid = series.Id;
+			guid = series.Id();
 			registry.SetData(guid, data);
 			return;
 		}

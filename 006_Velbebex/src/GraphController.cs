@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 
 internal partial class GraphController : IDisposable{
     private readonly GraphView graphView;
+    private readonly DrawingFactory drawingFactory;
     private readonly IGraphWindow gui;
     private bool disposed;
     private readonly MouseController mouseController;
@@ -145,7 +146,7 @@ internal partial class GraphController : IDisposable{
 
     public bool IsViewModified{
         get{
-            return graphView.IsViewModified();
+            return graphView.IsDirty();
         }
     }
 
@@ -208,7 +209,7 @@ internal partial class GraphController : IDisposable{
 
     public GraphStyle Style{
         get{
-            return graphView.Style;
+            return graphView.GetStyle();
         }
     }
 

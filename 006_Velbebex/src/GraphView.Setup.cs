@@ -3,8 +3,27 @@
 /// </summary>
 internal partial class GraphView
 {
+	public GraphSurface Surface
+	{
+		get { return surface; }
+	}
+
+	public IGraphHost Host
+	{
+		get { return host; }
+	}
+
+	public bool IsResizePending()
+	{
+		return layoutPending;
+	}
+
 	public void Dispose()
 	{
 		seriesRegistry.Dispose();
 	}
+
+	private GraphView2 owner;
+	private readonly GraphTransform yTransform;
+	private readonly DrawingFactory drawingFactory;
 }
