@@ -20,6 +20,8 @@ internal partial class AxisPanner
     /// </summary>
     private readonly UpdateScope redraw;
 
+    private readonly GraphTransform graphTransform;
+
     /// <summary>
     /// The added.
     /// </summary>

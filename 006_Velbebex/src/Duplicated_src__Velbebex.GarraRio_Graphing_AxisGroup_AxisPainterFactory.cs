@@ -2,6 +2,7 @@ internal partial class AxisPainterFactory
 {
 	private readonly AxisSet axisSet;
 	private readonly UpdateScope graphRedraw;
+	private readonly GraphTransform yTransform;
 
 	public AxisPainterFactory(AxisSet axisSet, UpdateScope graphRedraw, GraphTransform yTransform)
 	{

@@ -74,7 +74,7 @@ internal sealed class TimeMarker : AxisSample
 
     protected override double QuantiseValue(double value)
     {
-        return View.Quantise(value);
+        return View.SnapToTickStep(value);
     }
 
     protected override string TraceName

@@ -96,7 +96,7 @@ internal sealed partial class VerticalMarker : AxisSample
 
     protected override double QuantiseValue(double value)
     {
-        return Host.AxisSet.FindRenderer(axisData).AxisView.Quantise(value);
+        return Host.AxisSet.FindRenderer(axisData).AxisView.SnapToTickStep(value);
     }
 
     protected override string TraceName

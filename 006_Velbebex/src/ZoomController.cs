@@ -7,6 +7,8 @@ internal partial class ZoomController {
   private readonly AxisLayout axisLayout;
   private readonly float maxXZoom;
   private readonly float maxYZoom;
+  private readonly GraphTransform yTransform;
+  private readonly GraphTransform xTransform;
 
   public ZoomController(GraphTransform graphTransformY, GraphTransform graphTransformX, AxisLayout axisLayout, float maxXZoom, float maxYZoom) {
     yTransform = graphTransformY;
