@@ -44,7 +44,7 @@ internal class ChartToolTip : IToolTipLocatable
 				string voltageString = graph.Formatter.GetAxisDataAsString(voltage, axisData);
 				if (!string.IsNullOrEmpty(voltageString))
 				{
-					var axisDataKey = axisData.Key;
+					var axisDataKey = axisData.Name();
 					// Equal keys get trailing spaces to stay unique. Two "A" series become "A" and
 					// "A ", and the output trims the padding.
 					while (dictionary.ContainsKey(axisDataKey))
@@ -55,7 +55,7 @@ internal class ChartToolTip : IToolTipLocatable
 				}
 				else if (dictionary.ContainsKey("Time"))
 				{
-					dictionary.Add(axisData.Key, dictionary["Time"]);
+					dictionary.Add(axisData.Name(), dictionary["Time"]);
 					dictionary.Remove("Time");
 				}
 			}

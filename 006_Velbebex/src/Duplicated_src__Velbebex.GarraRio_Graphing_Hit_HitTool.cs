@@ -296,7 +296,7 @@ internal class AxisDataRegistry
 		// The new data replaces the series outright unless all of these hold: a running sequence
 		// acquisition in progressive block mode, not spectral, sends a progressive block to a
 		// series that already has data.
-		if (!isSequenceMode || isSpectralMode || !(data is ProgressiveDataBlock) || !useProgressiveBlockMode || !isRunning || this.AxisData[key].Data == null)
+		if (!isSequenceMode || isSpectralMode || !(data is ProgressiveDataBlock) || !useProgressiveBlockMode || !isRunning || this.AxisData[key].RenderState() == null)
 		{
 			this.AxisData[key].SetRenderState(data);
 			return;
@@ -304,8 +304,8 @@ internal class AxisDataRegistry
 
 		// When the current data is already merged, its source is reused, so each merge pairs the
 		// first data with the newest block instead of nesting.
-		MergedDataBlock oldData = this.AxisData[key].Data as MergedDataBlock;
-		this.AxisData[key].SetRenderState(new MergedDataBlock(oldData != null ? oldData.Source : this.AxisData[key].Data, data));
+		MergedDataBlock oldData = this.AxisData[key].RenderState() as MergedDataBlock;
+		this.AxisData[key].SetRenderState(new MergedDataBlock(oldData != null ? oldData.Source : this.AxisData[key].RenderState(), data));
 	}
 
 	public void UpdateGraph()

@@ -14,7 +14,8 @@ namespace Velbebex.GarraRio
     internal enum SubViewType
     {
         Analog,
-        Digital
+        Digital,
+        Scope
     }
 
     internal enum ViewType
