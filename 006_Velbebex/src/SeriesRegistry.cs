@@ -36,4 +36,9 @@ internal class SeriesRegistry : IIndexedDrawable
             series.RenderState().Draw(graph, series);
         }
     }
+
+    public void Dispose()
+    {
+        seriesByIndex.Clear();
+    }
 }
