@@ -29,9 +29,9 @@ internal class ChartToolTip : IToolTipLocatable
 			dictionary.Add("Time", timeString);
 		}
 
-		if (!graph.IsSingleAxis)
+		if (!graph.HasSharedAxis())
 		{
-			foreach (Series axisData in graph.AxisData.Values)
+			foreach (Series axisData in graph.GetSeries())
 			{
 				AxisTransform2 transform = graph.Axes.GetTransform(axisData);
 				// NaN is passed when the series has no transform, and the formatter decides what
@@ -44,7 +44,7 @@ internal class ChartToolTip : IToolTipLocatable
 				string voltageString = graph.Formatter.GetAxisDataAsString(voltage, axisData);
 				if (!string.IsNullOrEmpty(voltageString))
 				{
-					var axisDataKey = axisData.Key;
+					var axisDataKey = axisData.Name();
 					// Equal keys get trailing spaces to stay unique. Two "A" series become "A" and
 					// "A ", and the output trims the padding.
 					while (dictionary.ContainsKey(axisDataKey))
@@ -55,7 +55,7 @@ internal class ChartToolTip : IToolTipLocatable
 				}
 				else if (dictionary.ContainsKey("Time"))
 				{
-					dictionary.Add(axisData.Key, dictionary["Time"]);
+					dictionary.Add(axisData.Name(), dictionary["Time"]);
 					dictionary.Remove("Time");
 				}
 			}
@@ -69,7 +69,7 @@ internal class ChartToolTip : IToolTipLocatable
 		if (dictionary.ContainsKey("Time"))
 		{
 			// This is the XY list, so use CH1, CH2.
-			if (!graph.IsSingleAxis)
+			if (!graph.HasSharedAxis())
 			{
 				// In multi-axis mode the time row has no label, only a leading tab.
 				timeColumn = string.Format("\t{0}", dictionary["Time"]);
