@@ -43,6 +43,14 @@ internal partial class ColumnFilterPanel : UserControl
         }
     }
 
+    public DataGridView Grid
+    {
+        get
+        {
+            return this.grid;
+        }
+    }
+
     public ToolStrip ToolStrip
     {
         get
@@ -74,6 +82,11 @@ internal partial class ColumnFilterPanel : UserControl
         PresenterDependencies parameters = new PresenterDependencies(this.toolStripItem1, this.toolStripItem4, this.toolStripItem11, ChartMarkerBase.GetDropDown(this.columnsDropDownButton), this.toolStripItem5, this.toolStripItem6, this.toolStripItem7, this.toolStripItem16, this.toolStripItem3, this.toolStripItem2, this.toolStripItem8, this.toolStripItem9, this.statusLabel, this.packetTypeLabel, this.toolStripItem13, this.toolStripItem14, this.optionsDropDownButton);
         this.filterControls = new Dictionary<string, DictionaryEntry>();
         this.presenter = new FilterPresenter(parameters, this.smartView.GetDecoder(), this);
+    }
+
+    public PacketTableModel ScopeView()
+    {
+        return this.smartView;
     }
 
     public void LoadFromViewModel()

@@ -82,6 +82,8 @@ internal partial class PacketTableModel
    private Action<bool> clearAction;
    public bool NumberingEnabled { get { return numberingEnabled; } set { numberingEnabled = value; } }
    public ColumnFilterPanel Panel { get { return panel; } }
+   public string Name { get { return cache.Settings.Protocol; } }
+   public ColumnFilterPanel View() { return panel; }
    public List<DataGridViewColumn> Columns { get { return panel.Columns; } }
    public DataGridViewRowCollection Rows { get { return ((DataGridView)panel.Grid).Rows; } }
    public bool CanDecode
@@ -130,9 +132,9 @@ internal partial class PacketTableModel
       filterConditions = new Dictionary<string, DictionaryEntry>();
       // Each list is requested separately so the view, the full list and the filtered list are
       // three distinct lists.
-      viewPackets = cache.Decoder.GetPacketDefinitions(cache.Decoder);
-      allPackets = cache.Decoder.GetPacketDefinitions(cache.Decoder);
-      filteredPackets = cache.Decoder.GetPacketDefinitions(cache.Decoder);
+      viewPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
+      allPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
+      filteredPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
       hiddenColumnCount = 0;
       if (panel != null && panel.Grid != null)
          ((DataGridView)panel.Grid).DataSource = viewPackets;
@@ -259,7 +261,7 @@ internal partial class PacketTableModel
             // For example, 12 protocol columns with 2 counted as hidden gives a protocol column
             // index of 10 for the formatter.
             int protocolColumn = record.GetProtocolRelatedColumnCount() - hiddenColumnCount;
-            string formatted = cellFormatter.Format(GetColumnProperty(columnName).GetHeaderText(), record, protocolColumn);
+            string formatted = cellFormatter.ResolveRowValue(GetColumnProperty(columnName).GetHeaderText(), record, protocolColumn);
             // A null result from the formatter keeps the raw cell text.
             if (formatted != null)
                value = formatted;
@@ -469,6 +471,12 @@ internal partial class PacketTableModel
       return false;
       }
 
+   public void SelectProtocol(string path)
+      {
+      protocolPath = path;
+      protocolLoaded = !IsPlaceholderProtocol(path) && File.Exists(path);
+      }
+
    public void GetProtocolOptions(out List<string> options, out int selectedIndex)
       {
       options = new List<string>();
@@ -538,7 +546,7 @@ internal partial class PacketTableModel
       if (presenter != null)
          presenter.RefreshSink();
       if (cellFormatter != null)
-         cellFormatter.ClearCache();
+         cellFormatter.Clear();
       }
 
    /// <summary>
@@ -662,7 +670,7 @@ internal partial class PacketTableModel
       if (presenter != null)
          presenter.Flush();
       if (cellFormatter != null)
-         cellFormatter.Release();
+         cellFormatter.Reset();
 
       viewPackets = null;
       allPackets = null;

@@ -22,6 +22,12 @@ namespace Velbebex.GarraRio.SerialDecoding
             }
         }
 
+        internal class DecoderOptions
+        {
+            public bool IsDecodingEnabled { get; set; } = true;
+            public bool IsTableHidden { get; set; }
+        }
+
         protected List<float> __AvailableDataRates = new List<float>();
         protected Dictionary<int, Sample> __CachedSamples = new Dictionary<int, Sample>();
         protected DecoderSettingsBase DecodingDependant;
@@ -50,6 +56,8 @@ namespace Velbebex.GarraRio.SerialDecoding
         {
             get { return ColumnProperties != null; }
         }
+
+        public DecoderOptions Options { get; } = new DecoderOptions();
 
         public DecoderSettingsBase Settings
         {
