@@ -229,7 +229,7 @@ internal class PacketGridPresenter
             dialog.ShowModal(host);
             if (host != null)
                host.DoReconnect();
-            if (dialog.Result == DialogResult.OK)
+            if (dialog.DialogResult == DialogResult.OK)
                chosen = dialog.FileName;
             }
          // An empty choice, from a cancelled dialog or an empty value, only restores the option
