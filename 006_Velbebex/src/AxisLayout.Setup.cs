@@ -13,6 +13,22 @@ internal partial class AxisLayout
         this.axesVisible = axesVisible;
         leftSide = new LayoutSide(AxisSide.Left, this, axisTable, true);
         rightSide = new LayoutSide(AxisSide.Right, this, axisTable, true);
+        xAxisRow = new AxisRowRenderer();
+    }
+
+    private readonly AxisRowRenderer xAxisRow;
+
+    public AxisRowRenderer XAxisRow()
+    {
+        return xAxisRow;
+    }
+
+    /// <summary>
+    /// After the sides are placed the time row spans the plot width.
+    /// </summary>
+    public void CompleteLayout()
+    {
+        xAxisRow.View().Transform().SetPixelSize(PlotArea().Width);
     }
 
     /// <summary>

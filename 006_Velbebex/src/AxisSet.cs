@@ -74,6 +74,9 @@ internal class AxisSet : IDisposable {
 	public void SetHeight(float height) {
 		size = new SizeF(size.Width, height);
 	}
+	public void SetTimeView(AxisRowView view) {
+		timeAxis.AxisView.SetGraphTransform(view.Transform());
+	}
 	public void SetPlotArea(RectangleF area) {
 		plotArea = area;
 		size = area.Size;

@@ -99,7 +99,7 @@ internal partial class GraphView : IDisposable {
 		axisSet.Arrange();
 		axisSet.TimeAxisView().SetPlotArea(axisLayout.XAxisRow().View(), axisLayout.PlotArea().Width);
 		plotArea.SetBounds(axisLayout.PlotArea());
-		plotArea.SetGridLines(axisSet.TimeAxisView().Ticks());
+		plotArea.SetGridLines(axisSet.TimeAxis().GridIntervals);
 		plotArea.Update();
 		axisSet.SetPlotArea(plotArea.Bounds());
 		int siblingChannelCount = 0;
@@ -373,7 +373,7 @@ internal partial class GraphView : IDisposable {
 	}
 	public double GetSeriesOffset(Series series) {
 		if (series != null) {
-			return axisSet.ViewFor(series).Position();
+			return axisSet.ViewFor(series).Offset;
 		}
 		return 0;
 	}
@@ -485,7 +485,7 @@ internal partial class GraphView : IDisposable {
 			SharedAxisElement sharedElement = new SharedAxisElement(axisLayout.LeftSide(), 0, drawingFactory, chart, this);
 			layers.AddElement(sharedElement);
 		}
-		axisRow = new AxisRowElement(axisLayout, axisRowRenderer, this);
+		axisRow = new AxisRowElement(axisLayout, axisLayout.XAxisRow(), this);
 		layers.AddElement(axisRow);
 	}
 	/// <summary>
