@@ -4,6 +4,13 @@ using System.Drawing;
 internal partial class GraphBoundsElement : IGraphicSelectable
 {
     private readonly GraphView graph;
+    private readonly PlotFrame plotArea;
+
+    public GraphBoundsElement(PlotFrame plotArea, GraphView graph)
+    {
+        this.plotArea = plotArea;
+        this.graph = graph;
+    }
 
     public void SelectAtPoint(PointF point, ISelectionAccumulator selectionAccumulator)
     {
@@ -48,16 +55,16 @@ internal partial class GraphBoundsElement : IGraphicSelectable
 
     public RectangleF GetBounds()
     {
-        return this.gzi.a();
+        return this.plotArea.Bounds();
     }
 
     public void SetBounds(RectangleF bounds)
     {
-        this.gzi.a(bounds);
+        this.plotArea.SetBounds(bounds);
     }
 
     public void SetBoundsValues(float[] values)
     {
-        this.gzi.a(values);
+        this.plotArea.SetGridLines(values);
     }
 }

@@ -26,4 +26,5 @@ internal partial class GraphView
 	private GraphView2 owner;
 	private readonly GraphTransform yTransform;
 	private readonly DrawingFactory drawingFactory;
+	private readonly PlotFrame plotArea = new PlotFrame();
 }
