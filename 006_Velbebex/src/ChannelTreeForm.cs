@@ -46,7 +46,7 @@ internal partial class ChannelTreeForm : DialogBase
         e.Cancel = (e.Action == TreeViewAction.Collapse);
     }
 
-    private Boolean IsTriggerableChannel(Channel channel)
+    private Boolean IsTriggerableChannel(Channel2 channel)
     {
         // Assumes the current viewport child is a ViewportControl; any other type throws on the
         // cast.
