@@ -110,7 +110,7 @@ partial class BufferNavigatorPresenter : VisibilityPresenterBase, IModelPresente
     {
         // The view can only be changed on the thread that owns the control, so a call from another
         // thread is marshalled across and then returns.
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             MethodInvoker updateCallback = new MethodInvoker(this.UpdateView);
             // This is called from a thread other than the form's, hence invoke the method:

@@ -12,7 +12,7 @@ internal partial class DeviceOpeningController
         MethodInvoker doClose = null;
         if (success)
         {
-            if (UiInvoker.InvokeRequired)
+            if (UiInvoker.IsInvokeRequired())
             {
                 if (doClose == null)
                 {
@@ -32,7 +32,7 @@ internal partial class DeviceOpeningController
 
     public DeviceOpeningController()
     {
-        device = AppLogger.Instance().SelectedDevice();
+        device = AppLogger.Instance.SelectedDevice();
     }
 
     /// <summary>

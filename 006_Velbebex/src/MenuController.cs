@@ -70,13 +70,13 @@ internal partial class MenuController
 		UiLog.Write("Circular buffer, move previous clicked", new object[0]);
 		// Stepping direction is handled by the presenter. This handler only logs the click and
 		// forwards it.
-		this.bufferNavigator.SeekTo(Direction.Previous);
+		this.bufferNavigator.SeekTo(BufferPosition.Previous);
 	}
 
 	private void OnNextClicked(object sender, EventArgs e)
 	{
 		UiLog.Write("Circular buffer, move next clicked", new object[0]);
-		this.bufferNavigator.SeekTo(Direction.Next);
+		this.bufferNavigator.SeekTo(BufferPosition.Next);
 	}
 
 	private readonly BufferNavigatorPresenter bufferNavigator;
