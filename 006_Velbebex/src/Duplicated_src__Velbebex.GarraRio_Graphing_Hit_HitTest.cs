@@ -17,7 +17,7 @@ internal class ChartToolTip : IToolTipLocatable
 	public string GetToolTip()
 	{
 		GraphView graph = ChartContext.Instance.Model.Graph;
-		AxisTransform2 timeTransform = graph.Axes.GetTimeTransform();
+		AxisTransform2 timeTransform = graph.Host.GetHorizontalTransform();
 		// Sorted, so channel rows come out in key order after the time row.
 		IDictionary<string, string> dictionary = new SortedDictionary<string, string>();
 
@@ -33,7 +33,7 @@ internal class ChartToolTip : IToolTipLocatable
 		{
 			foreach (Series axisData in graph.GetSeries())
 			{
-				AxisTransform2 transform = graph.Axes.GetTransform(axisData);
+				AxisTransform2 transform = graph.Host.GetPointTransformFor(axisData);
 				// NaN is passed when the series has no transform, and the formatter decides what
 				// that prints.
 				double voltage = double.NaN;

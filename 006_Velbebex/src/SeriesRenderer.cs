@@ -14,8 +14,8 @@ internal sealed partial class SeriesRenderer
     /// </summary>
     internal SeriesRenderer(GraphView graph, Series axisData)
     {
-        horizontalTransform = graph.Axes().HorizontalTransform();
-        verticalTransform = graph.Axes().TransformFor(axisData);
+        horizontalTransform = graph.Host.GetHorizontalTransform();
+        verticalTransform = graph.Host.GetPointTransformFor(axisData);
         graphics = graph.Graphics();
         _clipper = null;
 
