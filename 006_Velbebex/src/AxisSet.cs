@@ -8,10 +8,17 @@ using Velbebex;
 /// The graph's axes: the time axis plus one presenter per series, in the order the series were added.
 /// </summary>
 internal class AxisSet : IDisposable {
-	public AxisSet(AxisPresenter timeAxis, AxisFactoriser factoriser, INumberFormatter numberFormatter) {
+	public AxisSet(AxisPresenter timeAxis, AxisFactoriser factoriser, INumberFormatter numberFormatter, ViewBounds bounds, PointScale pointScale,
+		AxisLabelFactory labelFactory, UnitChangeNotifier units, AppearanceProxy appearance, GraphView graph) {
 		this.timeAxis = timeAxis;
 		this.factoriser = factoriser;
 		this.numberFormatter = numberFormatter;
+		this.bounds = bounds;
+		this.pointScale = pointScale;
+		this.labelFactory = labelFactory;
+		this.units = units;
+		this.appearance = appearance;
+		this.graph = graph;
 	}
 	public AxisPresenter TimeAxis() {
 		return timeAxis;
@@ -52,7 +59,7 @@ internal class AxisSet : IDisposable {
 	}
 	public void AddAxis(Series series) {
 		if (!presenters.ContainsKey(series)) {
-			presenters.Add(series, new AxisPresenter(series, factoriser, numberFormatter));
+			presenters.Add(series, new AxisPresenter(series, factoriser, numberFormatter, bounds, pointScale, labelFactory, units, appearance, graph));
 			order.Add(series);
 		}
 	}
@@ -100,6 +107,12 @@ internal class AxisSet : IDisposable {
 	private readonly AxisPresenter timeAxis;
 	private readonly AxisFactoriser factoriser;
 	private readonly INumberFormatter numberFormatter;
+	private readonly ViewBounds bounds;
+	private readonly PointScale pointScale;
+	private readonly AxisLabelFactory labelFactory;
+	private readonly UnitChangeNotifier units;
+	private readonly AppearanceProxy appearance;
+	private readonly GraphView graph;
 	private readonly Dictionary<Series, AxisPresenter> presenters = new Dictionary<Series, AxisPresenter>();
 	private readonly List<Series> order = new List<Series>();
 	private RectangleF plotArea;

@@ -1,0 +1,16 @@
+using Velbebex;
+
+internal partial class AxisPresenter
+{
+	/// <summary>
+	/// A vertical axis for one series over the graph's view bounds.
+	/// </summary>
+	internal AxisPresenter(Series series, AxisFactoriser factoriser, INumberFormatter numberFormatter, ViewBounds bounds,
+		PointScale pointScale, AxisLabelFactory labelFactory, UnitChangeNotifier units, AppearanceProxy appearance, GraphView graph)
+	{
+		axisView = new AxisView(bounds, false, pointScale);
+		formatter = new AxisFormatter(factoriser, 4, numberFormatter);
+		axis = new Axis(factoriser, AxisDirection.Vertical, new AxisLabelGenerator(formatter, labelFactory), series);
+		unitLabel = new AxisUnitLabel(labelFactory, units, formatter, series, appearance, graph);
+	}
+}
