@@ -44,6 +44,11 @@ internal class AxisLabelGenerator
         this.decimalPrecision = decimalPrecision;
     }
 
+    public int DecimalPlaces()
+    {
+        return this.decimalPrecision;
+    }
+
     /// <summary>
     /// Sets the range.
     /// </summary>

@@ -13,4 +13,9 @@ internal partial class AxisPresenter
 		axis = new Axis(factoriser, AxisDirection.Vertical, new AxisLabelGenerator(formatter, labelFactory), series);
 		unitLabel = new AxisUnitLabel(labelFactory, units, formatter, series, appearance, graph);
 	}
+
+	public int Precision()
+	{
+		return axis.Precision();
+	}
 }

@@ -90,7 +90,7 @@ internal partial class AxisPresenter : IDisposable, IAxisPresenter
 
 	private void PositionLabels(PointF graphOrigin)
 	{
-		LabelPositioner positioner = new LabelPositioner(axis.LabelOffset, graphOrigin);
+		LabelPositioner positioner = new LabelPositioner(axis.Direction, graphOrigin);
 		IList labels = axis.Labels;
 		if (labels == null)
 		{
