@@ -93,6 +93,10 @@ internal abstract class AxisSample : IGraphicSelectable, IDraggable, ILimitListe
     {
     }
 
+    public IIndexBuffer<float> XLimits { get { return new ValueLimits<float>(Host.InnerArea.Left, Host.InnerArea.Right); } }
+
+    public IIndexBuffer<float> YLimits { get { return new ValueLimits<float>(Host.InnerArea.Top, Host.InnerArea.Bottom); } }
+
     /// <summary>
     /// Dragged past the edge of the control, the ruler goes back to its indicator.
     /// </summary>

@@ -10,6 +10,10 @@ internal interface ILimitListener
     void OverXLimit(float overValue);
 
     void OverYLimit(float overValue);
+
+    IIndexBuffer<float> XLimits { get; }
+
+    IIndexBuffer<float> YLimits { get; }
 }
 
 internal interface IDraggable

@@ -65,6 +65,13 @@ internal partial class BoundsLimiter
 			return false;
 		return true;
 	}
+
+	private static float SetFromUnscaled(float value, IIndexBuffer<float> limits, out float overLimit)
+	{
+		float clamped = Math.Min(Math.Max(value, limits.Minimum), limits.Maximum);
+		overLimit = value - clamped;
+		return clamped;
+	}
 }
 
 #endregion // BoundsLimiter

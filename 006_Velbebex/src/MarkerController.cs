@@ -209,4 +209,8 @@ internal partial class MarkerController : ILimitListener
   public void OverYLimit(float overValue)
   {
   }
+
+  public IIndexBuffer<float> XLimits { get { return new ValueLimits<float>(this.graphHost.InnerArea.Left, this.graphHost.InnerArea.Right); } }
+
+  public IIndexBuffer<float> YLimits { get { return new ValueLimits<float>(this.graphHost.InnerArea.Top, this.graphHost.InnerArea.Bottom); } }
 }

@@ -314,6 +314,10 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
     {
     }
 
+    public IIndexBuffer<float> XLimits { get { return new ValueLimits<float>(myScope.ClientArea.Left, myScope.ClientArea.Right); } }
+
+    public IIndexBuffer<float> YLimits { get { return new ValueLimits<float>(myScope.ClientArea.Top, myScope.ClientArea.Bottom); } }
+
     #endregion
 
     private CalloutShape BuildCallout(SerialPacket packet, 
