@@ -14,7 +14,7 @@ internal class TracePlotter
         if (graphics != null) {
             graphics.Setup(graph.PlotBounds, graph.PlotScale);
         }
-        color = axisData.Colour;
+        color = axisData.Colour();
         isFirstDraw = true;
     }
 
