@@ -23,7 +23,7 @@ internal class ChartToolTip : IToolTipLocatable
 
 		// Time
 		double time = timeTransform.ToAxisValue(hitPoint.X);
-		string timeString = graph.Formatter.GetAxisDataAsString(time);
+		string timeString = graph.Formatter.FormatValue(time);
 		if (!string.IsNullOrEmpty(timeString))
 		{
 			dictionary.Add("Time", timeString);
@@ -41,7 +41,7 @@ internal class ChartToolTip : IToolTipLocatable
 				{
 					voltage = transform.ToAxisValue(hitPoint.Y);
 				}
-				string voltageString = graph.Formatter.GetAxisDataAsString(voltage, axisData);
+				string voltageString = graph.Formatter.FormatValue(voltage, axisData);
 				if (!string.IsNullOrEmpty(voltageString))
 				{
 					var axisDataKey = axisData.Name();

@@ -13,6 +13,26 @@ internal partial class GraphView
 		get { return host; }
 	}
 
+	public AxisLabelFormatter Formatter
+	{
+		get { return labelFormatter; }
+	}
+
+	public AppearanceProxy LabelStyles
+	{
+		get { return appearance; }
+	}
+
+	public System.Drawing.RectangleF PlotBounds
+	{
+		get { return plotArea.Bounds(); }
+	}
+
+	public GraphRenderOptions Options()
+	{
+		return axisLayout.RenderOptions();
+	}
+
 	public bool IsResizePending()
 	{
 		return layoutPending;

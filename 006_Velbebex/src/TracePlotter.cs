@@ -10,7 +10,7 @@ internal class TracePlotter
 
     public TracePlotter(GraphView graph, Series axisData)
     {
-        graphics = graph.LabelStyles.GetStyle(graph.GetSeriesIndex(axisData));
+        graphics = graph.LabelStyles.GetViewForAxis(graph.GetSeriesIndex(axisData));
         if (graphics != null) {
             graphics.Setup(graph.PlotBounds, graph.PlotScale);
         }
