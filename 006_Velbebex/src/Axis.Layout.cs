@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 internal partial class Axis
@@ -15,5 +16,50 @@ internal partial class Axis
     public int Precision()
     {
         return this.labelGenerator.DecimalPlaces();
+    }
+
+    /// <summary>
+    /// Labels the axis at round values (1, 2 or 5 times a power of ten) about every 50 pixels;
+    /// returns the labels' positions along the axis.
+    /// </summary>
+    public float[] CalculateLayout(AxisView view, SizeF size, int decimalPrecision)
+    {
+        float length = this.direction == AxisDirection.Vertical ? size.Height : size.Width;
+        double low = view.ValueToPosition(0d);
+        double high = view.ValueToPosition(length);
+        if (high < low)
+        {
+            double swap = low;
+            low = high;
+            high = swap;
+        }
+
+        double range = high - low;
+        if (!(range > 0) || double.IsInfinity(range))
+        {
+            this.Update(new float[0], view, size, decimalPrecision);
+            return new float[0];
+        }
+
+        double rough = range / Math.Max(1d, Math.Floor(length / 50f));
+        double step = Math.Pow(10d, Math.Floor(Math.Log10(rough)));
+        if (step * 5 <= rough)
+        {
+            step *= 5;
+        }
+        else if (step * 2 <= rough)
+        {
+            step *= 2;
+        }
+
+        var positions = new System.Collections.Generic.List<float>();
+        for (double value = Math.Ceiling(low / step) * step; value <= high; value += step)
+        {
+            positions.Add((float)view.PositionToValue(value));
+        }
+
+        float[] result = positions.ToArray();
+        this.Update(result, view, size, decimalPrecision);
+        return result;
     }
 }

@@ -2,6 +2,8 @@ using Velbebex;
 
 internal partial class AxisPresenter
 {
+	private readonly IPositionProvider positionProvider;
+
 	/// <summary>
 	/// A vertical axis for one series over the graph's view bounds.
 	/// </summary>
