@@ -68,7 +68,7 @@ internal partial class LabelRenderer : IOffsetHandler
 
     void IOffsetHandler.HandleVertical()
     {
-        PaintLeft();
+        PaintLeft(_rectangle.Left);
     }
 
     /// <summary>
@@ -77,7 +77,7 @@ internal partial class LabelRenderer : IOffsetHandler
     public void ShowItem(AxisLabel label)
     {
         _label = label;
-        PaintLeft();
+        PaintLeft(_rectangle.Left);
     }
 
     public void ShowItemAt(AxisLabel label, float yOffset)
