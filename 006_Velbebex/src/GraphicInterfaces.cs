@@ -61,6 +61,8 @@ internal interface IPrecisionFormatter
 internal interface IGraphicsHost
 {
     Graphics CompatGraphics { get; }
+
+    Bitmap CreateBitmaps(Bitmap bitmap, Color transparent);
 }
 
 internal interface IMarkerFormatter

@@ -205,6 +205,7 @@ internal partial class MarkerLabel : IDisposable
 	#region private data objects
 
 	private IGraphicsHost m_spriteStore;
+	private Bitmap m_blockTexture;
 
 	private Rectangle m_dataRect;
 
