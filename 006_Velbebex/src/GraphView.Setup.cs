@@ -28,6 +28,22 @@ internal partial class GraphView
 		get { return plotArea.Bounds(); }
 	}
 
+	/// <summary>
+	/// The graphics the graph draws on: its host's sprite store's.
+	/// </summary>
+	public System.Drawing.Graphics Graphics()
+	{
+		return host.SpriteStore.CompatGraphics;
+	}
+
+	/// <summary>
+	/// Marks scale with the drawing resolution (1 on a 96 dpi screen).
+	/// </summary>
+	public float PlotScale
+	{
+		get { return Graphics().DpiX / 96f; }
+	}
+
 	public GraphRenderOptions Options()
 	{
 		return axisLayout.RenderOptions();

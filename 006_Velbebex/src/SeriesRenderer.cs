@@ -6,6 +6,8 @@ internal sealed partial class SeriesRenderer
 
     private Velbebex.GarraRio.Drawing.Clipper _clipper;
 
+    private readonly System.Drawing.Graphics graphics;
+
     private readonly TracePlotter tracePlotter;
 
     /// <summary>
