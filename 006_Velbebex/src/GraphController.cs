@@ -12,6 +12,7 @@ internal partial class GraphController : IDisposable{
     private bool invokeEnabled;
     private InputHandler inputHandlers;
     private volatile bool invoking;
+    private readonly Action redrawInvoker;
 
     [MethodImpl(MethodImplOptions.Synchronized)]
     public void AddInputHandler(InputHandler handler){
@@ -28,6 +29,7 @@ internal partial class GraphController : IDisposable{
         this.drawingFactory = drawingFactory;
         graphInner.SetCursorProvider(this);
         this.mouseController = mouseController;
+        redrawInvoker = RedrawBackBuffer;
         selection = new ResultSelection();
         selection.SetSecondaryItem(graphView);
         graphView.AddCursorKeyHandler(new GraphView.CursorKeyHandler(OnCursorKey));
