@@ -82,43 +82,41 @@ public class SignalGenerator : ISiggenController, br, ISiggenSetter
 
     bool ISiggenSetter.SetEnabled(bool state)
     {
-        bool changed = on != state;
-        on = state;
-        return changed;
+        return Change(ref on, state);
     }
 
     bool ISiggenSetter.SetSweepEnabled(bool state)
     {
-        bool changed = sweepOn != state;
-        sweepOn = state;
-        return changed;
+        return Change(ref sweepOn, state);
     }
 
     bool ISiggenSetter.SetRepeatEnabled(bool state)
     {
-        bool changed = repeat != state;
-        repeat = state;
-        return changed;
+        return Change(ref repeat, state);
     }
 
     bool ISiggenSetter.SetDualSlopeEnabled(bool state)
     {
-        bool changed = dualSlope != state;
-        dualSlope = state;
-        return changed;
+        return Change(ref dualSlope, state);
     }
 
     bool ISiggenSetter.SetWaveType(WaveType type)
     {
-        bool changed = waveType != type;
-        waveType = type;
-        return changed;
+        return Change(ref waveType, type);
     }
 
     bool ISiggenSetter.SetSweepType(IFeatureValue.SiggenSweepType type)
     {
-        bool changed = sweepType != type;
-        sweepType = type;
+        return Change(ref sweepType, type);
+    }
+
+    /// <summary>
+    /// Stores a setting and tells whether it changed.
+    /// </summary>
+    private static bool Change<T>(ref T field, T value)
+    {
+        bool changed = !Equals(field, value);
+        field = value;
         return changed;
     }
 
