@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Velbebex.GarraRio.Properties;
+using Velbebex.GarraRio.Gui;
 
 /// <summary>
 /// An immutable snapshot of one publication, handed to every data receiver.
@@ -67,6 +68,10 @@ internal class AcquisitionState {
 
     public bool HasNewlyCapturedData {
         get { return newlyCapturedData; }
+    }
+
+    public bool IsSpectralEnabled {
+        get { return deviceModel.GetWindowType() == CaptureWindowType.Spectrum; }
     }
 
     public bool IsLoaded {

@@ -62,4 +62,13 @@ internal partial class Axis
         this.Update(result, view, size, decimalPrecision);
         return result;
     }
+
+    /// <summary>
+    /// The fence labels that bound the labels kept. No visibility-tag positions reach the axis, so
+    /// there are none and every label is kept.
+    /// </summary>
+    private LabelPair GetPitches(AxisView axisLimits)
+    {
+        return new LabelPair();
+    }
 }

@@ -25,6 +25,15 @@ class AxisFormatter {
 	public string FormatValueString(double value, double multiplier) {
 		return this.FormatWithStrategy(value, multiplier, numDigits);
 	}
+	/// <summary>
+	/// The unit with the prefix of the current multiplier (mV at a multiplier of 1000).
+	/// </summary>
+	public string GetUnitAsString(EngineeringUnit unit) {
+		if (!unit.IsSIUnit) {
+			return unit.ShortName;
+		}
+		return unit.GetShortSiName((EngineeringMagnitude)(int)System.Math.Round(-System.Math.Log10(this.Multiplier())));
+	}
 	internal AxisValueDisplay CreateDisplay() {
 		return new AxisValueDisplay(axisFactoriser, this);
 	}

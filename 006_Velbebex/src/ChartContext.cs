@@ -8,4 +8,6 @@ internal class ChartContext
 	public GraphSurface Surface { get; set; }
 
 	public ResultSelection Selection { get; set; }
+
+	public GraphController Model { get; set; }
 }

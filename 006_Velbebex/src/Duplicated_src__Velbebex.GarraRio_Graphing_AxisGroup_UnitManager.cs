@@ -11,6 +11,33 @@ internal class UnitChangeNotifier
 
 	#region methods
 
+	public UnitChangeNotifier()
+	{
+		unitIndicators = new Hashtable();
+		changeNotifyList = new ArrayList();
+	}
+
+	/// <summary>
+	/// The unit last set for the series; volts until one is set.
+	/// </summary>
+	public EngineeringUnit GetUnit(Series axisData)
+	{
+		EngineeringUnit unit = (EngineeringUnit)unitIndicators[axisData];
+		return unit ?? EngineeringUnit.Volts;
+	}
+
+	/// <summary>
+	/// Listeners hear of the change only when the unit differs from the one held.
+	/// </summary>
+	public void SetUnit(Series axisData, EngineeringUnit unit)
+	{
+		if (!unit.Equals(unitIndicators[axisData]))
+		{
+			unitIndicators[axisData] = unit;
+			NotifyUnitChanged();
+		}
+	}
+
 	internal void RemoveAxisData(Series axisData)
 	{
 		unitIndicators.Remove(axisData);

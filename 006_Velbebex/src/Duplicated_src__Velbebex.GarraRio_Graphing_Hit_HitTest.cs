@@ -16,7 +16,7 @@ internal class ChartToolTip : IToolTipLocatable
 	/// <returns>String of tooltip text.</returns>
 	public string GetToolTip()
 	{
-		GraphView graph = ChartContext.Instance.Model.Graph;
+		GraphView graph = ChartContext.Instance.Model.GraphView;
 		AxisTransform2 timeTransform = graph.Host.GetHorizontalTransform();
 		// Sorted, so channel rows come out in key order after the time row.
 		IDictionary<string, string> dictionary = new SortedDictionary<string, string>();

@@ -287,10 +287,10 @@ internal class AxisDataRegistry
 			return;
 		}
 
-		bool useProgressiveBlockMode = deviceModelProxy.CurrentModel.Configuration.SamplingConfig.UseProgressiveBlockMode;
+		bool useProgressiveBlockMode = deviceModelProxy.CurrentModel.a().SamplingConfig.UseProgressiveBlockMode;
 		// A null state counts as running and not spectral.
 		bool isSpectralMode = acquisitionState != null && acquisitionState.IsSpectralEnabled;
-		bool isSequenceMode = StateNotifier.Default.IsSequenceMode;
+		bool isSequenceMode = StateNotifier.Default.Flag;
 		bool isRunning = acquisitionState == null || acquisitionState.IsRunning;
 
 		// The new data replaces the series outright unless all of these hold: a running sequence

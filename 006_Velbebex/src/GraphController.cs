@@ -180,6 +180,7 @@ internal partial class GraphController : IDisposable{
         mouseController.SetSelectable(gui.GraphicObjectSelectable);
         ChartContext.Instance.Surface = Surface;
         ChartContext.Instance.Selection = selection;
+        ChartContext.Instance.Model = this;
         attached = true;
     }
 
@@ -192,6 +193,10 @@ internal partial class GraphController : IDisposable{
 
         if (ReferenceEquals(ChartContext.Instance.Surface, Surface)){
             ChartContext.Instance.Surface = null;
+        }
+
+        if (ReferenceEquals(ChartContext.Instance.Model, this)){
+            ChartContext.Instance.Model = null;
         }
         mouseController.SetSelectable(null);
         attached = false;

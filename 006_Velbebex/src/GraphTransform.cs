@@ -6,6 +6,7 @@ internal class GraphTransform
 	private double zoom = 1;
 	private double offset;
 	private double pixelSize;
+	private System.EventHandler changed;
 
 	public GraphTransform(bool vertical)
 	{
@@ -19,6 +20,7 @@ internal class GraphTransform
 	public void SetZoom(double value)
 	{
 		zoom = value;
+		OnChanged();
 	}
 
 	public double Offset()
@@ -29,6 +31,28 @@ internal class GraphTransform
 	public void SetOffset(double value)
 	{
 		offset = value;
+		OnChanged();
+	}
+
+	/// <summary>
+	/// Raised when the zoom or the offset is set.
+	/// </summary>
+	public void AddChanged(System.EventHandler handler)
+	{
+		changed += handler;
+	}
+
+	public void RemoveChanged(System.EventHandler handler)
+	{
+		changed -= handler;
+	}
+
+	private void OnChanged()
+	{
+		if (changed != null)
+		{
+			changed(this, System.EventArgs.Empty);
+		}
 	}
 
 	public double PixelSize()

@@ -3,6 +3,62 @@
 /// </summary>
 internal partial class GraphView
 {
+	/// <summary>
+	/// A graph drawn through its host on the drawing factory, over the view bounds (whose scale is
+	/// the axes' factoriser). A graph sharing its sibling's time axis shows a single axis column.
+	/// </summary>
+	public GraphView(IGraphHost host, DrawingFactory drawingFactory, ChartBase chart, AppearanceProxy appearance, DeviceModelSelector deviceModel,
+		ChannelManager channels, ViewBounds bounds, INumberFormatter numberFormatter, float maxZoom, bool isTimeDomain, bool sharedAxis)
+	{
+		this.host = host;
+		this.drawingFactory = drawingFactory;
+		surface = drawingFactory;
+		this.chart = chart;
+		this.appearance = appearance;
+		this.deviceModel = deviceModel;
+		this.isTimeDomain = isTimeDomain;
+		this.sharedAxis = sharedAxis;
+		viewBounds = bounds;
+		maxXZoom = maxZoom;
+		maxYZoom = maxZoom;
+		seriesById = new System.Collections.Generic.Dictionary<System.Guid, Series>();
+		seriesRegistry = new SeriesRegistry();
+		yTransform = new GraphTransform(true);
+		axisLayout = new AxisLayout(appearance, new GraphRenderOptions(appearance, channels, true), seriesById, true);
+		axisRowRenderer = axisLayout.XAxisRow();
+		PointScale pointScale = new PointScale(Graphics().DpiY);
+		AxisLabelFactory labelFactory = new AxisLabelFactory(AxisDirection.Vertical, System.Windows.Forms.Control.DefaultFont);
+		UnitChangeNotifier units = new UnitChangeNotifier();
+		AxisPresenter timeAxis = new AxisPresenter(null, bounds.Scale, numberFormatter, bounds, pointScale, labelFactory, units, appearance, this);
+		axisSet = new AxisSet(timeAxis, bounds.Scale, numberFormatter, bounds, pointScale, labelFactory, units, appearance, this);
+		labelFormatter = new AxisLabelFormatter(axisSet);
+		updateScope = new UpdateScope(this, GetXTransform(), yTransform);
+		axisPainters = new AxisPainterFactory(axisSet, updateScope, yTransform);
+		viewBounds.AddChanged(SyncSiblingView);
+		ApplyStyle();
+	}
+
+	/// <summary>
+	/// True for a time-domain graph (scope, persistence), false for a spectrum.
+	/// </summary>
+	public bool IsTimeAxisInstance()
+	{
+		return isTimeDomain;
+	}
+
+	/// <summary>
+	/// The series given are drawn from their render states at the next paint.
+	/// </summary>
+	public void SetDrawables(System.Collections.Generic.Dictionary<System.Guid, Series> seriesMap, System.Collections.Generic.IEnumerable<Series> drawables)
+	{
+		foreach (Series series in drawables)
+		{
+			seriesRegistry.Register(series);
+		}
+		MarkDirty();
+		Redraw();
+	}
+
 	public GraphSurface Surface
 	{
 		get { return surface; }
@@ -60,6 +116,7 @@ internal partial class GraphView
 	}
 
 	private GraphView2 owner;
+	private readonly bool isTimeDomain;
 	private readonly GraphTransform yTransform;
 	private readonly DrawingFactory drawingFactory;
 	private readonly PlotFrame plotArea = new PlotFrame();

@@ -196,9 +196,9 @@ internal partial class GraphView : IDisposable {
 	public void EndUpdate() {
 		updateScope.EndUpdate();
 	}
-	public ZoomBoxTool CreateDrawer() {
+	public MarqueeZoom CreateDrawer() {
 		ZoomController zoom = CreateZoomController();
-		return new ZoomBoxTool(axisLayout, zoom, xorDrawer, updateScope);
+		return new MarqueeZoom(axisLayout, zoom, xorDrawer, updateScope);
 	}
 	internal GraphTransform GetYTransform() {
 		return yTransform;
@@ -290,7 +290,7 @@ internal partial class GraphView : IDisposable {
 		AxisState seriesState;
 		AxisView view;
 		foreach (Series series in seriesById.Values) {
-			if (!series.IsSourceOf(axisSet.TimeAxis())) {
+			if (axisSet.FindRenderer(series) != axisSet.TimeAxis()) {
 				seriesState = new AxisState();
 				view = axisSet.ViewFor(series);
 				if (view == null) {

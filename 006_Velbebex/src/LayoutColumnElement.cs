@@ -8,7 +8,7 @@ internal partial class LayoutColumnElement : IGraphicSelectable, IDraggable
 {
     private readonly LayoutSide layoutSide;
     private readonly int columnNumber;
-    private AxisPanner activePanner;
+    protected AxisPanner activePanner;
     private readonly ChartBase columnRenderer;
     private readonly AxisPainterFactory axisPanFactory;
     private readonly DrawingFactory gyt;
@@ -65,7 +65,7 @@ internal partial class LayoutColumnElement : IGraphicSelectable, IDraggable
         return false;
     }
 
-    public void StartDrag(Point point)
+    public virtual void StartDrag(Point point)
     {
         LayoutElement element = this.layoutSide.SlotAt(this.columnNumber);
         // Uses the first series id of the slot; an empty list throws here.

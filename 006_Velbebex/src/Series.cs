@@ -81,6 +81,17 @@ internal class Series {
 		}
 		return null;
 	}
+	/// <summary>
+	/// The input coupling of a device channel; -1 for any other source.
+	/// </summary>
+	public Velbebex.Common.DalDefinitions.Coupling Coupling {
+		get {
+			if (source == null || !source.IsDevice || deviceModel.CurrentModel == null) {
+				return (Velbebex.Common.DalDefinitions.Coupling)(-1);
+			}
+			return deviceModel.CurrentModel.a().ChannelConfig(source.SourceIndex).CouplingMode;
+		}
+	}
 	public bool IsBuiltInReference() {
 		return source.DataSource is BuiltInReference;
 	}

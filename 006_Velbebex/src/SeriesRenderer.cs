@@ -21,7 +21,7 @@ internal sealed partial class SeriesRenderer
         graphics = graph.Graphics();
         _clipper = null;
 
-        if (graph.Options().PlotsTraces())
+        if (graph.LabelStyles.GetStyle().UseBarbs)
         {
             tracePlotter = new TracePlotter(graph, axisData);
         }
