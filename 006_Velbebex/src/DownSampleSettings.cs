@@ -5,7 +5,7 @@ partial class DownSampleSettings : IDecimationSettings
     /// <summary>
     /// No index range and a ratio of 1 mean no down-sampling.
     /// </summary>
-    public IScreenBounds<uint> Indices { get { return null; } }
+    public IIndexBuffer<uint> Indices { get { return null; } }
 
     public uint DownSampleRatio { get { return 1u; } }
 
