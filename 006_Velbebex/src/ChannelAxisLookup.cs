@@ -7,7 +7,7 @@ internal class ChannelAxisLookup
     private static AxisView GetAxisView(Channel2 channel, AxisSet axes)
     {
         Series series = axes.FindSeries((IChannelSource)channel);
-        AxisRenderer renderer = axes.FindRenderer(series);
+        AxisPresenter renderer = axes.FindRenderer(series);
 
         if (renderer == null)
         {

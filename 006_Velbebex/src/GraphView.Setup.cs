@@ -47,6 +47,14 @@ internal partial class GraphView
 	}
 
 	/// <summary>
+	/// The digital sub-view is the graph that shares its analog sibling's time axis.
+	/// </summary>
+	public bool IsDigital()
+	{
+		return sharedAxis;
+	}
+
+	/// <summary>
 	/// The series given are drawn from their render states at the next paint.
 	/// </summary>
 	public void SetDrawables(System.Collections.Generic.Dictionary<System.Guid, Series> seriesMap, System.Collections.Generic.IEnumerable<Series> drawables)
