@@ -29,6 +29,8 @@ namespace Velbebex.GarraRio.Properties
         }
 
         internal static Icon VelbebexIcon => (Icon)ResourceManager.GetObject("VelbebexIcon", resourceCulture);
+        internal static Icon ShadedControlBox => (Icon)ResourceManager.GetObject("ShadedControlBox", resourceCulture);
+        internal static Icon OpenControlBox => (Icon)ResourceManager.GetObject("OpenControlBox", resourceCulture);
 
         internal static string ACCapitalised => Get("ACCapitalised");
         internal static string Acknowledged => Get("Acknowledged");

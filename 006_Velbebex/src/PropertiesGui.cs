@@ -1,0 +1,49 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+/// <summary>
+/// The capture window's properties column: a close button over the side boxes (sample settings,
+/// capture stamps, digital ports), kept up to date with the shown window.
+/// </summary>
+internal class PropertiesGui : Panel
+{
+  private readonly Button closeButton = new Button();
+  private readonly FlowLayoutPanel boxes = new FlowLayoutPanel();
+  private readonly ScopePropertiesBox scopeBox = new ScopePropertiesBox();
+  private readonly CollectionInfoPropertiesBox collectionInfoBox = new CollectionInfoPropertiesBox();
+
+  public PropertiesGui()
+  {
+    this.closeButton.Text = "x";
+    this.closeButton.FlatStyle = FlatStyle.Flat;
+    this.closeButton.Size = new Size(18, 18);
+    this.closeButton.Dock = DockStyle.Top;
+    this.boxes.FlowDirection = FlowDirection.TopDown;
+    this.boxes.WrapContents = false;
+    this.boxes.AutoSize = true;
+    this.boxes.Dock = DockStyle.Top;
+    this.boxes.Controls.Add(this.scopeBox);
+    this.boxes.Controls.Add(this.collectionInfoBox);
+    this.Controls.Add(this.boxes);
+    this.Controls.Add(this.closeButton);
+  }
+
+  /// <summary> The button that closes the column (PropertiesPanelHost listens to it) </summary>
+  public Control DividerDisplays
+  {
+    get { return this.closeButton; }
+  }
+
+  public ScopePropertiesBox ScopeBox
+  {
+    get { return this.scopeBox; }
+  }
+
+  /// <summary> Shows the boxes for a real window only, with its alarms state </summary>
+  public void Update(IDocumentWindow window)
+  {
+    bool shown = window != null && !window.IsNull;
+    this.boxes.Visible = shown;
+    this.collectionInfoBox.SetAlarmsEnabled(shown && window.AlarmsEnabled);
+  }
+}
