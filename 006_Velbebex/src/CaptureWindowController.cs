@@ -10,7 +10,7 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
 
     public void StopAcquisition()
     {
-        _windowManager.SetRunning(false);
+        _windowManager.q(false);
     }
 
     public void RefreshView()
@@ -20,13 +20,13 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
 
     void ValidateWindowType()
     {
-        if (_windowManager.CurrentWindow == null)
+        if (_windowManager.a() == null)
         {
             return;
         }
         // A persistence or spectrum window that the device cannot support falls back to Scope
         // before the buttons are updated.
-        CaptureWindowType windowType = _windowManager.CurrentWindow.WindowType;
+        CaptureWindowType windowType = _windowManager.a().WindowType;
         if ((windowType == CaptureWindowType.Persistence && !_capabilities.SupportsPersistence) ||
             (windowType == CaptureWindowType.Spectrum && !_capabilities.SupportsSpectrum))
         {
@@ -35,23 +35,21 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
         }
         // The buttons are read back from the current window, so they reflect any fallback made
         // above.
-        UpdateModeButtons(_windowManager.CurrentWindow.WindowType);
+        UpdateModeButtons(_windowManager.a().WindowType);
     }
 
     void UpdateConnectionState()
     {
-        // CurrentDevice must not be null whenever _deviceSource is set.
-        bool connected = _deviceSource != null && _deviceSource.CurrentDevice.IsConnected;
+        // A placeholder window (no document open) counts as not connected.
+        bool connected = !_windowManager.a().IsNull && _windowManager.a().HasDevice;
         // The mode buttons change only when the connection state changes. The spectrum and
         // persistence controls refresh on every call.
         if (_isConnected != connected)
         {
-            _toolbar.SetScopeButtonEnabled(connected);
-            _toolbar.SetSpectrumButtonEnabled(connected);
-            _toolbar.SetPersistenceButtonEnabled(connected);
-            if (connected && _windowManager.CurrentWindow != null && !_windowManager.CurrentWindow.IsNull)
+            _toolbar.SetModeButtonsEnabled(connected);
+            if (connected && _windowManager.a() != null && !_windowManager.a().IsNull)
             {
-                UpdateModeButtons(_windowManager.CurrentWindow.WindowType);
+                UpdateModeButtons(_windowManager.a().WindowType);
             }
         }
         _isConnected = connected;
@@ -63,9 +61,9 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
     {
         bool hasSpectrumView = false;
         bool canAddSpectrumView = false;
-        if (_windowManager.CurrentWindow != null && !_windowManager.CurrentWindow.IsNull)
+        if (_windowManager.a() != null && !_windowManager.a().IsNull)
         {
-            foreach (ScopeViewBase view in _windowManager.CurrentWindow.ViewportChildren)
+            foreach (ScopeViewBase view in _windowManager.a().ViewportChildren)
             {
                 if (view.ViewType == ViewType.SpectrumView)
                 {
@@ -75,7 +73,7 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
             }
             // A spectrum view can be added only outside persistence mode and only when the device
             // supports spectrum.
-            canAddSpectrumView = _windowManager.CurrentWindow.WindowType != CaptureWindowType.Persistence && _capabilities.SupportsSpectrum;
+            canAddSpectrumView = _windowManager.a().WindowType != CaptureWindowType.Persistence && _capabilities.SupportsSpectrum;
         }
         _toolbar.SetSpectrumOptionsEnabled(hasSpectrumView);
         _toolbar.SetAddSpectrumViewEnabled(canAddSpectrumView);
@@ -84,11 +82,11 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
     void UpdatePersistenceControls()
     {
         bool isPersistence = false;
-        if (_windowManager.CurrentWindow != null && !_windowManager.CurrentWindow.IsNull)
+        if (_windowManager.a() != null && !_windowManager.a().IsNull)
         {
-            isPersistence = _windowManager.CurrentWindow.WindowType == CaptureWindowType.Persistence;
+            isPersistence = _windowManager.a().WindowType == CaptureWindowType.Persistence;
         }
-        _toolbar.SetPersistenceOptionsEnabled(isPersistence);
+        _toolbar.SetPersistenceEnabled(isPersistence);
         // Persistence options and clear are enabled together, and only in a persistence window.
         _toolbar.SetClearPersistenceEnabled(isPersistence);
     }
@@ -111,7 +109,7 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
     {
         // Returns false when the window type is unchanged, so no switch and no button update
         // happen. With no current window, the switch always goes ahead.
-        if (_windowManager.CurrentWindow != null && _windowManager.CurrentWindow.WindowType == windowType)
+        if (_windowManager.a() != null && _windowManager.a().WindowType == windowType)
         {
             return false;
         }
@@ -126,11 +124,11 @@ internal partial class CaptureWindowController : VisibilityPresenterBase
     /// </summary>
     void UpdateModeButtons(CaptureWindowType windowType)
     {
-        _toolbar.SetSpectrumAvailable(_capabilities.SupportsSpectrum);
-        _toolbar.SetPersistenceAvailable(_capabilities.SupportsPersistence);
-        _toolbar.SetScopeChecked(windowType == CaptureWindowType.Scope);
-        _toolbar.SetSpectrumChecked(windowType == CaptureWindowType.Spectrum);
-        _toolbar.SetPersistenceChecked(windowType == CaptureWindowType.Persistence);
+        _toolbar.SetSpectrumItemVisible(_capabilities.SupportsSpectrum);
+        _toolbar.SetPersistenceItemVisible(_capabilities.SupportsPersistence);
+        _toolbar.ShowScope(windowType == CaptureWindowType.Scope);
+        _toolbar.ShowSpectrum(windowType == CaptureWindowType.Spectrum);
+        _toolbar.ShowPersistence(windowType == CaptureWindowType.Persistence);
     }
 
     void OnDeviceConnectionChanged()

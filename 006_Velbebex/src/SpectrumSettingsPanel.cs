@@ -16,9 +16,9 @@ internal partial class SpectrumSettingsPanel : FlowLayoutPanel
 
 	private void UpdateControlsEnabledState()
 	{
-		// The reference text and log unit are editable only while spectrumSettings.c() returns 0.
-		referenceTextBox.Enabled = (spectrumSettings.c() == 0);
-		logUnitComboBox.Enabled = (spectrumSettings.c() == 0);
+		// The reference text and log unit are editable only while the scale type is 0.
+		referenceTextBox.Enabled = (spectrumSettings.GetScaleType() == 0);
+		logUnitComboBox.Enabled = (spectrumSettings.GetScaleType() == 0);
 	}
 
 	private void OnReferenceKeyDown(object sender, KeyEventArgs e)
@@ -38,14 +38,14 @@ internal partial class SpectrumSettingsPanel : FlowLayoutPanel
 		// text as typed.
 		if (logUnitComboBox.j() == 2)
 		{
-			spectrumSettings.a(referenceTextBox.Text);
-			referenceTextBox.Text = spectrumSettings.a();
+			spectrumSettings.SetReferenceImpedance(referenceTextBox.Text);
+			referenceTextBox.Text = spectrumSettings.GetReferenceImpedance();
 			return;
 		}
 		if (logUnitComboBox.j() == 3)
 		{
-			spectrumSettings.b(referenceTextBox.Text);
-			referenceTextBox.Text = spectrumSettings.b();
+			spectrumSettings.SetReferenceVoltage(referenceTextBox.Text);
+			referenceTextBox.Text = spectrumSettings.GetReferenceVoltage();
 		}
 	}
 
@@ -95,12 +95,12 @@ internal partial class SpectrumSettingsPanel : FlowLayoutPanel
 	{
 		if (logUnitComboBox.j() == 2)
 		{
-			referenceTextBox.Text = spectrumSettings.a();
+			referenceTextBox.Text = spectrumSettings.GetReferenceImpedance();
 			return;
 		}
 		if (logUnitComboBox.j() == 3)
 		{
-			referenceTextBox.Text = spectrumSettings.b();
+			referenceTextBox.Text = spectrumSettings.GetReferenceVoltage();
 		}
 	}
 
@@ -113,7 +113,7 @@ internal partial class SpectrumSettingsPanel : FlowLayoutPanel
 	{
 		// The whole settings object is pushed first. The log lines only record the current control
 		// selections.
-		interfaceManager.a().SpectrumConfig.a(spectrumSettings);
+		interfaceManager.a().SpectrumConfig.CopyFrom(spectrumSettings);
 		Log.Write(TraceLevel.Info, "Frequency Band Index = " + frequencyBandComboBox.m());
 		Log.Write(TraceLevel.Info, "Window Type = " + windowTypeComboBox.m());
 		Log.Write(TraceLevel.Info, "Display Mode = " + displayModeComboBox.m());
@@ -126,15 +126,15 @@ internal partial class SpectrumSettingsPanel : FlowLayoutPanel
 		// Layout is suspended so that the batch of selection changes is laid out once, at
 		// ResumeLayout(true).
 		SuspendLayout();
-		displayModeComboBox.b(SpectrumSettings.a());
-		displayModeComboBox.a(spectrumSettings.e());
-		frequencyBandComboBox.b(SpectrumSettings.a());
-		frequencyBandComboBox.a(spectrumSettings.b());
-		windowTypeComboBox.b(SpectrumSettings.a());
-		windowTypeComboBox.a(spectrumSettings.a());
-		scaleTypeSelector.a(spectrumSettings.c());
-		logUnitComboBox.b(SpectrumSettings.a());
-		logUnitComboBox.a(spectrumSettings.d());
+		displayModeComboBox.b(DisplayModeNames);
+		displayModeComboBox.a((int)spectrumSettings.GetDisplayMode());
+		frequencyBandComboBox.b(FrequencyBandNames());
+		frequencyBandComboBox.a(spectrumSettings.GetFrequencyBand());
+		windowTypeComboBox.b(WindowTypeNames);
+		windowTypeComboBox.a((int)spectrumSettings.GetWindowType());
+		scaleTypeSelector.a(spectrumSettings.GetScaleType());
+		logUnitComboBox.b(LogUnitNames);
+		logUnitComboBox.a(spectrumSettings.GetLogUnit());
 		// These two must run after the log unit selection is set, because SpectrumComboBoxesReset
 		// reads it.
 		UpdateControlsEnabledState();

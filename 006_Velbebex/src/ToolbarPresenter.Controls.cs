@@ -1,0 +1,88 @@
+using System.Windows.Forms;
+
+/// <summary>
+/// ToolbarPresenter's other half: the mode toolbar's items (Scope/Spectrum/Persistence, Auto Setup,
+/// Load Defaults, the spectrum and persistence options) and the per-mode option strips.
+/// </summary>
+partial class ToolbarPresenter
+{
+    private readonly ControlSet controls;
+    private readonly CaptureWindowController windowModeController;
+
+    public void SetSpectrumOptionsEnabled(bool value)
+    {
+        controls._spectrumOptionsButton.Enabled = value;
+    }
+
+    public void SetAddSpectrumViewEnabled(bool value)
+    {
+        controls._addSpectrumViewButton.Enabled = value;
+    }
+
+    public void SetClearPersistenceEnabled(bool value)
+    {
+        controls._clearPersistenceButton.Enabled = value;
+    }
+
+    public void Refresh()
+    {
+        controls._scopeToolStrip.Refresh();
+        controls._persistenceToolStrip.Refresh();
+    }
+
+    public class ControlSet
+    {
+        public readonly ModeButton _scopeButton = new ModeButton("Scope");
+        public readonly ModeButton _persistanceButton = new ModeButton("Persistence");
+        public readonly ModeButton _spectrumButton = new ModeButton("Spectrum");
+        public readonly ModeButton _autoSetupButton = new ModeButton("Auto Setup");
+        public readonly ModeButton _loadDefaultButton = new ModeButton("Load Defaults");
+        public readonly ModeButton _spectrumOptionsButton = new ModeButton("Spectrum Options");
+        public readonly ModeButton _addSpectrumViewButton = new ModeButton("Add Spectrum View");
+        public readonly ModeButton _clearPersistenceButton = new ModeButton("Clear Persistence");
+        public readonly OptionStrip _scopeToolStrip = new OptionStrip();
+        public readonly OptionStrip _persistenceToolStrip = new OptionStrip();
+
+        public ToolStripItem[] Items
+        {
+            get { return new ToolStripItem[] { _scopeButton, _persistanceButton, _spectrumButton, _autoSetupButton, _loadDefaultButton, _spectrumOptionsButton, _addSpectrumViewButton, _clearPersistenceButton }; }
+        }
+    }
+
+    public class ModeButton : ToolStripButton
+    {
+        public ModeButton(string text) : base(text)
+        {
+        }
+
+        /// <summary> The name automation and the interaction log know the item by </summary>
+        public void MapAlias(string alias)
+        {
+            Name = alias;
+        }
+
+        public void SetChecked(bool value)
+        {
+            Checked = value;
+        }
+    }
+
+    /// <summary> A strip holding the tools of the current capture in one mode </summary>
+    public class OptionStrip : ToolStrip
+    {
+        public void SetEnabled(bool value)
+        {
+            Enabled = value;
+        }
+
+        public void SetVisible(bool value)
+        {
+            Visible = value;
+        }
+
+        public void ResetToolStrip()
+        {
+            Items.Clear();
+        }
+    }
+}
