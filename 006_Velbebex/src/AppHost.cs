@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// Runs the command that the command line names, then the main window unless the command says
 /// otherwise.
 /// </summary>
-internal static class AppHost
+internal static partial class AppHost
 {
     private static bool consoleMode;
     private static bool startGui;
@@ -21,12 +21,6 @@ internal static class AppHost
     public static bool IsGuiMode
     {
         get { return guiMode; }
-    }
-
-    /// <summary> The active document window; IsNull while none is open </summary>
-    internal static IDocumentWindow Current
-    {
-        get { return hub.a(); }
     }
 
     internal static void AppMain(string[] args, bool consoleMode)
@@ -48,6 +42,11 @@ internal static class AppHost
             else
             {
                 command.Execute();
+                if (ConsoleProgress.messageQueue.Count > 0)
+                {
+                    // The queued file operations run one after another without a main window.
+                    new InterfaceManager(null).r(false);
+                }
             }
         }
 

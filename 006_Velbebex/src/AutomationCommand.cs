@@ -18,6 +18,11 @@ class AutomationCommand : SwitchCommand
 
     internal override void ShowCommandHelp()
     {
+        Console.WriteLine();
+        ConsoleProgress.WriteLine("/A,/a - drives the running program through its automation (no action lists the interactions)");
+        Console.WriteLine();
+        ConsoleProgress.WriteLine(" GarraRio /a [<action> | <action>=<value> | <action>? ...]");
+        Console.WriteLine();
     }
 
     internal override void AcceptSwitch(string[] args)

@@ -14,9 +14,4 @@ internal partial class DropHostForm
     {
         InterfaceManager.lmy(fileName);
     }
-
-    partial void ReconnectDevices()
-    {
-        InterfaceManager.Reconnect();
-    }
 }

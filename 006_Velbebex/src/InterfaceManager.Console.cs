@@ -24,4 +24,20 @@ internal partial class InterfaceManager
     {
         r(false);
     }
+
+    /// <summary>
+    /// Loads a data file into new windows; the console operation that asked for it then runs on with
+    /// the file loaded (or not, when the load failed).
+    /// </summary>
+    public void lmy(string fileName)
+    {
+        bool loaded = false;
+        LoadFile(fileName, ref loaded);
+        if (operation != null)
+        {
+            operation.Execute(this, loaded);
+        }
+    }
+
+    partial void LoadFile(string fileName, ref bool loaded);
 }

@@ -47,8 +47,7 @@ internal partial class InterfaceManager
         activeWindow.SetWrapped(window);
     }
 
-    /// <summary> Starts or stops the capture of the active window </summary>
-    public void q(bool running)
+    partial void SetCapture(bool running)
     {
         CaptureWindow window = ActiveWindow as CaptureWindow;
         if (window == null)
@@ -65,13 +64,9 @@ internal partial class InterfaceManager
         }
     }
 
-    /// <summary>
-    /// Loads a data file into new windows; the console operation that asked for it then runs on with
-    /// the file loaded (or not, when the load failed).
-    /// </summary>
-    public void lmy(string fileName)
+    /// <summary> Loads a data file into new windows; loaded tells whether it worked </summary>
+    partial void LoadFile(string fileName, ref bool loaded)
     {
-        bool loaded = false;
         using (FileLoader loader = new FileLoader())
         {
             try
@@ -90,10 +85,6 @@ internal partial class InterfaceManager
                     CustomMessageBox.Show(mainWindow, e.Message, mainWindow.Text);
                 }
             }
-        }
-        if (operation != null)
-        {
-            operation.Execute(this, loaded);
         }
     }
 

@@ -25,4 +25,12 @@ internal partial class InterfaceManager
     {
         return System.Text.Encoding.ASCII.GetString(id.Serial).TrimEnd('\0');
     }
+
+    /// <summary> Starts or stops the capture of the active window </summary>
+    public void q(bool running)
+    {
+        SetCapture(running);
+    }
+
+    partial void SetCapture(bool running);
 }

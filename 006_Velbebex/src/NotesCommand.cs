@@ -12,6 +12,11 @@ class NotesCommand : SwitchCommand
 
     internal override void ShowCommandHelp()
     {
+        Console.WriteLine();
+        ConsoleProgress.WriteLine("/N,/n - notes for the capture window");
+        Console.WriteLine();
+        ConsoleProgress.WriteLine(" GarraRio /n <notes>");
+        Console.WriteLine();
     }
 
     internal override void Execute()

@@ -68,4 +68,17 @@ abstract class SwitchCommand
         }
         return null;
     }
+
+    /// <summary> "/b n" or "/b n:m" (buffers counted from 1) as a range of buffer indices; "all" or none gives null </summary>
+    protected static IIndexBuffer<int> ParseBufferRange(string value)
+    {
+        int first, last;
+        string[] parts = (value ?? "").Split(':');
+        if (!int.TryParse(parts[0], out first) || first < 1)
+        {
+            return null;
+        }
+        last = parts.Length > 1 && int.TryParse(parts[1], out last) && last >= first ? last : first;
+        return new ValueLimits<int>(first - 1, last - 1);
+    }
 }
