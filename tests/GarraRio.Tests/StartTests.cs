@@ -78,5 +78,63 @@ namespace GarraRio.Tests
             new DeviceCommand("defaultdevice").AcceptSwitch(new[] { "/d", "ps5204" });
             Assert.Equal((int)DeviceVariant.PS5204, SettingsStore.GetInstance().GetInt("startupPreferenceSettings", "lastDeviceVariant", -1));
         }
+
+        [Fact]
+        public void HelpSwitchPrintsEveryCommandsUsage()
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Assert.IsType<HelpCommand>(new CommandRouter().Dispatch(new[] { "/?" }));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            string text = output.ToString();
+            Assert.Contains("Version: 6.0.0.0", text);
+            foreach (string usage in new[] { "GarraRio <filename>", "GarraRio /?", "GarraRio /c[onvert]", "GarraRio /p[rint]", "GarraRio /n", "GarraRio /a" })
+                Assert.Contains(usage, text);
+        }
+
+        [Fact]
+        public void RouterPicksTheCommandByTheSwitchsFirstLetter()
+        {
+            var router = new CommandRouter();
+            Assert.IsType<PrintCommand>(router.Dispatch(new[] { "/Print" }));
+            Assert.IsType<NotesCommand>(router.Dispatch(new[] { "/n", "a", "note" }));
+            Assert.Equal("a note", NotesCommand.Notes);
+            Assert.Null(router.Dispatch(new[] { "/x" }));
+        }
+
+        [Fact]
+        public void SecondStartHandsItsArgumentsToTheFirst()
+        {
+            var before = ChannelServices.RegisteredChannels;
+            var first = new SingleInstanceManager();
+            string[] received = null;
+            var got = new System.Threading.ManualResetEvent(false);
+            first.AddSecondInstanceHandler((sender, e) => { if (!e.NewInstance) { received = e.Args; got.Set(); } });
+
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(AppHost).Assembly.Location), "GarraRio.exe");
+            try
+            {
+                using (var second = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" /n forwarded") { UseShellExecute = false }))
+                {
+                    Assert.True(second.WaitForExit(60000));
+                    Assert.Equal(0, second.ExitCode);
+                }
+            }
+            finally
+            {
+                RemotingServices.Disconnect(first);
+                foreach (var channel in ChannelServices.RegisteredChannels.Except(before))
+                    ChannelServices.UnregisterChannel(channel);
+            }
+            Assert.True(got.WaitOne(5000));
+            Assert.Equal(new[] { "/n", "forwarded" }, received);
+        }
     }
 }
