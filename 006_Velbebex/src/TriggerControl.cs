@@ -208,12 +208,12 @@ internal partial class TriggerControl : VisibilityPresenterBase
     public void RequestViewportUpdate()
     {
         // No viewport or no graph child means nothing to update, which is not an error.
-        if (this.m_ViewportOwner.GetViewport() == null)
+        if (this.m_ViewportOwner.a() == null)
         {
             return;
         }
 
-        GraphView2 graphFacade = this.m_ViewportOwner.GetViewport().CurrentViewportChild as GraphView2;
+        GraphView2 graphFacade = this.m_ViewportOwner.a().CurrentViewportChild as GraphView2;
         if (graphFacade == null || graphFacade.GetData == null || graphFacade.GetData.GetDisplay() == null)
         {
             return;

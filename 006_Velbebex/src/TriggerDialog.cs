@@ -80,10 +80,10 @@ internal partial class TriggerDialog : UserControl, IAdvancedTriggerView
 
 	void IAdvancedTriggerView.Close()
 	{
-		IDeviceModelProvider provider = this.iov;
+		ToolStripDropDown provider = this.iov;
 		if (provider != null)
 		{
-			provider.a();
+			provider.Close();
 		}
 	}
 
