@@ -18,24 +18,12 @@ internal class UnitChangeNotifier
 	}
 
 	/// <summary>
-	/// The unit last set for the series; volts until one is set.
+	/// The unit held for the series; volts when none is held.
 	/// </summary>
 	public EngineeringUnit GetUnit(Series axisData)
 	{
 		EngineeringUnit unit = (EngineeringUnit)unitIndicators[axisData];
 		return unit ?? EngineeringUnit.Volts;
-	}
-
-	/// <summary>
-	/// Listeners hear of the change only when the unit differs from the one held.
-	/// </summary>
-	public void SetUnit(Series axisData, EngineeringUnit unit)
-	{
-		if (!unit.Equals(unitIndicators[axisData]))
-		{
-			unitIndicators[axisData] = unit;
-			NotifyUnitChanged();
-		}
 	}
 
 	internal void RemoveAxisData(Series axisData)

@@ -12,7 +12,7 @@ internal sealed partial class SeriesRenderer
 
     /// <summary>
     /// The vertical transform belongs to this series' axis. The trace plotter stays null unless the
-    /// options plot traces.
+    /// style marks traces (barbs).
     /// </summary>
     internal SeriesRenderer(GraphView graph, Series axisData)
     {
