@@ -4,13 +4,13 @@
 internal partial class GraphView
 {
 	/// <summary>
-	/// A graph drawn through its host on the drawing factory, over the view bounds (whose scale is
-	/// the axes' factoriser). A graph sharing its sibling's time axis shows a single axis column.
+	/// A graph drawn with the given graphics on the drawing factory, over the view bounds (whose
+	/// scale is the axes' factoriser). A graph sharing its sibling's time axis shows a single axis column.
 	/// </summary>
-	public GraphView(IGraphHost host, DrawingFactory drawingFactory, ChartBase chart, AppearanceProxy appearance, DeviceModelSelector deviceModel,
+	public GraphView(System.Drawing.Graphics graphics, DrawingFactory drawingFactory, ChartBase chart, AppearanceProxy appearance, DeviceModelSelector deviceModel,
 		ChannelManager channels, ViewBounds bounds, INumberFormatter numberFormatter, float maxZoom, bool isTimeDomain, bool sharedAxis)
 	{
-		this.host = host;
+		host = new GraphHost(this, new BitmapFactory(appearance, graphics));
 		this.drawingFactory = drawingFactory;
 		surface = drawingFactory;
 		this.chart = chart;

@@ -1,0 +1,74 @@
+using System.Drawing;
+
+/// <summary>
+/// What a graph's drawn elements (markers, handles, tooltips) reach through IGraphHost: the graph's
+/// transforms, plot area, formatter, axes and drawing.
+/// </summary>
+internal class GraphHost : IGraphHost
+{
+	private readonly GraphView graph;
+	private readonly IGraphicsHost spriteStore;
+
+	public GraphHost(GraphView graph, IGraphicsHost spriteStore)
+	{
+		this.graph = graph;
+		this.spriteStore = spriteStore;
+	}
+
+	public void RequestDisplayUpdate()
+	{
+		graph.Redraw();
+	}
+
+	/// <summary>
+	/// Null when the series has no axis in the graph.
+	/// </summary>
+	public AxisTransform2 GetPointTransformFor(Series axisData)
+	{
+		AxisView view = graph.GetAxisSet().ViewFor(axisData);
+		return view == null ? null : new AxisTransform2(InnerArea.Top, view);
+	}
+
+	public AxisTransform2 GetHorizontalTransform()
+	{
+		return new AxisTransform2(InnerArea.Left, graph.GetAxisSet().TimeAxisView());
+	}
+
+	public Rectangle InnerArea
+	{
+		get { return Rectangle.Round(graph.PlotBounds); }
+	}
+
+	public AxisLabelFormatter Formatter
+	{
+		get { return graph.Formatter; }
+	}
+
+	public IGraphicsHost SpriteStore
+	{
+		get { return spriteStore; }
+	}
+
+	public AxisSet AxisSet
+	{
+		get { return graph.GetAxisSet(); }
+	}
+
+	public AxisLayout AxisLayout
+	{
+		get { return graph.GetAxisLayout(); }
+	}
+
+	public void SuppressUpdates(bool suppress)
+	{
+		graph.Surface.SuppressUpdates(suppress);
+	}
+
+	/// <summary>
+	/// A series' axis is shown when the layout gave it a slot.
+	/// </summary>
+	public bool IsVerticalAxisVisible(Series axisData)
+	{
+		return graph.GetSeriesIndex(axisData) >= 0;
+	}
+}
