@@ -32,7 +32,7 @@ internal class AxisTransform2
 
     public float ToPixel(double value)
     {
-        return (float)axisView.SizeToValue(value) + Offset();
+        return (float)axisView.PositionToValue(value) + Offset();
     }
 
     public float Shift(float value)
