@@ -52,6 +52,14 @@ internal class GraphSurface
         }
     }
 
+    /// <summary>
+    /// Whether the surface is bound to a plot control.
+    /// </summary>
+    public bool a()
+    {
+        return plot != null;
+    }
+
     public void SuppressUpdates(bool suppress)
     {
         suppressed = suppress;

@@ -61,7 +61,7 @@ internal partial class GraphView
 	{
 		foreach (Series series in drawables)
 		{
-			seriesRegistry.Register(series);
+			seriesRegistry.Add(series);
 		}
 		MarkDirty();
 		Redraw();
@@ -111,6 +111,14 @@ internal partial class GraphView
 	public GraphRenderOptions Options()
 	{
 		return axisLayout.RenderOptions();
+	}
+
+	/// <summary>
+	/// Ready to draw once its surface is bound to a plot control.
+	/// </summary>
+	public bool IsReady()
+	{
+		return surface.a();
 	}
 
 	public bool IsResizePending()

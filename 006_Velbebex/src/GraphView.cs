@@ -61,7 +61,7 @@ internal partial class GraphView : IDisposable {
 	public bool HasSharedAxis() {
 		return sharedAxis;
 	}
-	public MsoStore GetViewSettings() {
+	public MsoStore GetMsoStore() {
 		return viewSettings;
 	}
 	public SortedList<int, int> GetChannelOrder() {
@@ -251,7 +251,7 @@ internal partial class GraphView : IDisposable {
 	public DrawingFactory GetDrawingFactory() {
 		return drawingFactory;
 	}
-	public SeriesRegistry GetSeriesRegistry() {
+	public SeriesRegistry GetSeriesCollection() {
 		return seriesRegistry;
 	}
 	public int GetSeriesIndex(Series series) {

@@ -10,12 +10,12 @@ internal class SeriesRegistry : IIndexedDrawable
         seriesByIndex = new System.Collections.Generic.Dictionary<int, Series>();
     }
 
-    public void Register(Series series)
+    public void Add(Series series)
     {
         seriesByIndex[series.Index()] = series;
     }
 
-    public void Unregister(int index)
+    public void Remove(int index)
     {
         seriesByIndex.Remove(index);
     }
