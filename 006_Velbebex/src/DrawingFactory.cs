@@ -1,6 +1,69 @@
+using System.Drawing;
+
 /// <summary>
-/// The drawing surface a graph's plot control is bound to and draws from.
+/// A graph's drawing surface, and the host its drawn elements (markers, handles, tooltips) reach
+/// through IGraphHost: the graph's transforms, plot area, formatter, axes and drawing.
 /// </summary>
-internal class DrawingFactory : GraphSurface
+internal class DrawingFactory : GraphSurface, IGraphHost
 {
+	private readonly GraphView graph;
+	private readonly IGraphicsHost spriteStore;
+
+	public DrawingFactory(GraphView graph, IGraphicsHost spriteStore)
+	{
+		this.graph = graph;
+		this.spriteStore = spriteStore;
+	}
+
+	public void RequestDisplayUpdate()
+	{
+		graph.Redraw();
+	}
+
+	/// <summary>
+	/// Null when the series has no axis in the graph.
+	/// </summary>
+	public AxisTransform2 GetPointTransformFor(Series axisData)
+	{
+		AxisView view = graph.GetAxisSet().ViewFor(axisData);
+		return view == null ? null : new AxisTransform2(InnerArea.Top, view);
+	}
+
+	public AxisTransform2 GetHorizontalTransform()
+	{
+		return new AxisTransform2(InnerArea.Left, graph.GetAxisSet().TimeAxisView());
+	}
+
+	public Rectangle InnerArea
+	{
+		get { return Rectangle.Round(graph.PlotBounds); }
+	}
+
+	public AxisLabelFormatter Formatter
+	{
+		get { return graph.Formatter; }
+	}
+
+	public IGraphicsHost SpriteStore
+	{
+		get { return spriteStore; }
+	}
+
+	public AxisSet AxisSet
+	{
+		get { return graph.GetAxisSet(); }
+	}
+
+	public AxisLayout AxisLayout
+	{
+		get { return graph.GetAxisLayout(); }
+	}
+
+	/// <summary>
+	/// A series' axis is shown when the layout gave it a slot.
+	/// </summary>
+	public bool IsVerticalAxisVisible(Series axisData)
+	{
+		return graph.GetSeriesIndex(axisData) >= 0;
+	}
 }

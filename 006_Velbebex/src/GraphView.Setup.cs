@@ -4,15 +4,16 @@
 internal partial class GraphView
 {
 	/// <summary>
-	/// A graph drawn with the given graphics on the drawing factory, over the view bounds (whose
-	/// scale is the axes' factoriser). A graph sharing its sibling's time axis shows a single axis column.
+	/// A graph drawn with the given graphics on its drawing factory (also its elements' host), over
+	/// the view bounds (whose scale is the axes' factoriser). A graph sharing its sibling's time axis
+	/// shows a single axis column.
 	/// </summary>
-	public GraphView(System.Drawing.Graphics graphics, DrawingFactory drawingFactory, ChartBase chart, AppearanceProxy appearance, DeviceModelSelector deviceModel,
+	public GraphView(System.Drawing.Graphics graphics, ChartBase chart, AppearanceProxy appearance, DeviceModelSelector deviceModel,
 		ChannelManager channels, ViewBounds bounds, INumberFormatter numberFormatter, float maxZoom, bool isTimeDomain, bool sharedAxis)
 	{
-		host = new GraphHost(this, new BitmapFactory(appearance, graphics));
-		this.drawingFactory = drawingFactory;
+		drawingFactory = new DrawingFactory(this, new BitmapFactory(appearance, graphics));
 		surface = drawingFactory;
+		host = drawingFactory;
 		this.chart = chart;
 		this.appearance = appearance;
 		this.deviceModel = deviceModel;
