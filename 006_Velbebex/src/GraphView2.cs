@@ -46,9 +46,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the graph view that holds the displayed data.
     /// </summary>
-    public GraphView GetData
+    public GraphView GetData()
     {
-        get
         {
             return this.dataSource;
         }
@@ -68,9 +67,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the markers of this graph.
     /// </summary>
-    public MarkerGroup GetMarkers
+    public MarkerGroup GetMarkers()
     {
-        get
         {
             return this.markers;
         }
@@ -79,9 +77,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the sibling graph.
     /// </summary>
-    public GraphView2 GetSiblingGraph
+    public GraphView2 GetSiblingGraph()
     {
-        get
         {
             return this.siblingGraph;
         }
@@ -90,9 +87,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Sets the sibling graph.
     /// </summary>
-    public GraphView2 SetSiblingGraph
+    public void SetSiblingGraph(GraphView2 value)
     {
-        set
         {
             this.siblingGraph = value;
         }
@@ -116,14 +112,14 @@ internal partial class GraphView2 : ScopeViewBase
             printer.SetMeasurements(this.measurementHost.GetLayout().GetMeasurements());
         }
 
-        printer.SetGraph(this.GetData);
+        printer.SetGraph(this.GetData());
         // The sibling is only printed alongside when it shows digital data; an analog sibling is
         // left out of this printout.
-        if (this.GetSiblingGraph != null && this.GetSiblingGraph.GetData.IsDigital())
+        if (this.GetSiblingGraph() != null && this.GetSiblingGraph().GetData().IsDigital())
         {
-            printer.SetSiblingGraphFacade(this.GetSiblingGraph);
-            printer.SetSiblingMarkers(this.GetSiblingGraph.GetMarkers);
-            printer.SetSiblingGraph(this.GetSiblingGraph.GetData);
+            printer.SetSiblingGraphFacade(this.GetSiblingGraph());
+            printer.SetSiblingMarkers(this.GetSiblingGraph().GetMarkers());
+            printer.SetSiblingGraph(this.GetSiblingGraph().GetData());
         }
     }
 
@@ -134,13 +130,13 @@ internal partial class GraphView2 : ScopeViewBase
     public override void Export(ImageRenderer image)
     {
         image.SetStore(this);
-        image.SetPrimaryLayer(this.GetData);
+        image.SetPrimaryLayer(this.GetData());
         // Same digital-only rule as Print, so an exported image and a printout hold the same
         // layers.
-        if (this.GetSiblingGraph != null && this.GetSiblingGraph.GetData.IsDigital())
+        if (this.GetSiblingGraph() != null && this.GetSiblingGraph().GetData().IsDigital())
         {
-            image.SetSecondaryStore(this.GetSiblingGraph);
-            image.SetSecondaryLayer(this.GetSiblingGraph.GetData);
+            image.SetSecondaryStore(this.GetSiblingGraph());
+            image.SetSecondaryLayer(this.GetSiblingGraph().GetData());
         }
     }
     #region Properties ---------------------------------------------------------------------------------------------
@@ -238,11 +234,9 @@ internal partial class GraphView2 : ScopeViewBase
     {
         get
         {
-            // Each link of the chain is checked, so a missing settings object or scope control
-            // reads as hidden rather than throwing.
-            if (this.channelSettings != null
-                && this.channelSettings.GetScopeControl() != null
-                && this.channelSettings.GetScopeControl().Visible)
+            // A view without a scope control reads as hidden rather than throwing.
+            if (this.scopeControl != null
+                && this.scopeControl.Visible)
             {
                 return true;
             }
@@ -267,11 +261,10 @@ internal partial class GraphView2 : ScopeViewBase
         }
     }
 
-    public GraphController GetRenderer
+    public GraphController GetRenderer()
     {
-        get
         {
-            return this.renderer.GetController();
+            return this.renderer.GetGraphController();
         }
     }
 
@@ -353,7 +346,7 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Replaces any existing trace outright, so series held by the old trace are not carried
         // over.
-        this.currentTrace = this.GetRenderer.BuildPlot(this.viewChannelStore);
+        this.currentTrace = this.GetRenderer().BuildPlot(this.viewChannelStore);
         this.currentTrace.RenderProgress(state);
         // traceSettings is used without a check and must already be set before a trace is created.
         this.traceSettings.SetDeviceModel(state.DeviceModel);
@@ -551,8 +544,8 @@ internal partial class GraphView2 : ScopeViewBase
             if (userMarker == null)
             {
                 // we need to add the annotation to the store
-                userMarker = new SerialPacketAnnotation(this.GetData,
-                    this.GetData.GetSeriesCollection(),
+                userMarker = new SerialPacketAnnotation(this.GetData(),
+                    this.GetData().GetSeriesCollection(),
                     15,
                     markerEventArgs.GetDataCache(),
                     this.channelSettingsValue.GetSettings().GetTimeBase());
@@ -569,7 +562,7 @@ internal partial class GraphView2 : ScopeViewBase
             this.measurementItems.Remove(userMarker);
 
             userMarker.Close();
-            this.GetData.SetInteractive(true);
+            this.GetData().SetInteractive(true);
             // Redraw so the closed annotation disappears from the trace.
             this.RefreshTrace();
         }
@@ -627,7 +620,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void ResetRenderer()
     {
-        this.renderer.Reset();
+        this.renderer.RedrawScope();
     }
     /// <summary>
     /// Cause the drawing to update.
@@ -636,12 +629,12 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Drawing is skipped until the data is ready and a trace exists, so a call before
         // CreateTrace does nothing.
-        if (this.GetData.IsReady() && this.currentTrace != null)
+        if (this.GetData().IsReady() && this.currentTrace != null)
         {
             // Drawing is re-enabled first, because a disabled renderer would not show the drawn
             // trace.
             this.EnableDrawUpdate = true;
-            this.renderer.Draw(this.currentTrace);
+            this.renderer.UpdateScope(this.currentTrace);
         }
     }
 
@@ -650,15 +643,14 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void FlushRenderer()
     {
-        this.GetRenderer.CopyBackBuffer();
+        this.GetRenderer().CopyBackBuffer();
     }
 
     /// <summary>
     /// Gets the display mode.
     /// </summary>
-    public MarkerStateWriter GetDisplayMode
+    public MarkerStateWriter GetDisplayMode()
     {
-        get
         {
             return this.displayMode;
         }
@@ -667,9 +659,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Sets the display mode.
     /// </summary>
-    public MarkerStateWriter SetDisplayMode
+    public void SetDisplayMode(MarkerStateWriter value)
     {
-        set
         {
             this.displayMode = value;
         }
@@ -678,9 +669,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the channel settings.
     /// </summary>
-    public AppearanceProxy GetChannelSettings
+    public AppearanceProxy GetChannelSettings()
     {
-        get
         {
             return this.channelSettingsValue;
         }
@@ -696,12 +686,12 @@ internal partial class GraphView2 : ScopeViewBase
     {
         set
         {
-            this.GetRenderer.SetInvokeEnabled(value);
+            this.GetRenderer().SetInvokeEnabled(value);
             // The digital sibling follows the same enabled state so both sub views update
             // together.
-            if (this.GetSiblingGraph != null && this.GetSiblingGraph.GetData.IsDigital())
+            if (this.GetSiblingGraph() != null && this.GetSiblingGraph().GetData().IsDigital())
             {
-                this.GetSiblingGraph.GetRenderer.SetInvokeEnabled(value);
+                this.GetSiblingGraph().GetRenderer().SetInvokeEnabled(value);
             }
         }
     }
@@ -756,8 +746,8 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Series and marker are added together so the view and markers stay keyed by the same
         // source index.
-        this.GetData.GetSeriesCollection().Add(series);
-        this.markerHost.AddSeries(this.GetData, series.GetSourceIndex());
+        this.GetData().GetSeriesCollection().Add(series);
+        this.markerHost.AddSeries(this.GetData(), series.GetSourceIndex());
     }
 
     /// <summary>
@@ -781,7 +771,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     private void RemoveSeries(int sourceIndex)
     {
-        this.GetData.GetSeriesCollection().Remove(sourceIndex);
+        this.GetData().GetSeriesCollection().Remove(sourceIndex);
         this.markerHost.RemoveSeries(sourceIndex);
     }
 

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using Automation;
 using Velbebex.GarraRio;
 
 internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDataReceiver
@@ -282,6 +281,7 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 			if (rect.Contains(new Point(sender.X, sender.Y)))
 			{
 				this.cCurrentSplitter = i;
+				this.cDragOrientation = 1;
 				this.cViewportsControlReference.SetCursor(Cursors.VSplit);
 				// The first argument is 1 for a vertical splitter and 0 for a horizontal one,
 				// matching the orientation codes used when the splitters are built.
@@ -297,6 +297,7 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 			if (rect.Contains(new Point(sender.X, sender.Y)))
 			{
 				this.cCurrentSplitter = i;
+				this.cDragOrientation = 0;
 				this.cViewportsControlReference.SetCursor(Cursors.HSplit);
 				this.cViewportsControlReference.SetCapture(0, this.cHorizontalSplitters[i].Position);
 				return;
@@ -646,10 +647,10 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 		// round to the start.
 		while (currentPosViewportChild != null)
 		{
-			currentPosViewportChild.ViewChannelStore.b(false);
-			uint num = currentPosViewportChild.ViewChannelStore.lsi();
+			currentPosViewportChild.ViewChannelStore.UpdateChannels(false);
+			uint num = currentPosViewportChild.ViewChannelStore.CountActiveChannels();
 
-			if (num < 8u || currentPosViewportChild.ViewChannelStore.lsl(channel))
+			if (num < 8u || currentPosViewportChild.ViewChannelStore.IsChannelActive(channel))
 			{
 				viewportChild = currentPosViewportChild;
 				break;
@@ -676,11 +677,11 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 
 		if (viewportChild != null)
 		{
-			Channel2 channelInfo = viewportChild.ViewChannelStore.lsk(channel);
+			Channel2 channelInfo = viewportChild.ViewChannelStore.GetChannelById(channel);
 
 			if (channelInfo != null)
 			{
-				viewportChild.ViewChannelStore.a(channelInfo, true);
+				viewportChild.ViewChannelStore.SetChannelActive(channelInfo, true);
 			}
 		}
 	}
@@ -693,8 +694,8 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 	{
 		foreach (ScopeViewBase viewportChild in ViewportChildren)
 		{
-			viewportChild.ViewChannelStore.b(false);
-			Channel2 channelInfo = viewportChild.ViewChannelStore.lsk(channel);
+			viewportChild.ViewChannelStore.UpdateChannels(false);
+			Channel2 channelInfo = viewportChild.ViewChannelStore.GetChannelById(channel);
 
 			if (channelInfo != null)
 			{

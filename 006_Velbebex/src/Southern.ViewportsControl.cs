@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using Automation;
 using Velbebex.GarraRio;
 
 internal partial class ViewportPanel : UserControl, IViewportGrid
@@ -200,7 +199,7 @@ internal partial class ViewportPanel : UserControl, IViewportGrid
     /// Adds a new ViewportChild with the specified viewType.
     /// </summary>
     /// <param name="viewType">Type of the view.</param>
-    public void AddViewportChild(ViewType viewType)
+    public void AddViewType(ViewType viewType)
     {
         this.cViewportManager.AddViewport(viewType, true);
     }

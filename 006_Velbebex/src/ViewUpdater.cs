@@ -134,7 +134,7 @@ internal sealed partial class ViewUpdater : IDisposable
 
         // The trigger applies only when the device is in spectrum trigger mode and the view is a
         // spectrum view; otherwise the status message is cleared.
-        bool triggerCanBeApplied = info.DeviceModel().GetConfiguration().TriggerConfig.CurrentMode == Velbebex.Common.Dal.TriggerMode.Spectrum && viewport.ViewType == Velbebex.GarraRio.ViewType.SpectrumView;
+        bool triggerCanBeApplied = info.DeviceModel.a().TriggerConfig.CurrentMode == Velbebex.Common.Dal.TriggerMode.Spectrum && viewport.ViewType == Velbebex.GarraRio.ViewType.SpectrumView;
 
         viewport.SetErrorMessage( triggerCanBeApplied ? Velbebex.GarraRio.Properties.Resources.SpectrumTriggerEnabledStatusMessage() : null);
 
@@ -145,7 +145,7 @@ internal sealed partial class ViewUpdater : IDisposable
     {
         // Updates are marshalled to the UI thread first; the calling thread waits for the
         // marshalled call to return.
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             MethodInvoker method = () => UpdateGraphs(frame);
             UiInvoker.InvokeOnUiThread(method, null);
@@ -184,7 +184,7 @@ internal sealed partial class ViewUpdater : IDisposable
             // channel store.
             List<IChannelSource> sources = graph.GetData().HasGroup()
                 ? new List<IChannelSource>(graph.GetData().GetGroup().GetChannels())
-                : new List<IChannelSource>(graph.ViewChannelStore.GetChannels());
+                : new List<IChannelSource>(graph.ViewChannelStore.GetActiveChannels());
             IDrawable drawable = null;
             bool hasDrawable = false;
 
@@ -216,7 +216,7 @@ internal sealed partial class ViewUpdater : IDisposable
                                 // The extra samples are scaled to the downsampled rate; for
                                 // example, 100 extra samples at a ratio of 4 gives an offset of
                                 // 25.
-                                drawable = new DigitalTraceRenderer(indexedData, (int)(_vProcessor.GetSettings().ExtraSamples / result.Header.GetDisposition().DownSampleRatio));
+                                drawable = new DigitalTraceRenderer(indexedData, (int)(_dataSource.ExtraSamples / result.Header.GetDisposition().DownSampleRatio));
                             }
                             hasDrawable = true;
                         }
@@ -224,7 +224,7 @@ internal sealed partial class ViewUpdater : IDisposable
                         {
                             if (drawable == null)
                             {
-                                drawable = new AnalogTraceRenderer(sampleBlock, (int)(_vProcessor.GetSettings().ExtraSamples / result.Header.GetDisposition().DownSampleRatio));
+                                drawable = new AnalogTraceRenderer(sampleBlock, (int)(_dataSource.ExtraSamples / result.Header.GetDisposition().DownSampleRatio));
                             }
                             hasDrawable = true;
                         }

@@ -295,6 +295,44 @@ internal class ViewportController : IViewportContainer
 		}
 	}
 
+	/// <summary>
+	/// A single view in the only viewport fills it without a tab; any other change brings the
+	/// views back onto tabs first.
+	/// </summary>
+	public void AddViewportChild(ScopeViewBase viewportChild)
+	{
+		this.host.SetChildMaximized(false);
+		this.host.AddChild(viewportChild);
+		this.host.SetChildMaximized(this.isOnlyViewport);
+	}
+
+	public void RemoveViewportChild(ScopeViewBase viewportChild)
+	{
+		this.host.SetChildMaximized(false);
+		this.host.RemoveChild(viewportChild);
+		this.host.SetChildMaximized(this.isOnlyViewport);
+	}
+
+	public void AddViewportHandler(ValueChangedHandler<TabViewportHost> handler)
+	{
+		this.entered += handler;
+	}
+
+	public void RemoveViewportHandler(ValueChangedHandler<TabViewportHost> handler)
+	{
+		this.entered -= handler;
+	}
+
+	public void AddChildHandler(TypedEventHandler<TabViewportHost, ScopeViewBase> handler)
+	{
+		this.childMoved += handler;
+	}
+
+	public void RemoveChildHandler(TypedEventHandler<TabViewportHost, ScopeViewBase> handler)
+	{
+		this.childMoved -= handler;
+	}
+
 	public void RaiseEntered()
 	{
 		Log.Write(System.Diagnostics.TraceLevel.Info, string.Format("Viewport entered (id: {0})", this.id), "UI");

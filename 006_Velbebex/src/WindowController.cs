@@ -85,7 +85,7 @@ internal partial class ViewportFactory : IViewportChildFactory
         _markersGraphFactory = graphAppearanceFactory;
         // The store is sized from the configured maximum buffer size read once at construction;
         // later changes to that setting do not resize it.
-        _measurementStore = new MeasurementStore(_modelAdapterFactory, MeasurementStoreController.MaximumBufferSize.GetValue());
+        _measurementStore = new MeasurementStore(_modelAdapterFactory, MeasurementStoreController.MaximumBufferSize.Value);
         // The histogram collection draws its data from the measurement store built on the line
         // above, so the two must be created in this order.
         _histogramCollection = new HistogramCollection(100, _measurementStore);
@@ -200,12 +200,12 @@ internal partial class ViewportFactory : IViewportChildFactory
 
     public static string GetViewName(ViewType viewType)
     {
-        return ViewDescriptionsByViewType[viewType].DefaultName;
+        return ViewDescriptionsByViewType[viewType].DefaultName();
     }
 
     public static string GetViewDescription(ViewType viewType)
     {
-        return ViewDescriptionsByViewType[viewType].MenuName;
+        return ViewDescriptionsByViewType[viewType].MenuName();
     }
 }
 
