@@ -230,9 +230,8 @@ internal partial class GraphView2 : ScopeViewBase
     }
 
 
-    public bool IsAnalogVisible
+    public bool IsAnalogVisible()
     {
-        get
         {
             // A view without a scope control reads as hidden rather than throwing.
             if (this.scopeControl != null

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+partial class ImageRenderer
+{
+    private GraphView2 m_store;
+    private GraphView2 m_secondaryStore;
+
+    /// <summary>
+    /// The analog view as shown on screen, drawn into a bitmap of the given size.
+    /// </summary>
+    private Bitmap GetImageLogViewer(int width, int height, bool allMsos, bool includeHistory, IEnumerable<Annotation> legends, out RectangleF cursorReadout, bool captureCursorReadout, bool captureLogViewer)
+    {
+        cursorReadout = RectangleF.Empty;
+        return DrawView(m_store, width, height);
+    }
+
+    /// <summary>
+    /// The digital view (the sibling graph when there is one) drawn into a bitmap of the given size.
+    /// </summary>
+    private Bitmap GetImageOscilloscopeView(int width, int height, bool allMsos, bool includeHistory, IEnumerable<Annotation> legends, out RectangleF cursorReadout, bool captureCursorReadout)
+    {
+        cursorReadout = RectangleF.Empty;
+        return DrawView(m_secondaryStore ?? m_store, width, height);
+    }
+
+    private static Bitmap DrawView(Control view, int width, int height)
+    {
+        Bitmap bitmap = new Bitmap(width, height);
+        using (Graphics graphics = Graphics.FromImage(bitmap))
+        {
+            graphics.Clear(view.BackColor);
+        }
+        view.DrawToBitmap(bitmap, new Rectangle(0, 0, Math.Min(width, view.Width), Math.Min(height, view.Height)));
+        return bitmap;
+    }
+}
