@@ -12,6 +12,7 @@ internal partial class GraphView2
     private GraphView2 siblingGraph;
     private readonly ViewType viewType;
     private readonly ChannelManager viewChannelStore;
+    private readonly DeviceModelSelector traceSettings;
     private readonly ChannelStore serialDecoding;
     private readonly IIoControl ioControl;
     private readonly AppearanceProxy channelSettingsValue;
@@ -27,7 +28,7 @@ internal partial class GraphView2
     /// A view named name over the graph model, drawn by its scope control; a change of its channel
     /// map raises DataChanged.
     /// </summary>
-    public GraphView2(ViewType viewType, string name, GraphView graph, ScopeControl scopeControl, ChannelManager channels, MarkerGroup markers, MeasurementView measurementHost, ChannelStore serialDecoding, AppearanceProxy appearance, IIoControl ioControl)
+    public GraphView2(ViewType viewType, string name, GraphView graph, ScopeControl scopeControl, ChannelManager channels, DeviceModelSelector modelSelector, MarkerGroup markers, MeasurementView measurementHost, ChannelStore serialDecoding, AppearanceProxy appearance, IIoControl ioControl)
     {
         this.InitializeComponent();
         this.viewType = viewType;
@@ -36,6 +37,7 @@ internal partial class GraphView2
         this.scopeControl = scopeControl;
         this.renderer = scopeControl.GetScopeContext();
         this.viewChannelStore = channels;
+        this.traceSettings = modelSelector;
         this.markers = markers;
         this.measurementHost = measurementHost;
         this.serialDecoding = serialDecoding;

@@ -105,7 +105,7 @@ internal partial class GraphView2 : ScopeViewBase
         printer.SetMarkers(this.markers);
         // Dereferences currentTrace without a check, so Print must only be called after
         // GetOrCreateTrace or CreateTrace has built a trace.
-        printer.SetTimeStamp(this.currentTrace.GetCaptureInfo().GetTimeStamp());
+        printer.SetTimeStamp(this.currentTrace.RenderProgress.TimeStamp);
 
         if (this.measurementHost != null)
         {
@@ -206,7 +206,7 @@ internal partial class GraphView2 : ScopeViewBase
     {
         List<SubViewType> returnList = new List<SubViewType>();
 
-        if (this.IsAnalogVisible)
+        if (this.IsAnalogVisible())
             returnList.Add(SubViewType.Analog);
 
         if (this.MSOStore != null && this.MSOStore.IsDigitalVisible())
@@ -346,9 +346,9 @@ internal partial class GraphView2 : ScopeViewBase
         // Replaces any existing trace outright, so series held by the old trace are not carried
         // over.
         this.currentTrace = this.GetRenderer().BuildPlot(this.viewChannelStore);
-        this.currentTrace.RenderProgress(state);
+        this.currentTrace.RenderProgress = state;
         // traceSettings is used without a check and must already be set before a trace is created.
-        this.traceSettings.SetDeviceModel(state.DeviceModel);
+        this.traceSettings.CurrentModel = state.DeviceModel;
         this.SynchronizeSeries(this.currentTrace);
         return this.currentTrace;
     }
@@ -746,7 +746,7 @@ internal partial class GraphView2 : ScopeViewBase
         // Series and marker are added together so the view and markers stay keyed by the same
         // source index.
         this.GetData().GetSeriesCollection().Add(series);
-        this.markerHost.AddSeries(this.GetData(), series.GetSourceIndex());
+        this.markerHost.AddSeries(this.GetData(), series.SourceIndex());
     }
 
     /// <summary>
@@ -754,7 +754,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void RemoveMarker(Series series)
     {
-        this.markerHost.RemoveMarker(series.GetSourceIndex());
+        this.markerHost.RemoveMarker(series.SourceIndex());
     }
 
     /// <summary>
@@ -762,7 +762,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void HideMarker(Series series)
     {
-        this.markerHost.HideMarker(series.GetSourceIndex());
+        this.markerHost.HideMarker(series.SourceIndex());
     }
 
     /// <summary>
@@ -782,24 +782,24 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Starts with every series as unused; each matched series is taken out, and whatever is
         // left is removed at the end.
-        IList<Series> unusedSeries = new List<Series>(trace.GetSeriesMap().Values);
+        IList<Series> unusedSeries = new List<Series>(trace.AxisData.Values);
         Guid matchedId, newId, digitalMatchedId, digitalNewId;
 
         if (!this.dataSource.IsDigital())
         {
             foreach (Channel2 channel in this.viewChannelStore.GetActiveChannels())
             {
-                if (channel.IsEnabled())
+                if (channel.DataSource.IsEnabled)
                 {
                     matchedId = Guid.Empty;
-                    foreach (Series series in trace.GetSeriesMap().Values)
+                    foreach (Series series in trace.AxisData.Values)
                     {
                         // The selected channel never reuses an existing series, so it always gets
                         // a fresh id and series below.
-                        if (series.GetSourceIndex() == channel.GetIndex()
+                        if (series.SourceIndex() == channel.SourceIndex
                             && !ReferenceEquals(this.ViewChannelStore.GetSelectedChannel(), channel))
                         {
-                            matchedId = series.GetId();
+                            matchedId = series.Id();
                             this.AddSeries(series);
                             unusedSeries.Remove(series);
                             // The matched series keeps its id, so markers and annotations tied to
@@ -814,7 +814,7 @@ internal partial class GraphView2 : ScopeViewBase
                     {
                         newId = Guid.NewGuid();
                         trace.AddAxisData(newId, channel, this.channelSettingsValue);
-                        this.AddSeries(trace.GetSeriesMap()[newId]);
+                        this.AddSeries(trace.AxisData[newId]);
                     }
                 }
             }
@@ -825,13 +825,13 @@ internal partial class GraphView2 : ScopeViewBase
             && this.dataSource.GetMsoStore().IsDigitalVisible())
         {
             digitalMatchedId = Guid.Empty;
-            foreach (Series series in trace.GetSeriesMap().Values)
+            foreach (Series series in trace.AxisData.Values)
             {
                 // Only the first digital channel is matched; a digital view carries one series
                 // built from it.
-                if (series.GetSourceIndex() == this.dataSource.GetMsoStore().GetDigitalChannels()[0].SourceIndex)
+                if (series.SourceIndex() == this.dataSource.GetMsoStore().GetDigitalChannels()[0].SourceIndex)
                 {
-                    digitalMatchedId = series.GetId();
+                    digitalMatchedId = series.Id();
                     this.AddSeries(series);
                     unusedSeries.Remove(series);
                     trace.AddAxisData(digitalMatchedId, this.dataSource.GetMsoStore().GetDigitalChannels()[0], this.channelSettingsValue);
@@ -845,10 +845,10 @@ internal partial class GraphView2 : ScopeViewBase
                 // its own digital series again.
                 digitalNewId = this.dataSource.GetMsoStore().GetDigitalSeriesId();
                 trace.AddAxisData(digitalNewId, this.dataSource.GetMsoStore().GetDigitalChannels()[0], this.channelSettingsValue);
-                this.AddSeries(trace.GetSeriesMap()[digitalNewId]);
+                this.AddSeries(trace.AxisData[digitalNewId]);
                 // The store is handed the full series set and refreshed only when a new digital
                 // series was created.
-                this.dataSource.GetMsoStore().SetDigitalSeries(this.dataSource.GetSeriesMap().Values);
+                this.dataSource.GetMsoStore().SetDigitalSeries(this.dataSource.GetSeriesById().Values);
                 this.dataSource.GetMsoStore().UpdateDigitalView();
             }
         }
@@ -857,8 +857,8 @@ internal partial class GraphView2 : ScopeViewBase
         // every series is removed.
         foreach (Series series in unusedSeries)
         {
-            trace.RemoveAxisDataById(series.GetId());
-            this.RemoveSeries(series.GetSourceIndex());
+            trace.RemoveAxisDataById(series.Id());
+            this.RemoveSeries(series.SourceIndex());
         }
 
         // The capture control is created lazily, once a selected channel is active.
