@@ -186,7 +186,7 @@ internal partial class ReportBuilder : DisplaySettings, IPrintable
     /// </summary>
     private static string BuildFooterText()
     {
-        string companyName = PrinterPreferences.GetCompanyName();
+        string companyName = PrinterPreferences.GetUserNoticeText();
         string telephone = PrinterPreferences.GetCompanyTelephone();
         string website = PrinterPreferences.GetCompanyWebsite();
         string version = string.Format(CultureInfo.CurrentCulture, Resources.PrintVersionFormat, Application.ProductVersion);
