@@ -12,6 +12,8 @@ internal partial class ViewportPanel : IClientSized
     /// </summary>
     public ViewportPanel(IViewportChildFactory factory, BufferSynchroniser synchroniser, DataDispatcher dispatcher, CaptureWindow2 deviceModelAdapters, DataSource dataSource, FileDropHandler fileDropHandler)
     {
+        // Layout waits until the manager below exists: OnLayout reads its cell bounds.
+        this.SuspendLayout();
         this.cViewports = new List<IViewportContainer>();
         this.cViewportHosts = new TabViewportHost[9];
         for (int i = 0; i < this.cViewportHosts.Length; i++)
@@ -26,6 +28,9 @@ internal partial class ViewportPanel : IClientSized
         this.cClientSized = this;
         this.cViewportManager = new ViewportManager(this, this.cClientSized, factory, new ViewUpdater(synchroniser, deviceModelAdapters, dataSource), dispatcher, deviceModelAdapters.GetWindowType(), dataSource, new PropertiesUpdater());
         this.cLayoutInfo = this.cViewportManager;
+        // The placeholder covers the empty grid until the first view is laid out.
+        this.cViewportManager.LayoutChanged += this.HidePlaceholder;
+        this.ResumeLayout();
     }
 
     public void AddOneViewport()
