@@ -34,6 +34,7 @@ internal partial class GraphView2
         this.viewType = viewType;
         this.Text = name;
         this.dataSource = graph;
+        graph.SetOwner(this);
         this.scopeControl = scopeControl;
         this.renderer = scopeControl.GetScopeContext();
         this.viewChannelStore = channels;
