@@ -17,6 +17,10 @@ internal partial class TabViewportHost
         _viewport = new ViewportController(this, viewportGrid, fileDropHandler);
         _panel = new TabControl();
         _panel.AllowDrop = true;
+        // The tab strip covers the host, so drops on it are the host's.
+        _panel.DragEnter += delegate(object sender, DragEventArgs e) { OnDragEnter(e); };
+        _panel.DragOver += delegate(object sender, DragEventArgs e) { OnDragOver(e); };
+        _panel.DragDrop += delegate(object sender, DragEventArgs e) { OnDragDrop(e); };
         Controls.Add(_panel);
         AllowDrop = true;
         SetStyle(ControlStyles.ResizeRedraw, true);
