@@ -1,0 +1,39 @@
+using System;
+using System.Windows.Forms;
+
+/// <summary>
+/// MenuController's other half: the buffer navigator strip (first, previous, the buffer number,
+/// "of N", next, last) driven by its BufferNavigatorPresenter.
+/// </summary>
+internal partial class MenuController
+{
+	private readonly ToolbarButtons ewo = new ToolbarButtons();
+	private readonly ToolStrip ewp = new ToolStrip();
+	private readonly NumericUpDown bufferNumber = new NumericUpDown();
+	private readonly ToolStripLabel elementCount = new ToolStripLabel();
+
+	public MenuController(InterfaceManager interfaceManager)
+	{
+		this.ewo.a.Click += new EventHandler(this.OnPreviousClicked);
+		this.ewo.b.Click += new EventHandler(this.OnNextClicked);
+		this.ewp.Items.AddRange(new ToolStripItem[] { this.ewo.c, this.ewo.a, new ToolStripControlHost(this.bufferNumber), this.elementCount, this.ewo.b, this.ewo.ewt });
+		this.bufferNavigator = new BufferNavigatorPresenter(this, interfaceManager);
+		this.bufferNumber.DataBindings.Add("Value", this.bufferNavigator, "CurrentBuffer", false, DataSourceUpdateMode.OnPropertyChanged);
+	}
+
+	public ToolStrip Strip
+	{
+		get { return this.ewp; }
+	}
+
+	/// <summary> The number of buffers, the highest one the buffer number takes </summary>
+	public void SetElementCountValue(int value)
+	{
+		this.bufferNumber.Maximum = value;
+	}
+
+	public void SetElementCountText(string text)
+	{
+		this.elementCount.Text = text;
+	}
+}
