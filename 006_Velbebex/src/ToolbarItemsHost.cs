@@ -21,7 +21,7 @@ internal partial class ToolbarItemsHost
     if (this.fce.Visible != visible)
     {
       this.fce.Visible = visible;
-      foreach (ToolStripItem item in this.fcd.Items())
+      foreach (ToolStripItem item in this.fcd.Items)
       {
         item.Visible = visible;
       }
@@ -142,7 +142,7 @@ internal partial class ToolbarItemsHost
     }
   }
 
-  private class ZoomState
+  private partial class ZoomState
   {
     private readonly bool isActive;
     private readonly IZoomController owner;

@@ -35,6 +35,33 @@ public class CaptureWindowGuiTests
         Assert.Same(popUp, ((ToolStripControlHost)group.MenuButton.DropDown.Items[0]).Control);
     }
 
+    [Fact]
+    public void ZoomToolButtonsReachTheirZoomControllerCalls()
+    {
+        RecordingZoom zoom = new RecordingZoom();
+        ToolbarItemsHost host = new ToolbarItemsHost(zoom);
+        ToolStripItem zoomOut = host.Strip.Items[5];
+        Assert.Equal("Zoom out", zoomOut.Text);
+
+        host.SetToolsEnabled(true);
+        zoomOut.PerformClick();
+        host.Strip.Items[6].PerformClick();
+
+        Assert.Equal("ed", zoom.Calls);
+    }
+
+    private class RecordingZoom : IZoomController
+    {
+        public string Calls = "";
+        public void a() { Calls += "a"; }
+        public void b() { Calls += "b"; }
+        public void c() { Calls += "c"; }
+        public void d() { Calls += "d"; }
+        public void e() { Calls += "e"; }
+        public void f() { Calls += "f"; }
+        public void g() { Calls += "g"; }
+    }
+
     private class PopUpControl : UserControl, IPopUpHost
     {
     }
