@@ -50,9 +50,9 @@ internal partial class ScopePropertiesController : IDisposable
     private void UpdateProperties()
     {
         System.Windows.Forms.MethodInvoker invoker = null;
-        // When UiInvoker.InvokeRequired is true the work is re-posted through UiInvoker and this
+        // When UiInvoker.IsInvokeRequired() is true the work is re-posted through UiInvoker and this
         // call returns without touching the view.
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             if (invoker == null)
             {
@@ -74,7 +74,7 @@ internal partial class ScopePropertiesController : IDisposable
     private void ShowView()
     {
         System.Windows.Forms.MethodInvoker invoker = null;
-        if (UiInvoker.InvokeRequired)
+        if (UiInvoker.IsInvokeRequired())
         {
             if (invoker == null)
             {
