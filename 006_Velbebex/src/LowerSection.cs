@@ -32,6 +32,15 @@ class LowerSection : System.Windows.Forms.UserControl
     private readonly Splitter splitter;
     private readonly TabbedPageView pane;
 
+    public LowerSection(ChannelStore store)
+    {
+        this.pane = new TabbedPageView(store);
+        this.splitter = new Splitter();
+        this.splitter.Name = "SerialSplitter";
+        this.splitter.Dock = DockStyle.Bottom;
+        this.splitter.SplitterMoved += new SplitterEventHandler(this.OnSplitterMoved);
+    }
+
     public void SetContent(Control control, bool visible)
     {
         this.content = control;

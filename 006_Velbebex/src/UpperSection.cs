@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Velbebex.GarraRio;
 
 /// <summary>
 /// Lays out a content control, a splitter and a ContentPanel docked at the bottom, keeping the pane
@@ -35,6 +36,16 @@ class UpperSection : UserControl
     private bool stayMinimized;
     private bool maximized;
     private int restoreHeight;
+
+    public UpperSection(MsoStore store)
+    {
+        this.pane = new ContentPanel(store);
+        this.splitter = new Splitter();
+        this.splitter.Name = "MSOSplitter";
+        this.splitter.Dock = DockStyle.Bottom;
+        this.splitter.SplitterMoved += new SplitterEventHandler(this.OnSplitterMoved);
+        this.pane.SizeChanged += new EventHandler(this.OnPaneSizeChanged);
+    }
 
     /// <summary>
     /// The content is stored before anything else because the height fitting and the docking below

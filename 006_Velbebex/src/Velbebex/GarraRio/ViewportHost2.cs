@@ -88,17 +88,17 @@ namespace Velbebex.GarraRio
         public void AdjustPosition()
         {
             // Panes that are minimized or maximized keep their size.
-            if (lowerSection.PaneWindowState() == FormWindowState.Normal)
+            if (lowerSection.PaneWindowState == FormWindowState.Normal)
             {
                 // When fewer than the splitter's minimum extra pixels would remain below the pane,
                 // its height is clamped to leave that space plus the splitter; for example, with
                 // parent 400, minimum extra 50 and splitter 4, the height becomes 346.
-                if (lowerSection.ParentHeight() - offset < lowerSection.SplitterMinExtra())
+                if (lowerSection.ParentHeight - offset < lowerSection.SplitterMinExtra)
                 {
-                    lowerSection.PaneHeight(lowerSection.ParentHeight() - lowerSection.SplitterMinExtra() - lowerSection.SplitterHeight());
+                    lowerSection.PaneHeight = lowerSection.ParentHeight - lowerSection.SplitterMinExtra - lowerSection.SplitterHeight;
                     return;
                 }
-                lowerSection.PaneHeight(offset);
+                lowerSection.PaneHeight = offset;
             }
         }
 
