@@ -176,7 +176,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   {
     get
     {
-      return (object) this.device != null && this.device.IsConnected();
+      return (object) this.device != null && this.device.IsConnected;
     }
   }
 

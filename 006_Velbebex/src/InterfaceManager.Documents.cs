@@ -45,6 +45,31 @@ internal partial class InterfaceManager
         windows.Add(window);
         window.CaptureReconnect += OnCaptureReconnect;
         activeWindow.SetWrapped(window);
+        if (mainWindow != null)
+        {
+            mainWindow.ShowDocument(window);
+        }
+    }
+
+    /// <summary> Switches the active window to another mode </summary>
+    public void SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType windowType)
+    {
+        CaptureWindow window = ActiveWindow as CaptureWindow;
+        if (window != null)
+        {
+            window.SetWindowType(windowType);
+        }
+    }
+
+    /// <summary> Zooms and scales every view of the active window back to full </summary>
+    public void ResetView()
+    {
+        IDocumentWindow window = ActiveWindow;
+        if (window != null)
+        {
+            window.ZoomFull(true);
+            window.ScaleFull(true);
+        }
     }
 
     partial void SetCapture(bool running)

@@ -1,0 +1,68 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Velbebex.Common.Dal;
+using Velbebex.GarraRio;
+using Velbebex.GarraRio.Graphing;
+using Velbebex.GarraRio.Gui;
+
+/// <summary>
+/// The capture window's set-up: the capture pipeline over the device's model, then the viewport grid.
+/// </summary>
+internal partial class CaptureWindow
+{
+  private readonly IDeviceModel device;
+
+  /// <summary>
+  /// Each part of the pipeline takes the ones made before it: data pool, buffer, auto-repeat,
+  /// synchroniser, dispatcher, device monitor, auto-ranging.
+  /// </summary>
+  public CaptureWindow(IDeviceModel device, CaptureWindowType windowType, PropertiesPanelHost propertiesPanel, InterfaceManager interfaceManager, FileDropHandler fileDropHandler, oa progress)
+  {
+    this.device = device;
+    this.windowType = windowType;
+    this.propertiesPanel = propertiesPanel;
+    this.lockObject = new object();
+    this.deviceModelAdapters = new CaptureWindow2(device, windowType);
+    this.coloursConfig = new ColourConfig();
+    this.spectrumConfig = new SpectrumSettings();
+    this.persistanceConfig = new PersistanceConfig(this.deviceModelAdapters);
+    this.filterManager = new DataSource();
+    this.autoRanger = new ChannelSelection();
+    this.channelRepository = new ChannelRepository(device, PreferenceStore.Instance.GetColourPreferences()[ColourPreference.Channel].ToArray());
+
+    DataPool dataPool = new DataPool();
+    CircularBuffer buffer = new CircularBuffer(this.deviceModelAdapters, this.filterManager, dataPool, WaveformBufferController.WaveformBufferSetting.Value);
+    this.circularBuffer = buffer;
+    AutoRepeatController autoRepeat = new AutoRepeatController(dataPool, progress);
+    TransformRegistry scopeTransforms = new TransformRegistry(source => new CircularBufferProcessor(buffer, source));
+    TransformRegistry spectrumTransforms = new TransformRegistry(source => new FftProcessor(this.spectrumConfig, buffer, source, false));
+    this.synchroniser = new BufferSynchroniser(buffer, dataPool, scopeTransforms, autoRepeat);
+    this.dataDispatcher = new DataDispatcher(buffer, this.synchroniser);
+    this.deviceMonitor = new DevicePingMonitor(this.deviceModelAdapters, buffer, this.dataDispatcher, dataPool, this.filterManager);
+    this.autoRangeDispatcher = new AutoRangeDispatcher(this.autoRanger, this.channelRepository, this.synchroniser, this.deviceModelAdapters);
+    this.dataDispatcher.AddReceiver(this.autoRangeDispatcher);
+    this.rateMonitor = new CaptureRateMonitor(device);
+    this.dataDispatcher.AddReceiver(this.rateMonitor);
+    this.testStore = new TestDataStore(buffer, this.synchroniser);
+    this.alarmController = new AlarmRegistry(interfaceManager);
+    buffer.DisplayChanged += this.RefreshIfStopped;
+
+    ViewportFactory factory = new ViewportFactory(this.deviceModelAdapters, this.channelRepository, this.synchroniser, this.spectrumConfig, this.persistanceConfig,
+      new GarraRioGraphAppearanceFactory(), scopeTransforms, spectrumTransforms, this.testStore, this.dataDispatcher, new ContextMenuStrip());
+    this.viewportGrid = new ViewportPanel(factory, this.synchroniser, this.dataDispatcher, this.deviceModelAdapters, this.filterManager, fileDropHandler);
+  }
+
+  /// <summary>
+  /// Switches the window to another mode: the device model follows, and the views give way to one
+  /// view of the new mode.
+  /// </summary>
+  public void SetWindowType(CaptureWindowType windowType)
+  {
+    this.windowType = windowType;
+    this.deviceModelAdapters.SetWindowType(windowType);
+    foreach (ScopeViewBase child in new System.Collections.Generic.List<ScopeViewBase>(this.ViewportChildren))
+      this.RemoveViewportChild(child);
+    this.AddViewType(windowType == CaptureWindowType.Spectrum ? ViewType.SpectrumView : windowType == CaptureWindowType.Persistence ? ViewType.PersistanceView : ViewType.ScopeView);
+    this.RaiseViewportChildChanged();
+  }
+}
