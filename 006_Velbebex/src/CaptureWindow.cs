@@ -120,7 +120,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   /// </summary>
   private void RefreshViews()
   {
-    if (UiInvoker.InvokeRequired)
+    if (UiInvoker.IsInvokeRequired())
     {
       UiInvoker.InvokeOnUiThread((Delegate) new MethodInvoker(this.OnRefreshViews), (object[]) null);
       return;
@@ -154,7 +154,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   private void RaiseAlarms(bool fullBuffer)
   {
     AlarmSource source = this.alarmController.GetOrCreateSource(AlarmSourceType.Capture);
-    uint element = this.circularBuffer.CurrentElement.GetIndex();
+    uint element = this.circularBuffer.CurrentElement.GetId();
     this.alarmController.Trigger(source, element);
 
     if (!fullBuffer)
