@@ -1,19 +1,15 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
 /// The serial-decoding store of one window: a packet cache per decoded channel.
 /// </summary>
-internal class ChannelStore
+internal partial class ChannelStore
 {
-    private readonly ChannelManager channels;
+    private readonly Func<Channel2[]> availableChannels;
     private readonly Dictionary<Channel2, DataCache> caches = new Dictionary<Channel2, DataCache>();
 
-    public ChannelStore() : this(null) { }
-
-    public ChannelStore(ChannelManager channels)
-    {
-        this.channels = channels;
-    }
+    public ChannelStore() { }
 
     /// <summary>The bit timing index new decoder settings start with.</summary>
     public int KeepFirstXPackets { get; set; }
@@ -21,7 +17,7 @@ internal class ChannelStore
     /// <summary>The window's available channels, null without a channel manager.</summary>
     public List<Channel2> mbv()
     {
-        return channels == null ? null : new List<Channel2>(channels.GetAvailableChannels());
+        return availableChannels == null ? null : new List<Channel2>(availableChannels());
     }
 
     public DataCache GetDataCache(Channel2 channel, bool create)

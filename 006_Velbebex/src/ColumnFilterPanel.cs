@@ -1,4 +1,3 @@
-using SoldaLor.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;

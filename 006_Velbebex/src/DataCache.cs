@@ -6,14 +6,13 @@ using Velbebex.GarraRio.SerialDecoding;
 /// The serial-decoding cache of one channel: its decoder and settings, the packets of the last
 /// decoded buffer, and the packet table shown as a tab of the lower section.
 /// </summary>
-internal class DataCache : IDisposable
+internal partial class DataCache : IDisposable
 {
     private readonly ChannelStore store;
     private readonly Channel2 channel;
     private readonly object sync = new object();
     private PacketDecoderBase decoder;
     private DecoderSettingsBase settings;
-    private PacketTableModel table;
     private List<SerialPacket> packets = new List<SerialPacket>();
     private float scale = 1f;
 
@@ -75,13 +74,6 @@ internal class DataCache : IDisposable
     public void SetScale(float value)
     {
         scale = value;
-    }
-
-    public PacketTableModel ScopeView()
-    {
-        if (table == null && decoder != null)
-            table = new PacketTableModel(this);
-        return table;
     }
 
     /// <summary>

@@ -2,18 +2,17 @@ using System.Collections.Generic;
 using Velbebex.GarraRio.SerialDecoding;
 
 /// <summary>
-/// Maps a protocol name to its decoder and its settings.
+/// Maps a protocol name to its decoder and its settings. The protocols whose settings screens are
+/// not yet in the build are added by DecoderFactory.Waiting.cs.
 /// </summary>
-internal static class DecoderFactory
+internal static partial class DecoderFactory
 {
     public static List<string> GetProtocolNames()
     {
         List<string> names = new List<string>();
-        names.AddRange(I2cDecoder.GetProtocolNames());
         names.AddRange(CanDecoder.GetProtocolNames());
         names.AddRange(UartPacketDecoder.GetSupportedProtocols());
-        names.AddRange(SpiDecoder.GetProtocolNames());
-        names.AddRange(LinDecoder.GetProtocolNames());
+        AddWaitingProtocolNames(names);
         return names;
     }
 
@@ -22,43 +21,45 @@ internal static class DecoderFactory
     /// </summary>
     public static PacketDecoderBase CreateDecoder(string protocol)
     {
+        PacketDecoderBase decoder = null;
         switch (protocol)
         {
-            case "I2C":
-            case "I2C Data":
-                return new I2cDecoder();
             case "CAN High":
             case "CAN Low":
-                return new CanDecoder();
+                decoder = new CanDecoder();
+                break;
             case "RS232/UART":
-                return new UartPacketDecoder();
-            case "SPI":
-                return new SpiDecoder();
-            case "LIN":
-                return new LinDecoder();
+                decoder = new UartPacketDecoder();
+                break;
             default:
-                return null;
+                CreateWaitingDecoder(protocol, ref decoder);
+                break;
         }
+        return decoder;
     }
 
     public static DecoderSettingsBase CreateSettings(string protocol, Channel2 channel, ChannelStore store)
     {
+        DecoderSettingsBase settings = null;
         switch (protocol)
         {
-            case "I2C":
-            case "I2C Data":
-                return new I2cDecoderSettings("I2C Data", channel, store);
             case "CAN High":
             case "CAN Low":
-                return new SimpleSerialDecoderSettings(protocol, channel, store);
+                settings = new SimpleSerialDecoderSettings(protocol, channel, store);
+                break;
             case "RS232/UART":
-                return new UartDecoderSettings(protocol, channel, store);
-            case "SPI":
-                return new SpiDecoderSettings(protocol, channel, store);
-            case "LIN":
-                return new LinDecoderChannel(protocol, channel, store);
+                settings = new UartDecoderSettings(protocol, channel, store);
+                break;
             default:
-                return null;
+                CreateWaitingSettings(protocol, channel, store, ref settings);
+                break;
         }
+        return settings;
     }
+
+    static partial void AddWaitingProtocolNames(List<string> names);
+
+    static partial void CreateWaitingDecoder(string protocol, ref PacketDecoderBase decoder);
+
+    static partial void CreateWaitingSettings(string protocol, Channel2 channel, ChannelStore store, ref DecoderSettingsBase settings);
 }

@@ -121,6 +121,27 @@ internal abstract class DecoderSettingsBase
         get { return 1000000; }
     }
 
+    /// <summary>The display location as last accepted, and as the screen's current values give it.</summary>
+    public float TriggerDefinitionLastAccepted
+    {
+        get { return displayLocation; }
+    }
+
+    public float TriggerDefinitionLastFromGui
+    {
+        get { return CalculateDisplayLocation(); }
+    }
+
+    public bool IsTriggerDefinedInDiagram
+    {
+        get { return channel != null; }
+    }
+
+    public bool TriggerIsValid
+    {
+        get { return AreSettingsValid; }
+    }
+
     public ChannelStore Store
     {
         get { return store; }
@@ -135,6 +156,9 @@ internal abstract class DecoderSettingsBase
     {
         get { return protocol; }
     }
+
+    /// <summary>How the packets of these settings are shown (decoding on, table hidden).</summary>
+    public Velbebex.GarraRio.SerialDecoding.PacketDecoderBase.DecoderOptions DisplayOptions { get; } = new Velbebex.GarraRio.SerialDecoding.PacketDecoderBase.DecoderOptions();
 
     public Channel2 GetChannel()
     {

@@ -1,4 +1,3 @@
-using Automation;
 using Velbebex.GarraRio;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Automation;
-using Common;
 using Velbebex.GarraRio.SerialDecoding;
 using System;
 using System.Collections;

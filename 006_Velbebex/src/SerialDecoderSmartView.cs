@@ -68,7 +68,7 @@ internal partial class SerialDecoderSmartView
   public string ProtocolName
   {
     // This reads _settings, which is null after Release.
-    get { return _settings.Name; }
+    get { return _settings.Protocol; }
   }
 
   /// <summary>

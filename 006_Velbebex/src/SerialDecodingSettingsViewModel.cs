@@ -27,7 +27,7 @@ internal partial class SerialDecodingSettingsViewModel
 
     public string DeviceId()
     {
-        return _settings.DeviceId();
+        return _settings.Protocol;
     }
 
     public bool Editable()

@@ -116,9 +116,9 @@ internal partial class SerialSettingsPanel : UserControl
 
       this._dataLength.RemoveValueChangedHandler(new EventHandler(this.HandleDataLengthChanged));
 
-      this._detectAutomatically.RemoveClickHandler(new EventHandler(this.HandleDetectAutomatically));
+      this._detectAutomatically.Click -= new EventHandler(this.HandleDetectAutomatically);
 
-      this._resetButton.RemoveClickHandler(new EventHandler(this.HandleResetClicked));
+      this._resetButton.Click -= new EventHandler(this.HandleResetClicked);
 
       this._autoDetectToggle.RemoveCheckedChangedHandler(new EventHandler(this.HandleAutoDetectChanged));
       this._interactiveToggle.RemoveCheckedChangedHandler(new EventHandler(this.HandleInteractiveChanged));

@@ -191,20 +191,20 @@ internal partial class SerialSettingsPresenter
   public SerialSettingsPresenter(UartDecoderSettings settings,
                                  SerialDecoderSmartView parentSmartView)
   {
-    _idleStateTypes = ChannelSettings.CreateEnumerationType(typeof(SerialUARTIdleState));
-    _parityDefinitions = ChannelSettings.CreateEnumerationType(typeof(SerialUARTParityDefinition));
-    _bitOrderingTypes = ChannelSettings.CreateEnumerationType(typeof(SerialBitOrdering));
+    _idleStateTypes = ChannelSettings.Create(typeof(SerialUARTIdleState));
+    _parityDefinitions = ChannelSettings.Create(typeof(SerialUARTParityDefinition));
+    _bitOrderingTypes = ChannelSettings.Create(typeof(SerialBitOrdering));
 
     _parentSmartView = parentSmartView;
     _settings = settings;
     _parameterWizard = new UartSettingsDialog(this);
 
     // do an initial load of the settings into the class
-    _idleState = _settings.SerialIdleState;
-    _dataBits = _settings.UArtDataLength;
-    _stopBits = _settings.UArtStopBits;
-    _parityDefinition = _settings.UArtParityDefinition;
-    _bitOrdering = _settings.SerialBitOrdering;
+    _idleState = _settings.IdleState;
+    _dataBits = _settings.DataBits;
+    _stopBits = _settings.StopBits;
+    _parityDefinition = _settings.Parity;
+    _bitOrdering = _settings.BitOrder;
   }
   #endregion
 
@@ -215,11 +215,11 @@ internal partial class SerialSettingsPresenter
   /// </summary>
   public void LoadFromSettings()
   {
-    _idleState = _settings.SerialIdleState;
-    _dataBits = _settings.UArtDataLength;
-    _stopBits = _settings.UArtStopBits;
-    _parityDefinition = _settings.UArtParityDefinition;
-    _bitOrdering = _settings.SerialBitOrdering;
+    _idleState = _settings.IdleState;
+    _dataBits = _settings.DataBits;
+    _stopBits = _settings.StopBits;
+    _parityDefinition = _settings.Parity;
+    _bitOrdering = _settings.BitOrder;
   }
 
   /// <summary>
@@ -227,11 +227,11 @@ internal partial class SerialSettingsPresenter
   /// </summary>
   public void SaveToSettings()
   {
-    _settings.SerialIdleState = _idleState;
-    _settings.UArtDataLength = _dataBits;
-    _settings.UArtStopBits = _stopBits;
-    _settings.UArtParityDefinition = _parityDefinition;
-    _settings.SerialBitOrdering = _bitOrdering;
+    _settings.IdleState = _idleState;
+    _settings.DataBits = _dataBits;
+    _settings.StopBits = _stopBits;
+    _settings.Parity = _parityDefinition;
+    _settings.BitOrder = _bitOrdering;
   }
 
   /// <summary>
@@ -275,11 +275,11 @@ internal partial class SerialSettingsPresenter
   /// </summary>
   public void ReloadCurrentValues()
   {
-    _idleState = _settings.SerialIdleState;
-    _dataBits = _settings.UArtDataLength;
-    _stopBits = _settings.UArtStopBits;
-    _parityDefinition = _settings.UArtParityDefinition;
-    _bitOrdering = _settings.SerialBitOrdering;
+    _idleState = _settings.IdleState;
+    _dataBits = _settings.DataBits;
+    _stopBits = _settings.StopBits;
+    _parityDefinition = _settings.Parity;
+    _bitOrdering = _settings.BitOrder;
   }
 
   /// <summary>
@@ -414,7 +414,7 @@ internal partial class SerialSettingsPresenter
     // An empty string returns None without consulting the option table.
     if (!string.IsNullOrEmpty(idleString))
     {
-      return (SerialUARTIdleState)_idleStateTypes.GetEnumerationType(idleString);
+      return (SerialUARTIdleState)_idleStateTypes.GetEnumValue(idleString);
     }
     return SerialUARTIdleState.None;
   }
@@ -460,7 +460,7 @@ internal partial class SerialSettingsPresenter
     // An empty string returns Undefined without consulting the option table.
     if (!string.IsNullOrEmpty(pCodeString))
     {
-      return (SerialUARTParityDefinition)_parityDefinitions.GetEnumerationType(pCodeString);
+      return (SerialUARTParityDefinition)_parityDefinitions.GetEnumValue(pCodeString);
     }
     return SerialUARTParityDefinition.Undefined;
   }
@@ -475,7 +475,7 @@ internal partial class SerialSettingsPresenter
     // An empty string returns None without consulting the option table.
     if (!string.IsNullOrEmpty(bitOrdString))
     {
-      return (SerialBitOrdering)_bitOrderingTypes.GetEnumerationType(bitOrdString);
+      return (SerialBitOrdering)_bitOrderingTypes.GetEnumValue(bitOrdString);
     }
     return SerialBitOrdering.None;
   }

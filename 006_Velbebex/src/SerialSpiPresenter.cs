@@ -87,7 +87,7 @@ internal partial class SerialSpiPresenter
     /// </summary>
     public string DeviceName
     {
-        get { return m_settings.Name; }
+        get { return m_settings.Protocol; }
     }
 
     /// <summary>

@@ -8,6 +8,9 @@ internal partial class UartPacketDecoder
 {
   private LevelAnalyzer _levelAnalysis;
 
+  /// <summary>The standard baud rates, offered by the settings dialog and suggested to the settings.</summary>
+  internal static readonly int[] StandardBaudRates = { 300, 1200, 2400, 4800, 9600, 19200, 38400, 57600, 115200, 230400, 460800, 921600 };
+
   private UartDecoderSettings _settings
   {
     get { return (UartDecoderSettings)DecodingDependant; }
@@ -24,6 +27,8 @@ internal partial class UartPacketDecoder
   /// </summary>
   private void SubscribeToSettings()
   {
-    __AvailableDataRates = new List<float> { 300, 1200, 2400, 4800, 9600, 19200, 38400, 57600, 115200, 230400, 460800, 921600 };
+    __AvailableDataRates = new List<float>();
+    foreach (int rate in StandardBaudRates)
+      __AvailableDataRates.Add(rate);
   }
 }

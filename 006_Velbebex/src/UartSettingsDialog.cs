@@ -39,19 +39,19 @@ internal partial class UartSettingsDialog : DialogBase
     private void PopulateIdleState()
     {
         List<string> comboBoxTexts = new List<string>();
-        comboBoxTexts.Add(UartSettings.IdleStateNames
-            .StringFromValue(SerialUARTIdleState.LowerVoltage));
-        comboBoxTexts.Add(UartSettings.IdleStateNames
-            .StringFromValue(SerialUARTIdleState.HigherVoltage));
+        comboBoxTexts.Add(UartSettings.IdleStateTypes
+            .GetResourceString(SerialUARTIdleState.LowerVoltage));
+        comboBoxTexts.Add(UartSettings.IdleStateTypes
+            .GetResourceString(SerialUARTIdleState.HigherVoltage));
         if (comboBoxTexts.Count > 0)
             UartIdleStateList.SetItems(comboBoxTexts);
         // If the combo has no items, the name is put into the text part instead of being selected.
         if (UartIdleStateList.HasItems())
-            UartIdleStateList.SelectItem(UartSettings.IdleStateNames
-                .StringFromValue(UartSettings.IdleState));
+            UartIdleStateList.SelectItem(UartSettings.IdleStateTypes
+                .GetResourceString(UartSettings.IdleState));
         else
-            UartIdleStateList.SelectText(UartSettings.IdleStateNames
-                .StringFromValue(UartSettings.IdleState));
+            UartIdleStateList.SelectText(UartSettings.IdleStateTypes
+                .GetResourceString(UartSettings.IdleState));
     }
 
     private void PopulateBaudRate()
@@ -74,31 +74,31 @@ internal partial class UartSettingsDialog : DialogBase
     private void PopulateParity1Definition()
     {
         List<string> comboBoxTexts = new List<string>();
-        comboBoxTexts.Add(UartSettings.ParityNames
-            .StringFromValue(SerialUARTParityDefinition.None));
-        comboBoxTexts.Add(UartSettings.ParityNames
-            .StringFromValue(SerialUARTParityDefinition.EvenParity));
-        comboBoxTexts.Add(UartSettings.ParityNames
-            .StringFromValue(SerialUARTParityDefinition.OddParity));
-        comboBoxTexts.Add(UartSettings.ParityNames
-            .StringFromValue(SerialUARTParityDefinition.MarkParity));
-        comboBoxTexts.Add(UartSettings.ParityNames
-            .StringFromValue(SerialUARTParityDefinition.SpaceParity));
+        comboBoxTexts.Add(UartSettings.ParityOptions
+            .GetResourceString(SerialUARTParityDefinition.None));
+        comboBoxTexts.Add(UartSettings.ParityOptions
+            .GetResourceString(SerialUARTParityDefinition.EvenParity));
+        comboBoxTexts.Add(UartSettings.ParityOptions
+            .GetResourceString(SerialUARTParityDefinition.OddParity));
+        comboBoxTexts.Add(UartSettings.ParityOptions
+            .GetResourceString(SerialUARTParityDefinition.MarkParity));
+        comboBoxTexts.Add(UartSettings.ParityOptions
+            .GetResourceString(SerialUARTParityDefinition.SpaceParity));
         if (comboBoxTexts.Count > 0)
             UartParityList.SetItems(comboBoxTexts);
         if (UartParityList.HasItems())
-            UartParityList.SelectItem(UartSettings.ParityNames
-                .StringFromValue(UartSettings.Parity));
+            UartParityList.SelectItem(UartSettings.ParityOptions
+                .GetResourceString(UartSettings.ParityDefinition));
         else
-            UartParityList.SelectText(UartSettings.ParityNames
-                .StringFromValue(UartSettings.Parity));
+            UartParityList.SelectText(UartSettings.ParityOptions
+                .GetResourceString(UartSettings.ParityDefinition));
     }
 
     private void PopulateDataBits()
     {
         // Same pattern as the baud rate. A null or empty list keeps the combo unchanged, and the
         // count falls back to text.
-        List<int> list = UartSettings.DataBitCounts;
+        List<int> list = UartSettings.DataBitOptions;
         if (list != null && list.Count > 0)
             UartDataBitList.SetItems(list);
         if (UartDataBitList.HasItems())
@@ -113,18 +113,18 @@ internal partial class UartSettingsDialog : DialogBase
     private void PopulateBitOrder()
     {
         List<string> comboBoxTexts = new List<string>();
-        comboBoxTexts.Add(UartSettings.BitOrderNames
-            .StringFromValue(SerialBitOrdering.LSB));
-        comboBoxTexts.Add(UartSettings.BitOrderNames
-            .StringFromValue(SerialBitOrdering.MSB));
+        comboBoxTexts.Add(UartSettings.BitOrderOptions
+            .GetResourceString(SerialBitOrdering.LSB));
+        comboBoxTexts.Add(UartSettings.BitOrderOptions
+            .GetResourceString(SerialBitOrdering.MSB));
         if (comboBoxTexts.Count > 0)
             UartBitOrderList.SetItems(comboBoxTexts);
         if (UartBitOrderList.HasItems())
-            UartBitOrderList.SelectItem(UartSettings.BitOrderNames
-                .StringFromValue(UartSettings.BitOrder));
+            UartBitOrderList.SelectItem(UartSettings.BitOrderOptions
+                .GetResourceString(UartSettings.BitOrder));
         else
-            UartBitOrderList.SelectText(UartSettings.BitOrderNames
-                .StringFromValue(UartSettings.BitOrder));
+            UartBitOrderList.SelectText(UartSettings.BitOrderOptions
+                .GetResourceString(UartSettings.BitOrder));
     }
 
     /// <summary>

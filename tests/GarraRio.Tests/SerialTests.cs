@@ -1,4 +1,3 @@
-#if SERIAL_DECODING_BUILT
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,34 +47,6 @@ public class SerialTests
         Assert.Equal("Parity error", Field(packets[1], "Error"));
     }
 
-    // I2C: SCL and SDA bit strings at half-bit resolution, built from a list of (start, bytes, stop).
-    static void I2cWrite(byte[] bytes, bool[] acks, out string scl, out string sda)
-    {
-        var c = new System.Text.StringBuilder("1111"); var d = new System.Text.StringBuilder("1100");
-        void Bit(bool b) { c.Append("0011"); d.Append(b ? "1111" : "0000"); }
-        for (int i = 0; i < bytes.Length; i++)
-        {
-            for (int k = 7; k >= 0; k--) Bit((bytes[i] >> k & 1) == 1);
-            Bit(!acks[i]);
-        }
-        c.Append("0111"); d.Append("0001");
-        c.Append("1111"); d.Append("1111");
-        scl = c.ToString(); sda = d.ToString();
-    }
-
-    [Fact]
-    public void I2cTransfersGiveAddressDataAndANackedAddressIsAnError()
-    {
-        I2cWrite(new byte[] { 0x50 << 1, 0xA5, 0x3C }, new[] { true, true, true }, out string scl1, out string sda1);
-        I2cWrite(new byte[] { 0x21 << 1 | 1 }, new[] { false }, out string scl2, out string sda2);
-        var settings = DecoderFactory.CreateSettings("I2C", Channel(), new ChannelStore());
-        var packets = Decode("I2C", settings, Wave(scl1 + scl2, 5), Wave(sda1 + sda2, 5));
-        Assert.Equal(2, packets.Count);
-        Assert.Equal(new[] { "50", "Write", "A5 3C", "ACK ACK ACK", "Data" },
-            new[] { "Address", "ReadWrite", "DATA", "Ack", "Frame" }.Select(n => Field(packets[0], n)));
-        Assert.Equal(new[] { "21", "Read", "Error" }, new[] { "Address", "ReadWrite", "Frame" }.Select(n => Field(packets[1], n)));
-    }
-
     // CAN bits (logical, 1 = recessive) of a standard data frame, stuffed, with CRC; ack dominant.
     static string CanFrame(int id, byte[] data, bool ack = true, bool badCrc = false)
     {
@@ -111,6 +82,35 @@ public class SerialTests
         Assert.Equal("CRC Error", Field(frames[1], "Error"));
     }
 
+#if SERIAL_DECODING_BUILT // I2C, SPI and LIN: their decoders wait with their settings screens (not-yet list)
+    // I2C: SCL and SDA bit strings at half-bit resolution, built from a list of (start, bytes, stop).
+    static void I2cWrite(byte[] bytes, bool[] acks, out string scl, out string sda)
+    {
+        var c = new System.Text.StringBuilder("1111"); var d = new System.Text.StringBuilder("1100");
+        void Bit(bool b) { c.Append("0011"); d.Append(b ? "1111" : "0000"); }
+        for (int i = 0; i < bytes.Length; i++)
+        {
+            for (int k = 7; k >= 0; k--) Bit((bytes[i] >> k & 1) == 1);
+            Bit(!acks[i]);
+        }
+        c.Append("0111"); d.Append("0001");
+        c.Append("1111"); d.Append("1111");
+        scl = c.ToString(); sda = d.ToString();
+    }
+
+    [Fact]
+    public void I2cTransfersGiveAddressDataAndANackedAddressIsAnError()
+    {
+        I2cWrite(new byte[] { 0x50 << 1, 0xA5, 0x3C }, new[] { true, true, true }, out string scl1, out string sda1);
+        I2cWrite(new byte[] { 0x21 << 1 | 1 }, new[] { false }, out string scl2, out string sda2);
+        var settings = DecoderFactory.CreateSettings("I2C", Channel(), new ChannelStore());
+        var packets = Decode("I2C", settings, Wave(scl1 + scl2, 5), Wave(sda1 + sda2, 5));
+        Assert.Equal(2, packets.Count);
+        Assert.Equal(new[] { "50", "Write", "A5 3C", "ACK ACK ACK", "Data" },
+            new[] { "Address", "ReadWrite", "DATA", "Ack", "Frame" }.Select(n => Field(packets[0], n)));
+        Assert.Equal(new[] { "21", "Read", "Error" }, new[] { "Address", "ReadWrite", "Frame" }.Select(n => Field(packets[1], n)));
+    }
+
     [Fact]
     public void SpiBytesAreReadOnTheClockEdgeWhileChipSelectIsActive()
     {
@@ -138,6 +138,7 @@ public class SerialTests
         Assert.Equal(new[] { "10", "01 02", "FC", "-" }, new[] { "FrameIDBits", "DATA", "Checksum", "Error" }.Select(n => Field(packets[0], n)));
         Assert.Equal("Checksum error", Field(packets[1], "Error"));
     }
+#endif
 
     [Fact]
     public void PacketListFilterKeepsOnlyMatchingRows()
@@ -151,4 +152,3 @@ public class SerialTests
         Assert.Equal(new[] { "1", "3" }, list.Select(r => r.PacketNumber));
     }
 }
-#endif

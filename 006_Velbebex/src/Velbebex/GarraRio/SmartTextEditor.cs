@@ -29,14 +29,14 @@ namespace Velbebex.GarraRio
             UpdateEnabledState();
             valueEditor.KeyPress -= OnValueKeyPress;
             valueEditor.TextChanged -= OnValueTextChanged;
-            selectionList.RemoveSelectionChanged(OnSelectionChanged);
+            selectionList.RemoveValueChangedHandler(OnSelectionChanged);
             UpdateTitle();
             UpdateValue();
             UpdateSelection();
             UpdateCheckBoxes();
             valueEditor.KeyPress += OnValueKeyPress;
             valueEditor.TextChanged += OnValueTextChanged;
-            selectionList.AddSelectionChanged(OnSelectionChanged);
+            selectionList.AddValueChangedHandler(OnSelectionChanged);
         }
 
         public void SetValueText(string text)
@@ -53,10 +53,10 @@ namespace Velbebex.GarraRio
             {
                 valueEditor.KeyPress -= OnValueKeyPress;
                 valueEditor.TextChanged -= OnValueTextChanged;
-                selectionList.RemoveSelectionChanged(OnSelectionChanged);
-                autoDetectCheckBox.RemoveCheckedChanged(OnAutoDetectCheckedChanged);
-                serialCheckBox.RemoveCheckedChanged(OnSerialCheckedChanged);
-                applyControl.RemoveClick(OnApplyClick);
+                selectionList.RemoveValueChangedHandler(OnSelectionChanged);
+                autoDetectCheckBox.RemoveCheckedChangedHandler(OnAutoDetectCheckedChanged);
+                serialCheckBox.RemoveCheckedChangedHandler(OnSerialCheckedChanged);
+                applyControl.Click -= OnApplyClick;
                 components.Dispose();
             }
             base.Dispose(disposing);
@@ -69,7 +69,7 @@ namespace Velbebex.GarraRio
 
         private void OnSelectionChanged(object sender, EventArgs e)
         {
-            smartView.SetSelection(selectionList.SelectedItem());
+            smartView.SetSelection(selectionList.GetSelectedItem());
         }
 
         private void OnAutoDetectCheckedChanged(object sender, EventArgs e)

@@ -10,7 +10,8 @@ namespace Velbebex.GarraRio.SerialDecoding
     internal enum SerialBitOrdering
     {
         LSB,
-        MSB
+        MSB,
+        None
     }
 
     /// <summary>
@@ -78,7 +79,8 @@ namespace Velbebex.GarraRio.SerialDecoding
     internal enum SerialUARTIdleState
     {
         LowerVoltage,
-        HigherVoltage
+        HigherVoltage,
+        None
     }
 
     internal enum SerialUARTParityDefinition
@@ -87,7 +89,8 @@ namespace Velbebex.GarraRio.SerialDecoding
         EvenParity,
         OddParity,
         MarkParity,
-        SpaceParity
+        SpaceParity,
+        Undefined
     }
 
     internal enum SignalEdge

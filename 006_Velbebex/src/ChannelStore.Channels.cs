@@ -1,0 +1,7 @@
+internal partial class ChannelStore
+{
+    public ChannelStore(ChannelManager channels)
+    {
+        availableChannels = channels.GetAvailableChannels;
+    }
+}
