@@ -9,7 +9,6 @@ internal static partial class DecoderFactory
     static partial void AddWaitingProtocolNames(List<string> names)
     {
         names.AddRange(I2cDecoder.GetProtocolNames());
-        names.AddRange(SpiDecoder.GetProtocolNames());
         names.AddRange(LinDecoder.GetProtocolNames());
     }
 
@@ -20,9 +19,6 @@ internal static partial class DecoderFactory
             case "I2C":
             case "I2C Data":
                 decoder = new I2cDecoder();
-                break;
-            case "SPI":
-                decoder = new SpiDecoder();
                 break;
             case "LIN":
                 decoder = new LinDecoder();
@@ -37,9 +33,6 @@ internal static partial class DecoderFactory
             case "I2C":
             case "I2C Data":
                 settings = new I2cDecoderSettings("I2C Data", channel, store);
-                break;
-            case "SPI":
-                settings = new SpiDecoderSettings(protocol, channel, store);
                 break;
             case "LIN":
                 settings = new LinDecoderChannel(protocol, channel, store);

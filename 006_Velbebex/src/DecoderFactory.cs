@@ -12,6 +12,7 @@ internal static partial class DecoderFactory
         List<string> names = new List<string>();
         names.AddRange(CanDecoder.GetProtocolNames());
         names.AddRange(UartPacketDecoder.GetSupportedProtocols());
+        names.AddRange(SpiDecoder.GetProtocolNames());
         AddWaitingProtocolNames(names);
         return names;
     }
@@ -31,6 +32,9 @@ internal static partial class DecoderFactory
             case "RS232/UART":
                 decoder = new UartPacketDecoder();
                 break;
+            case "SPI":
+                decoder = new SpiDecoder();
+                break;
             default:
                 CreateWaitingDecoder(protocol, ref decoder);
                 break;
@@ -49,6 +53,9 @@ internal static partial class DecoderFactory
                 break;
             case "RS232/UART":
                 settings = new UartDecoderSettings(protocol, channel, store);
+                break;
+            case "SPI":
+                settings = new SpiDecoderSettings(protocol, channel, store);
                 break;
             default:
                 CreateWaitingSettings(protocol, channel, store, ref settings);

@@ -39,16 +39,16 @@ internal partial class SerialSpiPresenter
     {
         m_settings = settings;
         m_panel = new SerialSpiPanel(this);
-        m_autoDetect = m_settings.AutoDetect;
-        m_secondary = m_settings.Secondary;
+        m_autoDetect = m_settings.IsEnabled;
+        m_secondary = m_settings.IsModified;
         m_bitTimingIndex = m_settings.BitTimingIndex;
         m_clockChannel = m_settings.GetChannel();
-        m_Mossource = m_settings.MOSISource;
-        m_Missource = m_settings.MISOSource;
-        m_Sselsource = m_settings.SSelSource;
-        m_idleLevel = m_settings.IdleLevel;
-        m_enabledFlag = m_settings.Enabled;
-        m_selectChannel = m_settings.SelectChannel;
+        m_Mossource = m_settings.GetChannel();
+        m_Missource = m_settings.GetChannel();
+        m_Sselsource = m_settings.SecondaryChannel;
+        m_idleLevel = m_settings.EdgeClock;
+        m_enabledFlag = m_settings.IsSecondaryEnabled;
+        m_selectChannel = m_settings.SecondaryChannel;
         m_threshold = m_settings.Threshold;
         // Both pending flags start set, so the clock and select choices are treated as not yet
         // made.
@@ -201,7 +201,7 @@ internal partial class SerialSpiPresenter
     /// <value>The source numeric values</value>
     public Channel2[] SourceNumericValues
     {
-        get { return m_settings.Sources.Value; }
+        get { return m_settings.ExportedReferences; }
     }
 
     /// <summary>
@@ -233,16 +233,16 @@ internal partial class SerialSpiPresenter
     /// </summary>
     public void ReloadFromSettings()
     {
-        m_autoDetect = m_settings.AutoDetect;
-        m_secondary = m_settings.Secondary;
+        m_autoDetect = m_settings.IsEnabled;
+        m_secondary = m_settings.IsModified;
         m_bitTimingIndex = m_settings.BitTimingIndex;
         m_clockChannel = m_settings.GetChannel();
-        m_Mossource = m_settings.MOSISource;
-        m_Missource = m_settings.MISOSource;
-        m_Sselsource = m_settings.SSelSource;
-        m_idleLevel = m_settings.IdleLevel;
-        m_enabledFlag = m_settings.Enabled;
-        m_selectChannel = m_settings.SelectChannel;
+        m_Mossource = m_settings.GetChannel();
+        m_Missource = m_settings.GetChannel();
+        m_Sselsource = m_settings.SecondaryChannel;
+        m_idleLevel = m_settings.EdgeClock;
+        m_enabledFlag = m_settings.IsSecondaryEnabled;
+        m_selectChannel = m_settings.SecondaryChannel;
         m_threshold = m_settings.Threshold;
         if (m_model != null)
         {
@@ -257,16 +257,16 @@ internal partial class SerialSpiPresenter
     /// </summary>
     public void RefreshFromSettings()
     {
-        m_autoDetect = m_settings.AutoDetect;
-        m_secondary = m_settings.Secondary;
+        m_autoDetect = m_settings.IsEnabled;
+        m_secondary = m_settings.IsModified;
         m_bitTimingIndex = m_settings.BitTimingIndex;
         m_clockChannel = m_settings.GetChannel();
-        m_Mossource = m_settings.MOSISource;
-        m_Missource = m_settings.MISOSource;
-        m_Sselsource = m_settings.SSelSource;
-        m_idleLevel = m_settings.IdleLevel;
-        m_enabledFlag = m_settings.Enabled;
-        m_selectChannel = m_settings.SelectChannel;
+        m_Mossource = m_settings.GetChannel();
+        m_Missource = m_settings.GetChannel();
+        m_Sselsource = m_settings.SecondaryChannel;
+        m_idleLevel = m_settings.EdgeClock;
+        m_enabledFlag = m_settings.IsSecondaryEnabled;
+        m_selectChannel = m_settings.SecondaryChannel;
         m_threshold = m_settings.Threshold;
         if (m_model != null)
         {
@@ -396,9 +396,9 @@ internal partial class SerialSpiPresenter
     {
         // The change notification is invoked with a null argument and only when a handler is
         // attached.
-        if (m_settings.SourcesChanged != null)
+        if (m_settings.ParentCallback != null)
         {
-            m_settings.SourcesChanged.Invoke(null);
+            m_settings.ParentCallback.Invoke(null);
         }
     }
 

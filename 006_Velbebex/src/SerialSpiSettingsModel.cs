@@ -147,16 +147,16 @@ internal partial class SerialSpiSettingsModel
     /// <param name="parentsmartView">The owning presenter.</param>
     public SerialSpiSettingsModel(SpiDecoderSettings settings, SerialSpiPresenter parentsmartView)
     {
-        m_samplingEdgeMap = ChannelSettings.FromEnum(typeof(SerialSPISamplingEdge));
-        m_chipSelectEdgeMap = ChannelSettings.FromEnum(typeof(SerialSPIChipSelActiveEdge));
-        m_bitOrderMap = ChannelSettings.FromEnum(typeof(SerialBitOrdering));
+        m_samplingEdgeMap = ChannelSettings.Create(typeof(SerialSPISamplingEdge));
+        m_chipSelectEdgeMap = ChannelSettings.Create(typeof(SerialSPIChipSelActiveEdge));
+        m_bitOrderMap = ChannelSettings.Create(typeof(SerialBitOrdering));
         m_smartView = parentsmartView;
         m_model = settings;
         m_controller = new SpiSettingsDialog(this);
-        m_samplingEdge = m_model.SPISamplingEdge;
-        m_chipSelActiveEdge = m_model.SPIChipSelActiveEdge;
-        m_wordLength = m_model.WordLength;
-        m_bitOrdering = m_model.SPIBitOrdering;
+        m_samplingEdge = m_model.EdgeClock;
+        m_chipSelActiveEdge = m_model.ActiveEdge;
+        m_wordLength = m_model.NumBits;
+        m_bitOrdering = m_model.BitOrder;
     }
 
     #endregion
@@ -168,10 +168,10 @@ internal partial class SerialSpiSettingsModel
     /// </summary>
     public void ReloadFromSettings()
     {
-        m_samplingEdge = m_model.SPISamplingEdge;
-        m_chipSelActiveEdge = m_model.SPIChipSelActiveEdge;
-        m_wordLength = m_model.WordLength;
-        m_bitOrdering = m_model.SPIBitOrdering;
+        m_samplingEdge = m_model.EdgeClock;
+        m_chipSelActiveEdge = m_model.ActiveEdge;
+        m_wordLength = m_model.NumBits;
+        m_bitOrdering = m_model.BitOrder;
     }
 
     /// <summary>
@@ -179,11 +179,11 @@ internal partial class SerialSpiSettingsModel
     /// </summary>
     public void SaveToSettings()
     {
-        m_model.SPISamplingEdge = m_samplingEdge;
-        m_model.SPIChipSelActiveEdge = m_chipSelActiveEdge;
+        m_model.EdgeClock = m_samplingEdge;
+        m_model.ActiveEdge = m_chipSelActiveEdge;
         // The word length is stored through SetBitTimingIndex rather than a WordLength setter.
         m_model.SetBitTimingIndex(m_wordLength);
-        m_model.SPIBitOrdering = m_bitOrdering;
+        m_model.BitOrder = m_bitOrdering;
     }
 
     /// <summary>
@@ -191,10 +191,10 @@ internal partial class SerialSpiSettingsModel
     /// </summary>
     public void RefreshFromSettings()
     {
-        m_samplingEdge = m_model.SPISamplingEdge;
-        m_chipSelActiveEdge = m_model.SPIChipSelActiveEdge;
-        m_wordLength = m_model.WordLength;
-        m_bitOrdering = m_model.SPIBitOrdering;
+        m_samplingEdge = m_model.EdgeClock;
+        m_chipSelActiveEdge = m_model.ActiveEdge;
+        m_wordLength = m_model.NumBits;
+        m_bitOrdering = m_model.BitOrder;
     }
 
     /// <summary>
@@ -328,7 +328,7 @@ internal partial class SerialSpiSettingsModel
     {
         if (!string.IsNullOrEmpty(text))
         {
-            return (SerialSPISamplingEdge)m_samplingEdgeMap.Parse(text);
+            return (SerialSPISamplingEdge)m_samplingEdgeMap.GetEnumValue(text);
         }
         // The -1 marker is tested by IsValid.
         return (SerialSPISamplingEdge)(-1);
@@ -338,7 +338,7 @@ internal partial class SerialSpiSettingsModel
     {
         if (!string.IsNullOrEmpty(text))
         {
-            return (SerialSPIChipSelActiveEdge)m_chipSelectEdgeMap.Parse(text);
+            return (SerialSPIChipSelActiveEdge)m_chipSelectEdgeMap.GetEnumValue(text);
         }
         return (SerialSPIChipSelActiveEdge)(-1);
     }
@@ -373,7 +373,7 @@ internal partial class SerialSpiSettingsModel
     {
         if (!string.IsNullOrEmpty(text))
         {
-            return (SerialBitOrdering)m_bitOrderMap.Parse(text);
+            return (SerialBitOrdering)m_bitOrderMap.GetEnumValue(text);
         }
         return (SerialBitOrdering)(-1);
     }

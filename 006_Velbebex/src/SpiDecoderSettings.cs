@@ -12,7 +12,7 @@ partial class SpiDecoderSettings : DecoderSettingsBase {
     public override Control Control {
         get {
             if (settingsControl != null) {
-                return settingsControl.DeviceName();
+                return settingsControl.Panel;
             }
 
             return null;

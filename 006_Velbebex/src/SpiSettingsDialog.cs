@@ -18,7 +18,7 @@ internal partial class SpiSettingsDialog : DialogBase
     {
         // Pushes the newly selected value into SpiSettings as soon as the selection changes, not
         // only on OK.
-        SpiSettings.SetValue(SpiValueList.GetSelectedItem());
+        SpiSettings.SetWordLength(SpiValueList.GetSelectedItem());
     }
 
     private void ControlBox_HelpClick(object sender, EventArgs e)
@@ -55,74 +55,74 @@ internal partial class SpiSettingsDialog : DialogBase
     private void PopulateSamplingEdge()
     {
         List<string> comboBoxTexts = new List<string>();
-        comboBoxTexts.Add(SpiSettings.SamplingEdgeNames
-            .StringFromValue(SerialSPISamplingEdge.RisingEdge));
-        comboBoxTexts.Add(SpiSettings.SamplingEdgeNames
-            .StringFromValue(SerialSPISamplingEdge.FallingEdge));
+        comboBoxTexts.Add(SpiSettings.SamplingEdgeMap
+            .GetResourceString(SerialSPISamplingEdge.RisingEdge));
+        comboBoxTexts.Add(SpiSettings.SamplingEdgeMap
+            .GetResourceString(SerialSPISamplingEdge.FallingEdge));
         if (comboBoxTexts.Count > 0)
             SpiSamplingEdgeList.SetItems(comboBoxTexts);
         // With items present the current value is selected as an item. Otherwise it is only shown
         // as text.
         if (SpiSamplingEdgeList.HasItems())
-            SpiSamplingEdgeList.SelectItem(SpiSettings.SamplingEdgeNames
-                .StringFromValue(SpiSettings.SamplingEdge));
+            SpiSamplingEdgeList.SelectItem(SpiSettings.SamplingEdgeMap
+                .GetResourceString(SpiSettings.SamplingEdge));
         else
-            SpiSamplingEdgeList.SelectText(SpiSettings.SamplingEdgeNames
-                .StringFromValue(SpiSettings.SamplingEdge));
+            SpiSamplingEdgeList.SelectText(SpiSettings.SamplingEdgeMap
+                .GetResourceString(SpiSettings.SamplingEdge));
     }
 
     private void PopulateChipSelectActiveEdgeComboBox()
     {
         List<string> comboBoxTexts = new List<string>();
-        comboBoxTexts.Add(SpiSettings.ChipSelectEdgeNames
-            .StringFromValue(SerialSPIChipSelActiveEdge.ActiveLow));
-        comboBoxTexts.Add(SpiSettings.ChipSelectEdgeNames
-            .StringFromValue(SerialSPIChipSelActiveEdge.ActiveHigh));
+        comboBoxTexts.Add(SpiSettings.ChipSelectEdgeMap
+            .GetResourceString(SerialSPIChipSelActiveEdge.ActiveLow));
+        comboBoxTexts.Add(SpiSettings.ChipSelectEdgeMap
+            .GetResourceString(SerialSPIChipSelActiveEdge.ActiveHigh));
         if (comboBoxTexts.Count > 0)
             SpiChipSelectList.SetItems(comboBoxTexts);
         if (SpiChipSelectList.HasItems())
         {
-            SpiChipSelectList.SelectItem(SpiSettings.ChipSelectEdgeNames
-                .StringFromValue(SpiSettings.ChipSelectEdge));
+            SpiChipSelectList.SelectItem(SpiSettings.ChipSelectEdgeMap
+                .GetResourceString(SpiSettings.ChipSelectEdge));
         }
         else
         {
-            SpiChipSelectList.SelectText(SpiSettings.ChipSelectEdgeNames
-                .StringFromValue(SpiSettings.ChipSelectEdge));
+            SpiChipSelectList.SelectText(SpiSettings.ChipSelectEdgeMap
+                .GetResourceString(SpiSettings.ChipSelectEdge));
         }
         // Follows the ChipSelectEnabled setting, so the choice is greyed out when chip select is
         // off.
-        SpiChipSelectList.Enabled = SpiSettings.ChipSelectEnabled;
+        SpiChipSelectList.Enabled = SpiSettings.IsEnabled;
     }
 
     private void PopulateChipSelectedIndexParameters()
     {
-        List<int> list = SpiSettings.AvailableValues;
+        List<int> list = SpiSettings.WordSizeOptions;
         // A null or empty list leaves the combo's items as they were. The value then falls back to
         // plain text if the combo is empty.
         if (list != null && list.Count > 0)
             SpiValueList.SetItems(list);
         if (SpiValueList.HasItems())
-            SpiValueList.SelectItem(SpiSettings.SelectedValue);
+            SpiValueList.SelectItem(SpiSettings.WordLength);
         else
-            SpiValueList.SelectText(SpiSettings.SelectedValue.ToString());
+            SpiValueList.SelectText(SpiSettings.WordLength.ToString());
     }
 
     private void PopulateBitOrder()
     {
         List<string> comboBoxTexts = new List<string>();
-        comboBoxTexts.Add(SpiSettings.BitOrderNames
-            .StringFromValue(SerialBitOrdering.LSB));
-        comboBoxTexts.Add(SpiSettings.BitOrderNames
-            .StringFromValue(SerialBitOrdering.MSB));
+        comboBoxTexts.Add(SpiSettings.BitOrderMap
+            .GetResourceString(SerialBitOrdering.LSB));
+        comboBoxTexts.Add(SpiSettings.BitOrderMap
+            .GetResourceString(SerialBitOrdering.MSB));
         if (comboBoxTexts.Count > 0)
             SpiBitOrderList.SetItems(comboBoxTexts);
         if (SpiBitOrderList.HasItems())
-            SpiBitOrderList.SelectItem(SpiSettings.BitOrderNames
-                .StringFromValue(SpiSettings.BitOrder));
+            SpiBitOrderList.SelectItem(SpiSettings.BitOrderMap
+                .GetResourceString(SpiSettings.BitOrder));
         else
-            SpiBitOrderList.SelectText(SpiSettings.BitOrderNames
-                .StringFromValue(SpiSettings.BitOrder));
+            SpiBitOrderList.SelectText(SpiSettings.BitOrderMap
+                .GetResourceString(SpiSettings.BitOrder));
     }
 
     /// <summary>

@@ -82,7 +82,20 @@ public class SerialTests
         Assert.Equal("CRC Error", Field(frames[1], "Error"));
     }
 
-#if SERIAL_DECODING_BUILT // I2C, SPI and LIN: their decoders wait with their settings screens (not-yet list)
+    [Fact]
+    public void SpiBytesAreReadOnTheClockEdgeWhileChipSelectIsActive()
+    {
+        string data = "", clock = "", cs = "1";
+        foreach (byte b in new byte[] { 0x9A, 0x01 })
+            for (int k = 7; k >= 0; k--) { char bit = (b >> k & 1) == 1 ? '1' : '0'; data += new string(bit, 2); clock += "01"; cs += "00"; }
+        var settings = (SpiDecoderSettings)DecoderFactory.CreateSettings("SPI", Channel(), new ChannelStore());
+        settings.IsSecondaryEnabled = true;
+        settings.BitOrder = SerialBitOrdering.MSB;
+        var packets = Decode("SPI", settings, Wave("0" + data + "0"), Wave("0" + clock + "0"), Wave(cs + "1"));
+        Assert.Equal("9A 01", Field(Assert.Single(packets), "DATA"));
+    }
+
+#if SERIAL_DECODING_BUILT // I2C and LIN: their decoders wait with their settings screens (not-yet list)
     // I2C: SCL and SDA bit strings at half-bit resolution, built from a list of (start, bytes, stop).
     static void I2cWrite(byte[] bytes, bool[] acks, out string scl, out string sda)
     {
@@ -109,19 +122,6 @@ public class SerialTests
         Assert.Equal(new[] { "50", "Write", "A5 3C", "ACK ACK ACK", "Data" },
             new[] { "Address", "ReadWrite", "DATA", "Ack", "Frame" }.Select(n => Field(packets[0], n)));
         Assert.Equal(new[] { "21", "Read", "Error" }, new[] { "Address", "ReadWrite", "Frame" }.Select(n => Field(packets[1], n)));
-    }
-
-    [Fact]
-    public void SpiBytesAreReadOnTheClockEdgeWhileChipSelectIsActive()
-    {
-        string data = "", clock = "", cs = "1";
-        foreach (byte b in new byte[] { 0x9A, 0x01 })
-            for (int k = 7; k >= 0; k--) { char bit = (b >> k & 1) == 1 ? '1' : '0'; data += new string(bit, 2); clock += "01"; cs += "00"; }
-        var settings = (SpiDecoderSettings)DecoderFactory.CreateSettings("SPI", Channel(), new ChannelStore());
-        settings.IsSecondaryEnabled = true;
-        settings.BitOrder = SerialBitOrdering.MSB;
-        var packets = Decode("SPI", settings, Wave("0" + data + "0"), Wave("0" + clock + "0"), Wave(cs + "1"));
-        Assert.Equal("9A 01", Field(Assert.Single(packets), "DATA"));
     }
 
     static string LinByte(int value) => "0" + new string(Enumerable.Range(0, 8).Select(i => (value >> i & 1) == 1 ? '1' : '0').ToArray()) + "1";
