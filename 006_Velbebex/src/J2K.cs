@@ -890,6 +890,11 @@ internal class MeasurementRegistry
 		}
 	}
 
+	public static MeasurementBase[] GetMeasurements()
+	{
+		return (MeasurementBase[])measurements.ToArray(typeof(MeasurementBase));
+	}
+
 	public static MeasurementBase FindByMeasurementName(string measurmentName)
 	{
 		foreach (MeasurementBase measurement in measurements)

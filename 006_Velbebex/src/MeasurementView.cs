@@ -79,6 +79,11 @@ internal class MeasurementView : LayoutHost, IDisposable
         }
     }
 
+    public WindowHost GetLayout()
+    {
+        return windowHost;
+    }
+
     public MeasurementView(
         IMeasurementManager measurementStore,
         ChannelManager viewChannelStore)
