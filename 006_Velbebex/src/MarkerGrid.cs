@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
+using Velbebex.GarraRio;
 
 internal partial class MarkerGrid : FloatingPanel, IMarkerPairTarget{
     private readonly MarkerGroup markers;
@@ -184,7 +185,7 @@ internal partial class MarkerGrid : FloatingPanel, IMarkerPairTarget{
     private void UpdateRows(){
         
         bool flag = false;
-        if (graphView.PrimaryPair != null && graphView.PrimaryPair.Line1() != null){
+        if (markers.PrimaryPair != null && markers.PrimaryPair.Line1() != null){
             // Set the First & Second Marker values
             flag = FillMarkerPairData();
             // Uses |= so a change in either the primary row or an axis row triggers the sort.
