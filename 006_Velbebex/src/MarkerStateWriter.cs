@@ -68,9 +68,9 @@ internal partial class MarkerStateWriter
   /// </summary>
   private void UpdateSeriesIndex()
   {
-    if (this.modelSelector.CurrentModel() == null)
+    if (this.modelSelector.CurrentModel == null)
       return;
 
-    this.seriesIndex = TriggerDirectionNames.GetMainSource(this.modelSelector.CurrentModel());
+    this.seriesIndex = TriggerDirectionNames.GetMainSource(this.modelSelector.CurrentModel);
   }
 }
