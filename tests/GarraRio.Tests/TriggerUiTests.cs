@@ -91,4 +91,32 @@ public class TriggerUiTests
             Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
         }
     }
+
+    /// <summary>
+    /// A pre-trigger of 25 % puts the crossing a quarter into the capture.
+    /// </summary>
+    [Fact]
+    public void APreTriggerPercentPutsTheCrossingThatFarIntoTheCapture()
+    {
+        IDeviceModel model = Open(DeviceSeries.None);
+        SignalGenerator generator = (SignalGenerator)model.Device.SiggenController(0);
+        generator.Enabled = true;
+        generator.Frequency = 1000f;
+        generator.AmplitudeVolts = 1f;
+        TriggerController controller = Window(model).DeviceModelAdapters.GetTriggerController();
+        controller.GetTriggerAdapter().SetSources(new[] { 0 });
+        controller.GetTriggerAdapter().DirectionAdapter.SetDirection(TriggerThresholdDirection.Rising);
+        controller.GetTriggerAdapter().SourceSyncAdapters[0].SetUpperThreshold(0.5f);
+        controller.TriggerConfig.PreTrigger = 25f;
+        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+        DataBuffer data = null;
+        ManualResetEvent done = new ManualResetEvent(false);
+        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block), 0);
+        Assert.True(done.WaitOne(5000));
+        float[] volts = new float[data.NumSamples];
+        VoltageConverterFactory.CreateConverter(model.ChannelConfig(0), false).ToVolts(data.Channel(0), volts, volts.Length);
+        int at = volts.Length / 4;
+        Assert.InRange(volts[at], 0.45f, 0.55f);
+        Assert.True(volts[at + 5] > volts[at] && volts[at - 5] < volts[at]);
+    }
 }
