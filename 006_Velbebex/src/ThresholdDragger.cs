@@ -17,20 +17,20 @@ internal partial class ThresholdDragger : IDisposable
 
     private void UpdateAdornment()
     {
-        _graphController.SetMarkerLevel(_markerController.GetMarkerPosition().Y);
+        _graphController.SetThresholdValue(_markerController.GetMarkerPosition().Y);
         _dragOffsetAccount = GetHandlePosition();
         if (_markTrigStrategy.IsOutOfRange(_dragOffsetAccount, _adornmentControl))
         {
             // An out-of-range handle is pinned to the clamped level and the clamped state is
             // flagged to the graph controller.
             _dragOffsetAccount.Y = _markTrigStrategy.GetClampedLevel(_adornmentControl);
-            _graphController.SetClamped(true);
+            _graphController.SetIsLocked(true);
         }
         else
         {
-            _graphController.SetClamped(false);
+            _graphController.SetIsLocked(false);
         }
-        _graphController.SetHandlePosition(_dragOffsetAccount);
+        _graphController.SetAnchorPoint(_dragOffsetAccount);
     }
 
     private void CompleteDrag()

@@ -84,7 +84,7 @@ internal partial class ThresholdLine
                 AxisTransform2 pointTransform = _adornmentControl.GetPointTransformFor(GetChannelInfo());
                 if (pointTransform != null)
                 {
-                    level = (float)Math.Round(pointTransform.GetPoint((double)thresholdL));
+                    level = (float)Math.Round(pointTransform.ToPixel((double)thresholdL));
                 }
             }
         }
@@ -94,7 +94,7 @@ internal partial class ThresholdLine
             AxisTransform2 pointTransform = _adornmentControl.GetPointTransformFor(GetChannelInfo());
             if (pointTransform != null)
             {
-                level = (float)Math.Round(pointTransform.GetPoint((double)thresholdL));
+                level = (float)Math.Round(pointTransform.ToPixel((double)thresholdL));
             }
         }
         return level;
@@ -133,7 +133,7 @@ internal partial class ThresholdLine
         AxisTransform2 pointTransform = _adornmentControl.GetPointTransformFor(GetChannelInfo());
         if (pointTransform != null)
         {
-            return pointTransform.GetPoint((double)thresholdL);
+            return pointTransform.ToPixel((double)thresholdL);
         }
         return 0.0f;
     }
@@ -158,7 +158,7 @@ internal partial class ThresholdLine
         AxisTransform2 pointTransform = _adornmentControl.GetPointTransformFor(GetChannelInfo());
         if (pointTransform != null)
         {
-            return pointTransform.GetPoint((double)thresholdL);
+            return pointTransform.ToPixel((double)thresholdL);
         }
         return 0.0f;
     }

@@ -1,0 +1,61 @@
+using System.Drawing;
+
+/// <summary>
+/// The dragger's handle on the graph: dragging it moves the threshold line, and the drop sets the
+/// trigger level.
+/// </summary>
+internal partial class ThresholdDragger
+{
+    private readonly TriggerThresholdHandle _graphController;
+
+    private bool _strategyActive;
+
+    public ThresholdDragger(TriggerSettingsReader settingsReader, IGraphHost adornmentControl, AxisFinder axisDataLookup, MarkerController markerController)
+    {
+        _markTrigHandler = settingsReader;
+        _adornmentControl = adornmentControl;
+        _axisDataLookup = axisDataLookup;
+        _markerController = markerController;
+        _graphController = new TriggerThresholdHandle(adornmentControl, p => StartDrag(p), Drag, CompleteDrag);
+    }
+
+    /// <summary>
+    /// Shows the handle while its strategy is active and moves it to the line.
+    /// </summary>
+    public void Update()
+    {
+        _graphController.SetVisible(_strategyActive);
+        if (_strategyActive && !IsDragInProgress())
+        {
+            UpdateAdornment();
+        }
+    }
+
+    private bool HasDragStarted()
+    {
+        return _adornmentGeometry != null;
+    }
+
+    /// <summary>
+    /// The dropped level, in the trigger source's volts, becomes the threshold the strategy
+    /// stands for.
+    /// </summary>
+    private void ApplyThreshold(float level)
+    {
+        _markTrigStrategy.ApplyLevel(level);
+    }
+
+    /// <summary>
+    /// A drag under way is dropped without setting a level.
+    /// </summary>
+    public void Dispose()
+    {
+        if (HasDragStarted())
+        {
+            _thresholdLine.EndSnapshot();
+            _markTrigStrategy.Unlock();
+            _adornmentGeometry = null;
+        }
+        _graphController.SetVisible(false);
+    }
+}
