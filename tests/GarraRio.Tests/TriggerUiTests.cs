@@ -119,4 +119,15 @@ public class TriggerUiTests
         Assert.InRange(volts[at], 0.45f, 0.55f);
         Assert.True(volts[at + 5] > volts[at] && volts[at - 5] < volts[at]);
     }
+
+    [Fact]
+    public void ALevelDroppedOnTheThresholdHandleBecomesTheTriggerLevel()
+    {
+        Provider provider = Window(Open(DeviceSeries.None));
+        ThresholdStrategy strategy = new ThresholdStrategy(ThresholdStrategy.ThresholdType.Threshold);
+        strategy.SetSettingsAdapter(new TriggerSettingsReader(provider.DeviceModelAdapters));
+        strategy.ApplyLevel(0.4f);
+        TriggerController controller = provider.DeviceModelAdapters.GetTriggerController();
+        Assert.Equal(0.4f, controller.TriggerConfig.GetTriggerProperties(controller.GetTriggerAdapter().MainSource).LevelVolts);
+    }
 }
