@@ -30,7 +30,7 @@ internal partial class AwgToolbarController
             this.settings.Waveform = this;
             // ikv comes from the document and must be assigned before InitializeView, which draws
             // through it.
-            this.ikv = this.settings.IsPending().a();
+            this.ikv = this.settings.Editor.ActiveTool;
             this.InitializeView();
         }
     }
@@ -57,7 +57,7 @@ internal partial class AwgToolbarController
     {
         this.ikt.d.b(false);
         this.ikt.e.b(false);
-        this.settings.IsPending().a().a().a(true);
+        this.settings.Editor.Waveform.DataSettings.AreControlsEnabled = true;
         this.b();
         this.RefreshView();
     }
@@ -71,7 +71,7 @@ internal partial class AwgToolbarController
             // A successful undo always leaves something to redo.
             this.SetSecondaryEnabled(true);
             ikv.b().b();
-            this.ikv.c().h();
+            this.ikv.c().Redraw();
             // Undo is disabled once the index reaches zero, so the guard above is a second line of
             // defence.
             if (this.settings.Editor.History.Index <= 0)
@@ -89,7 +89,7 @@ internal partial class AwgToolbarController
             this.settings.Editor.History.Redo();
             this.SetPrimaryEnabled(true);
             ikv.b().b();
-            this.ikv.c().h();
+            this.ikv.c().Redraw();
             // Redo is disabled at the last entry. With a count of 5, it turns off once the index
             // is 4 or more.
             if (this.settings.Editor.History.Index >= this.settings.Editor.History.Entries.Count - 1)
@@ -101,14 +101,14 @@ internal partial class AwgToolbarController
 
     private void OnNormalizeClick(object sender, EventArgs e)
     {
-        float[] array = WaveformMath.Normalize(this.settings.IsPending().a().a().a(), true);
+        float[] array = WaveformMath.Normalize(this.settings.Editor.Waveform.DataPoints.Voltages, true);
         // A null result from Normalize leaves the waveform and history untouched.
         if (array != null)
         {
-            this.settings.IsPending().a(array);
+            this.settings.Editor.SetSamples(array);
             this.b();
-            this.ikv.c().h();
-            this.settings.IsPending().a().e();
+            this.ikv.c().Redraw();
+            this.settings.Editor.History.Record();
         }
     }
 
@@ -120,32 +120,32 @@ internal partial class AwgToolbarController
             ikv.b().c(false);
         }
         ikv.e();
-        this.settings.IsPending().a().c();
+        this.settings.Editor.History.Initialize();
     }
 
     private void OnFirstModeClick(object sender, EventArgs e)
     {
-        this.ikv.c().a().a(0);
+        this.ikv.a(0);
         this.PrepareModeChange();
     }
 
     private void OnSecondModeClick(object sender, EventArgs e)
     {
-        this.ikv.c().a().a(1);
+        this.ikv.a(1);
         this.PrepareModeChange();
     }
 
     private void OnThirdModeClick(object sender, EventArgs e)
     {
         this.ikv.f();
-        this.ikv.c().a().a(2);
+        this.ikv.a(2);
         this.PrepareModeChange();
         this.RefreshView();
     }
 
     private void OnExportClick(object sender, EventArgs e)
     {
-        FloatArrayFormatter.a(this.ikv, this.settings);
+        FloatArrayFormatter.a(this.ikv.c(), this.settings.Editor.Waveform.DataPoints.Voltages);
     }
 
     private void OnWaveTypeClick(object sender, EventArgs e)
@@ -183,10 +183,10 @@ internal partial class AwgToolbarController
             awgwaveType = AWGWaveType.RAMPDOWN;
         }
         // The type is set first, because the next line copies the waveform produced for that type.
-        this.settings.IsPending().a().a().a(awgwaveType);
-        this.settings.IsPending().a(this.settings.IsPending().a().a().a());
+        this.settings.Editor.Waveform.DataSettings.WaveType = awgwaveType;
+        this.settings.Editor.DrawWaveType(this.settings.Editor.Waveform.DataSettings.WaveType);
         this.ResetDrawTools();
-        this.settings.IsPending().a().e();
+        this.settings.Editor.History.Record();
     }
 
     private void WireEvents()
@@ -217,21 +217,21 @@ internal partial class AwgToolbarController
     {
         this.ikt.e.b(false);
         this.ikt.d.b(false);
-        ikv.c().d().Cursor = Cursors.Default;
-        this.settings.IsPending().a().a().a(true);
+        ikv.c().Canvas.Cursor = Cursors.Default;
+        this.settings.Editor.Waveform.DataSettings.AreControlsEnabled = true;
         this.b();
-        this.ikv.c().h();
+        this.ikv.c().Redraw();
     }
 
     private void PrepareModeChange()
     {
-        this.ikv.c().a(true);
+        this.ikv.f();
         // Changing mode drops a manual drawing's type to UNKNOWN and resets the related value to
         // 0.
-        if (this.settings.IsPending().a().a().a() == AWGWaveType.MANUALDRAW)
+        if (this.settings.Editor.Waveform.DataSettings.WaveType == AWGWaveType.MANUALDRAW)
         {
-            this.settings.IsPending().a().a().a(AWGWaveType.UNKNOWN);
-            this.settings.IsPending().a().a().a(0);
+            this.settings.Editor.Waveform.DataSettings.WaveType = AWGWaveType.UNKNOWN;
+            this.settings.Editor.Waveform.DataSettings.ManualDrawType = 0;
         }
         // Draw toggles are cleared only when they are set, which avoids needless toggle calls.
         if (this.ikt.d.c())
@@ -247,8 +247,8 @@ internal partial class AwgToolbarController
 
     private void CancelDrawing()
     {
-        this.ikv.c().d().Cursor = Cursors.Default;
-        this.ikv.c().a(true);
+        this.ikv.c().Canvas.Cursor = Cursors.Default;
+        this.ikv.f();
         this.ikt.d.b(false);
         this.ikt.e.b(false);
         this.RefreshView();
@@ -257,39 +257,39 @@ internal partial class AwgToolbarController
     private void InitializeView()
     {
         // This matches RefreshView, which differs only in its final view call.
-        this.ikv.c().g();
+        this.ikv.c().ResetZoom();
         this.d(true);
-        this.ikv.c().f();
+        this.ikv.c().CaptureSize();
     }
 
     private void RefreshView()
     {
-        this.ikv.c().g();
+        this.ikv.c().ResetZoom();
         this.d(true);
-        this.ikv.c().e();
+        this.ikv.c().UpdateScrollSize();
     }
 
     private void RestoreSavedWaveform(bool redraw)
     {
         // When no saved waveform exists, the view is cleared instead. The trailing call runs on
         // both paths.
-        if (this.settings.IsPending().c() != null)
+        if (this.settings.Editor.BackupWaveform != null)
         {
-            this.settings.IsPending().a(this.settings.IsPending().c());
+            this.settings.Editor.SetWaveform(this.settings.Editor.BackupWaveform);
             this.b();
-            this.ikv.c().h();
-            this.settings.IsPending().a().e();
+            this.ikv.c().Redraw();
+            this.settings.Editor.History.Record();
             return;
         }
         this.ikv.e();
-        this.settings.IsPending().a().e();
+        this.settings.Editor.History.Record();
     }
 
     private void UpdateControlStates()
     {
-        bool enabled = this.settings.IsPending().a().a().a();
+        bool enabled = this.settings.Editor.Waveform.DataSettings.AreControlsEnabled;
         // An UNKNOWN type disables these three controls whatever the flag says.
-        if (this.settings.IsPending().a().a().a() == AWGWaveType.UNKNOWN)
+        if (this.settings.Editor.Waveform.DataSettings.WaveType == AWGWaveType.UNKNOWN)
         {
             this.ikt.iky.Enabled = false;
             this.ikt.ikz.Enabled = false;
@@ -303,7 +303,7 @@ internal partial class AwgToolbarController
         }
         // The ilb control is enabled only for square, triangle, exponential or the enum's default
         // value.
-        if (this.settings.IsPending().a().a().a() == AWGWaveType.SQUARE || this.settings.IsPending().a().a().a() == AWGWaveType.TRIANGLE || this.settings.IsPending().a().a().a() == AWGWaveType.EXPONENTIAL || this.settings.IsPending().a().a().a() == default(AWGWaveType))
+        if (this.settings.Editor.Waveform.DataSettings.WaveType == AWGWaveType.SQUARE || this.settings.Editor.Waveform.DataSettings.WaveType == AWGWaveType.TRIANGLE || this.settings.Editor.Waveform.DataSettings.WaveType == AWGWaveType.EXPONENTIAL || this.settings.Editor.Waveform.DataSettings.WaveType == default(AWGWaveType))
         {
             this.ikt.ilb.Enabled = true;
             return;

@@ -41,7 +41,7 @@ internal partial class ChannelData
             // Selected* accessor then falls back to defaults.
             foreach (System.Collections.Generic.KeyValuePair<Channel2, SampleRange> waveformSetting in _waveformSettings)
             {
-                if (waveformSetting.Key.Handle == _currentDeviceHandle)
+                if (waveformSetting.Key.a() == _currentDeviceHandle)
                 {
                     return waveformSetting.Key;
                 }
@@ -52,7 +52,7 @@ internal partial class ChannelData
         {
             // Throws on a null value; only the handle is stored, so the channel must already be a
             // key for the selection to resolve.
-            _currentDeviceHandle = value.Handle;
+            _currentDeviceHandle = value.a();
         }
     }
 

@@ -53,4 +53,17 @@ internal static class FloatArrayFormatter
             return samples;
         }
     }
+
+    /// <summary>Asks for a file and writes the waveform's samples to it, one value per line.</summary>
+    internal static void a(System.Windows.Forms.IWin32Window owner, float[] samples)
+    {
+        using (System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog())
+        {
+            dialog.Filter = "(*.csv;*.txt)|*.csv;*.txt|(*.*)|*.*";
+            if (dialog.ShowDialog(owner) == System.Windows.Forms.DialogResult.OK)
+            {
+                System.IO.File.WriteAllText(dialog.FileName, FormatWithSplitter(samples, new[] { ',' }, System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+    }
 }

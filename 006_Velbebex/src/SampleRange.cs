@@ -12,7 +12,7 @@ internal class SampleRange
     /// Despite its constructor parameter name, this holds the allowed range of sample counts, not a
     /// count.
     /// </summary>
-    private IScreenBounds<int> _sampleCountRange;
+    private IIndexBuffer<int> _sampleCountRange;
     private ChannelSource _source;
     private int _marker1Position;
     private int _marker2Position;
@@ -46,7 +46,7 @@ internal class SampleRange
         set { _isDecimated = value; }
     }
 
-    public IScreenBounds<int> SampleCountRange
+    public IIndexBuffer<int> SampleCountRange
     {
         get { return _sampleCountRange; }
         set { _sampleCountRange = value; }
@@ -82,7 +82,7 @@ internal class SampleRange
         set { _displayName = value; }
     }
 
-    public SampleRange(int startSample, int endSample, bool isBetweenSamples, bool isDecimated, IScreenBounds<int> numSamples,
+    public SampleRange(int startSample, int endSample, bool isBetweenSamples, bool isDecimated, IIndexBuffer<int> numSamples,
         ChannelSource source, int marker1Pos, int marker2Pos, bool markerPositionsRefreshed, string displayName)
     {
         _startSample = startSample;

@@ -182,7 +182,7 @@ internal partial class WaveformControl : UserControl
 
     private void DrawGrid(Graphics g)
     {
-        DigitalTriggerAdapter.DrawBackground(g, _pictureBox.BackColor, Size);
+        g.Clear(_pictureBox.BackColor);
         _panel.BackColor = _pictureBox.BackColor;
 
         Pen pen = new Pen(_smartView.PlotStyle.Colour);

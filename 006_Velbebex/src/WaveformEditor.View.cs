@@ -66,6 +66,11 @@ internal partial class WaveformEditor
 	/// </summary>
 	public Rectangle ViewArea { get; set; }
 
+	/// <summary>
+	/// The window showing the editor, null while none is open.
+	/// </summary>
+	public AwgEditorForm Window { get; set; }
+
 	public PlotLook PlotStyle
 	{
 		get { return plotStyle; }
