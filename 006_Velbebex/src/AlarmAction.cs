@@ -179,7 +179,7 @@ internal partial class AlarmRegistry : IDisposable
         {
             file = file.Replace("%buffer%", (m_interfaceManager.Instance().CircularBuffer.DisplayIndex + 1).ToString());
 
-            string s = m_interfaceManager.Instance().CircularBuffer.CurrentElement.TriggerTime.ToString();
+            string s = m_interfaceManager.Instance().CircularBuffer.CurrentElement.GetTimestamp().ToString();
 
             // When true, characters invalid in file names are turned into '_', so a time shown as
             // 12:30:05 becomes 12_30_05.
