@@ -11,6 +11,8 @@ internal interface AcquisitionContext : IDisposable
 
     int NumElements { get; }
 
+    BufferElement this[int index] { get; }
+
     int DisplayIndex { get; set; }
 
     void Goto(int index);
