@@ -36,7 +36,7 @@ internal class AwgEditorForm : Form
         Controls.Add(settings);
         Controls.Add(strip);
         Controls.Add(status);
-        ClientSize = new Size(760, 420);
+        ClientSize = new Size(1000, 460);
         Text = "Arbitrary waveform";
 
         canvas.Attach(editor);
