@@ -1,0 +1,68 @@
+using System;
+using System.Windows.Forms;
+using Xunit;
+
+public class CaptureWindowGuiTests
+{
+    [Fact]
+    public void NotesPanelReportsAWindowStateChangeOnceAndOnlyWhenItDiffers()
+    {
+        using (Panel host = new Panel())
+        {
+            NotesControl notes = new NotesControl();
+            host.Controls.Add(notes);
+            int changes = 0;
+            notes.WindowStateChanged += delegate { changes++; };
+
+            notes.WindowState = FormWindowState.Minimized;
+            notes.WindowState = FormWindowState.Minimized;
+
+            Assert.Equal(1, changes);
+            Assert.Equal(FormWindowState.Minimized, notes.WindowState);
+        }
+    }
+
+    [Fact]
+    public void PopUpGroupHandsItsButtonsThePopUpFourPixelsTaller()
+    {
+        PopUpControl popUp = new PopUpControl();
+        popUp.Size = new System.Drawing.Size(200, 100);
+        PopUpButtonGroup group = new PopUpButtonGroup(popUp);
+
+        ToolStripControlHost host = (ToolStripControlHost)group.ToolStripButton.DropDown.Items[0];
+        Assert.Same(popUp, host.Control);
+        Assert.Equal(104, popUp.Height);
+        Assert.Same(popUp, ((ToolStripControlHost)group.MenuButton.DropDown.Items[0]).Control);
+    }
+
+    [Fact]
+    public void ZoomToolButtonsReachTheirZoomControllerCalls()
+    {
+        RecordingZoom zoom = new RecordingZoom();
+        ToolbarItemsHost host = new ToolbarItemsHost(zoom);
+        ToolStripItem zoomOut = host.Strip.Items[5];
+        Assert.Equal("Zoom out", zoomOut.Text);
+
+        host.SetToolsEnabled(true);
+        zoomOut.PerformClick();
+        host.Strip.Items[6].PerformClick();
+
+        Assert.Equal("ed", zoom.Calls);
+    }
+
+    private class RecordingZoom : IZoomController
+    {
+        public string Calls = "";
+        public void a() { Calls += "a"; }
+        public void b() { Calls += "b"; }
+        public void c() { Calls += "c"; }
+        public void d() { Calls += "d"; }
+        public void e() { Calls += "e"; }
+        public void f() { Calls += "f"; }
+        public void g() { Calls += "g"; }
+    }
+
+    private class PopUpControl : UserControl, IPopUpHost
+    {
+    }
+}
