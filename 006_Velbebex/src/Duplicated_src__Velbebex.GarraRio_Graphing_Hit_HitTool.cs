@@ -318,6 +318,32 @@ internal class AxisDataRegistry
 		graph.SetDrawables(this.AxisData, this.AxisData.Values);
 	}
 
+	/// <summary>
+	/// The channel's samples become the drawing of the series showing it; a block of a progressive
+	/// acquisition is drawn over the data already shown.
+	/// </summary>
+	public static void AddChannelResult(AxisDataRegistry registry, AcquisitionResult result, Channel2 channel)
+	{
+		ChannelResult samples = result.Data as ChannelResult;
+		if (samples == null)
+		{
+			return;
+		}
+		foreach (Series series in registry.AxisData.Values)
+		{
+			if (series.IsSourceOf(channel))
+			{
+				IDrawable drawable = new ResultDrawable(samples);
+				if (registry.acquisitionState != null && registry.acquisitionState.IsProgressive)
+				{
+					drawable = new ProgressiveDataBlock(drawable);
+				}
+				registry.SetData(series.Id(), drawable);
+				return;
+			}
+		}
+	}
+
 	public static void BroadcastDataBlock(AxisDataRegistry registry, IDrawable data)
 	{
 		Guid guid;

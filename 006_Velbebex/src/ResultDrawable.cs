@@ -1,6 +1,6 @@
 internal partial class ResultDrawable : IDrawable
 {
-    private IScreenBounds<int> indices;
+    private IIndexBuffer<int> indices;
 
     private readonly ChannelResult result;
 
@@ -11,7 +11,7 @@ internal partial class ResultDrawable : IDrawable
     {
         result = data;
         indices = result.Indices;
-        values = result.Values();
+        values = result.GetValues();
     }
 
     /// <summary>
