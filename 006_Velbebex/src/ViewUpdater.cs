@@ -205,8 +205,8 @@ internal sealed partial class ViewUpdater : IDisposable
                 {
                     if (graph.GetData().HasGroup())
                     {
-                        IndexedSampleData indexedData = result.Samples as IndexedSampleData;
-                        SampleBlock sampleBlock = result.Samples as SampleBlock;
+                        IndexedSampleData indexedData = result.Data as IndexedSampleData;
+                        SampleBlock sampleBlock = result.Data as SampleBlock;
                         if (indexedData != null)
                         {
                             // For a grouped graph only the first indexed or analog block is
