@@ -74,7 +74,8 @@ internal partial class ScopeControl : UserControl, IGraphWindow, IDisposable
   }
   private void ScopeMouseUp(object sender, MouseEventArgs e)
   {
-    m_scopeGraph.HandleRightClick(new MouseEventDetails(e));
+    // A right release may show the views menu; any other release ends a drag.
+    if (e.Button == MouseButtons.Right) m_scopeGraph.HandleRightClick(new MouseEventDetails(e)); else m_scopeGraph.HandleMouseUp(new MouseEventDetails(e));
     OnMouseUp(e);
     // Releases the mouse capture taken on mouse down, so a drag that ends outside the surface
     // still delivers this mouse up.
@@ -86,7 +87,7 @@ internal partial class ScopeControl : UserControl, IGraphWindow, IDisposable
   }
   private void ScopeMouseDown(object sender, MouseEventArgs e)
   {
-    m_scopeGraph.HandleMouseUp(new MouseEventDetails(e));
+    m_scopeGraph.HandleMouseDown(new MouseEventDetails(e));
     // Captures the mouse so move and up events keep arriving while a drag leaves the surface.
     m_graphicObjectSelectable.Capture = true;
   }
