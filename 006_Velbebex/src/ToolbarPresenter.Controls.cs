@@ -37,11 +37,32 @@ partial class ToolbarPresenter
         public readonly ModeButton _spectrumButton = new ModeButton("Spectrum");
         public readonly ModeButton _autoSetupButton = new ModeButton("Auto Setup");
         public readonly ModeButton _loadDefaultButton = new ModeButton("Load Defaults");
-        public readonly ModeButton _spectrumOptionsButton = new ModeButton("Spectrum Options");
+        public readonly ToolStripDropDownButton _spectrumOptionsButton = new ToolStripDropDownButton("Spectrum Options");
         public readonly ModeButton _addSpectrumViewButton = new ModeButton("Add Spectrum View");
         public readonly ModeButton _clearPersistenceButton = new ModeButton("Clear Persistence");
         public readonly OptionStrip _scopeToolStrip = new OptionStrip();
         public readonly OptionStrip _persistenceToolStrip = new OptionStrip();
+
+        /// <summary>
+        /// The spectrum options drop down shows a settings panel over the active window's spectrum
+        /// settings, made afresh each time it opens.
+        /// </summary>
+        public ControlSet(InterfaceManager interfaceManager)
+        {
+            // The placeholder lets the empty drop down open; the button is enabled only with a spectrum view.
+            _spectrumOptionsButton.DropDownItems.Add(new ToolStripLabel());
+            _spectrumOptionsButton.DropDownOpening += delegate
+            {
+                ToolStripItem[] old = new ToolStripItem[_spectrumOptionsButton.DropDownItems.Count];
+                _spectrumOptionsButton.DropDownItems.CopyTo(old, 0);
+                _spectrumOptionsButton.DropDownItems.Clear();
+                foreach (ToolStripItem item in old)
+                {
+                    item.Dispose();
+                }
+                _spectrumOptionsButton.DropDownItems.Add(new ToolStripControlHost(new SpectrumSettingsPanel(interfaceManager)));
+            };
+        }
 
         public ToolStripItem[] Items
         {

@@ -130,8 +130,8 @@ class UpperSection : UserControl
 
         // The handler is removed before being added so that repeated attaching never subscribes
         // twice.
-        tsp.RemoveDataChanged(new EventHandler(this.OnGraphDataChanged));
-        tsp.AddDataChanged(new EventHandler(this.OnGraphDataChanged));
+        tsp.DataChanged -= new EventHandler(this.OnGraphDataChanged);
+        tsp.DataChanged += new EventHandler(this.OnGraphDataChanged);
 
         this.ResumeLayout();
     }
@@ -518,7 +518,7 @@ class UpperSection : UserControl
                 {
                     if (content.Parent is GraphView2)
                     {
-                        if (((GraphView2)(content.Parent)).IsAnalogVisible())
+                        if (((GraphView2)(content.Parent)).IsAnalogVisible)
                         {
                             this.FitPaneHeight();
                         }
@@ -542,7 +542,7 @@ class UpperSection : UserControl
                 {
                     if (content.Parent is GraphView2)
                     {
-                        if (((GraphView2)(content.Parent)).IsAnalogVisible())
+                        if (((GraphView2)(content.Parent)).IsAnalogVisible)
                         {
                             this.FitPaneHeight();
                         }
