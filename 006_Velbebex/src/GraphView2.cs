@@ -46,9 +46,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the graph view that holds the displayed data.
     /// </summary>
-    public GraphView GetData
+    public GraphView GetData()
     {
-        get
         {
             return this.dataSource;
         }
@@ -68,9 +67,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the markers of this graph.
     /// </summary>
-    public MarkerGroup GetMarkers
+    public MarkerGroup GetMarkers()
     {
-        get
         {
             return this.markers;
         }
@@ -79,9 +77,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the sibling graph.
     /// </summary>
-    public GraphView2 GetSiblingGraph
+    public GraphView2 GetSiblingGraph()
     {
-        get
         {
             return this.siblingGraph;
         }
@@ -90,9 +87,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Sets the sibling graph.
     /// </summary>
-    public GraphView2 SetSiblingGraph
+    public void SetSiblingGraph(GraphView2 value)
     {
-        set
         {
             this.siblingGraph = value;
         }
@@ -109,21 +105,21 @@ internal partial class GraphView2 : ScopeViewBase
         printer.SetMarkers(this.markers);
         // Dereferences currentTrace without a check, so Print must only be called after
         // GetOrCreateTrace or CreateTrace has built a trace.
-        printer.SetTimeStamp(this.currentTrace.GetCaptureInfo().GetTimeStamp());
+        printer.SetTimeStamp(this.currentTrace.RenderProgress.TimeStamp);
 
         if (this.measurementHost != null)
         {
             printer.SetMeasurements(this.measurementHost.GetLayout().GetMeasurements());
         }
 
-        printer.SetGraph(this.GetData);
+        printer.SetGraph(this.GetData());
         // The sibling is only printed alongside when it shows digital data; an analog sibling is
         // left out of this printout.
-        if (this.GetSiblingGraph != null && this.GetSiblingGraph.GetData.IsDigital())
+        if (this.GetSiblingGraph() != null && this.GetSiblingGraph().GetData().IsDigital())
         {
-            printer.SetSiblingGraphFacade(this.GetSiblingGraph);
-            printer.SetSiblingMarkers(this.GetSiblingGraph.GetMarkers);
-            printer.SetSiblingGraph(this.GetSiblingGraph.GetData);
+            printer.SetSiblingGraphFacade(this.GetSiblingGraph());
+            printer.SetSiblingMarkers(this.GetSiblingGraph().GetMarkers());
+            printer.SetSiblingGraph(this.GetSiblingGraph().GetData());
         }
     }
 
@@ -134,13 +130,13 @@ internal partial class GraphView2 : ScopeViewBase
     public override void Export(ImageRenderer image)
     {
         image.SetStore(this);
-        image.SetPrimaryLayer(this.GetData);
+        image.SetPrimaryLayer(this.GetData());
         // Same digital-only rule as Print, so an exported image and a printout hold the same
         // layers.
-        if (this.GetSiblingGraph != null && this.GetSiblingGraph.GetData.IsDigital())
+        if (this.GetSiblingGraph() != null && this.GetSiblingGraph().GetData().IsDigital())
         {
-            image.SetSecondaryStore(this.GetSiblingGraph);
-            image.SetSecondaryLayer(this.GetSiblingGraph.GetData);
+            image.SetSecondaryStore(this.GetSiblingGraph());
+            image.SetSecondaryLayer(this.GetSiblingGraph().GetData());
         }
     }
     #region Properties ---------------------------------------------------------------------------------------------
@@ -210,7 +206,7 @@ internal partial class GraphView2 : ScopeViewBase
     {
         List<SubViewType> returnList = new List<SubViewType>();
 
-        if (this.IsAnalogVisible)
+        if (this.IsAnalogVisible())
             returnList.Add(SubViewType.Analog);
 
         if (this.MSOStore != null && this.MSOStore.IsDigitalVisible())
@@ -234,15 +230,12 @@ internal partial class GraphView2 : ScopeViewBase
     }
 
 
-    public bool IsAnalogVisible
+    public bool IsAnalogVisible()
     {
-        get
         {
-            // Each link of the chain is checked, so a missing settings object or scope control
-            // reads as hidden rather than throwing.
-            if (this.channelSettings != null
-                && this.channelSettings.GetScopeControl() != null
-                && this.channelSettings.GetScopeControl().Visible)
+            // A view without a scope control reads as hidden rather than throwing.
+            if (this.scopeControl != null
+                && this.scopeControl.Visible)
             {
                 return true;
             }
@@ -267,11 +260,10 @@ internal partial class GraphView2 : ScopeViewBase
         }
     }
 
-    public GraphController GetRenderer
+    public GraphController GetRenderer()
     {
-        get
         {
-            return this.renderer.GetController();
+            return this.renderer.GetGraphController();
         }
     }
 
@@ -353,10 +345,10 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Replaces any existing trace outright, so series held by the old trace are not carried
         // over.
-        this.currentTrace = this.GetRenderer.BuildPlot(this.viewChannelStore);
-        this.currentTrace.RenderProgress(state);
+        this.currentTrace = this.GetRenderer().BuildPlot(this.viewChannelStore);
+        this.currentTrace.RenderProgress = state;
         // traceSettings is used without a check and must already be set before a trace is created.
-        this.traceSettings.SetDeviceModel(state.DeviceModel);
+        this.traceSettings.CurrentModel = state.DeviceModel;
         this.SynchronizeSeries(this.currentTrace);
         return this.currentTrace;
     }
@@ -551,8 +543,8 @@ internal partial class GraphView2 : ScopeViewBase
             if (userMarker == null)
             {
                 // we need to add the annotation to the store
-                userMarker = new SerialPacketAnnotation(this.GetData,
-                    this.GetData.GetSeriesCollection(),
+                userMarker = new SerialPacketAnnotation(this.GetData(),
+                    this.GetData().GetSeriesCollection(),
                     15,
                     markerEventArgs.GetDataCache(),
                     this.channelSettingsValue.GetSettings().GetTimeBase());
@@ -569,7 +561,7 @@ internal partial class GraphView2 : ScopeViewBase
             this.measurementItems.Remove(userMarker);
 
             userMarker.Close();
-            this.GetData.SetInteractive(true);
+            this.GetData().SetInteractive(true);
             // Redraw so the closed annotation disappears from the trace.
             this.RefreshTrace();
         }
@@ -627,7 +619,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void ResetRenderer()
     {
-        this.renderer.Reset();
+        this.renderer.RedrawScope();
     }
     /// <summary>
     /// Cause the drawing to update.
@@ -636,12 +628,12 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Drawing is skipped until the data is ready and a trace exists, so a call before
         // CreateTrace does nothing.
-        if (this.GetData.IsReady() && this.currentTrace != null)
+        if (this.GetData().IsReady() && this.currentTrace != null)
         {
             // Drawing is re-enabled first, because a disabled renderer would not show the drawn
             // trace.
             this.EnableDrawUpdate = true;
-            this.renderer.Draw(this.currentTrace);
+            this.renderer.UpdateScope(this.currentTrace);
         }
     }
 
@@ -650,15 +642,14 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void FlushRenderer()
     {
-        this.GetRenderer.CopyBackBuffer();
+        this.GetRenderer().CopyBackBuffer();
     }
 
     /// <summary>
     /// Gets the display mode.
     /// </summary>
-    public MarkerStateWriter GetDisplayMode
+    public MarkerStateWriter GetDisplayMode()
     {
-        get
         {
             return this.displayMode;
         }
@@ -667,9 +658,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Sets the display mode.
     /// </summary>
-    public MarkerStateWriter SetDisplayMode
+    public void SetDisplayMode(MarkerStateWriter value)
     {
-        set
         {
             this.displayMode = value;
         }
@@ -678,9 +668,8 @@ internal partial class GraphView2 : ScopeViewBase
     /// <summary>
     /// Gets the channel settings.
     /// </summary>
-    public AppearanceProxy GetChannelSettings
+    public AppearanceProxy GetChannelSettings()
     {
-        get
         {
             return this.channelSettingsValue;
         }
@@ -696,12 +685,12 @@ internal partial class GraphView2 : ScopeViewBase
     {
         set
         {
-            this.GetRenderer.SetInvokeEnabled(value);
+            this.GetRenderer().SetInvokeEnabled(value);
             // The digital sibling follows the same enabled state so both sub views update
             // together.
-            if (this.GetSiblingGraph != null && this.GetSiblingGraph.GetData.IsDigital())
+            if (this.GetSiblingGraph() != null && this.GetSiblingGraph().GetData().IsDigital())
             {
-                this.GetSiblingGraph.GetRenderer.SetInvokeEnabled(value);
+                this.GetSiblingGraph().GetRenderer().SetInvokeEnabled(value);
             }
         }
     }
@@ -756,8 +745,8 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Series and marker are added together so the view and markers stay keyed by the same
         // source index.
-        this.GetData.GetSeriesCollection().Add(series);
-        this.markerHost.AddSeries(this.GetData, series.GetSourceIndex());
+        this.GetData().GetSeriesCollection().Add(series);
+        this.markerHost.AddSeries(this.GetData(), series.SourceIndex());
     }
 
     /// <summary>
@@ -765,7 +754,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void RemoveMarker(Series series)
     {
-        this.markerHost.RemoveMarker(series.GetSourceIndex());
+        this.markerHost.RemoveMarker(series.SourceIndex());
     }
 
     /// <summary>
@@ -773,7 +762,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     public void HideMarker(Series series)
     {
-        this.markerHost.HideMarker(series.GetSourceIndex());
+        this.markerHost.HideMarker(series.SourceIndex());
     }
 
     /// <summary>
@@ -781,7 +770,7 @@ internal partial class GraphView2 : ScopeViewBase
     /// </summary>
     private void RemoveSeries(int sourceIndex)
     {
-        this.GetData.GetSeriesCollection().Remove(sourceIndex);
+        this.GetData().GetSeriesCollection().Remove(sourceIndex);
         this.markerHost.RemoveSeries(sourceIndex);
     }
 
@@ -793,24 +782,24 @@ internal partial class GraphView2 : ScopeViewBase
     {
         // Starts with every series as unused; each matched series is taken out, and whatever is
         // left is removed at the end.
-        IList<Series> unusedSeries = new List<Series>(trace.GetSeriesMap().Values);
+        IList<Series> unusedSeries = new List<Series>(trace.AxisData.Values);
         Guid matchedId, newId, digitalMatchedId, digitalNewId;
 
         if (!this.dataSource.IsDigital())
         {
             foreach (Channel2 channel in this.viewChannelStore.GetActiveChannels())
             {
-                if (channel.IsEnabled())
+                if (channel.DataSource.IsEnabled)
                 {
                     matchedId = Guid.Empty;
-                    foreach (Series series in trace.GetSeriesMap().Values)
+                    foreach (Series series in trace.AxisData.Values)
                     {
                         // The selected channel never reuses an existing series, so it always gets
                         // a fresh id and series below.
-                        if (series.GetSourceIndex() == channel.GetIndex()
+                        if (series.SourceIndex() == channel.SourceIndex
                             && !ReferenceEquals(this.ViewChannelStore.GetSelectedChannel(), channel))
                         {
-                            matchedId = series.GetId();
+                            matchedId = series.Id();
                             this.AddSeries(series);
                             unusedSeries.Remove(series);
                             // The matched series keeps its id, so markers and annotations tied to
@@ -825,7 +814,7 @@ internal partial class GraphView2 : ScopeViewBase
                     {
                         newId = Guid.NewGuid();
                         trace.AddAxisData(newId, channel, this.channelSettingsValue);
-                        this.AddSeries(trace.GetSeriesMap()[newId]);
+                        this.AddSeries(trace.AxisData[newId]);
                     }
                 }
             }
@@ -836,13 +825,13 @@ internal partial class GraphView2 : ScopeViewBase
             && this.dataSource.GetMsoStore().IsDigitalVisible())
         {
             digitalMatchedId = Guid.Empty;
-            foreach (Series series in trace.GetSeriesMap().Values)
+            foreach (Series series in trace.AxisData.Values)
             {
                 // Only the first digital channel is matched; a digital view carries one series
                 // built from it.
-                if (series.GetSourceIndex() == this.dataSource.GetMsoStore().GetDigitalChannels()[0].SourceIndex)
+                if (series.SourceIndex() == this.dataSource.GetMsoStore().GetDigitalChannels()[0].SourceIndex)
                 {
-                    digitalMatchedId = series.GetId();
+                    digitalMatchedId = series.Id();
                     this.AddSeries(series);
                     unusedSeries.Remove(series);
                     trace.AddAxisData(digitalMatchedId, this.dataSource.GetMsoStore().GetDigitalChannels()[0], this.channelSettingsValue);
@@ -856,10 +845,10 @@ internal partial class GraphView2 : ScopeViewBase
                 // its own digital series again.
                 digitalNewId = this.dataSource.GetMsoStore().GetDigitalSeriesId();
                 trace.AddAxisData(digitalNewId, this.dataSource.GetMsoStore().GetDigitalChannels()[0], this.channelSettingsValue);
-                this.AddSeries(trace.GetSeriesMap()[digitalNewId]);
+                this.AddSeries(trace.AxisData[digitalNewId]);
                 // The store is handed the full series set and refreshed only when a new digital
                 // series was created.
-                this.dataSource.GetMsoStore().SetDigitalSeries(this.dataSource.GetSeriesMap().Values);
+                this.dataSource.GetMsoStore().SetDigitalSeries(this.dataSource.GetSeriesById().Values);
                 this.dataSource.GetMsoStore().UpdateDigitalView();
             }
         }
@@ -868,8 +857,8 @@ internal partial class GraphView2 : ScopeViewBase
         // every series is removed.
         foreach (Series series in unusedSeries)
         {
-            trace.RemoveAxisDataById(series.GetId());
-            this.RemoveSeries(series.GetSourceIndex());
+            trace.RemoveAxisDataById(series.Id());
+            this.RemoveSeries(series.SourceIndex());
         }
 
         // The capture control is created lazily, once a selected channel is active.
