@@ -31,7 +31,7 @@ internal partial class SerialDecodingPresenter
 
     public string DeviceId()
     {
-        return _settings.DeviceId();
+        return _settings.Protocol;
     }
 
     public bool Editable()
@@ -85,7 +85,7 @@ internal partial class SerialDecodingPresenter
     /// </summary>
     public Channel2[] Channels()
     {
-        return _settings.ChannelSource().Channels();
+        return _settings.ExportedReferences;
     }
 
     public bool IsDecoderChanged()
