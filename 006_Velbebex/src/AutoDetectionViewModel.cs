@@ -15,7 +15,7 @@ internal partial class AutoDetectionViewModel {
         get { return statusPresenter; }
     }
     public string DecoderName {
-        get { return ((DecoderSettingsBase)bjv).GetDisplayName(); }
+        get { return ((DecoderSettingsBase)bjv).Protocol; }
     }
     public bool IsEnabled {
         get { return enabled; }
