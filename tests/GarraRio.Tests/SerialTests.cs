@@ -95,6 +95,27 @@ public class SerialTests
         Assert.Equal("9A 01", Field(Assert.Single(packets), "DATA"));
     }
 
+    [Fact]
+    public void ChoosingAProtocolForAChannelDecodesItsCaptures()
+    {
+        DataCache cache = new ChannelStore().GetDataCache(Channel(), true);
+        cache.SetProtocol("RS232/UART");
+        ((UartDecoderSettings)cache.Settings).BitRate = 1f / (Spb * Interval);
+        cache.SampleInterval = Interval;
+        cache.Hysteresis = 0.2f;
+        List<SerialPacket> raised = null;
+        cache.PacketsUpdated += (c, p) => raised = p;
+        cache.Decode(new[] { Wave("11" + Uart(0x5A, false) + "11") }, 0);
+        Assert.Equal("5A", Field(Assert.Single(raised), "DATA"));
+    }
+
+    [Fact]
+    public void CanDecoderRefusesSettingsOfAnotherProtocol()
+    {
+        var uart = DecoderFactory.CreateSettings("RS232/UART", Channel(), new ChannelStore());
+        Assert.Throws<System.InvalidCastException>(() => DecoderFactory.CreateDecoder("CAN Low").UpdateSettings(uart));
+    }
+
 #if SERIAL_DECODING_BUILT // I2C and LIN: their decoders wait with their settings screens (not-yet list)
     // I2C: SCL and SDA bit strings at half-bit resolution, built from a list of (start, bytes, stop).
     static void I2cWrite(byte[] bytes, bool[] acks, out string scl, out string sda)
