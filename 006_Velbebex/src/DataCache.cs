@@ -30,6 +30,18 @@ internal partial class DataCache : IDisposable
 
     public bool IsPaused { get; set; }
 
+    /// <summary>The id of the decoded channel, which its trace on the graph carries.</summary>
+    public Guid GetId()
+    {
+        return channel.Guid;
+    }
+
+    /// <summary>Whether packets are decoded and shown (a decoder with enabled settings).</summary>
+    public bool IsActive()
+    {
+        return IsRunning;
+    }
+
     /// <summary>The sample interval of the decoded capture, set by the window with its timebase.</summary>
     public float SampleInterval { get; set; }
 
