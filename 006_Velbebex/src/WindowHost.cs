@@ -16,7 +16,7 @@ internal class WindowHost : UserControl, IMeasurementsView
     private readonly IMeasurementManager manager;
     private readonly MeasurementGridPresenter presenter;
     private ViewType viewType;
-    private LayoutHost owner;
+    private MeasurementView owner;
     private bool pinned;
 
     public WindowHost(IMeasurementManager measurementStore, ChannelManager viewChannelStore)
@@ -98,10 +98,17 @@ internal class WindowHost : UserControl, IMeasurementsView
         viewType = type;
     }
 
-    /// <summary>The pane that is told when this one opens, closes or fills the view.</summary>
-    public void Register(LayoutHost host)
+    /// <summary>The view that keeps where the pane sits (its scroll offset).</summary>
+    public void Register(MeasurementView view)
     {
-        owner = host;
+        owner = view;
+    }
+
+    protected override void OnLocationChanged(System.EventArgs e)
+    {
+        base.OnLocationChanged(e);
+        if (owner != null)
+            owner.ScrollOffset = Top;
     }
 
     public void SetPinned(bool value)
@@ -124,13 +131,12 @@ internal class WindowHost : UserControl, IMeasurementsView
 
     /// <summary>
     /// Minimized hides the pane unless it is pinned, maximized fills the view, normal docks it at
-    /// the bottom; the registered pane is told.
+    /// the bottom.
     /// </summary>
     public void ApplyWindowState(bool automatic, FormWindowState formState, LayoutHost pane)
     {
         Visible = pinned || formState != FormWindowState.Minimized;
         Dock = formState == FormWindowState.Maximized ? DockStyle.Fill : DockStyle.Bottom;
-        owner?.a?.Invoke(automatic, formState);
     }
 
     public void SetTop(int top)
