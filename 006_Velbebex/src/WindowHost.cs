@@ -5,14 +5,16 @@ using Velbebex.GarraRio;
 using Velbebex.GarraRio.Properties;
 
 /// <summary>
-/// The measurements pane of a view: a grid with a row per measurement (channel, kind, section,
-/// value and its statistics), and the add, edit and delete dialogs.
+/// The measurements pane of a view, docked at its bottom under the "MeasurementSplitter": a grid
+/// with a row per measurement (channel, kind, section, value and its statistics), and the add,
+/// edit and delete dialogs.
 /// </summary>
-internal class WindowHost : UserControl, IMeasurementsView
+internal class WindowHost : ScopePanel, IMeasurementsView
 {
     private static readonly float[] FontSizes = { 8.25f, 10f, 12f, 14f, 16f, 20f };
 
     private readonly DataGridView grid;
+    private readonly Splitter splitter = new Splitter { Name = "MeasurementSplitter", Dock = DockStyle.Bottom };
     private readonly IMeasurementManager manager;
     private readonly MeasurementGridPresenter presenter;
     private ViewType viewType;
@@ -61,7 +63,8 @@ internal class WindowHost : UserControl, IMeasurementsView
 
     public BindingList<Measurement> GetMeasurements() => manager.GetMeasurements();
 
-    public SplitterPosition SplitterPosition => Dock == DockStyle.Bottom ? SplitterPosition.Bottom : SplitterPosition.Top;
+    /// <summary>The splitter sits on top of the pane while the pane is docked at the bottom.</summary>
+    public SplitterPosition SplitterPosition => splitter.Visible ? SplitterPosition.Top : SplitterPosition.Bottom;
 
     /// <summary>The height of the parent that the pane may take.</summary>
     public int AvailableHeight => Parent == null ? Height : Parent.ClientSize.Height;
@@ -119,6 +122,8 @@ internal class WindowHost : UserControl, IMeasurementsView
     public void AttachControl(Control parent, bool fillPane)
     {
         Dock = fillPane ? DockStyle.Fill : DockStyle.Bottom;
+        splitter.Visible = !fillPane;
+        parent.Controls.Add(splitter);
         parent.Controls.Add(this);
     }
 
@@ -137,17 +142,22 @@ internal class WindowHost : UserControl, IMeasurementsView
     {
         Visible = pinned || formState != FormWindowState.Minimized;
         Dock = formState == FormWindowState.Maximized ? DockStyle.Fill : DockStyle.Bottom;
+        splitter.Visible = Visible && Dock == DockStyle.Bottom;
     }
 
+    /// <summary>Puts the top of the bottom-docked pane at that height in its parent.</summary>
     public void SetTop(int top)
     {
-        Top = top;
+        Height = System.Math.Max(0, AvailableHeight - top);
     }
 
     protected override void Dispose(bool disposing)
     {
         if (disposing)
+        {
             presenter.Dispose();
+            splitter.Dispose();
+        }
         base.Dispose(disposing);
     }
 
