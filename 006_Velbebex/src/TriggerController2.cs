@@ -86,6 +86,14 @@ internal partial class TriggerController2 : ITriggerView
 				this.PopulateRapid(this.Trigger.TriggerConfig.NumRapidBlocks);
 			}
 		};
+		// The advanced dialog may have changed the trigger while it was open.
+		data.d.Closed += delegate
+		{
+			if (this.presenter != null)
+			{
+				this.presenter.UpdateView();
+			}
+		};
 	}
 
 	public void a(TriggerControl presenter)
