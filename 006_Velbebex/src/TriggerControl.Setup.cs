@@ -24,6 +24,8 @@ internal partial class TriggerControl : IModelPresenter
     /// </summary>
     private int MasterIndex;
 
+    private bool m_Updating;
+
     public TriggerControl(TriggerController2 view, AdvancedTriggerPresenter advancedPresenter, InterfaceManager viewportOwner)
     {
         this.m_UCTriggerEdge1 = view;
@@ -41,10 +43,16 @@ internal partial class TriggerControl : IModelPresenter
     }
 
     /// <summary>
-    /// Fills the view from the capture window's trigger; with no window every control is off.
+    /// Fills the view from the capture window's trigger; with no window every control is off. A
+    /// source written back while filling does not fill it again.
     /// </summary>
     public void UpdateView()
     {
+        if (this.m_Updating)
+        {
+            return;
+        }
+        this.m_Updating = true;
         bool hasTrigger = this.m_TriggerFacade != null;
         bool triggered = hasTrigger && this.m_TriggerFacade.GetTriggerController().TriggerConfig.CurrentMode != TriggerMode.None;
         bool edge = triggered && !IsAdvancedTrigger(this.m_TriggerFacade);
@@ -68,6 +76,7 @@ internal partial class TriggerControl : IModelPresenter
         this.m_UCTriggerEdge1.RapidEnabled(hasTrigger && this.m_TriggerFacade.GetTriggerController().TriggerConfig.CurrentMode == TriggerMode.Rapid);
         this.m_UCTriggerEdge1.SuppressEvents = false;
         this.m_UCTriggerEdge1.UpdateControls();
+        this.m_Updating = false;
     }
 
     private void SendModelUpdated()
