@@ -16,7 +16,7 @@ internal partial class WaveformDiagram : UserControl
     public WaveformDiagram()
     {
         InitializeComponent();
-        pnlDrawLines.AddPaintHandler(PnlDrawLinesPaint);
+        pnlDrawLines.Paint += PnlDrawLinesPaint;
 
         waveformHandle = new WaveformHandle(pnlOffset, lblOffsetValue, btnPlus, btnMinus);
 
