@@ -33,11 +33,15 @@ internal class ToolType
         set { lineStart = value; }
     }
 
-    /// <summary> Chooses the click's action </summary>
+    /// <summary> Chooses the click's action; a zoom tool ends drawing </summary>
     public void a(int mode)
     {
         this.mode = mode;
         lineStart = null;
+        if (mode != Pointer)
+        {
+            editor.Waveform.DataSettings.ManualDrawType = ManualDrawMode.None;
+        }
     }
 
     /// <summary> The editor window's toolbar, null while no window shows the editor </summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using AWGWaveType = Velbebex.GarraRio.Toolbars.Siggen.ArbitraryWaveformGenerator.AWGWaveType;
@@ -33,16 +34,32 @@ public class AwgTests
         }
     }
 
+    private static void Mouse(Control control, string what, int x, int y)
+    {
+        typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+    }
+
     [Fact]
-    public void ADrawnLineSetsTheSamplesUnderIt()
+    public void ALineDrawnOnTheCanvasSetsTheSamplesUnderItAndUndoes()
     {
         WaveformEditor editor = new WaveformEditor(null, 0, null);
-        editor.UpdateScale(1024, 160);
-        // pixel rows 40 and 120 of 160 are +0.5 V and -0.5 V
-        editor.DrawLine(new System.Drawing.PointF(100, 40), new System.Drawing.PointF(200, 120));
-        Assert.Equal(0.5f, editor.Waveform.DataPoints.Voltages[100], 3);
-        Assert.Equal(0f, editor.Waveform.DataPoints.Voltages[150], 3);
-        Assert.Equal(-0.5f, editor.Waveform.DataPoints.Voltages[200], 3);
-        Assert.Equal(0f, editor.Waveform.DataPoints.Voltages[201]);
+        using (AwgEditorForm form = new AwgEditorForm(editor))
+        {
+            editor.UpdateScale(1024, 160);
+            editor.UpdateScale(1024, 160);
+            Button(form, "Line").PerformClick();
+            // pixel rows 40 and 120 of 160 are +0.5 V and -0.5 V
+            Mouse(form.Canvas.Canvas, "Down", 100, 40);
+            Mouse(form.Canvas.Canvas, "Up", 200, 120);
+            float[] samples = editor.Waveform.DataPoints.Voltages;
+            Assert.Equal(0.5f, samples[100], 3);
+            Assert.Equal(0f, samples[150], 3);
+            Assert.Equal(-0.5f, samples[200], 3);
+            Assert.Equal(0f, samples[201]);
+            Assert.Equal(AWGWaveType.MANUALDRAW, editor.Waveform.DataSettings.WaveType);
+
+            Button(form, "Undo").PerformClick();
+            Assert.Equal(0f, editor.Waveform.DataPoints.Voltages[100]);
+        }
     }
 }
