@@ -11,6 +11,21 @@ internal class UnitChangeNotifier
 
 	#region methods
 
+	public UnitChangeNotifier()
+	{
+		unitIndicators = new Hashtable();
+		changeNotifyList = new ArrayList();
+	}
+
+	/// <summary>
+	/// The unit held for the series; volts when none is held.
+	/// </summary>
+	public EngineeringUnit GetUnit(Series axisData)
+	{
+		EngineeringUnit unit = (EngineeringUnit)unitIndicators[axisData];
+		return unit ?? EngineeringUnit.Volts;
+	}
+
 	internal void RemoveAxisData(Series axisData)
 	{
 		unitIndicators.Remove(axisData);
