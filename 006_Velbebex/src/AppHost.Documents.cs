@@ -8,4 +8,10 @@ internal static partial class AppHost
     {
         get { return hub.a(); }
     }
+
+    /// <summary> The main window's hub </summary>
+    internal static InterfaceManager Hub
+    {
+        get { return hub; }
+    }
 }

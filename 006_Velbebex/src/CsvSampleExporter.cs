@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-internal class CsvSampleExporter : IResultExporter
+internal partial class CsvSampleExporter : IResultExporter
 {
     private readonly IList<IChannelSource> sources;
     private readonly bool isCsv;

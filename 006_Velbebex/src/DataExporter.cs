@@ -1,7 +1,7 @@
 /// <summary>
 /// Exports a window's buffers as data files; it reads them through the window's synchroniser.
 /// </summary>
-internal class DataExporter
+internal partial class DataExporter
 {
     private readonly BufferSynchroniser synchroniser;
 

@@ -253,4 +253,34 @@ public class FileTests
         Assert.Equal(Path.Combine(folder, "run1.psd"), UserFileSession.GetAdjacentFile(true));
         Directory.Delete(folder, true);
     }
+
+    [Fact]
+    public void BinaryExportWritesEachChannelsSamplesInItsOwnBlock()
+    {
+        Channel2[] channels = { new Channel2(new ChannelSource(0, 0, null, Color.Red), null, null, null, null), new Channel2(new ChannelSource(2, 2, null, Color.Blue), null, null, null, null) };
+        var results = new Dictionary<int, AcquisitionResult>
+        {
+            { 0, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new[] { 1f, 2f, 3f }, EngineeringUnit.Volts), null, 0), null) },
+            { 2, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new[] { -4f, 5f }, EngineeringUnit.Volts), null, 0), null) },
+        };
+        var stream = new MemoryStream();
+        new BinarySampleExporter(stream, channels, 3).Save(results);
+        var reader = new BinaryReader(new MemoryStream(stream.ToArray()));
+        var blocks = new List<float[]>();
+        for (int block = 0; block < 2; block++)
+        {
+            reader.ReadInt32();
+            reader.ReadInt32();
+            int channel = reader.ReadInt32(), count = reader.ReadInt32(), stride = reader.ReadInt32();
+            Assert.Equal(block * 2, channel);
+            Assert.Equal(4, stride);
+            reader.ReadChars(32);
+            var values = new float[count];
+            for (int i = 0; i < count; i++)
+                values[i] = reader.ReadSingle();
+            blocks.Add(values);
+        }
+        Assert.Equal(new[] { 1f, 2f, 3f }, blocks[0]);
+        Assert.Equal(new[] { -4f, 5f, 0f }, blocks[1]);
+    }
 }
