@@ -90,9 +90,10 @@ internal partial class ReferenceFileManager
         foreach (ChannelSource source in repository.lsr())
         {
             builtIn = source as BuiltInReference;
-            if (((builtIn != null) && !builtInReferences.Contains(builtIn.a())) && !this.savedReferences.Contains(builtIn.a()))
+            Reference reference = builtIn == null ? null : new Reference(builtIn.a(), builtIn.Colour, builtIn);
+            if (((builtIn != null) && !builtInReferences.Contains(reference)) && !this.savedReferences.Contains(reference))
             {
-                builtInReferences.Add(builtIn.a());
+                builtInReferences.Add(reference);
             }
         }
     }

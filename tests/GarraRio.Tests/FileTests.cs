@@ -283,4 +283,31 @@ public class FileTests
         Assert.Equal(new[] { 1f, 2f, 3f }, blocks[0]);
         Assert.Equal(new[] { -4f, 5f, 0f }, blocks[1]);
     }
+
+    [Fact]
+    public void ReferenceCopiedFromAChannelIsImportedAndFoundByTheNextManager()
+    {
+        DeviceSelectionManager devices = new DeviceSelectionManager();
+        devices.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = devices.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        model.ChannelConfig(0).Enabled = true;
+        ChannelRepository repository = new ChannelRepository(model, new[] { Color.Blue, Color.Red });
+        ReferenceFileManager manager = new ReferenceFileManager(repository);
+        Reference copy = manager.GetRepositoryReferences()[0];
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "." + Reference.iyu);
+        copy.b(file);
+        copy.med();
+        Reference imported = manager.FindOrCreateReference(file);
+        manager.AddReference(imported);
+        try
+        {
+            Assert.Equal("A", imported.a());
+            Assert.Contains(copy, new ReferenceFileManager(repository).GetSavedReferences());
+        }
+        finally
+        {
+            manager.RemoveReference(imported);
+            File.Delete(file);
+        }
+    }
 }
