@@ -38,12 +38,13 @@ internal partial class CsvSampleExporter
                 interval = this.interfaceManager.ActiveWindow.DeviceModelAdapters.a().SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6
                     * Math.Max(1u, result.Header.GetDecimationSettings().DownSampleRatio);
             }
-            EngineeringMagnitude channelMagnitude = Magnitude(Peak(values));
+            EngineeringUnit unit = data.Samples.Unit;
+            EngineeringMagnitude channelMagnitude = source.IsDevice && unit.IsSIUnit ? Magnitude(Peak(values)) : EngineeringMagnitude.Unity;
             this.channelIndices.Add(source.SourceIndex);
             this.scaleFactors[source.SourceIndex] = (float)Math.Pow(10, -(int)channelMagnitude);
             columns.Add(values);
             isDevice.Add(source.IsDevice);
-            names.Add(source.Name + " (" + data.Samples.Unit.GetShortSiName(source.IsDevice ? channelMagnitude : EngineeringMagnitude.Unity) + ")");
+            names.Add(source.Name + " (" + (unit.IsSIUnit ? unit.GetShortSiName(channelMagnitude) : unit.ShortName) + ")");
             rows = Math.Max(rows, values.Length);
         }
         if (this.MaxExportSamples > 0)
