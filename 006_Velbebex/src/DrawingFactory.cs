@@ -15,6 +15,37 @@ internal class DrawingFactory : GraphSurface, IGraphHost
 		this.spriteStore = spriteStore;
 	}
 
+	private Bitmap backBuffer;
+
+	public override void a(PlotSurfaceBase surface)
+	{
+		Size size = surface.ClientSize;
+		if (size.Width < 1 || size.Height < 1)
+		{
+			return;
+		}
+		if (backBuffer == null || backBuffer.Size != size)
+		{
+			if (backBuffer != null)
+			{
+				backBuffer.Dispose();
+			}
+			backBuffer = BitmapFactory.CreateCompatibleBitmap(size);
+		}
+		using (Graphics graphics = Graphics.FromImage(backBuffer))
+		{
+			graph.Render(graphics);
+		}
+	}
+
+	/// <summary>
+	/// The last rendered picture of the graph (null before the first render).
+	/// </summary>
+	public Bitmap d()
+	{
+		return backBuffer;
+	}
+
 	public void RequestDisplayUpdate()
 	{
 		graph.Redraw();

@@ -253,6 +253,14 @@ internal class AxisDataRegistry
 		get { return graph.GetSeriesById(); }
 	}
 
+	/// <summary>
+	/// The graph whose series the registry holds.
+	/// </summary>
+	public GraphView a()
+	{
+		return graph;
+	}
+
 	public void RedrawAll()
 	{
 		graph.SetInteractive(true);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// The graph's drawing surface: the editors (rulers, handles, labels) placed on the graph, handed
 /// on to the plot control it is bound to, and the repaint requests of the graph.
 /// </summary>
-internal class GraphSurface
+internal abstract class GraphSurface
 {
     private readonly List<IGraphicSelectable> editors = new List<IGraphicSelectable>();
     private PlotSurfaceBase plot;
@@ -51,6 +51,11 @@ internal class GraphSurface
             }
         }
     }
+
+    /// <summary>
+    /// Draws the graph at the plot control's size into the back buffer.
+    /// </summary>
+    public abstract void a(PlotSurfaceBase surface);
 
     /// <summary>
     /// Whether the surface is bound to a plot control.

@@ -94,11 +94,11 @@ internal partial class GraphView
 	}
 
 	/// <summary>
-	/// The graphics the graph draws on: its host's sprite store's.
+	/// The graphics the graph draws on: the back buffer while rendering, else its host's sprite store's.
 	/// </summary>
 	public System.Drawing.Graphics Graphics()
 	{
-		return host.SpriteStore.CompatGraphics;
+		return renderTarget ?? host.SpriteStore.CompatGraphics;
 	}
 
 	/// <summary>

@@ -64,6 +64,43 @@ internal partial class GraphView : IDisposable {
 	public MsoStore GetMsoStore() {
 		return viewSettings;
 	}
+	/// <summary>
+	/// A digital sub-view draws the group of digital channels of its MSO store.
+	/// </summary>
+	public bool HasGroup() {
+		return IsDigital() && viewSettings != null && viewSettings.IsEnabled();
+	}
+	public MsoStore GetGroup() {
+		return viewSettings;
+	}
+	/// <summary>
+	/// A persistence view draws live traces over each other; its rulers are neither handled nor linked.
+	/// </summary>
+	public bool GetLiveDisplayEnabled() {
+		return appearance.GetViewType() == Velbebex.GarraRio.ViewType.PersistanceView;
+	}
+	/// <summary>
+	/// Resets the adornments: every series rebuilds its drawable from its channel at the next paint.
+	/// </summary>
+	public void f() {
+		foreach (Series series in axisSet.AllSeries()) {
+			series.SetRenderState(null);
+		}
+		MarkDirty();
+		Redraw();
+	}
+	/// <summary>
+	/// Draws the background and every series' trace on the given graphics (the back buffer).
+	/// </summary>
+	internal void Render(System.Drawing.Graphics target) {
+		renderTarget = target;
+		try {
+			target.Clear(GetStyle().BackgroundColour);
+			seriesRegistry.DrawAll(this);
+		} finally {
+			renderTarget = null;
+		}
+	}
 	public SortedList<int, int> GetChannelOrder() {
 		return channelOrder;
 	}
@@ -552,4 +589,5 @@ internal partial class GraphView : IDisposable {
 	private readonly DeviceModelSelector deviceModel;
 	private SortedList<int, int> channelOrder;
 	private RenderedHandler renderedHandlers;
+	private System.Drawing.Graphics renderTarget;
 }

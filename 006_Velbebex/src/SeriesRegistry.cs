@@ -37,6 +37,14 @@ internal class SeriesRegistry : IIndexedDrawable
         }
     }
 
+    public void DrawAll(GraphView graph)
+    {
+        foreach (int index in new System.Collections.Generic.List<int>(seriesByIndex.Keys))
+        {
+            Draw(index, graph);
+        }
+    }
+
     public void Dispose()
     {
         seriesByIndex.Clear();
