@@ -66,6 +66,11 @@ internal abstract class GraphicBase : IGraphicSelectable
 		return area.Contains(point);
 	}
 
+	protected bool HitTest(PointF point)
+	{
+		return IsNearPoint(point);
+	}
+
 	public bool SelectableAtPoint(Point point)
 	{
 		return IsNearPoint(point);
