@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 
 /// <summary>
@@ -8,5 +7,5 @@ using System.Windows.Forms;
 /// </summary>
 internal class LayoutHost
 {
-    public Action<bool, FormWindowState> a;
+    public TypedEventHandler<bool, FormWindowState> a;
 }
