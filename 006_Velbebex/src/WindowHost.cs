@@ -5,18 +5,20 @@ using Velbebex.GarraRio;
 using Velbebex.GarraRio.Properties;
 
 /// <summary>
-/// The measurements pane of a view: a grid with a row per measurement (channel, kind, section,
-/// value and its statistics), and the add, edit and delete dialogs.
+/// The measurements pane of a view, docked at its bottom under the "MeasurementSplitter": a grid
+/// with a row per measurement (channel, kind, section, value and its statistics), and the add,
+/// edit and delete dialogs.
 /// </summary>
-internal class WindowHost : UserControl, IMeasurementsView
+internal class WindowHost : ScopePanel, IMeasurementsView
 {
     private static readonly float[] FontSizes = { 8.25f, 10f, 12f, 14f, 16f, 20f };
 
     private readonly DataGridView grid;
+    private readonly Splitter splitter = new Splitter { Name = "MeasurementSplitter", Dock = DockStyle.Bottom };
     private readonly IMeasurementManager manager;
     private readonly MeasurementGridPresenter presenter;
     private ViewType viewType;
-    private LayoutHost owner;
+    private MeasurementView owner;
     private bool pinned;
 
     public WindowHost(IMeasurementManager measurementStore, ChannelManager viewChannelStore)
@@ -61,7 +63,8 @@ internal class WindowHost : UserControl, IMeasurementsView
 
     public BindingList<Measurement> GetMeasurements() => manager.GetMeasurements();
 
-    public SplitterPosition SplitterPosition => Dock == DockStyle.Bottom ? SplitterPosition.Bottom : SplitterPosition.Top;
+    /// <summary>The splitter sits on top of the pane while the pane is docked at the bottom.</summary>
+    public SplitterPosition SplitterPosition => splitter.Visible ? SplitterPosition.Top : SplitterPosition.Bottom;
 
     /// <summary>The height of the parent that the pane may take.</summary>
     public int AvailableHeight => Parent == null ? Height : Parent.ClientSize.Height;
@@ -98,10 +101,17 @@ internal class WindowHost : UserControl, IMeasurementsView
         viewType = type;
     }
 
-    /// <summary>The pane that is told when this one opens, closes or fills the view.</summary>
-    public void Register(LayoutHost host)
+    /// <summary>The view that keeps where the pane sits (its scroll offset).</summary>
+    public void Register(MeasurementView view)
     {
-        owner = host;
+        owner = view;
+    }
+
+    protected override void OnLocationChanged(System.EventArgs e)
+    {
+        base.OnLocationChanged(e);
+        if (owner != null)
+            owner.ScrollOffset = Top;
     }
 
     public void SetPinned(bool value)
@@ -112,6 +122,8 @@ internal class WindowHost : UserControl, IMeasurementsView
     public void AttachControl(Control parent, bool fillPane)
     {
         Dock = fillPane ? DockStyle.Fill : DockStyle.Bottom;
+        splitter.Visible = !fillPane;
+        parent.Controls.Add(splitter);
         parent.Controls.Add(this);
     }
 
@@ -124,24 +136,28 @@ internal class WindowHost : UserControl, IMeasurementsView
 
     /// <summary>
     /// Minimized hides the pane unless it is pinned, maximized fills the view, normal docks it at
-    /// the bottom; the registered pane is told.
+    /// the bottom.
     /// </summary>
     public void ApplyWindowState(bool automatic, FormWindowState formState, LayoutHost pane)
     {
         Visible = pinned || formState != FormWindowState.Minimized;
         Dock = formState == FormWindowState.Maximized ? DockStyle.Fill : DockStyle.Bottom;
-        owner?.a?.Invoke(automatic, formState);
+        splitter.Visible = Visible && Dock == DockStyle.Bottom;
     }
 
+    /// <summary>Puts the top of the bottom-docked pane at that height in its parent.</summary>
     public void SetTop(int top)
     {
-        Top = top;
+        Height = System.Math.Max(0, AvailableHeight - top);
     }
 
     protected override void Dispose(bool disposing)
     {
         if (disposing)
+        {
             presenter.Dispose();
+            splitter.Dispose();
+        }
         base.Dispose(disposing);
     }
 
