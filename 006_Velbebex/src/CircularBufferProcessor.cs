@@ -4,6 +4,7 @@ internal partial class CircularBufferProcessor : IProcessingTimed, IDisposable
 {
   private readonly AcquisitionContext m_circularBuffer;
   private readonly ChannelSource m_channelDataSource;
+  private Action m_busyDataAvailableHandler;
 
   internal CircularBufferProcessor(AcquisitionContext circularBuffer, ChannelSource channelDataSource)
   {

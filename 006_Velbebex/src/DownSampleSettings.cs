@@ -1,7 +1,14 @@
-using Common.Dal;
+using Velbebex.Common.Dal;
 
 partial class DownSampleSettings : IDecimationSettings
 {
+    private readonly IDecimationSettings gaz;
+
+    public DownSampleSettings(IDecimationSettings gaz)
+    {
+        this.gaz = gaz;
+    }
+
     /// <summary>
     /// No index range and a ratio of 1 mean no down-sampling.
     /// </summary>

@@ -8,12 +8,15 @@ internal partial class OverlayPanel : Panel
 
 	private partial struct HotRegion
 	{
-		public HotRegion(int x, int y, int width, int height, ru type) : this(new Rectangle(x, y, width, height), type) { }
+		private readonly Rectangle arc;
+		private readonly LayoutItemKind ard;
+
+		public HotRegion(int x, int y, int width, int height, LayoutItemKind type) : this(new Rectangle(x, y, width, height), type) { }
 
 		/// <summary>
 		/// Region bounds and type are fixed at construction and exposed read-only.
 		/// </summary>
-		public HotRegion(Rectangle rect, ru type)
+		public HotRegion(Rectangle rect, LayoutItemKind type)
 		{
 			arc = rect;
 			ard = type;
@@ -21,7 +24,7 @@ internal partial class OverlayPanel : Panel
 
 		public Rectangle Rect { get { return arc; } } // Rect
 
-		public ru Type { get { return ard; } } // Type
+		public LayoutItemKind Type { get { return ard; } } // Type
 	} // HotRegion
 
 	#endregion

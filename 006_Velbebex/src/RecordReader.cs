@@ -8,6 +8,7 @@ internal partial class RecordReader
     /// Reads from the caller's stream; the file version selects how records are interpreted.
     /// </summary>
     private BinaryReader reader;
+    private readonly FileFormatVersion fileVersion;
 
     public RecordReader(Stream dataStream, FileFormatVersion FileVersion)
     {
@@ -26,6 +27,21 @@ internal partial class RecordReader
     {
         bool unused;
         return ReadInt(consume, out unused);
+    }
+
+    /// <summary>
+    /// Reads the next int; unless consume, the stream is left where it was. Past the end it gives 0.
+    /// </summary>
+    private int ReadInt(bool consume, out bool endOfStream)
+    {
+        Stream stream = reader.BaseStream;
+        endOfStream = stream.Length - stream.Position < sizeof(int);
+        if (endOfStream)
+            return 0;
+        int value = reader.ReadInt32();
+        if (!consume)
+            stream.Seek(-sizeof(int), SeekOrigin.Current);
+        return value;
     }
 
     #endregion

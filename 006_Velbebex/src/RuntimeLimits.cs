@@ -5,6 +5,7 @@ internal static partial class RuntimeLimits
     /// unless set elsewhere.
     /// </summary>
     private static readonly int _limit;
+    private static readonly FileFormatVersion _fileFormatVersion;
 
     public static int Limit
     {

@@ -1,3 +1,5 @@
+using Velbebex.Common.DalDefinitions;
+
 internal partial class TimeUnitHolder
 {
     /// <summary>
@@ -6,9 +8,9 @@ internal partial class TimeUnitHolder
     private struct TimeStamp
     {
         long _time;
-        TimeUnit _units;
+        IFeatureValue.TimeUnits _units;
 
-        public TimeStamp(long time, TimeUnit units)
+        public TimeStamp(long time, IFeatureValue.TimeUnits units)
         {
             _time = time;
             _units = units;

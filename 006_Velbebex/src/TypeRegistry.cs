@@ -21,6 +21,16 @@ internal partial class TypeRegistry : IDisposable
         GC.SuppressFinalize((object) this);
     }
 
+    protected virtual void Dispose(bool disposing)
+    {
+        if (!this.disposed)
+        {
+            if (disposing && this.types != null)
+                this.types.Clear();
+            this.disposed = true;
+        }
+    }
+
     private void Initialize()
     {
         this.types = new ArrayList();

@@ -1,3 +1,5 @@
+using static Velbebex.Common.DalDefinitions.IFeatureValue;
+
 internal partial class UnitsTable
 {
     /// <summary>
@@ -5,6 +7,9 @@ internal partial class UnitsTable
     /// </summary>
     private partial struct TimeAndUnits
     {
+        private readonly long time;
+        private readonly TimeUnits units;
+
         /// <summary>
         /// Creates a new pairing of a time and its units.
         /// </summary>

@@ -50,6 +50,21 @@ public class CaptureWindowGuiTests
         Assert.Equal("ed", zoom.Calls);
     }
 
+    [Fact]
+    public void RecordReaderReadsSuccessiveIntsAndZeroPastTheEnd()
+    {
+        System.IO.MemoryStream stream = new System.IO.MemoryStream();
+        System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stream);
+        writer.Write(7);
+        writer.Write(-3);
+        stream.Position = 0;
+        RecordReader reader = new RecordReader(stream, new FileFormatVersion(FileFormatVersion.Current));
+
+        Assert.Equal(7, reader.ReadInt());
+        Assert.Equal(-3, reader.ReadInt());
+        Assert.Equal(0, reader.ReadInt());
+    }
+
     private class RecordingZoom : IZoomController
     {
         public string Calls = "";
