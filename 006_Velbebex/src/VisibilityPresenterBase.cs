@@ -6,4 +6,10 @@ internal abstract class VisibilityPresenterBase
 	protected abstract void DoSetVisibility(bool visibility);
 
 	protected abstract bool Visible { get; }
+
+	public bool Visibility
+	{
+		get { return Visible; }
+		set { DoSetVisibility(value); }
+	}
 }
