@@ -136,5 +136,14 @@ namespace GarraRio.Tests
             Assert.True(got.WaitOne(5000));
             Assert.Equal(new[] { "/n", "forwarded" }, received);
         }
+    
+        [Fact]
+        public void LinAutoDetectionShowsItsMessageOnTheStatusLine()
+        {
+            var channel = new Channel2(new ChannelSource(0, 0, null, System.Drawing.Color.Blue), null, null, null, null);
+            var model = new AutoDetectionViewModel((LinDecoderChannel)DecoderFactory.CreateSettings("LIN", channel, new ChannelStore()));
+            model.Start();
+            Assert.Equal(Velbebex.GarraRio.Properties.Resources.AutoDetecting + " " + Velbebex.GarraRio.Properties.Resources.PleaseWait, model.Controller.StatusView.Text);
+        }
     }
 }
