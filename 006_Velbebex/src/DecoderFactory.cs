@@ -2,10 +2,9 @@ using System.Collections.Generic;
 using Velbebex.GarraRio.SerialDecoding;
 
 /// <summary>
-/// Maps a protocol name to its decoder and its settings. The protocols whose settings screens are
-/// not yet in the build are added by DecoderFactory.Waiting.cs.
+/// Maps a protocol name to its decoder and its settings.
 /// </summary>
-internal static partial class DecoderFactory
+internal static class DecoderFactory
 {
     public static List<string> GetProtocolNames()
     {
@@ -13,7 +12,8 @@ internal static partial class DecoderFactory
         names.AddRange(CanDecoder.GetProtocolNames());
         names.AddRange(UartPacketDecoder.GetSupportedProtocols());
         names.AddRange(SpiDecoder.GetProtocolNames());
-        AddWaitingProtocolNames(names);
+        names.AddRange(I2cDecoder.GetProtocolNames());
+        names.AddRange(LinDecoder.GetProtocolNames());
         return names;
     }
 
@@ -35,8 +35,12 @@ internal static partial class DecoderFactory
             case "SPI":
                 decoder = new SpiDecoder();
                 break;
-            default:
-                CreateWaitingDecoder(protocol, ref decoder);
+            case "I2C":
+            case "I2C Data":
+                decoder = new I2cDecoder();
+                break;
+            case "LIN":
+                decoder = new LinDecoder();
                 break;
         }
         return decoder;
@@ -57,16 +61,14 @@ internal static partial class DecoderFactory
             case "SPI":
                 settings = new SpiDecoderSettings(protocol, channel, store);
                 break;
-            default:
-                CreateWaitingSettings(protocol, channel, store, ref settings);
+            case "I2C":
+            case "I2C Data":
+                settings = new I2cDecoderSettings("I2C Data", channel, store);
+                break;
+            case "LIN":
+                settings = new LinDecoderChannel(protocol, channel, store);
                 break;
         }
         return settings;
     }
-
-    static partial void AddWaitingProtocolNames(List<string> names);
-
-    static partial void CreateWaitingDecoder(string protocol, ref PacketDecoderBase decoder);
-
-    static partial void CreateWaitingSettings(string protocol, Channel2 channel, ChannelStore store, ref DecoderSettingsBase settings);
 }

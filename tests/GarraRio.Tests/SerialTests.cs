@@ -116,7 +116,6 @@ public class SerialTests
         Assert.Throws<System.InvalidCastException>(() => DecoderFactory.CreateDecoder("CAN Low").UpdateSettings(uart));
     }
 
-#if SERIAL_DECODING_BUILT // I2C and LIN: their decoders wait with their settings screens (not-yet list)
     // I2C: SCL and SDA bit strings at half-bit resolution, built from a list of (start, bytes, stop).
     static void I2cWrite(byte[] bytes, bool[] acks, out string scl, out string sda)
     {
@@ -159,7 +158,6 @@ public class SerialTests
         Assert.Equal(new[] { "10", "01 02", "FC", "-" }, new[] { "FrameIDBits", "DATA", "Checksum", "Error" }.Select(n => Field(packets[0], n)));
         Assert.Equal("Checksum error", Field(packets[1], "Error"));
     }
-#endif
 
     [Fact]
     public void PacketListFilterKeepsOnlyMatchingRows()
