@@ -605,9 +605,9 @@ internal partial class ColumnFilterPanel : UserControl
                 {
                     column.HeaderText = columnSettings.GetHeaderText();
                 }
-                if (column.MinimumWidth != columnSettings.GetMinimumWidth())
+                if (column.MinimumWidth != columnSettings.DefaultWidth)
                 {
-                    column.MinimumWidth = columnSettings.GetMinimumWidth();
+                    column.MinimumWidth = columnSettings.DefaultWidth;
                 }
                 if (column.Width != columnSettings.GetWidth())
                 {
@@ -619,13 +619,13 @@ internal partial class ColumnFilterPanel : UserControl
                 {
                     column.DisplayIndex = columnSettings.GetIndex();
                 }
-                if (column.Visible != columnSettings.IsVisible())
+                if (column.Visible != columnSettings.IsVisible)
                 {
-                    column.Visible = columnSettings.IsVisible();
+                    column.Visible = columnSettings.IsVisible;
                 }
-                if (column.ToolTipText != columnSettings.GetToolTip())
+                if (column.ToolTipText != columnSettings.GetTooltip())
                 {
-                    column.ToolTipText = columnSettings.GetToolTip();
+                    column.ToolTipText = columnSettings.GetTooltip();
                 }
             }
         }
@@ -658,13 +658,13 @@ internal partial class ColumnFilterPanel : UserControl
                 // This assumes the model has settings for the old fill column; a null result would
                 // throw on the next line.
                 GridColumn columnSettings = this.smartView.GetColumnProperty(this.grid.Columns[this.fillColumn.Name].DataPropertyName);
-                if (this.grid.Columns[this.fillColumn.Name].MinimumWidth != columnSettings.GetDefaultWidth())
+                if (this.grid.Columns[this.fillColumn.Name].MinimumWidth != columnSettings.DefaultWidth)
                 {
-                    this.grid.Columns[this.fillColumn.Name].MinimumWidth = columnSettings.GetDefaultWidth();
+                    this.grid.Columns[this.fillColumn.Name].MinimumWidth = columnSettings.DefaultWidth;
                 }
-                if (this.grid.Columns[this.fillColumn.Name].Width != columnSettings.GetDefaultWidth())
+                if (this.grid.Columns[this.fillColumn.Name].Width != columnSettings.DefaultWidth)
                 {
-                    this.grid.Columns[this.fillColumn.Name].Width = columnSettings.GetDefaultWidth();
+                    this.grid.Columns[this.fillColumn.Name].Width = columnSettings.DefaultWidth;
                 }
             }
             this.fillColumn = this.grid.Columns.GetLastColumn(DataGridViewElementStates.Visible, DataGridViewElementStates.None);
@@ -704,7 +704,7 @@ internal partial class ColumnFilterPanel : UserControl
     {
         // The table is hidden whenever the protocol's display settings say so. This is checked
         // again on every resize.
-        this.containerPanel.Visible = !this.smartView.GetDecoder().GetProtocol().GetDisplaySettings().IsTableHidden();
+        this.containerPanel.Visible = !this.smartView.GetDecoder().GetProtocol().GetDisplaySettings().IsTableHidden;
         this.containerPanel.Size = this.PanelSize;
         base.OnSizeChanged(e);
     }
@@ -789,7 +789,7 @@ internal partial class ColumnFilterPanel : UserControl
                     // The first click on a header that is not yet expanded widens it by 20 pixels,
                     // presumably to make room for the sort glyph. It stores the new width and
                     // marks the column in the model.
-                    if (!this.smartView.GetColumnProperty(this.grid.Columns[e.ColumnIndex].DataPropertyName).IsExpanded())
+                    if (!this.smartView.GetColumnProperty(this.grid.Columns[e.ColumnIndex].DataPropertyName).GetIsExpandable())
                     {
                         this.grid.Columns[e.ColumnIndex].Width = this.grid.Columns[e.ColumnIndex].Width + 20;
                         this.smartView.SetColumnIndex(this.grid.Columns[e.ColumnIndex].DataPropertyName, this.grid.Columns[e.ColumnIndex].Width);

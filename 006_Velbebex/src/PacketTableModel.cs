@@ -82,6 +82,7 @@ internal partial class PacketTableModel
    public ColumnFilterPanel Panel { get { return panel; } }
    public string Name { get { return cache.Settings.Protocol; } }
    public ColumnFilterPanel View() { return panel; }
+   public DataCache GetDecoder() { return cache; }
    public List<DataGridViewColumn> Columns { get { return panel.Columns; } }
    public DataGridViewRowCollection Rows { get { return ((DataGridView)panel.Grid).Rows; } }
    public bool CanDecode
@@ -367,6 +368,16 @@ internal partial class PacketTableModel
             break;
             }
          }
+      }
+
+   /// <summary>
+   /// Puts the clicked cell's full text in its tooltip.
+   /// </summary>
+   public void HandleCellClick()
+      {
+      DataGridViewCell cell = panel.Grid.CurrentCell;
+      if (cell != null)
+         panel.SetCellTooltip(GetCellValue(cell.RowIndex, panel.Grid.Columns[cell.ColumnIndex].DataPropertyName));
       }
 
    public void SetGridRowIndex(int index)

@@ -117,6 +117,27 @@ namespace Velbebex.GarraRio.SerialDecoding
             return GetFrameTypes()[0];
         }
 
+        /// <summary>The table's row colour: the decoded channel's colour.</summary>
+        public System.Drawing.Color Colour
+        {
+            get { return Settings == null || Settings.GetChannel() == null ? System.Drawing.SystemColors.ControlText : Settings.GetChannel().Colour; }
+        }
+
+        /// <summary>Whether a column keeps a filter text.</summary>
+        public bool HasSavedFilters()
+        {
+            if (ColumnProperties != null)
+                foreach (GridColumn column in ColumnProperties.Values)
+                    if (!string.IsNullOrEmpty(column.GetFilter()))
+                        return true;
+            return false;
+        }
+
+        public DecoderOptions GetDisplaySettings()
+        {
+            return Options;
+        }
+
         /// <summary>
         /// Takes the samples (volts) of the channels; a level is high above threshold + hysteresis/2,
         /// low below threshold - hysteresis/2, and keeps its state in between.
