@@ -58,9 +58,8 @@ internal class PacketGridPresenter
    /// </summary>
    public void SyncFromModel()
       {
-      // The selections are rebuilt only while the decoder is not yet initialized; once it is, the
-      // lists keep their current contents.
-      if (!model.Cache.Decoder.IsInitialized)
+      // The selections are rebuilt from the decoder's columns, which exist once it is initialized.
+      if (model.Cache.Decoder.IsInitialized)
          {
          visibleColumns.Clear();
          selectedFrameTypes.Clear();

@@ -170,4 +170,30 @@ public class SerialTests
         list.ApplyFilter(new Dictionary<string, DictionaryEntry> { { "DATA", new DictionaryEntry("AND", new[] { "41" }) } });
         Assert.Equal(new[] { "1", "3" }, list.Select(r => r.PacketNumber));
     }
+#if PACKET_TABLE_BUILT // the packet table waits for viewport's DisplaySettings (not-yet list)
+    static void WaitForTable(PacketTableModel table, int rows)
+    {
+        for (int i = 0; i < 200 && table.GetCellValue(rows - 1, "DATA") == string.Empty; i++) System.Threading.Thread.Sleep(10);
+    }
+
+    [Fact]
+    public void PacketTableShowsTheCachedPacketsAndItsColumnFilterKeepsMatchingOnes()
+    {
+        DataCache cache = new ChannelStore().GetDataCache(Channel(), true);
+        cache.SetProtocol("RS232/UART");
+        ((UartDecoderSettings)cache.Settings).BitRate = 1f / (Spb * Interval);
+        cache.SampleInterval = Interval;
+        cache.Hysteresis = 0.2f;
+        cache.Decode(new[] { Wave("11" + Uart(0x41, false) + Uart(0x42, false) + Uart(0x41, false) + "11") }, 0);
+        PacketTableModel table = cache.ScopeView();
+        table.ReloadPackets();
+        table.RebuildFromCache();
+        WaitForTable(table, 3);
+        Assert.Equal(new[] { "41", "42", "41" }, Enumerable.Range(0, 3).Select(r => table.GetCellValue(r, "DATA")));
+        table.SetFilterSpec("[DATA$AND$42]");
+        Assert.Equal("42", table.GetCellValue(0, "DATA"));
+        Assert.Equal(string.Empty, table.GetCellValue(1, "DATA"));
+        table.Shutdown();
+    }
+#endif
 }
