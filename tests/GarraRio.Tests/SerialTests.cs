@@ -160,6 +160,14 @@ public class SerialTests
     }
 
     [Fact]
+    public void LinAutoDetectionShowsItsStatusOnThePanelsStatusLine()
+    {
+        var model = new AutoDetectionViewModel((LinDecoderChannel)DecoderFactory.CreateSettings("LIN", Channel(), new ChannelStore()));
+        model.Start();
+        Assert.Equal(Velbebex.GarraRio.Properties.Resources.AutoDetecting + " " + Velbebex.GarraRio.Properties.Resources.PleaseWait, model.Controller.StatusView.Text);
+    }
+
+    [Fact]
     public void PacketListFilterKeepsOnlyMatchingRows()
     {
         var settings = (UartDecoderSettings)DecoderFactory.CreateSettings("RS232/UART", Channel(), new ChannelStore());
