@@ -1,73 +1,85 @@
-using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 /// <summary>
-/// While the I2C settings are open, watches whether the decoder's channel is still there (its
-/// device input on): when that changes the presenter reloads the settings. It holds the settings'
-/// help dialog.
+/// Watches the window's channels for the I2C settings screen: when they change (a device opened or
+/// closed, channels switched on or off) the presenter reloads its values. Owns the screen's help dialog.
 /// </summary>
 internal class DeviceWatcher
 {
     private readonly I2cDecoderSettings settings;
     private readonly SerialDecodingPresenter presenter;
-    private readonly HelpForm helpDialog = new HelpForm("SerialDecoding.htm");
     private readonly Timer timer = new Timer();
-    private bool connected;
+    private HelpForm helpForm;
+    private string channelNames;
 
     public DeviceWatcher(I2cDecoderSettings settings, SerialDecodingPresenter presenter)
     {
         this.settings = settings;
         this.presenter = presenter;
         timer.Interval = 500;
-        timer.Tick += OnTick;
-        Restart();
+        timer.Tick += delegate { Check(); };
+        Reset();
     }
 
     public HelpForm HelpDialog()
     {
-        return helpDialog;
+        if (helpForm == null)
+        {
+            helpForm = new HelpForm("serialdecoding.htm");
+            UpdateTitle();
+        }
+        return helpForm;
     }
 
-    /// <summary> Watches again from the settings as they are now </summary>
+    /// <summary>Takes the channels as they are now and watches from here.</summary>
     public void Reset()
     {
+        Reload();
         Restart();
     }
 
-    /// <summary> Takes the channel's state as it is now </summary>
     public void Reload()
     {
-        connected = IsConnected();
+        channelNames = ChannelNames();
     }
 
     public void UpdateTitle()
     {
-        helpDialog.Text = presenter.GetTitle();
+        if (helpForm != null)
+            helpForm.Text = presenter.GetTitle();
     }
 
     public void Stop()
     {
         timer.Stop();
-        helpDialog.Dispose();
+        if (helpForm != null)
+        {
+            helpForm.Dispose();
+            helpForm = null;
+        }
     }
 
     public void Restart()
     {
-        Reload();
+        timer.Stop();
         timer.Start();
     }
 
-    private bool IsConnected()
+    /// <summary>True when the channels changed since the last look; the presenter has then reloaded.</summary>
+    internal bool Check()
     {
-        Channel2 channel = settings.GetChannel();
-        return channel != null && channel.IsConnected;
+        string names = ChannelNames();
+        if (names == channelNames)
+            return false;
+        channelNames = names;
+        presenter.mgr();
+        return true;
     }
 
-    private void OnTick(object sender, EventArgs e)
+    private string ChannelNames()
     {
-        if (IsConnected() != connected)
-        {
-            presenter.ReloadSettingsKeepingPresenter();
-        }
+        List<Channel2> channels = settings.Store == null ? null : settings.Store.mbv();
+        return channels == null ? string.Empty : string.Join("\n", channels.ConvertAll(c => c.Name));
     }
 }

@@ -1,30 +1,26 @@
+using System;
 using System.IO;
-using System.Net;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 /// <summary>
-/// A window showing a page of the Help folder beside the program, as text.
+/// A help page of the Help folder beside the program (see HelpService), shown in a dialog.
 /// </summary>
 internal class HelpForm : Form
 {
-    private readonly string topic;
-    private readonly TextBox content = new TextBox();
+    private readonly string page;
+    private readonly WebBrowser browser = new WebBrowser();
 
-    public HelpForm(string topic)
+    public HelpForm(string page)
     {
-        this.topic = topic;
-        content.Multiline = true;
-        content.ReadOnly = true;
-        content.ScrollBars = ScrollBars.Vertical;
-        content.Dock = DockStyle.Fill;
-        Controls.Add(content);
+        this.page = page;
+        browser.Dock = DockStyle.Fill;
+        Controls.Add(browser);
+        StartPosition = FormStartPosition.CenterParent;
     }
 
-    /// <summary> Reads the page again; a missing page leaves the window empty </summary>
+    /// <summary>(Re)loads the page, so an open shows the file as it is now.</summary>
     public void LoadContent()
     {
-        string page = Path.Combine(Path.Combine(Application.StartupPath, "Help"), topic);
-        content.Text = File.Exists(page) ? WebUtility.HtmlDecode(Regex.Replace(File.ReadAllText(page), "<[^>]*>", string.Empty)).Trim() : string.Empty;
+        browser.Navigate(new Uri(Path.Combine(Path.Combine(Application.StartupPath, "Help"), page)));
     }
 }

@@ -5,13 +5,13 @@ using System.Windows.Forms;
 using Velbebex.GarraRio.SerialDecoding;
 
 /// <summary>
-/// Shows the LIN auto-detection's status on the settings panel's status line: its message (greyed
-/// while auto-detection is off), then its result messages (a warning in red).
+/// Writes the LIN auto-detection status of its view model to the settings panel's status line.
 /// </summary>
 internal class StatusPresenter : IDisposable
 {
     private readonly AutoDetectionViewModel model;
     private Label view;
+    private string message = string.Empty;
 
     public StatusPresenter(AutoDetectionViewModel model)
     {
@@ -23,38 +23,37 @@ internal class StatusPresenter : IDisposable
         this.view = view;
     }
 
-    public void ShowMessage(string message)
+    public void ShowMessage(string text)
     {
+        message = text ?? string.Empty;
         if (view != null)
-        {
             view.Text = message;
-        }
     }
 
-    /// <summary> The status line is greyed while auto-detection is off </summary>
+    /// <summary>Greys the line while detection runs.</summary>
     public void UpdateStatus()
     {
         if (view != null)
-        {
-            view.Enabled = model.IsEnabled;
-        }
+            view.ForeColor = model.IsRunning ? SystemColors.GrayText : SystemColors.ControlText;
     }
 
-    /// <summary> The result messages, when there are any, replace the status line's message </summary>
+    /// <summary>Adds the detection's messages to the line, marked when one is a warning.</summary>
     public void ShowResult()
     {
-        KeyValuePair<string, AutoDetectionMessageType> primary = model.PrimaryMessage;
-        KeyValuePair<string, AutoDetectionMessageType> secondary = model.SecondaryMessage;
-        string result = string.Join(" ", new[] { primary.Key, secondary.Key }).Trim();
-        if (view == null || result.Length == 0)
-        {
+        if (view == null)
             return;
-        }
-        view.Text = result;
-        if (primary.Value == AutoDetectionMessageType.Warning || secondary.Value == AutoDetectionMessageType.Warning)
+        string text = message;
+        bool warning = false;
+        foreach (KeyValuePair<string, AutoDetectionMessageType> result in new[] { model.PrimaryMessage, model.SecondaryMessage })
         {
-            view.ForeColor = Color.Red;
+            if (string.IsNullOrEmpty(result.Key))
+                continue;
+            text = text.Length == 0 ? result.Key : text + " " + result.Key;
+            warning |= result.Value == AutoDetectionMessageType.Warning;
         }
+        view.Text = text;
+        if (warning)
+            view.ForeColor = Color.DarkOrange;
     }
 
     public void Dispose()
