@@ -99,7 +99,7 @@ internal partial class LiveTriggerDragHandle : GraphicBase, IDraggable
 
     public override void SelectAtPoint(PointF point, ISelectionAccumulator selectionAccumulator)
     {
-        if (HitTest(point))
+        if (IsNearPoint(point))
         {
             selectionAccumulator.Collect(this);
         }

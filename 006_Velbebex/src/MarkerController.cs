@@ -9,7 +9,7 @@ internal partial class MarkerController : ILimitListener
   /// </summary>
   private readonly CaptureWindow2 captureWindow;
   private readonly TriggerSettingsReader triggerSettings;
-  private readonly MarkerShape marker;
+  private readonly LiveTriggerDragHandle marker;
   private readonly IGraphHost graphHost;
   private readonly AxisFinder axisFinder;
   private readonly MarkerOverlay overlay;
@@ -21,7 +21,7 @@ internal partial class MarkerController : ILimitListener
   private readonly ThresholdDragger fallingDragger;
   private readonly ThresholdLine thresholdLine;
 
-  public static void Create(ViewportHost viewportHost, CaptureWindow2 captureWindow, GraphView2 graphView)
+  public static void Create(CursorListBox viewportHost, CaptureWindow2 captureWindow, GraphView2 graphView)
   {
     new MarkerController(viewportHost, captureWindow, graphView);
   }
@@ -46,8 +46,8 @@ internal partial class MarkerController : ILimitListener
   /// </summary>
   private void OnDisposed(object sender, EventArgs e)
   {
-    if (this.markerLabel != null)
-      this.markerLabel.Dispose();
+    if (this.marker != null)
+      this.marker.Dispose();
 
     if (this.overlay != null)
       this.overlay.Dispose();

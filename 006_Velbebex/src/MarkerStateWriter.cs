@@ -4,7 +4,7 @@ using System.Drawing;
 internal partial class MarkerStateWriter
 {
   /// <summary>
-  /// Writes the trigger marker's availability, value and axis into a MarkerState.
+  /// Writes the trigger marker's availability, value and axis into an AxisPointer.
   /// </summary>
   private readonly TriggerSettingsReader triggerSettings;
   private readonly DeviceModelSelector modelSelector;
@@ -30,7 +30,7 @@ internal partial class MarkerStateWriter
     AxisTransform2 verticalTransform = this.graphHost.GetPointTransformFor(this.GetSeries());
     AxisTransform2 horizontalTransform = this.graphHost.GetHorizontalTransform();
     PointF position = this.GetMarkerValue();
-    return new PointF(horizontalTransform.ToScreenPosition((double) position.X), verticalTransform.ToScreenPosition((double) position.Y));
+    return new PointF(horizontalTransform.ToPixel((double) position.X), verticalTransform.ToPixel((double) position.Y));
   }
 
   /// <summary>
@@ -46,16 +46,16 @@ internal partial class MarkerStateWriter
   /// When the marker is unavailable, only IsActive is written and the other fields keep their old
   /// values.
   /// </summary>
-  public void WriteTo(MarkerState state)
+  public void WriteTo(AxisPointer state)
   {
-    bool flag = this.IsAvailable();
-    state.IsActive = flag;
+    bool flag = this.Refresh();
+    state.IsActive(flag);
 
     if (!flag)
       return;
 
-    state.Point = this.GetMarkerValue();
-    state.SelectedAxis = this.GetSeries();
+    state.Point(this.GetMarkerValue());
+    state.SelectedAxis(this.GetSeries());
   }
 
   private bool HasSeries()
