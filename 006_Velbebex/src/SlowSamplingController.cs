@@ -23,7 +23,7 @@ internal partial class SlowSamplingController : ChangeTrackedPage
     public void Load()
     {
         this.gwi = this.slowSamplingManager.a();
-        this.displayEnabled = this.slowSamplingManager.a();
+        this.displayEnabled = this.slowSamplingManager.Flag;
         this.PopulateTransitionChoices();
         this.PopulateDeviceTransitions();
         this.UpdateDisplay();
@@ -47,7 +47,7 @@ internal partial class SlowSamplingController : ChangeTrackedPage
         // Clears the manager's state, then rereads provider and display flag from it.
         this.slowSamplingManager.Clear();
         this.gwi = this.slowSamplingManager.a();
-        this.displayEnabled = this.slowSamplingManager.a();
+        this.displayEnabled = this.slowSamplingManager.Flag;
         // Unlike Load, the choice list is not repopulated here, only the selected transition.
         this.UpdateTransition();
         this.PopulateDeviceTransitions();

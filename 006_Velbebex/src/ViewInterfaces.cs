@@ -9,6 +9,12 @@ using Velbebex.GarraRio.DeviceConfiguration.Adapters.TriggerAdapters;
 internal interface ISlowSamplingView
 {
     void SetSlowSamplingDisplay(bool enabled);
+
+    void SetSlowSamplingTransition(int transition);
+
+    void PopulateSlowSampTransChoices(int[] msPerDivision);
+
+    void PopulateSlowSampTransForCurrentDevice(string[] labels);
 }
 
 internal interface IFileStampView
