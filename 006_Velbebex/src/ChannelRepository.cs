@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
@@ -12,9 +13,14 @@ internal class ChannelRepository
     private readonly List<ChannelSource> sources = new List<ChannelSource>();
     private readonly List<DataSourceModel> ports = new List<DataSourceModel>();
     private readonly List<ChannelDescriptor> descriptors = new List<ChannelDescriptor>();
+    private readonly IDeviceModel model;
+
+    /// <summary> Raised when a maths channel is added or removed </summary>
+    public event EventHandler Changed;
 
     public ChannelRepository(IDeviceModel model, Color[] colours)
     {
+        this.model = model;
         for (int channel = 0; channel < model.NumChannels; channel++)
         {
             sources.Add(new ChannelSource(channel, channel, model, colours[sources.Count % colours.Length]));
@@ -49,5 +55,38 @@ internal class ChannelRepository
     public ReadOnlyCollection<ChannelDescriptor> lss()
     {
         return descriptors.AsReadOnly();
+    }
+
+    /// <summary>
+    /// Adds a maths channel computing the formula over this window's channels, under a session
+    /// number of its own.
+    /// </summary>
+    public ChannelNode Add(MathsFormula formula)
+    {
+        int session = 0;
+        foreach (ChannelSource source in sources)
+        {
+            session = Math.Max(session, source.a() + 1);
+        }
+        ChannelNode node = new ChannelNode(session, formula, this, model);
+        sources.Add(node);
+        OnChanged();
+        return node;
+    }
+
+    public void Remove(ChannelSource source)
+    {
+        if (sources.Remove(source))
+        {
+            OnChanged();
+        }
+    }
+
+    private void OnChanged()
+    {
+        if (Changed != null)
+        {
+            Changed(this, EventArgs.Empty);
+        }
     }
 }

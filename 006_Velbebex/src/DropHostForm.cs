@@ -41,6 +41,7 @@ internal partial class DropHostForm : Form
         helpMenu.DropDownItems.Add(updatesItem);
         helpMenu.DropDownItems.Add(aboutItem);
         menu.Items.Add(helpMenu);
+        AddAnalysisMenu();
         if (AutomotiveModeSettings.IsAutomotiveMode)
         {
             AddAutomotiveMenus();
@@ -135,6 +136,8 @@ internal partial class DropHostForm : Form
     }
 
     partial void ReconnectDevices();
+
+    partial void AddAnalysisMenu();
 
     partial void OpenDocument(string fileName);
 

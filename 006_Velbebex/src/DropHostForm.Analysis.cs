@@ -1,0 +1,10 @@
+/// <summary>
+/// The main window's analysis tools menu, before its Help menu.
+/// </summary>
+internal partial class DropHostForm
+{
+    partial void AddAnalysisMenu()
+    {
+        menu.Items.Insert(menu.Items.Count - 1, new AnalysisToolsMenu(new InterfaceManager(this), this).RootItem);
+    }
+}
