@@ -19,9 +19,13 @@ internal class AnalysisActions
         this.mathsItems = mathsItems;
     }
 
-    /// <summary> Opens the maths channels dialog </summary>
+    /// <summary> Opens the maths channels dialog on the active window's channels, if one is open </summary>
     public void d()
     {
+        if (AppHost.Current.IsNull)
+        {
+            return;
+        }
         using (MathChannelsDialog dialog = new MathChannelsDialog())
         {
             dialog.ShowDialog(owner);
