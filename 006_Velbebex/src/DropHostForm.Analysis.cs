@@ -5,6 +5,6 @@ internal partial class DropHostForm
 {
     partial void AddAnalysisMenu()
     {
-        menu.Items.Insert(menu.Items.Count - 1, new AnalysisToolsMenu(new InterfaceManager(this), this).RootItem);
+        menu.Items.Insert(menu.Items.Count - 1, new AnalysisToolsMenu(InterfaceManager, this).RootItem);
     }
 }
