@@ -23,12 +23,17 @@ internal partial class GraphView2
     private ValueChangedHandler<bool> modeChangedHandler;
     private bool isRaising;
     private Label errorLabel;
+    private Label overVoltageLabel;
+    private CaptureControl captureControl;
+    private ITriggerHost triggerHost;
+    private readonly MarkerGroup markerHost;
+    private readonly ViewBounds displayReset;
 
     /// <summary>
     /// A view named name over the graph model, drawn by its scope control; a change of its channel
-    /// map raises DataChanged.
+    /// map raises DataChanged. ResetDisplay brings the graph's view bounds home.
     /// </summary>
-    public GraphView2(ViewType viewType, string name, GraphView graph, ScopeControl scopeControl, ChannelManager channels, DeviceModelSelector modelSelector, MarkerGroup markers, MeasurementView measurementHost, ChannelStore serialDecoding, AppearanceProxy appearance, IIoControl ioControl)
+    public GraphView2(ViewType viewType, string name, GraphView graph, ViewBounds bounds, ScopeControl scopeControl, ChannelManager channels, DeviceModelSelector modelSelector, MarkerGroup markers, MeasurementView measurementHost, ChannelStore serialDecoding, AppearanceProxy appearance, IIoControl ioControl)
     {
         this.InitializeComponent();
         this.viewType = viewType;
@@ -40,14 +45,49 @@ internal partial class GraphView2
         this.viewChannelStore = channels;
         this.traceSettings = modelSelector;
         this.markers = markers;
+        this.markerHost = markers;
+        this.displayReset = bounds;
         this.measurementHost = measurementHost;
         this.serialDecoding = serialDecoding;
         this.channelSettingsValue = appearance;
         this.ioControl = ioControl;
         scopeControl.Dock = DockStyle.Fill;
         this.Controls.Add(scopeControl);
+        this.overVoltageLabel = new Label();
+        this.overVoltageLabel.Dock = DockStyle.Top;
+        this.overVoltageLabel.AutoSize = true;
+        this.overVoltageLabel.ForeColor = System.Drawing.Color.Red;
+        this.overVoltageLabel.Visible = false;
+        this.Controls.Add(this.overVoltageLabel);
         scopeControl.MouseDown += new MouseEventHandler(this.HandleGraphMouseDown);
         channels.AddChannelMapChangedHandler(this.HandleChannelMapChanged);
+    }
+
+    /// <summary>
+    /// The items drawn on the graph (serial packet annotations among them).
+    /// </summary>
+    private GraphSurface measurementItems
+    {
+        get { return this.dataSource.GetSurface(); }
+    }
+
+    private void CreateCaptureControl()
+    {
+        this.captureControl = new CaptureControl(this.dataSource);
+    }
+
+    /// <summary>
+    /// Names the channels of the mask (A for bit 0) that went over their range in the capture.
+    /// </summary>
+    public void ShowOverVoltage(ChannelMask overVoltage)
+    {
+        System.Text.StringBuilder text = new System.Text.StringBuilder("Over range:");
+        foreach (short channel in overVoltage.CapturedUntilTriggeredChannels)
+        {
+            text.Append(' ').Append((char)('A' + channel));
+        }
+        this.overVoltageLabel.Text = text.ToString();
+        this.overVoltageLabel.Visible = overVoltage.HasAnyChannel;
     }
 
     public void AddDataChanged(EventHandler handler)

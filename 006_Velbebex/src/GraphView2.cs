@@ -549,7 +549,7 @@ internal partial class GraphView2 : ScopeViewBase
                     markerEventArgs.GetDataCache(),
                     this.channelSettingsValue.GetSettings().GetTimeBase());
 
-                this.measurementItems.Add(userMarker);
+                this.measurementItems.AddEditor(userMarker);
 
                 userMarker.RequestRedraw();
             }
@@ -558,7 +558,7 @@ internal partial class GraphView2 : ScopeViewBase
         {
             // Removed from the store before Close so that it is no longer drawn or hit by clicks
             // while it shuts down.
-            this.measurementItems.Remove(userMarker);
+            this.measurementItems.RemoveEditor(userMarker);
 
             userMarker.Close();
             this.GetData().SetInteractive(true);

@@ -187,6 +187,7 @@ internal sealed partial class ViewUpdater : IDisposable
                 : new List<IChannelSource>(graph.ViewChannelStore.GetActiveChannels());
             IDrawable drawable = null;
             bool hasDrawable = false;
+            CaptureSignature capture = null;
 
             foreach (IChannelSource source in sources)
             {
@@ -201,7 +202,7 @@ internal sealed partial class ViewUpdater : IDisposable
                     }
                 }
 
-                if (result.Header.GetDisposition() != null)
+                if (result.Header.GetDecimationSettings() != null)
                 {
                     if (graph.GetData().HasGroup())
                     {
@@ -216,7 +217,7 @@ internal sealed partial class ViewUpdater : IDisposable
                                 // The extra samples are scaled to the downsampled rate; for
                                 // example, 100 extra samples at a ratio of 4 gives an offset of
                                 // 25.
-                                drawable = new DigitalTraceRenderer(indexedData, (int)(_dataSource.ExtraSamples / result.Header.GetDisposition().DownSampleRatio));
+                                drawable = new DigitalTraceRenderer(indexedData, (int)(_dataSource.ExtraSamples / result.Header.GetDecimationSettings().DownSampleRatio));
                             }
                             hasDrawable = true;
                         }
@@ -224,7 +225,7 @@ internal sealed partial class ViewUpdater : IDisposable
                         {
                             if (drawable == null)
                             {
-                                drawable = new AnalogTraceRenderer(sampleBlock, (int)(_dataSource.ExtraSamples / result.Header.GetDisposition().DownSampleRatio));
+                                drawable = new AnalogTraceRenderer(sampleBlock, (int)(_dataSource.ExtraSamples / result.Header.GetDecimationSettings().DownSampleRatio));
                             }
                             hasDrawable = true;
                         }
@@ -233,11 +234,13 @@ internal sealed partial class ViewUpdater : IDisposable
                     {
                         // Over-voltage is shown only on a pass that clears maxima; the flag is
                         // reset after every graph has been updated.
-                        if (_clearMaxima && result.Header.GetDisposition().OverVoltage.IsSet())
+                        ICaptureData captured = result.Header.GetDecimationSettings() as ICaptureData;
+                        if (_clearMaxima && captured != null && captured.OverVoltage.HasAnyChannel)
                         {
-                            graph.ShowOverVoltage(result.Header.GetDisposition().OverVoltage);
+                            graph.ShowOverVoltage(captured.OverVoltage);
                         }
                         AxisDataRegistry.AddChannelResult(registry, result, (Channel2)source);
+                        capture = result.Header;
                     }
                 }
             }
@@ -247,6 +250,11 @@ internal sealed partial class ViewUpdater : IDisposable
                 AxisDataRegistry.BroadcastDataBlock(registry, drawable);
             }
             registry.RedrawAll();
+            // The view's measurements take each capture it shows.
+            if (capture != null && graph.GetMeasurementHost != null)
+            {
+                graph.GetMeasurementHost.MeasurementManager.ProcessCapture(capture);
+            }
         }
 
         lock( _globalResLock )

@@ -236,7 +236,7 @@ internal class ViewportState : IIoControl
         _measurementStore = measurementStore;
         _serialDecodingStore = serialDecodingStore;
         _tstStore = msoStore;
-        _axis = graph.GetAxis();
+        _axis = graph.GetAxisSet();
         _graph = graph;
     }
 }

@@ -1,0 +1,57 @@
+using System.Drawing;
+using Velbebex.GarraRio;
+
+/// <summary>
+/// The views' graphs: each over its own channels, graph model, scope control, rulers and
+/// measurements.
+/// </summary>
+internal partial class ViewportFactory
+{
+    private const float MaxZoom = 100f;
+
+    /// <summary>
+    /// Builds a view's main graph; adornmentControl is its state and measurementStore the manager
+    /// of its measurements, which measure again whenever the rulers move.
+    /// </summary>
+    private GraphView2 SetViewType(DeviceModelSelector modelAdapter, out IIoControl adornmentControl, out MeasurementManager measurementStore, bool isTimeDomain, AxisFactoriser scale, INumberFormatter formatter, ITransformRegistry transforms, ViewType viewType, CursorListBox featuresListBox, bool addDeviceChannels, ViewportManager viewport)
+    {
+        ChannelManager channels = new ChannelManager(_viewportTabStore, modelAdapter, transforms, addDeviceChannels, viewport, _testRun);
+        ViewBounds bounds = new ViewBounds(scale, 0, 1, 1, 0);
+        AppearanceProxy appearance = new AppearanceProxy(viewType, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(1, 1)), null, appearance, modelAdapter, channels, bounds, formatter, MaxZoom, isTimeDomain, false);
+        MarkerGroup markers = new MarkerGroup(graph);
+        MeasurementManager manager = new MeasurementManager(markers, _synchroniser, _measurementStore, _histogramCollection, modelAdapter, channels, _testRun, false);
+        markers.AddChangedHandler(delegate { manager.QueueMeasurements(); });
+        MeasurementView measurementView = new MeasurementView(manager, channels);
+        if (viewType == ViewType.SpectrumView)
+        {
+            measurementView.GetLayout().SetViewType(ViewType.SpectrumView);
+        }
+        ChannelStore serialDecoding = new ChannelStore(channels);
+        adornmentControl = new ViewportState(markers, channels, manager, serialDecoding, null, graph);
+        measurementStore = manager;
+        ScopeControl scopeControl = new ScopeControl(graph, graph.GetDrawingFactory(), SharedMouseController, _graphContextMenuStrip);
+        return new GraphView2(viewType, _viewName, graph, bounds, scopeControl, channels, modelAdapter, markers, measurementView, serialDecoding, appearance, adornmentControl);
+    }
+
+    /// <summary>
+    /// Builds the digital graph beside a main graph, sharing its time axis and drawing the channels
+    /// of its MSO store; null when the main graph has no MSO store.
+    /// </summary>
+    private GraphView2 SetViewType(DeviceModelSelector modelAdapter, bool isTimeDomain, AxisFactoriser scale, INumberFormatter formatter, ITransformRegistry transforms, ViewType viewType, CursorListBox featuresListBox, bool addDeviceChannels, ViewportManager viewport, MsoStore msoStore)
+    {
+        if (msoStore == null)
+        {
+            return null;
+        }
+        ChannelManager channels = new ChannelManager(_viewportTabStore, modelAdapter, transforms, addDeviceChannels, viewport, _testRun);
+        ViewBounds bounds = new ViewBounds(scale, 0, 1, 1, 0);
+        AppearanceProxy appearance = new AppearanceProxy(viewType, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(1, 1)), null, appearance, modelAdapter, channels, bounds, formatter, MaxZoom, isTimeDomain, true);
+        graph.SetViewSettings(msoStore);
+        MarkerGroup markers = new MarkerGroup(graph);
+        ChannelStore serialDecoding = new ChannelStore(channels);
+        ScopeControl scopeControl = new ScopeControl(graph, graph.GetDrawingFactory(), SharedMouseController, _graphContextMenuStrip);
+        return new GraphView2(viewType, _viewName, graph, bounds, scopeControl, channels, modelAdapter, markers, null, serialDecoding, appearance, new ViewportState(markers, channels, null, serialDecoding, msoStore, graph));
+    }
+}
