@@ -38,6 +38,15 @@ internal abstract class GraphSurface
     }
 
     /// <summary>
+    /// The editors of the given type; null when there are none.
+    /// </summary>
+    public List<IGraphicSelectable> GetTypes(System.Type type)
+    {
+        List<IGraphicSelectable> found = editors.FindAll(type.IsInstanceOfType);
+        return found.Count > 0 ? found : null;
+    }
+
+    /// <summary>
     /// Binds the surface to a plot control, which then holds every editor for hit testing.
     /// </summary>
     public void a(PlotSurfaceBase surface, bool withEditors)
