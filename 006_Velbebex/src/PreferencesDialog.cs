@@ -40,6 +40,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
     private readonly TextBox websiteBox = new TextBox { Width = 240 };
     private readonly TextBox telephoneBox = new TextBox { Width = 240 };
     private readonly PictureBox logoBox = new PictureBox { Size = new Size(100, 60), SizeMode = PictureBoxSizeMode.Zoom, BorderStyle = BorderStyle.FixedSingle };
+    private readonly SlowSamplingView slowSampling = new SlowSamplingView(StateNotifier.Default) { Size = new Size(240, 50) };
 
     public PreferencesDialog()
     {
@@ -95,6 +96,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
         AddRow(samplingSheet, waveformBufferBox, "WaveformBufferSize");
         waveformBuffer = new WaveformBufferController(this);
         waveformBufferBox.ValueChanged += delegate { waveformBuffer.SetWaveformBufferSize((int)waveformBufferBox.Value); };
+        AddRow(samplingSheet, slowSampling, "SlowSampling");
 
         AddRow(printingSheet, noticeBox, "UserNotice");
         AddRow(printingSheet, websiteBox, "CompanyWebsite");
@@ -111,7 +113,7 @@ internal class PreferencesDialog : DialogBase, IApplyable
         CheckBox showAll = AddCheck(languagesSheet, "ShowAllLanguages");
         language = new LanguagePage(cultureList, showAll);
 
-        foreach (IPreferenceController page in new IPreferenceController[] { operatingMode, collectionTimeUnit, measurementSystem, sincFilter, measurementStore, filePreference, waveformBuffer, printerPreferences, language, colourPage.Controller })
+        foreach (IPreferenceController page in new IPreferenceController[] { operatingMode, collectionTimeUnit, measurementSystem, sincFilter, measurementStore, filePreference, waveformBuffer, printerPreferences, language, colourPage.Controller, slowSampling.Controller })
         {
             pages.Add(page);
         }
