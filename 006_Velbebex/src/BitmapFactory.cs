@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 /// <summary>
 /// Makes the off-screen bitmaps graph items draw from, measured against the view's graphics.
 /// </summary>
-internal class BitmapFactory : IGraphicsHost
+internal partial class BitmapFactory : IGraphicsHost
 {
 	private readonly Graphics compatGraphics;
 
