@@ -37,6 +37,14 @@ public class DeviceIdentity
     }
 
     /// <summary>
+    /// True for the demo unit, which has no digital inputs of its own to edit.
+    /// </summary>
+    public bool a()
+    {
+        return Series == DeviceSeries.Demo;
+    }
+
+    /// <summary>
     /// True when the two identities name different units; a null never equals a unit.
     /// </summary>
     public static bool IsDifferentDevice(DeviceIdentity first, DeviceIdentity second)

@@ -6,13 +6,6 @@ using System.Drawing.Imaging;
 /// </summary>
 internal partial class BitmapFactory : IGraphicsHost
 {
-	/// <summary>
-	/// The kinds of sprite a drag handle is drawn as (no kind is named yet).
-	/// </summary>
-	public enum SpriteKind
-	{
-	}
-
 	private readonly Graphics compatGraphics;
 
 	public BitmapFactory(AppearanceProxy coloursConfig, Graphics compatGraphics)

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 internal partial class PlotControl
 {
     private Bitmap gza;
-    private DrawingFactory gzb;
 
     private void a(Size size, Graphics graphics)
     {

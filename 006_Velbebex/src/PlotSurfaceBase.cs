@@ -6,6 +6,7 @@ internal abstract partial class PlotSurfaceBase : UserControl
 {
     protected ElementCollection Elements;
     protected Clipper _clipper = new Clipper();
+    protected DrawingFactory gzb;
 
     public PlotSurfaceBase()
     {

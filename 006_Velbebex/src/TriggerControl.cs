@@ -214,12 +214,12 @@ internal partial class TriggerControl : VisibilityPresenterBase
         }
 
         GraphView2 graphFacade = this.m_ViewportOwner.a().CurrentViewportChild as GraphView2;
-        if (graphFacade == null || graphFacade.GetData == null || graphFacade.GetData.GetDisplay() == null)
+        if (graphFacade == null || graphFacade.GetData() == null || graphFacade.GetData().GetDrawingFactory() == null)
         {
             return;
         }
 
-        graphFacade.GetData.GetDisplay().RequestDisplayUpdate();
+        graphFacade.GetData().GetDrawingFactory().RequestDisplayUpdate();
     }
     #endregion
 

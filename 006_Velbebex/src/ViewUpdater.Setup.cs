@@ -48,7 +48,7 @@ internal sealed partial class ViewUpdater
         foreach (GraphView2 graph in viewports)
         {
             registries[graph] = graph.GetOrCreateTrace(info);
-            sources.AddRange(graph.GetData().HasGroup() ? graph.GetData().GetGroup().GetChannels() : graph.ViewChannelStore.GetActiveChannels());
+            sources.AddRange(graph.GetData().HasGroup() ? graph.GetData().GetGroup().GetDigitalChannels() : graph.ViewChannelStore.GetActiveChannels());
         }
 
         BufferSynchroniser.SyncNode frame = transform != null ? new BufferSynchroniser.SyncNode(transform, UpdateGraphs) : new BufferSynchroniser.SyncNode(_scope, UpdateGraphs);
