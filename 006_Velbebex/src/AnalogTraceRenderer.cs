@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-internal class AnalogTraceRenderer : IDrawable
+internal partial class AnalogTraceRenderer : IDrawable
 {
 	#region Private fields
 
-	private readonly SampleBlock _dataSource;
+	private readonly ChannelResult _dataSource;
 	private readonly int _extraSamples;
 	private GraphView _graph;
 	private AxisTransform2 _transform;
@@ -18,7 +18,7 @@ internal class AnalogTraceRenderer : IDrawable
 
 	#region Constructor / destructor
 
-	public AnalogTraceRenderer(SampleBlock data, int extraSamples)
+	public AnalogTraceRenderer(ChannelResult data, int extraSamples)
 	{
 		_dataSource = data;
 		_extraSamples = extraSamples;
@@ -79,18 +79,18 @@ internal class AnalogTraceRenderer : IDrawable
 		return text;
 	}
 
-	private static List<int> IndexesOfChangedValues<T>(T[] times, T[] values, IScreenBounds<int> visibleRange) 
+	private static List<int> IndexesOfChangedValues<T>(T[] times, T[] values, IIndexBuffer<int> visibleRange) 
 									where T: IComparable 
 	{
 		var changedIndexes = new List<int>();
 		
 		//Prepare list with initial values.
-		T lastTime = times[visibleRange.Start()];
-		T lastValue = values[visibleRange.Start()];
-		changedIndexes.Add(visibleRange.Start());
+		T lastTime = times[visibleRange.Minimum];
+		T lastValue = values[visibleRange.Minimum];
+		changedIndexes.Add(visibleRange.Minimum);
 
 		//Roam through times and values, adding indexes every time a value changed.
-		for (int i = visibleRange.Start() + 1; i <= visibleRange.End(); ++i)
+		for (int i = visibleRange.Minimum + 1; i <= visibleRange.Maximum; ++i)
 		{
 			if ((lastTime.CompareTo(times[i]) != 0 || lastValue.CompareTo(values[i]) != 0) 
 				|| i == times.Length - 1)

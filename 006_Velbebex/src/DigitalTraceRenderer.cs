@@ -12,7 +12,7 @@ internal partial class DigitalTraceRenderer : IDrawable
 	private IndexedSampleData _dataSource;
 	private readonly int _extraSamples;
 
-	private readonly IScreenBounds<int> _visibleRange;
+	private readonly IIndexBuffer<int> _visibleRange;
 	private readonly BitArray[] _bitArrayValues;
 	private AxisTransform2 _transform;
 
@@ -32,7 +32,7 @@ internal partial class DigitalTraceRenderer : IDrawable
 		// the data are not seen by this renderer.
 		_visibleRange = data.Indices;
 		_maxXPixelsReached = data.MaxXPixels();
-		_bitArrayValues = data.BitArrayValues();
+		_bitArrayValues = data.GetBitArrays();
 	}
 
 	public void SetCancel(FlagLatch jobInterruptFlag)
@@ -83,18 +83,18 @@ internal partial class DigitalTraceRenderer : IDrawable
 		return text;
 	}
 
-	private static List<int> IndexesOfChangedValues<T>(T[] times, IScreenBounds<int> range) where T: IComparable
+	private static List<int> IndexesOfChangedValues<T>(T[] times, IIndexBuffer<int> range) where T: IComparable
 	{
 		var changedIndexes = new List<int>();
 
 		//Add channel values of first sample.
-		T lastTime = times[range.Start()];
+		T lastTime = times[range.Minimum];
 
-		changedIndexes.Add(range.Start());
+		changedIndexes.Add(range.Minimum);
 
 		//Through each sample, if the channel values of this sample
 		//differ to the last, add the sample as marking a value change.
-		for (int i = range.Start() + 1; i <= range.End(); i++)
+		for (int i = range.Minimum + 1; i <= range.Maximum; i++)
 		{
 			if ((lastTime.CompareTo(times[i]) != 0) || i == times.Length - 1)
 			{

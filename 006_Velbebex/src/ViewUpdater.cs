@@ -207,7 +207,7 @@ internal sealed partial class ViewUpdater : IDisposable
                     if (graph.GetData().HasGroup())
                     {
                         IndexedSampleData indexedData = result.Data as IndexedSampleData;
-                        SampleBlock sampleBlock = result.Data as SampleBlock;
+                        ChannelResult sampleBlock = result.Data as ChannelResult;
                         if (indexedData != null)
                         {
                             // For a grouped graph only the first indexed or analog block is
