@@ -183,7 +183,7 @@ internal sealed partial class ViewUpdater : IDisposable
             // Grouped graphs read their channels from the group and other graphs from their own
             // channel store.
             List<IChannelSource> sources = graph.GetData().HasGroup()
-                ? new List<IChannelSource>(graph.GetData().GetGroup().GetChannels())
+                ? new List<IChannelSource>(graph.GetData().GetGroup().GetDigitalChannels())
                 : new List<IChannelSource>(graph.ViewChannelStore.GetActiveChannels());
             IDrawable drawable = null;
             bool hasDrawable = false;
