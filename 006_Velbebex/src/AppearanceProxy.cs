@@ -5,7 +5,7 @@ using Velbebex.GarraRio;
 /// print or export has put another in, which Restore takes back out), and the label style and
 /// coupling text of each axis.
 /// </summary>
-internal class AppearanceProxy
+internal partial class AppearanceProxy
 {
 	private readonly LabelStyle[] axisMarkers = { new PrimaryMarker(), new SecondaryMarker(), new SmallMarker() };
 

@@ -37,8 +37,7 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
     {
         var horizontalTransform = myTransformProvider.GetHorizontalTransform();
 
-        // The tooltip only comes from a packet under the cursor; when there is none, the tooltip
-        // source is cleared so a stale packet's text is not kept on screen.
+        // The tooltip only comes from a packet under the cursor.
         if (horizontalTransform != null && base.IsNearPoint(myOwnersCursor))
         {
             var time = horizontalTransform.ToAxisValue(myOwnersCursor.X);
@@ -49,8 +48,6 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
                 return packet.GetTooltipContent();
             }
         }
-
-        InteractionManager.Instance.SetToolTipSource(null);
 
         return null;
     }
@@ -82,10 +79,6 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
         }
 
         selectionAccumulator.Collect(this);
-
-        // Registering as tooltip source here is what later makes GetToolTip run; it is undone
-        // inside GetToolTip when no packet lies under the cursor.
-        InteractionManager.Instance.SetToolTipSource(this, 16);
     }
 
     public void HandleMouseClick(MouseEventDetails cursorEvent)
@@ -189,7 +182,7 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
                     if (verticalTransform != null)
                     {
                         var axisValue = myDecodedData.Ypos;
-                        yCoord = (float)Math.Round(verticalTransform.ToPixelY((double)axisValue));
+                        yCoord = (float)Math.Round(verticalTransform.ToPixel((double)axisValue));
                         // A negative pixel Y means the axis value maps above the plot, so the box
                         // is centred vertically instead.
                         if (yCoord < 0)
@@ -254,10 +247,10 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
         {
             if (myVerticalAxisUnit != null && myDecodedData != null)
             {
-                // The drag origin is clamped through BoundsLimiter, and this object is passed in
+                // The drag offset is clamped through BoundsLimiter, and this object is passed in
                 // as the ILimitListener; only the vertical result is kept as Ypos.
-                myDragStartPosition.SetOrigin(BoundsLimiter.ClampToLimits(myDragStartPosition.Origin(), offset, this));
-                myDecodedData.Ypos = myDragStartPosition.Bounds().Y;
+                myDragStartPosition.SetSize(BoundsLimiter.ClampToLimits(myDragStartPosition.Origin, offset, this));
+                myDecodedData.Ypos = myDragStartPosition.Bounds.Y;
                 Owner.RequestDisplayUpdate();
             }
         }
@@ -451,9 +444,9 @@ internal partial class SerialPacketAnnotation : GraphicBase, IToolTipLocatable, 
 
     private bool IsPositionOccupied(PointF point)
     {
-        if (myParentView.Layer != null)
+        if (myParentView.GetSurface() != null)
         {
-            var items = myParentView.Layer.GetItems();
+            var items = myParentView.GetSurface().GetTypes(typeof(SerialPacketAnnotation));
 
             if (items != null && items.Count > 0)
             {
