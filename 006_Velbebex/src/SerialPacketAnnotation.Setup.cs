@@ -21,6 +21,7 @@ internal partial class SerialPacketAnnotation
     private PointF myOwnersCursor;
     private bool myIsDragging;
     private PositionedSize myDragStartPosition;
+    private readonly bool myIsTimeBased;
 
     public SerialPacketAnnotation(GraphView view, SeriesRegistry series, int zOrder, DataCache decodedData, bool isTimeBased)
         : base(isTimeBased ? new Rectangle(0, 0, short.MaxValue, short.MaxValue) : Rectangle.Empty, view.Host, (ZOrder)zOrder)
@@ -29,6 +30,7 @@ internal partial class SerialPacketAnnotation
         myTransformProvider = view.Host;
         myScope = new PlotArea(view.Host);
         myDecodedData = decodedData;
+        myIsTimeBased = isTimeBased;
         myPackets = new List<SerialPacket>(decodedData.GetPackets());
         decodedData.PacketsUpdated += OnPacketsUpdated;
     }
@@ -57,6 +59,39 @@ internal partial class SerialPacketAnnotation
     public bool OccupiesPoint(PointF point)
     {
         return myIsVisible && myPacketBox.Contains(Point.Round(point));
+    }
+
+    /// <summary>
+    /// Marks each packet in view on the callout row, from its start to its end sample, in the
+    /// channel's colour (red for an error packet); a packet running past a plot edge is left open there.
+    /// </summary>
+    public void Draw(Graphics graphics)
+    {
+        DoGetScreenLocation();
+        AxisTransform2 horizontal = myTransformProvider.GetHorizontalTransform();
+        if (!myIsVisible || !myIsTimeBased || horizontal == null)
+        {
+            return;
+        }
+        RectangleF area = myScope.ClientArea;
+        foreach (SerialPacket packet in myPackets)
+        {
+            float start = horizontal.ToPixel(packet.StartIndex);
+            float end = horizontal.ToPixel(packet.EndIndex);
+            if (end < area.Left || start > area.Right)
+            {
+                continue;
+            }
+            PointF[] ends = GetEndPoints(new PointF(System.Math.Max(start, area.Left), myPacketBox.Y), new PointF(System.Math.Min(end, area.Right), myPacketBox.Y));
+            CalloutShape shape = BuildCallout(packet, ends[0], ends[1], new SizeF(ends[1].X - ends[0].X, myPacketBox.Height));
+            Color colour = packet.Validity == SerialPacketValidity.Error ? Color.Red : myDecodedData.Channel.Colour;
+            using (Brush brush = new SolidBrush(Color.FromArgb(80, colour)))
+            using (Pen pen = new Pen(colour))
+            {
+                graphics.FillPolygon(brush, shape.PolygonVertices.ToArray());
+                graphics.DrawPolygon(pen, shape.PolygonVertices.ToArray());
+            }
+        }
     }
 
     public void Close()
