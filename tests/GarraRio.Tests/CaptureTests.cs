@@ -123,7 +123,7 @@ public class CaptureTests
         return new DevicePingMonitor(window, buffer, new DataDispatcher(buffer, synchroniser), pool, null);
     }
 
-    private class NoProgress : oa
+    internal class NoProgress : oa
     {
         public void a(bool shown) { }
         public void a(uint done, uint total) { }

@@ -1,0 +1,50 @@
+using System.Windows.Forms;
+using Velbebex.Common.Dal;
+using Velbebex.GarraRio;
+using Xunit;
+
+public class ViewportTests
+{
+    private sealed class Factory : IViewportChildFactory
+    {
+        public ScopeViewBase CreateViewportChild(ViewType viewType, ViewportManager parent, string name, bool addDeviceChannels)
+        {
+            return new WebBrowserView();
+        }
+    }
+
+    private static ViewportPanel NewGrid()
+    {
+        CaptureWindow2 window = DemoWindow();
+        DataPool pool = new DataPool();
+        CircularBuffer buffer = new CircularBuffer(window, null, pool, 4);
+        BufferSynchroniser synchroniser = new BufferSynchroniser(buffer, pool, null, new AutoRepeatController(pool, new CaptureTests.NoProgress()));
+        ViewportPanel panel = new ViewportPanel(new Factory(), synchroniser, new DataDispatcher(buffer, synchroniser), window, new DataSource(), null);
+        panel.Size = new System.Drawing.Size(800, 600);
+        return panel;
+    }
+
+    private static CaptureWindow2 DemoWindow()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        return new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
+    }
+
+    [Fact]
+    public void TwoByTwoSplitMakesFourViewports()
+    {
+        ViewportPanel grid = NewGrid();
+        grid.SetLayout(GridLayout.GridSplit4);
+        Assert.Equal(4, grid.NumViewports);
+    }
+
+    [Fact]
+    public void AddedViewsSplitTheGridAutomatically()
+    {
+        ViewportPanel grid = NewGrid();
+        grid.AddViewType(ViewType.WebBrowser);
+        grid.AddViewType(ViewType.WebBrowser);
+        Assert.Equal(GridLayout.GridSplit2, grid.GridLayout);
+    }
+}
