@@ -11,6 +11,14 @@ internal class ChartClickHandler : ChartBase
     private readonly AxisDirection _direction;
     private readonly GraphView _graphView;
 
+    /// <summary>
+    /// This chart registers no clickable items, so no point holds one.
+    /// </summary>
+    private object ItemAt(Point point)
+    {
+        return null;
+    }
+
     public void ToggleItemAt(Point point)
     {
         object item = ItemAt(point);
@@ -26,8 +34,8 @@ internal class ChartClickHandler : ChartBase
             // Toggling changes what is shown, so the owner's layout is updated before it is
             // redrawn.
             toggleItem.SetChecked(!toggleItem.IsChecked());
-            _graphView.GetOwner().UpdateLayout();
-            _graphView.GetOwner().Redraw();
+            _graphView.GetOwner().PerformLayout();
+            _graphView.GetOwner().Invalidate();
         }
     }
 }

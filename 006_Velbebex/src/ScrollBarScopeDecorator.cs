@@ -7,6 +7,10 @@ internal partial class ScrollBarScopeDecorator : UserControl
 
   private ScrollSynchronizer m_scopeDecoratorController;
   private Control m_child;
+  private readonly VScrollBar Vscroll = new VScrollBar { Dock = DockStyle.Right };
+  private readonly HScrollBar Hscroll = new HScrollBar { Dock = DockStyle.Bottom };
+  private ScrollBarAdapter m_hScrollAdapter;
+  private ScrollBarAdapter m_vScrollAdapter;
   
   public void InitializeScrollBars()
   {
@@ -57,6 +61,16 @@ internal partial class ScrollBarScopeDecorator : UserControl
   public void ResumeScopeLayout()
   {
     m_child.ResumeLayout();
+  }
+
+  public IScrollable GetVerticalScrollBar()
+  {
+    return m_vScrollAdapter;
+  }
+
+  public IScrollable GetHorizontalScrollBar()
+  {
+    return m_hScrollAdapter;
   }
 
   public int GetVerticalScrollWidth()

@@ -8,6 +8,8 @@ internal partial class ScrollSynchronizer
   private readonly GraphView m_target;
   private bool m_applyingModelValues;
   private bool m_applyingViewValues;
+  private readonly LargeRangeScrollController m_vscroll;
+  private readonly LargeRangeScrollController m_hscroll;
 
   public static Control GetScrollBarControl(ScrollSynchronizer thisPtr)
   {
@@ -23,8 +25,8 @@ internal partial class ScrollSynchronizer
     m_view = new ScrollBarScopeDecorator();
     m_target = target;
     m_target.AddViewChanged(new EventHandler(TargetDataChanged));
-    m_vscroll = new DataLoaderRegistry();
-    m_hscroll = new DataLoaderRegistry();
+    m_vscroll = new LargeRangeScrollController();
+    m_hscroll = new LargeRangeScrollController();
 
     #region Component Initialisation
 
@@ -43,11 +45,11 @@ internal partial class ScrollSynchronizer
   private void ObserveScrollBars()
   {
     // Observe vertical scrolling in view
-    m_vscroll.a(m_view.GetVerticalScrollBar());
-    m_vscroll.a(new EventHandler(VScrollScroll));
+    m_vscroll.AttachScrollBar(m_view.GetVerticalScrollBar());
+    m_vscroll.AddValueChanged(new EventHandler(VScrollScroll));
 
-    m_hscroll.a(m_view.GetHorizontalScrollBar());
-    m_hscroll.a(new EventHandler(HScrollScroll));
+    m_hscroll.AttachScrollBar(m_view.GetHorizontalScrollBar());
+    m_hscroll.AddValueChanged(new EventHandler(HScrollScroll));
   }
 
   /// <summary>
@@ -80,10 +82,10 @@ internal partial class ScrollSynchronizer
     {
       m_applyingViewValues = true;
 
-      m_vscroll.a(m_target.c());
+      m_vscroll.SetViewportRatio(m_target.GetYTransform().Zoom());
       // The Y offset is negated before mapping, matching VScrollScroll, which negates the mapped
       // value.
-      m_vscroll.a(MapMinMaxInverse(m_target.c(), m_vscroll.b(), -m_target.a()));
+      m_vscroll.SetValue(MapMinMaxInverse(m_target.GetYTransform().Zoom(), m_vscroll.GetMaximumValue(), -m_target.GetViewBottom()));
 
       m_view.SetHorizontalBarVisible(IsVerticallyZoomed());
     }
@@ -99,10 +101,10 @@ internal partial class ScrollSynchronizer
     {
       m_applyingModelValues = true;
 
-      m_hscroll.a(GetHorizontalZoom(m_target));
+      m_hscroll.SetViewportRatio(GetHorizontalZoom(m_target));
       // The value is mirrored against the bar's range, so the horizontal bar's direction is
       // reversed relative to the offset.
-      m_hscroll.a(m_hscroll.b() - MapMinMaxInverse(GetHorizontalZoom(m_target), m_hscroll.b(), GetHorizontalOffset()));
+      m_hscroll.SetValue(m_hscroll.GetMaximumValue() - MapMinMaxInverse(GetHorizontalZoom(m_target), m_hscroll.GetMaximumValue(), GetHorizontalOffset()));
 
       m_view.SetVerticalBarVisible(IsHorizontallyZoomed());
     }
@@ -144,7 +146,7 @@ internal partial class ScrollSynchronizer
 
   private bool IsReferenceHorizontallyZoomed()
   {
-    return m_target.a() != null && m_target.a().f() != null && GetHorizontalZoom(m_target.a().f().c()) > 1.0D;
+    return m_target.GetOwner() != null && m_target.GetOwner().GetSiblingGraph() != null && GetHorizontalZoom(m_target.GetOwner().GetSiblingGraph().GetData()) > 1.0D;
   }
 
   /// <summary>
@@ -152,10 +154,10 @@ internal partial class ScrollSynchronizer
   /// </summary>
   private bool IsVerticallyZoomed()
   {
-    if (m_target.a() && m_target.a() != null && m_target.a().f() != null && m_target.a().f().i())
+    if (m_target.IsDigital() && m_target.GetOwner() != null && m_target.GetOwner().GetSiblingGraph() != null && m_target.GetOwner().GetSiblingGraph().IsAnalogVisible())
       return false;
 
-    return m_target.c() > 1.0D;
+    return m_target.GetYTransform().Zoom() > 1.0D;
   }
 
   private void VScrollScroll(object sender, EventArgs e)
@@ -163,7 +165,7 @@ internal partial class ScrollSynchronizer
     if (m_applyingViewValues)
       return;
 
-    double step = MapMinMax(m_target.c(), m_vscroll.b(), m_vscroll.a());
+    double step = MapMinMax(m_target.GetYTransform().Zoom(), m_vscroll.GetMaximumValue(), m_vscroll.GetValue());
     m_target.SetViewMinY(-step);
   }
 
@@ -172,7 +174,7 @@ internal partial class ScrollSynchronizer
     if (m_applyingModelValues)
       return;
 
-    SetHorizontalOffset(-MapMinMax(GetHorizontalZoom(m_target), m_hscroll.b(), m_hscroll.a()));
+    SetHorizontalOffset(-MapMinMax(GetHorizontalZoom(m_target), m_hscroll.GetMaximumValue(), m_hscroll.GetValue()));
   }
 
   /// <summary>

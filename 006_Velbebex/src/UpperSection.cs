@@ -518,7 +518,7 @@ class UpperSection : UserControl
                 {
                     if (content.Parent is GraphView2)
                     {
-                        if (((GraphView2)(content.Parent)).IsAnalogVisible)
+                        if (((GraphView2)(content.Parent)).IsAnalogVisible())
                         {
                             this.FitPaneHeight();
                         }
@@ -542,7 +542,7 @@ class UpperSection : UserControl
                 {
                     if (content.Parent is GraphView2)
                     {
-                        if (((GraphView2)(content.Parent)).IsAnalogVisible)
+                        if (((GraphView2)(content.Parent)).IsAnalogVisible())
                         {
                             this.FitPaneHeight();
                         }
