@@ -178,7 +178,6 @@ public class SerialTests
         list.ApplyFilter(new Dictionary<string, DictionaryEntry> { { "DATA", new DictionaryEntry("AND", new[] { "41" }) } });
         Assert.Equal(new[] { "1", "3" }, list.Select(r => r.PacketNumber));
     }
-#if PACKET_TABLE_BUILT // the packet table waits for viewport's DisplaySettings (not-yet list)
     static void WaitForTable(PacketTableModel table, int rows)
     {
         for (int i = 0; i < 200 && table.GetCellValue(rows - 1, "DATA") == string.Empty; i++) System.Threading.Thread.Sleep(10);
@@ -203,5 +202,4 @@ public class SerialTests
         Assert.Equal(string.Empty, table.GetCellValue(1, "DATA"));
         table.Shutdown();
     }
-#endif
 }
