@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.Media;
 using System.Threading;
 using System.Windows.Forms;
+using Velbebex.Common.Dal.Settings;
+using Velbebex.GarraRio.Alarms;
 
 /// <summary>
 /// Runs the actions of a triggered alarm source; the saves are queued per stream number and written
@@ -13,6 +15,26 @@ internal partial class AlarmRegistry
     private MethodInvoker RefreshApp
     {
         get { return DoRefreshApp; }
+    }
+
+    private readonly Dictionary<AlarmSourceType, AlarmDevice> m_devices = new Dictionary<AlarmSourceType, AlarmDevice>();
+
+    /// <summary>
+    /// A page of the alarms dialog for each source type, kept with its actions between dialogs.
+    /// </summary>
+    public IDictionary<AlarmSourceType, AlarmDevice> Devices
+    {
+        get
+        {
+            foreach (AlarmSourceType type in System.Enum.GetValues(typeof(AlarmSourceType)))
+            {
+                if (!m_devices.ContainsKey(type))
+                {
+                    m_devices[type] = new AlarmDevice(GetOrCreateSource(type));
+                }
+            }
+            return m_devices;
+        }
     }
 
     /// <summary>

@@ -76,8 +76,9 @@ internal partial class AlarmsDialog
     {
         _alarms.ListChanged -= OnListChanged;
         _alarms = new BindingList<AlarmSettings.ActionItem>(_actions[_devices[_tabChecks.SelectedIndex]]);
-        _alarms.ListChanged += OnListChanged;
         _actionList.DataSource = _alarms;
+        // After the binding's own handler, so the list box has the items when the checks are set.
+        _alarms.ListChanged += OnListChanged;
         OnListChanged(_alarms, new ListChangedEventArgs(ListChangedType.Reset, -1));
         UpdateButtonState(false);
     }

@@ -3,14 +3,16 @@ using System.Windows.Forms;
 
 /// <summary>
 /// What the analysis menu's entries do, on the main window's active document window. Entries whose
-/// tool has no window yet (reference waveforms, alarms, macro recorder, serial decoding, the
-/// masks of the active window, and c, n, o, q, r) are disabled by AnalysisToolsMenu and only log.
+/// tool has no window yet (reference waveforms, macro recorder, serial decoding, and c, n, o, q, r)
+/// are disabled by AnalysisToolsMenu and only log.
 /// </summary>
 internal class AnalysisActions
 {
     private readonly IWin32Window owner;
     private readonly ToolStripMenuItem mathsMenu;
     private readonly List<ToolStripItem> mathsItems;
+    /// <summary> The masks added through the menu, each tested by its window's store </summary>
+    private readonly List<MaskTest> masks = new List<MaskTest>();
 
     public AnalysisActions(IWin32Window owner, ToolStripMenuItem mathsMenu, List<ToolStripItem> mathsItems)
     {
@@ -64,11 +66,74 @@ internal class AnalysisActions
 
     public void c() { Unavailable("c"); }
     public void e() { Unavailable("reference waveforms"); }
-    public void f() { Unavailable("mask add"); }
-    public void g() { Unavailable("mask clear"); }
-    public void h() { Unavailable("alarms"); }
+    private static CaptureWindow Window
+    {
+        get { return AppHost.Hub == null ? null : AppHost.Hub.ActiveWindow as CaptureWindow; }
+    }
+
+    /// <summary>
+    /// Loads a mask file, tests it on the active window's first channel and opens it in the mask editor.
+    /// </summary>
+    public void f()
+    {
+        CaptureWindow window = Window;
+        using (OpenFileDialog dialog = new OpenFileDialog())
+        {
+            Mask mask = window == null || dialog.ShowDialog(owner) != DialogResult.OK ? null : Mask.LoadFromFile(dialog.FileName);
+            if (mask == null)
+            {
+                Unavailable("mask add");
+                return;
+            }
+            MaskTest test = new MaskTest(mask, window.DeviceModelAdapters.a(), window.AlarmController);
+            test.SetTestStore(window.TestStore, new Channel2(window.ChannelRepository.a(0), null, null, null, null));
+            window.TestStore.AddTest(test);
+            masks.Add(test);
+            MaskEditorForm editor = new MaskEditorForm();
+            editor.SetMask(mask);
+            ((Control)owner).Controls.Add(editor);
+            editor.BringToFront();
+        }
+    }
+
+    /// <summary> Takes every added mask off its window's tests </summary>
+    public void g()
+    {
+        foreach (MaskTest test in masks)
+        {
+            test.GetTestStore.RemoveTest(test);
+        }
+        masks.Clear();
+    }
+
+    /// <summary> Opens the alarms dialog on the active window's alarm sources </summary>
+    public void h()
+    {
+        CaptureWindow window = Window;
+        if (window == null)
+        {
+            Unavailable("alarms");
+            return;
+        }
+        using (AlarmsDialog dialog = new AlarmsDialog(window.AlarmController.Devices, window.DeviceModelAdapters.a()))
+        {
+            dialog.ShowDialog(owner);
+        }
+    }
+
     public void i() { Unavailable("macro recorder"); }
-    public void j() { Unavailable("mask save"); }
+
+    /// <summary> Saves the last added mask as XML </summary>
+    public void j()
+    {
+        using (SaveFileDialog dialog = new SaveFileDialog())
+        {
+            if (masks.Count > 0 && dialog.ShowDialog(owner) == DialogResult.OK)
+            {
+                masks[masks.Count - 1].Mask.SaveToFile(dialog.FileName);
+            }
+        }
+    }
     public void l() { Unavailable("serial decoding"); }
     public void n() { Unavailable("n"); }
     public void o() { Unavailable("o"); }

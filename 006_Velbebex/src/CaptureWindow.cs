@@ -352,6 +352,11 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
     }
   }
 
+  internal AlarmRegistry AlarmController
+  {
+    get { return this.alarmController; }
+  }
+
   public TestDataStore TestStore
   {
     get

@@ -34,4 +34,17 @@ public class AlarmTests
         Assert.False(File.Exists(copy));
         Directory.Delete(folder, true);
     }
+
+    [Fact]
+    public void TheAlarmsDialogsPagesKeepAndRunTheRegistrysSources()
+    {
+        AlarmRegistry registry = new AlarmRegistry(null);
+        Assert.False(registry.IsEnabled());
+        registry.Devices[AlarmSourceType.Capture].PopulateAlarms(new List<AlarmSettings.ActionItem> { new AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.Beep, null, 0, false) });
+
+        Assert.True(registry.IsEnabled());
+        Assert.Single(registry.Devices[AlarmSourceType.Capture].Actions);
+        registry.Devices[AlarmSourceType.Capture].Enabled = false;
+        Assert.False(registry.IsEnabled());
+    }
 }
