@@ -89,10 +89,13 @@ internal class AxisSet : IDisposable {
 		size = area.Size;
 	}
 	/// <summary>
-	/// Measures then arranges every series axis against the plot area.
+	/// Gives every series axis the plot height and its channel's span (negative: values grow upward),
+	/// then measures and arranges it against the plot area.
 	/// </summary>
 	public void Arrange() {
 		foreach (Series series in order) {
+			presenters[series].AxisView.Step = (float)pointScale.ToAxisUnits(size.Height);
+			presenters[series].AxisView.Transform.SetSpan(-2 * series.Range());
 			presenters[series].Measure(size, 0f);
 			presenters[series].Arrange(plotArea.Location, size);
 		}

@@ -21,7 +21,7 @@ internal partial class AxisView
 
 	public void SetPlotArea(AxisRowView view, float width)
 	{
-		Step = width;
+		Step = (float)pointScale.ToAxisUnits(width);
 		SetGraphTransform(view.Transform());
 	}
 

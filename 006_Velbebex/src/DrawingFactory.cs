@@ -52,17 +52,18 @@ internal class DrawingFactory : GraphSurface, IGraphHost
 	}
 
 	/// <summary>
-	/// Null when the series has no axis in the graph.
+	/// Null when the series has no axis in the graph. Its pixels count up from the plot's bottom (the
+	/// series span is negative), the time axis' from the plot's centre (the middle of its span).
 	/// </summary>
 	public AxisTransform2 GetPointTransformFor(Series axisData)
 	{
 		AxisView view = graph.GetAxisSet().ViewFor(axisData);
-		return view == null ? null : new AxisTransform2(InnerArea.Top, view);
+		return view == null ? null : new AxisTransform2(InnerArea.Bottom, view);
 	}
 
 	public AxisTransform2 GetHorizontalTransform()
 	{
-		return new AxisTransform2(InnerArea.Left, graph.GetAxisSet().TimeAxisView());
+		return new AxisTransform2(InnerArea.Left + InnerArea.Width / 2f, graph.GetAxisSet().TimeAxisView());
 	}
 
 	public Rectangle InnerArea

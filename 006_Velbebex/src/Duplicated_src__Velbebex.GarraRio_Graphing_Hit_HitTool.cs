@@ -341,6 +341,7 @@ internal class AxisDataRegistry
 		{
 			if (series.IsSourceOf(channel))
 			{
+				registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentNumSamples);
 				IDrawable drawable = new ResultDrawable(samples);
 				if (registry.acquisitionState != null && registry.acquisitionState.IsProgressive)
 				{

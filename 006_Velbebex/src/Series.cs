@@ -92,6 +92,15 @@ internal class Series {
 			return deviceModel.CurrentModel.a().ChannelConfig(source.SourceIndex).CouplingMode;
 		}
 	}
+	/// <summary>
+	/// The channel's range (±volts, probe-scaled) of a device channel; 0 (no span) for any other source.
+	/// </summary>
+	public float Range() {
+		if (source == null || !source.IsDevice || deviceModel.CurrentModel == null) {
+			return 0f;
+		}
+		return deviceModel.CurrentModel.a().ChannelConfig(source.SourceIndex).ProbeRange.ScaledRange.Max.GetValueOrDefault();
+	}
 	public bool IsBuiltInReference() {
 		return source.DataSource is BuiltInReference;
 	}

@@ -82,14 +82,42 @@ public class GraphCoreTests
         graph.GetAxisSet().AddAxis(series);
         AxisDataRegistry registry = graph.CreateSeriesPainter(null);
         registry.AxisData.Add(series.Id(), series);
-        float[] volts = new float[200];
+        float[] volts = new float[models.CurrentModel.a().SamplingConfig.CurrentNumSamples];
         for (int i = 0; i < volts.Length; i++) volts[i] = (float)Math.Sin(i / 10.0);
-        AxisDataRegistry.AddChannelResult(registry, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(volts, EngineeringUnit.Volts), new IndexRange(0, 199), 0), null), channel);
+        AxisDataRegistry.AddChannelResult(registry, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(volts, EngineeringUnit.Volts), new IndexRange(0, (uint)volts.Length - 1), 0), null), channel);
         registry.UpdateGraph();
         graph.GetDrawingFactory().a(new PlotControl { Size = new Size(400, 300) });
         Bitmap picture = graph.GetDrawingFactory().d();
         int red = 0;
         for (int x = 0; x < 400; x++) for (int y = 0; y < 300; y++) if (picture.GetPixel(x, y).R > 200 && picture.GetPixel(x, y).G < 50) red++;
         Assert.True(red > 50, "red pixels: " + red);
+    }
+}
+
+public class GraphScalingTests
+{
+    [Fact]
+    public void SeriesAxisSpansItsChannelRangeAndTimeAxisTheCapture()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
+        AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(400, 300)), null, appearance, models,
+            null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
+        Channel2 channel = new Channel2(new ChannelSource(0, 0, models.CurrentModel.a(), Color.Red), null, null, null, null);
+        Series series = new Series(models, channel, appearance);
+        AxisDataRegistry registry = graph.CreateSeriesPainter(null);
+        registry.AxisData.Add(series.Id(), series);
+        graph.SetGraphSize(new Size(400, 300));
+        graph.ResizeGraph();
+        AxisDataRegistry.AddChannelResult(registry, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[10], EngineeringUnit.Volts), new IndexRange(0, 9), 0), null), channel);
+        RectangleF area = graph.PlotBounds;
+        AxisTransform2 vertical = graph.Host.GetPointTransformFor(series);
+        AxisTransform2 time = graph.Host.GetHorizontalTransform();
+        Assert.InRange(vertical.ToPixel(series.Range()), area.Top - 1, area.Top + 1);
+        Assert.InRange(vertical.ToPixel(-series.Range()), area.Bottom - 1, area.Bottom + 1);
+        Assert.InRange(time.ToPixel(0), area.Left - 1, area.Left + 1);
+        Assert.InRange(time.ToPixel(models.CurrentModel.a().SamplingConfig.CurrentNumSamples), area.Right - 1, area.Right + 1);
     }
 }
