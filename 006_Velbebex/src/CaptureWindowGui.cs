@@ -48,6 +48,14 @@ internal sealed class CaptureWindowGui : UserControl
     }
   }
 
+  public ScopePropertiesBox ScopeBox
+  {
+    get
+    {
+      return _viewPropertiesGui.ScopeBox;
+    }
+  }
+
   public PropertiesPanelHost Presenter
   {
     get

@@ -11,12 +11,15 @@ using Velbebex.GarraRio.Gui;
 internal partial class DropHostForm
 {
     private CaptureWindowGui captureWindowGui;
+    private ScopePropertiesController scopeProperties;
+    private ViewportToolbarUpdater toolbarUpdater;
 
     protected override void OnShown(EventArgs e)
     {
         captureWindowGui = new CaptureWindowGui();
         captureWindowGui.Dock = DockStyle.Fill;
         documentArea.Controls.Add(captureWindowGui);
+        AddToolbar();
         OpenDeviceWindow();
         base.OnShown(e);
     }
@@ -36,9 +39,36 @@ internal partial class DropHostForm
         window.Start();
     }
 
+    /// <summary>
+    /// The toolbar over the capture window: the mode buttons, the trigger and the buffer navigator,
+    /// whose tools follow the active window through the toolbar set.
+    /// </summary>
+    private void AddToolbar()
+    {
+        ToolbarSet toolbarSet = new ToolbarSet();
+        ToolbarPresenter.ControlSet modes = new ToolbarPresenter.ControlSet(InterfaceManager);
+        toolbarSet.a(new ToolbarPresenter(InterfaceManager, modes).GetWindowModeController());
+        MenuController buffers = new MenuController(InterfaceManager);
+        toolbarSet.a(buffers.GetBuffer());
+        TriggerController2.TriggerData trigger = new TriggerController2.TriggerData();
+        new TriggerPresenterBuilder().BuildPresenter(toolbarSet, trigger, InterfaceManager);
+        ToolStrip triggerBar = new ToolStrip();
+        triggerBar.Items.AddRange(trigger.Items);
+        ToolStrip modeBar = new ToolStrip();
+        modeBar.Items.AddRange(modes.Items);
+        documentArea.Controls.Add(buffers.Strip);
+        documentArea.Controls.Add(triggerBar);
+        documentArea.Controls.Add(modeBar);
+        toolbarUpdater = new ViewportToolbarUpdater(toolbarSet);
+        scopeProperties = new ScopePropertiesController(InterfaceManager);
+        scopeProperties.SetView(captureWindowGui.ScopeBox);
+    }
+
     /// <summary> Shows a document window in the document area </summary>
     internal void ShowDocument(IDocumentWindow window)
     {
         captureWindowGui.Presenter.SetCaptureWindow(window);
+        scopeProperties.DocumentChanged();
+        toolbarUpdater.ApplyViewportState(window);
     }
 }
