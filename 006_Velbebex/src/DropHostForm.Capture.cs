@@ -53,6 +53,12 @@ internal partial class DropHostForm
         TriggerController2.TriggerData trigger = new TriggerController2.TriggerData();
         new TriggerPresenterBuilder().BuildPresenter(toolbarSet, trigger, InterfaceManager);
         ToolStrip triggerBar = new ToolStrip();
+        foreach (ToolStripItem item in trigger.Items)
+        {
+            // Keeps the numbers' widths: Mono sizes a hosted NumericUpDown down to its buttons.
+            if (item is ToolStripControlHost host)
+                host.Control.MinimumSize = new System.Drawing.Size(host.Control.Width, 0);
+        }
         triggerBar.Items.AddRange(trigger.Items);
         ToolStrip modeBar = new ToolStrip();
         modeBar.Items.AddRange(modes.Items);

@@ -9,7 +9,7 @@ internal partial class MenuController
 {
 	private readonly ToolbarButtons ewo = new ToolbarButtons();
 	private readonly ToolStrip ewp = new ToolStrip();
-	private readonly NumericUpDown bufferNumber = new NumericUpDown();
+	private readonly NumericUpDown bufferNumber = new NumericUpDown { MinimumSize = new System.Drawing.Size(50, 0) };
 	private readonly ToolStripLabel elementCount = new ToolStripLabel();
 
 	public MenuController(InterfaceManager interfaceManager)

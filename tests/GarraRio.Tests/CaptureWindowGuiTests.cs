@@ -1,9 +1,31 @@
 using System;
 using System.Windows.Forms;
+using Velbebex.Common.Dal;
 using Xunit;
 
+[Collection("GARRARIO_SCOPE")]
 public class CaptureWindowGuiTests
 {
+    [Fact]
+    public void AModePickedOnTheToolbarTriggerReachesTheDevice()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        CaptureWindow2 window = new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
+        window.AttachComponents();
+        ToolbarSet toolbarSet = new ToolbarSet();
+        TriggerController2.TriggerData trigger = new TriggerController2.TriggerData();
+        new TriggerPresenterBuilder().BuildPresenter(toolbarSet, trigger, new InterfaceManager(null));
+        toolbarSet.a(window);
+        toolbarSet.a(typeof(TriggerControl));
+        toolbarSet.b();
+
+        trigger.Mode.SelectedIndex = trigger.Mode.Items.IndexOf(TriggerMode.Single);
+
+        Assert.Equal(TriggerMode.Single, window.a().TriggerConfig.CurrentMode);
+        Assert.True(trigger.Source.Enabled);
+    }
+
     [Fact]
     public void NotesPanelReportsAWindowStateChangeOnceAndOnlyWhenItDiffers()
     {
