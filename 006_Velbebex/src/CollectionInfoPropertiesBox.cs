@@ -86,9 +86,9 @@ class CollectionInfoPropertiesBox : PropertiesBoxBase, IFileStampView
         // 
         resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
         this.tableLayoutPanel1.Controls.Add(this._labelCaptureDate, 0, 0);
-        this.tableLayoutPanel1.Controls.Add(this._labelSerial, 1, 5);
+        this.tableLayoutPanel1.Controls.Add(this._labelSerial, 0, 5);
         this.tableLayoutPanel1.Controls.Add(this._labelSavedFileDeviceID, 0, 3);
-        this.tableLayoutPanel1.Controls.Add(this._labelDeviceId, 1, 4);
+        this.tableLayoutPanel1.Controls.Add(this._labelDeviceId, 0, 4);
         this.tableLayoutPanel1.Controls.Add(this._labelTimeStamp, 1, 1);
         this.tableLayoutPanel1.Controls.Add(this._alarmsLabel, 0, 2);
         this.tableLayoutPanel1.Controls.Add(this._labelCaptureTime, 0, 1);
