@@ -93,6 +93,7 @@ internal class AnalysisActions
             editor.SetMask(mask);
             ((Control)owner).Controls.Add(editor);
             editor.BringToFront();
+            editor.RequestVisibility(true);
         }
     }
 
