@@ -44,6 +44,7 @@ internal partial class CaptureWindow
     this.rateMonitor = new CaptureRateMonitor(device);
     this.dataDispatcher.AddReceiver(this.rateMonitor);
     this.testStore = new TestDataStore(buffer, this.synchroniser);
+    this.dataDispatcher.AddReceiver(this.testStore);
     this.alarmController = new AlarmRegistry(interfaceManager);
     buffer.DisplayChanged += this.RefreshIfStopped;
 
