@@ -50,6 +50,7 @@ internal partial class CaptureWindow
     ViewportFactory factory = new ViewportFactory(this.deviceModelAdapters, this.channelRepository, this.synchroniser, this.spectrumConfig, this.persistanceConfig,
       new GarraRioGraphAppearanceFactory(), scopeTransforms, spectrumTransforms, this.testStore, this.dataDispatcher, new ContextMenuStrip());
     this.viewportGrid = new ViewportPanel(factory, this.synchroniser, this.dataDispatcher, this.deviceModelAdapters, this.filterManager, fileDropHandler);
+    this.viewportGrid.SelectedViewportChildChanged += this.RaiseViewportChildChanged;
   }
 
   /// <summary>

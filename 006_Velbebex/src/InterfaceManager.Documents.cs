@@ -48,6 +48,8 @@ internal partial class InterfaceManager
         if (mainWindow != null)
         {
             mainWindow.ShowDocument(window);
+            window.ViewportChildChanged += mainWindow.OnViewportChildChanged;
+            mainWindow.OnViewportChildChanged(window);
         }
     }
 

@@ -207,6 +207,6 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 
 	private void OnChanged()
 	{
-		PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
+		PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Result)));
 	}
 }

@@ -33,6 +33,12 @@ internal partial class ViewportPanel : IClientSized
         this.ResumeLayout();
     }
 
+    public event MethodInvoker SelectedViewportChildChanged
+    {
+        add { this.cViewportManager.SelectedViewportChildChanged += value; }
+        remove { this.cViewportManager.SelectedViewportChildChanged -= value; }
+    }
+
     public void AddOneViewport()
     {
         TabViewportHost host = this.cViewportHosts[this.cViewports.Count];
