@@ -25,6 +25,7 @@ internal partial class CaptureWindow
     this.deviceModelAdapters = new CaptureWindow2(device, windowType);
     this.coloursConfig = new ColourConfig();
     this.spectrumConfig = new SpectrumSettings();
+    this.deviceModelAdapters.SetSpectrumSettings(this.spectrumConfig);
     this.persistanceConfig = new PersistanceConfig(this.deviceModelAdapters);
     this.filterManager = new DataSource();
     this.autoRanger = new ChannelSelection();

@@ -84,9 +84,14 @@ internal class Channel2 : IChannelSource, IComparable<Channel2>, IDisposable
         get { return guid; }
     }
 
+    /// <summary>
+    /// The source's data of the capture, through the view's spectrum processor in a spectrum view.
+    /// </summary>
     public IBufferIndexSet GetData(CaptureSignature result)
     {
-        return source.a(result);
+        IBufferIndexSet data = source.a(result);
+        FftProcessor spectrum = transforms?.GetTransform(source) as FftProcessor;
+        return spectrum != null && data is ChannelResult ? spectrum.ProcessSpectrum((ChannelResult)data) : data;
     }
 
     public int CompareTo(Channel2 other)

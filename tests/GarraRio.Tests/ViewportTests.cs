@@ -1,3 +1,4 @@
+using Velbebex.Common;
 using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Velbebex.GarraRio;
@@ -46,5 +47,27 @@ public class ViewportTests
         grid.AddViewType(ViewType.WebBrowser);
         grid.AddViewType(ViewType.WebBrowser);
         Assert.Equal(GridLayout.GridSplit2, grid.GridLayout);
+    }
+
+    private sealed class SineSource : ChannelSource
+    {
+        public SineSource() : base(0, 0, null, System.Drawing.Color.Red) { }
+
+        public override IBufferIndexSet a(CaptureSignature signature)
+        {
+            float[] volts = new float[2048];
+            for (int i = 0; i < volts.Length; i++)
+                volts[i] = (float)System.Math.Sin(2 * System.Math.PI * 100 * i / 2048);
+            return new ChannelResult(new NonEquidistantArray(volts, EngineeringUnit.Volts), new IndexRange(0, 2047), 0);
+        }
+    }
+
+    [Fact]
+    public void ASpectrumViewsChannelGivesTheSpectrumOfEachCapture()
+    {
+        SpectrumSettings settings = new SpectrumSettings();
+        Channel2 channel = new Channel2(new SineSource(), new TransformRegistry(source => new FftProcessor(settings, null, source, false)), null, null, null);
+        float[] bins = ((ChannelResult)channel.GetData(null)).GetValues();
+        Assert.Equal(100, System.Array.IndexOf(bins, System.Linq.Enumerable.Max(bins)));
     }
 }
