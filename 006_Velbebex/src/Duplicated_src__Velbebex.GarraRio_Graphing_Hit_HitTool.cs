@@ -341,7 +341,7 @@ internal class AxisDataRegistry
 		{
 			if (series.IsSourceOf(channel))
 			{
-				registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentNumSamples);
+				registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(registry.graph.IsTimeAxisInstance() ? registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentNumSamples : samples.GetValues().Length);
 				IDrawable drawable = new ResultDrawable(samples);
 				if (registry.acquisitionState != null && registry.acquisitionState.IsProgressive)
 				{
