@@ -76,5 +76,6 @@ internal partial class DropHostForm
         captureWindowGui.Presenter.SetCaptureWindow(window);
         scopeProperties.DocumentChanged();
         toolbarUpdater.ApplyViewportState(window);
+        window.ViewportChildChanged += toolbarUpdater.ApplyViewportState;
     }
 }
