@@ -30,11 +30,15 @@ internal partial class CaptureWindow2
         get { return this.deviceModel.Device == null; }
     }
 
+    /// <summary>
+    /// Only the mode's own sample adapter is attached: it sets the device's sampling.
+    /// </summary>
     public void AttachComponents()
     {
+        DeviceComponent idle = this.windowType == CaptureWindowType.Spectrum ? (DeviceComponent)this.scopeAdapter : this.spectrumAdapter;
         foreach (DeviceComponent component in this.components)
         {
-            if (!component.IsAttached)
+            if (!component.IsAttached && component != idle)
             {
                 component.AttachToDeviceModel();
             }

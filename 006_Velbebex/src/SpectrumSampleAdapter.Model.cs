@@ -69,13 +69,19 @@ internal partial class SpectrumSampleAdapter
     }
 
     /// <summary>
-    /// Sets the device's sample count to the target's when forced or when they differ.
+    /// Sets the device's sample count to the target's when forced or when they differ, and its
+    /// sampling interval to the band's (twice its top frequency).
     /// </summary>
     private bool UpdateSampleCount(bool force)
     {
         if (sampleTarget.GetCount() > 0 && (force || deviceSettings.SamplingConfig.CurrentNumSamples != sampleTarget.GetCount()))
         {
             deviceSettings.SamplingConfig.ConfigureNumSamples(sampleTarget.GetCount());
+            SamplingConfig sampling = deviceSettings.SamplingConfig as SamplingConfig;
+            if (sampling != null)
+            {
+                sampling.ConfigureSamplingInterval(TimeInterval.FromNanoseconds((ulong)Math.Round(5e8 / spectrumSettings.GetMaxFrequency())));
+            }
             return true;
         }
         return false;

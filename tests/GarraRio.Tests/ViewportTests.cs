@@ -70,4 +70,19 @@ public class ViewportTests
         float[] bins = ((ChannelResult)channel.GetData(null)).GetValues();
         Assert.Equal(100, System.Array.IndexOf(bins, System.Linq.Enumerable.Max(bins)));
     }
+
+    [Fact]
+    public void SpectrumModeSamplesAtTheBandsRateAndScopeGetsItsCountBack()
+    {
+        CaptureWindow2 window = DemoWindow();
+        int scopeCount = window.a().SamplingConfig.CurrentNumSamples;
+        SpectrumSettings settings = new SpectrumSettings();
+        settings.SetFrequencyBand(0);
+        window.SetSpectrumSettings(settings);
+        window.AttachComponents();
+        window.SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType.Spectrum);
+        Assert.Equal(500000f, window.a().SamplingConfig.CurrentSamplingInterval.ToNanoseconds());
+        window.SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
+        Assert.Equal(scopeCount, window.a().SamplingConfig.CurrentNumSamples);
+    }
 }
