@@ -33,10 +33,30 @@ internal partial class DropHostForm
         {
             return;
         }
-        CaptureWindow window = new CaptureWindow(connection.Open().CreateModel(false), CaptureWindowType.Scope, captureWindowGui.Presenter, InterfaceManager, fileDropHandler, this);
+        IDeviceModel model = connection.Open().CreateModel(false);
+        CaptureWindow window = new CaptureWindow(model, CaptureWindowType.Scope, captureWindowGui.Presenter, InterfaceManager, fileDropHandler, this);
         InterfaceManager.Add(window);
         window.AddViewType(ViewType.ScopeView);
         window.Start();
+        AddDeviceToolbar(model);
+    }
+
+    /// <summary>
+    /// The device's own controls: the signal generator's pop-up, the digital I/O lines and the LED.
+    /// </summary>
+    private void AddDeviceToolbar(IDeviceModel model)
+    {
+        ToolStrip deviceBar = new ToolStrip();
+        SiggenPanel siggenPanel = new SiggenPanel();
+        PopUpButtonGroup siggen = new PopUpButtonGroup(siggenPanel);
+        siggen.ToolStripButton.Text = "Signal Generator";
+        new SiggenPresenter(new SiggenHost(model, 0), this, siggen).SetModel(siggenPanel.State);
+        deviceBar.Items.Add(siggen.ToolStripButton);
+        if (model.DigitalIoConfigs != null && model.DigitalIoConfigs.Count > 0)
+            deviceBar.Items.Add(new DigitalIoPopupView(model, "Digital I/O").Button);
+        if (model.LedConfig is LedConfig led)
+            deviceBar.Items.Add(new RgbLedBinding(led, "LED").Button);
+        documentArea.Controls.Add(deviceBar);
     }
 
     /// <summary>

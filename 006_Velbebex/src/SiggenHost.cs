@@ -30,10 +30,15 @@ internal class SiggenHost : IParentHost
         get { return model.Device == null || channel >= model.Device.NumSiggens ? null : model.Device.SiggenController(channel) as SignalGenerator; }
     }
 
+    /// <summary>
+    /// The presenter registers before its menus exist and again once they do; only a repeat fills it.
+    /// </summary>
     public void SetInterface(ISignalGenView view)
     {
+        bool again = this.view == view;
         this.view = view;
-        UpdateView();
+        if (again)
+            UpdateView();
     }
 
     public bool attachedToScope()

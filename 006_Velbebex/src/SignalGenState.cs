@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Velbebex.Common.DalDefinitions;
 
@@ -20,6 +21,9 @@ internal class SignalGenState
 
         public void Populate(IEnumerable<WaveType> choices)
         {
+            // Filling the same choices again would reselect and so resend the wave type, round and round.
+            if (Items.Cast<object>().SequenceEqual(choices.Cast<object>()))
+                return;
             Items.Clear();
             foreach (WaveType choice in choices)
             {
