@@ -4,7 +4,7 @@ using Velbebex.Common;
 
 /// <summary>
 /// The spectrum view's settings: display mode, window, frequency band (the highest frequency
-/// shown), bin count, linear (0) or logarithmic (1) scale, the log unit (dBV, dBu, dBm, arbitrary
+/// shown), bin count, logarithmic (0) or linear (1) scale, the log unit (dBV, dBu, dBm, arbitrary
 /// dB) and the references the last two take.
 /// </summary>
 internal class SpectrumSettings

@@ -87,7 +87,7 @@ internal partial class SpectrumSettingsPanel
 		AddRow("Scale", scaleTypeSelector);
 		AddRow("Log unit", logUnitComboBox);
 		AddRow("Reference", referenceTextBox);
-		scaleTypeSelector.b(new[] { "Linear", "Logarithmic" });
+		scaleTypeSelector.b(new[] { "Logarithmic", "Linear" });
 		actionButton.Text = "Close";
 		layoutPanel.Controls.Add(actionButton, 1, layoutPanel.RowCount);
 		FlowDirection = FlowDirection.TopDown;
