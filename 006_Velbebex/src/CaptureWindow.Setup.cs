@@ -8,9 +8,10 @@ using Velbebex.GarraRio.Gui;
 /// <summary>
 /// The capture window's set-up: the capture pipeline over the device's model, then the viewport grid.
 /// </summary>
-internal partial class CaptureWindow
+internal partial class CaptureWindow : IDataReceiver
 {
   private readonly IDeviceModel device;
+  private readonly DataPool dataPool;
 
   /// <summary>
   /// Each part of the pipeline takes the ones made before it: data pool, buffer, auto-repeat,
@@ -32,6 +33,7 @@ internal partial class CaptureWindow
     this.channelRepository = new ChannelRepository(device, PreferenceStore.Instance.GetColourPreferences()[ColourPreference.Channel].ToArray());
 
     DataPool dataPool = new DataPool();
+    this.dataPool = dataPool;
     CircularBuffer buffer = new CircularBuffer(this.deviceModelAdapters, this.filterManager, dataPool, WaveformBufferController.WaveformBufferSetting.Value);
     this.circularBuffer = buffer;
     AutoRepeatController autoRepeat = new AutoRepeatController(dataPool, progress);
@@ -47,6 +49,7 @@ internal partial class CaptureWindow
     this.testStore = new TestDataStore(buffer, this.synchroniser);
     this.dataDispatcher.AddReceiver(this.testStore);
     this.alarmController = new AlarmRegistry(interfaceManager);
+    this.dataDispatcher.AddReceiver(this);
     buffer.DisplayChanged += this.RefreshIfStopped;
 
     ViewportFactory factory = new ViewportFactory(this.deviceModelAdapters, this.channelRepository, this.synchroniser, this.spectrumConfig, this.persistanceConfig,
@@ -67,5 +70,20 @@ internal partial class CaptureWindow
       this.RemoveViewportChild(child);
     this.AddViewType(windowType == CaptureWindowType.Spectrum ? ViewType.SpectrumView : windowType == CaptureWindowType.Persistence ? ViewType.PersistanceView : ViewType.ScopeView);
     this.RaiseViewportChildChanged();
+  }
+
+  /// <summary> Each new capture raises the capture alarms (and the buffers-full alarm once the ring is full) </summary>
+  void IDataReceiver.ReceiveData(AcquisitionState state, BufferSynchroniser.SyncNode node)
+  {
+    if (state.HasNewlyCapturedData)
+      this.RaiseAlarms(((CircularBuffer) this.circularBuffer).IsFull);
+  }
+
+  /// <summary> Shows the captures of a data file: the buffer holds them in the file's order, the last one shown </summary>
+  public void Load(System.Collections.Generic.IList<CaptureData> captures)
+  {
+    foreach (CaptureData data in captures)
+      this.circularBuffer.AddElement(new DataCacheAdapter(this.deviceModelAdapters.CloneReadOnly(), this.dataPool, this.filterManager, data));
+    this.Update(true);
   }
 }

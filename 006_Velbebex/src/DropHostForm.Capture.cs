@@ -14,6 +14,16 @@ internal partial class DropHostForm
     private ScopePropertiesController scopeProperties;
     private ViewportToolbarUpdater toolbarUpdater;
 
+    internal PropertiesPanelHost PropertiesPanel
+    {
+        get { return captureWindowGui.Presenter; }
+    }
+
+    internal FileDropHandler FileDropHandler
+    {
+        get { return fileDropHandler; }
+    }
+
     protected override void OnShown(EventArgs e)
     {
         captureWindowGui = new CaptureWindowGui();

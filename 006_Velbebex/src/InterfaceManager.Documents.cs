@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using Velbebex.Common.Dal;
 
 /// <summary>
 /// The hub's document half: the open windows, the active one and their captures.
@@ -103,6 +104,10 @@ internal partial class InterfaceManager
                 {
                     Add(window);
                 }
+                if (loaded && loader.ChannelValues.Count == 0)
+                {
+                    OpenFileWindow(loader.Captures);
+                }
             }
             catch (IOException e)
             {
@@ -135,5 +140,21 @@ internal partial class InterfaceManager
                 captureWindow.Reconnect();
             }
         }
+    }
+
+    /// <summary>
+    /// A scope window (not started) that shows a data file's captures; the file holds samples only,
+    /// so the window takes a demo unit's settings.
+    /// </summary>
+    private void OpenFileWindow(IList<CaptureData> captures)
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, true, null).Open().CreateModel(false);
+        PropertiesPanelHost panel = mainWindow != null ? mainWindow.PropertiesPanel : new CaptureWindowGui().Presenter;
+        CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow);
+        window.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
+        Add(window);
+        window.Load(captures);
     }
 }

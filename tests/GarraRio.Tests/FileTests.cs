@@ -310,4 +310,35 @@ public class FileTests
             File.Delete(file);
         }
     }
+
+    private static void WaitFor(Func<bool> done)
+    {
+        for (int i = 0; i < 200 && !done(); i++)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(50);
+        }
+    }
+
+    [Fact]
+    public void ACaptureAlarmSavesTheDemoCaptureAndTheFileOpensBackWithItsSamples()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
+        using (DropHostForm form = new DropHostForm())
+        {
+            form.Show();
+            UiInvoker.SyncInvoker = form;
+            CaptureWindow live = (CaptureWindow)form.InterfaceManager.ActiveWindow;
+            live.AlarmController.Devices[Velbebex.GarraRio.Alarms.AlarmSourceType.Capture].PopulateAlarms(new List<Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem> { new Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.SaveCurrent, file, 0, false) });
+            WaitFor(() => File.Exists(file));
+            live.Stop();
+            System.Threading.Thread.Sleep(500);
+
+            form.InterfaceManager.lmy(file);
+            CaptureWindow opened = (CaptureWindow)form.InterfaceManager.ActiveWindow;
+            Assert.NotSame(live, opened);
+            Assert.Equal(1, opened.CircularBuffer.NumElements);
+        }
+        File.Delete(file);
+    }
 }
