@@ -45,7 +45,7 @@ internal static partial class AppHost
                 if (ConsoleProgress.messageQueue.Count > 0)
                 {
                     // The queued file operations run one after another without a main window.
-                    new InterfaceManager(null).r(false);
+                    (hub = new InterfaceManager(null)).r(false);
                 }
             }
         }

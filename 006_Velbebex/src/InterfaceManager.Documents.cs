@@ -152,7 +152,7 @@ internal partial class InterfaceManager
         manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
         IDeviceModel model = manager.SelectDevice(null, false, true, null).Open().CreateModel(false);
         PropertiesPanelHost panel = mainWindow != null ? mainWindow.PropertiesPanel : new CaptureWindowGui().Presenter;
-        CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow);
+        CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow != null ? (oa)mainWindow : new ConsoleProgressDisplay());
         window.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
         Add(window);
         window.Load(captures);
