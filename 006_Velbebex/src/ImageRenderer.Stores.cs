@@ -34,6 +34,30 @@ partial class ImageRenderer
             graphics.Clear(view.BackColor);
         }
         view.DrawToBitmap(bitmap, new Rectangle(0, 0, Math.Min(width, view.Width), Math.Min(height, view.Height)));
+        using (Graphics graphics = Graphics.FromImage(bitmap))
+        {
+            DrawChildren(view, graphics, Point.Empty);
+        }
         return bitmap;
+    }
+
+    /// <summary> Mono's DrawToBitmap leaves child controls out: each is drawn on its own and put at its place </summary>
+    private static void DrawChildren(Control parent, Graphics graphics, Point origin)
+    {
+        for (int i = parent.Controls.Count - 1; i >= 0; i--)
+        {
+            Control child = parent.Controls[i];
+            if (!child.Visible || child.Width <= 0 || child.Height <= 0)
+            {
+                continue;
+            }
+            Point at = new Point(origin.X + child.Left, origin.Y + child.Top);
+            using (Bitmap own = new Bitmap(child.Width, child.Height))
+            {
+                child.DrawToBitmap(own, new Rectangle(Point.Empty, child.Size));
+                graphics.DrawImageUnscaled(own, at);
+            }
+            DrawChildren(child, graphics, at);
+        }
     }
 }

@@ -151,10 +151,17 @@ internal partial class InterfaceManager
         DeviceSelectionManager manager = new DeviceSelectionManager();
         manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
         IDeviceModel model = manager.SelectDevice(null, false, true, null).Open().CreateModel(false);
-        PropertiesPanelHost panel = mainWindow != null ? mainWindow.PropertiesPanel : new CaptureWindowGui().Presenter;
+        CaptureWindowGui gui = mainWindow != null ? null : new CaptureWindowGui();
+        PropertiesPanelHost panel = gui == null ? mainWindow.PropertiesPanel : gui.Presenter;
         CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow != null ? (oa)mainWindow : new ConsoleProgressDisplay());
         window.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
         Add(window);
         window.Load(captures);
+        if (gui != null)
+        {
+            // Without a main window the window is laid out at the size of an exported image.
+            gui.Size = new System.Drawing.Size(800, 600);
+            gui.Presenter.SetCaptureWindow(window);
+        }
     }
 }
