@@ -320,25 +320,104 @@ public class FileTests
         }
     }
 
+    private static List<CaptureData> Load(string file)
+    {
+        using (FileLoader loader = new FileLoader())
+        {
+            loader.Open(file);
+            return new List<CaptureData>(loader.Captures);
+        }
+    }
+
     [Fact]
-    public void ACaptureAlarmSavesTheDemoCaptureAndTheFileOpensBackWithItsSamples()
+    public void ACaptureAlarmSavesTheDemoCaptureAndItOpensInAWindowWithTheSameSamples()
     {
         string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
+        string again = Path.ChangeExtension(file, ".again.psdata");
         using (DropHostForm form = new DropHostForm())
         {
             form.Show();
             UiInvoker.SyncInvoker = form;
             CaptureWindow live = (CaptureWindow)form.InterfaceManager.ActiveWindow;
             live.AlarmController.Devices[Velbebex.GarraRio.Alarms.AlarmSourceType.Capture].PopulateAlarms(new List<Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem> { new Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.SaveCurrent, file, 0, false) });
-            WaitFor(() => File.Exists(file));
+            WaitFor(() => File.Exists(file) && new FileInfo(file).Length > 0);
             live.Stop();
-            System.Threading.Thread.Sleep(500);
+            live.AlarmController.Dispose();
+            System.Threading.Thread.Sleep(300);
 
             form.InterfaceManager.lmy(file);
-            CaptureWindow opened = (CaptureWindow)form.InterfaceManager.ActiveWindow;
-            Assert.NotSame(live, opened);
-            Assert.Equal(1, opened.CircularBuffer.NumElements);
+            Assert.NotSame(live, form.InterfaceManager.ActiveWindow);
+            Assert.Equal(1, form.InterfaceManager.ActiveWindow.CircularBuffer.NumElements);
+            new FileSaver(null, form.InterfaceManager, null, null).Save(again, FileType.Waveform, SavePreference.CurrentBuffer, 0);
         }
+        AssertSame(Load(file)[0], Load(again)[0]);
         File.Delete(file);
+        File.Delete(again);
+    }
+
+    private static string WindowsPath(string path)
+    {
+        return path.Replace('/', '\\');
+    }
+
+    [Theory]
+    [InlineData("csv", "csv")]
+    [InlineData("txt", "txt")]
+    [InlineData("mat", "mat")]
+    [InlineData("png", "png")]
+    [InlineData("gif", "gif")]
+    [InlineData("agif", "gif")]
+    [InlineData("bmp", "bmp")]
+    [InlineData("psdata", "psdata")]
+    [InlineData("pssettings", "pssettings")]
+    public void ConvertWritesEachDataFileOfAFolderInTheFormat(string format, string extension)
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        string output = Path.Combine(folder, "out");
+        Directory.CreateDirectory(output);
+        float[] a = new float[100], b = new float[100];
+        for (int i = 0; i < 100; i++)
+        {
+            a[i] = (float)Math.Sin(i / 10.0);
+            b[i] = i / 100f;
+        }
+        foreach (string name in new[] { "one", "two" })
+        {
+            using (FileStream stream = File.Create(Path.Combine(folder, name + ".psdata")))
+            {
+                FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
+                handler.WriteCapture(new CaptureData(new[] { a, b }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, DateTime.Now));
+                handler.Close();
+            }
+        }
+
+        AppHost.AppMain(new[] { "/c", WindowsPath(Path.Combine(folder, "*.psdata")), "/f", format, "/d", WindowsPath(output) }, true);
+
+        string converted = Path.Combine(output, "two." + extension);
+        Assert.True(File.Exists(Path.Combine(output, "one." + extension)));
+        switch (extension)
+        {
+            case "csv":
+            case "txt":
+                string[] lines = File.ReadAllLines(converted);
+                Assert.Equal(101, lines.Length);
+                Assert.Equal(3, lines[50].Split(extension == "csv" ? ',' : '\t').Length);
+                break;
+            case "psdata":
+                Assert.Equal(a, Load(converted)[0].GetChannel(0));
+                break;
+            case "png":
+            case "gif":
+            case "bmp":
+                using (Image image = Image.FromFile(converted))
+                {
+                    Assert.Equal(new Size(800, 600), image.Size);
+                }
+                break;
+            default:
+                Assert.True(new FileInfo(converted).Length > 0);
+                break;
+        }
+        Directory.Delete(folder, true);
     }
 }
