@@ -420,4 +420,34 @@ public class FileTests
         }
         Directory.Delete(folder, true);
     }
+
+    [Fact]
+    public void PrintCommandPrintsTheOpenedFileOnTheDefaultPrinter()
+    {
+        // Mono prints only through an installed CUPS printer, e.g. cups-pdf.
+        if (System.Drawing.Printing.PrinterSettings.InstalledPrinters.Count == 0)
+        {
+            return;
+        }
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
+        using (FileStream stream = File.Create(file))
+        {
+            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
+            handler.WriteCapture(Capture(1f));
+            handler.Close();
+        }
+        TextWriter error = Console.Error;
+        StringWriter messages = new StringWriter();
+        Console.SetError(messages);
+        try
+        {
+            AppHost.AppMain(new[] { "/p", WindowsPath(file) }, true);
+        }
+        finally
+        {
+            Console.SetError(error);
+            File.Delete(file);
+        }
+        Assert.DoesNotContain("not printed", messages.ToString());
+    }
 }
