@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// What the analysis menu's entries do, on the main window's active document window. Entries whose
-/// tool has no window yet (reference waveforms, macro recorder, serial decoding, and c, n, o, q, r)
+/// tool has no window yet (reference waveforms, macro recorder, and c, n, o, q, r)
 /// are disabled by AnalysisToolsMenu and only log.
 /// </summary>
 internal class AnalysisActions
@@ -135,7 +135,26 @@ internal class AnalysisActions
             }
         }
     }
-    public void l() { Unavailable("serial decoding"); }
+    /// <summary>
+    /// Decodes the current view's selected (else first active) channel: its packet table opens below
+    /// the graph, and the table's protocol box chooses the protocol.
+    /// </summary>
+    public void l()
+    {
+        ScopeViewBase view = Window == null ? null : Window.CurrentViewportChild;
+        Channel2[] active = view == null || view.SerialDecodingStore == null ? new Channel2[0] : view.ViewChannelStore.GetActiveChannels();
+        Channel2 channel = view == null ? null : view.ViewChannelStore.GetSelectedChannel() ?? (active.Length > 0 ? active[0] : null);
+        if (channel == null)
+        {
+            Unavailable("serial decoding");
+            return;
+        }
+        DataCache cache = view.SerialDecodingStore.GetDataCache(channel, true);
+        if (cache.Decoder == null)
+        {
+            cache.SetProtocol(cache.GetMapNames()[0]);
+        }
+    }
     public void n() { Unavailable("n"); }
     public void o() { Unavailable("o"); }
     public void q() { Unavailable("q"); }

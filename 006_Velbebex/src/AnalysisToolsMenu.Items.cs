@@ -52,7 +52,7 @@ internal partial class AnalysisToolsMenu
         fdh.DropDownItems.AddRange(new ToolStripItem[] { fdi, fdj, fdk });
         fdm.DropDownItems.AddRange(new ToolStripItem[] { fdn, fdp, fdq, fdr, r });
         s.DropDownItems.AddRange(new ToolStripItem[] { fdd, fdf, fdm, fdh, fde, fdl, fdo });
-        foreach (ToolStripItem item in new ToolStripItem[] { fdf, fdl, fdo, fdp, fdq, fdr, r })
+        foreach (ToolStripItem item in new ToolStripItem[] { fdf, fdl, fdp, fdq, fdr, r })
         {
             item.Enabled = false;
         }

@@ -14,6 +14,19 @@ internal partial class ChannelStore
     /// <summary>The bit timing index new decoder settings start with.</summary>
     public int KeepFirstXPackets { get; set; }
 
+    /// <summary>The view's device: the caches decode at its sampling interval.</summary>
+    public DeviceModelSelector Device { get; set; }
+
+    /// <summary>Raised when a cache's decoder is made or dropped (a protocol chosen).</summary>
+    public event EventHandler<DataCacheEventArgs> ActiveChanged;
+
+    public void RaiseActiveChanged(DataCache cache)
+    {
+        EventHandler<DataCacheEventArgs> handler = ActiveChanged;
+        if (handler != null)
+            handler(this, new DataCacheEventArgs(cache));
+    }
+
     /// <summary>The window's available channels, null without a channel manager.</summary>
     public List<Channel2> mbv()
     {

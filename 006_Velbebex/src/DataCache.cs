@@ -70,6 +70,7 @@ internal partial class DataCache : IDisposable
                 decoder = null;
             packets = new List<SerialPacket>();
         }
+        store.RaiseActiveChanged(this);
     }
 
     public List<SerialPacket> GetPackets()
@@ -96,9 +97,12 @@ internal partial class DataCache : IDisposable
         if (!IsRunning || IsPaused)
             return;
         uint bufferId = synchroniser.Current;
+        if (store.Device != null)
+            SampleInterval = (float)(store.Device.CurrentModel.a().SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9);
         List<Channel2> sources = new List<Channel2>();
         sources.Add(channel);
-        sources.AddRange(settings.OtherChannels);
+        if (settings.OtherChannels != null)
+            sources.AddRange(settings.OtherChannels);
         float[][] samples = new float[sources.Count][];
         int remaining = sources.Count;
         using (BufferSynchroniser.SyncNode node = new BufferSynchroniser.SyncNode(synchroniser))
@@ -128,6 +132,9 @@ internal partial class DataCache : IDisposable
             decoded = decoder.Decode(bufferId);
             packets = decoded;
         }
+        // On the UI thread, where the shown table loaded its lists.
+        if (table != null && table.CanDecode && table.View().IsHandleCreated)
+            table.View().BeginInvoke(new Action<List<SerialPacket>>(table.EnqueuePackets), decoded);
         Action<DataCache, List<SerialPacket>> handler = PacketsUpdated;
         if (handler != null)
             handler(this, decoded);

@@ -53,6 +53,11 @@ internal partial class GraphView2
         this.ioControl = ioControl;
         scopeControl.Dock = DockStyle.Fill;
         this.Controls.Add(scopeControl);
+        if (serialDecoding != null)
+        {
+            serialDecoding.ActiveChanged += this.HandleMarkerActiveChanged;
+        }
+        ((Control)scopeControl.GraphicObjectSelectable).Paint += this.DrawPacketAnnotations;
         this.overVoltageLabel = new Label();
         this.overVoltageLabel.Dock = DockStyle.Top;
         this.overVoltageLabel.AutoSize = true;
@@ -69,6 +74,21 @@ internal partial class GraphView2
     private GraphSurface measurementItems
     {
         get { return this.dataSource.GetSurface(); }
+    }
+
+    /// <summary>
+    /// The packet callouts over the plot's picture (GraphicBase has no drawing step of its own).
+    /// </summary>
+    private void DrawPacketAnnotations(object sender, PaintEventArgs e)
+    {
+        System.Collections.Generic.List<IGraphicSelectable> items = this.GetMeasurementItems();
+        if (items != null)
+        {
+            foreach (SerialPacketAnnotation annotation in items)
+            {
+                annotation.Draw(e.Graphics);
+            }
+        }
     }
 
     private void CreateCaptureControl()

@@ -33,6 +33,11 @@ internal partial class ViewportFactory
         ScopeControl scopeControl = new ScopeControl(graph, graph.GetDrawingFactory(), SharedMouseController, _graphContextMenuStrip);
         GraphView2 view = new GraphView2(viewType, _viewName, graph, bounds, scopeControl, channels, modelAdapter, markers, measurementView, serialDecoding, appearance, adornmentControl);
         measurementView.ApplyLayout(view);
+        serialDecoding.Device = modelAdapter;
+        ViewportHost2 packetTables = new ViewportHost2(serialDecoding);
+        packetTables.SetContent(view);
+        packetTables.AddControl(scopeControl, false);
+        _captureDataHandler.AddReceiver(new DecodingFrameHandler(view, _synchroniser));
         return view;
     }
 

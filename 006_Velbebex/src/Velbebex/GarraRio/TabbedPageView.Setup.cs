@@ -14,6 +14,8 @@ namespace Velbebex.GarraRio
             _store = store;
             miniScopeTabControl.Location = new System.Drawing.Point(3, base.GetHeaderSize().Height + 3);
             Controls.Add(miniScopeTabControl);
+            // Hidden as its requested visibility starts, until a table is added.
+            Visible = false;
         }
 
         /// <summary>Shows the cache's packet table in a tab of its own (once) and selects it.</summary>

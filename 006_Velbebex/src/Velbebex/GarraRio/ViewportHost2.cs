@@ -57,6 +57,13 @@ namespace Velbebex.GarraRio
             // offset is stored.
             this.SetOffset(0);
             lowerSection.SetController(this);
+            store.ActiveChanged += delegate(object sender, DataCacheEventArgs e)
+            {
+                if (e.GetDataCache().Decoder != null)
+                    lowerSection.AddItem(e.GetDataCache());
+                else
+                    lowerSection.RemoveItem(e.GetDataCache());
+            };
         }
 
         public void AddControl(Control control, bool fill)
