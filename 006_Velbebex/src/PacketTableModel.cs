@@ -81,6 +81,8 @@ internal partial class PacketTableModel
    public bool NumberingEnabled { get { return numberingEnabled; } set { numberingEnabled = value; } }
    public ColumnFilterPanel Panel { get { return panel; } }
    public string Name { get { return cache.Settings.Protocol; } }
+   /// <summary>The decoded channel, which the table's tab names after the protocol.</summary>
+   public override string ToString() { return cache.Channel.Name; }
    public ColumnFilterPanel View() { return panel; }
    public DataCache GetDecoder() { return cache; }
    public List<DataGridViewColumn> Columns { get { return panel.Columns; } }

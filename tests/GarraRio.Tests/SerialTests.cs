@@ -110,6 +110,19 @@ public class SerialTests
     }
 
     [Fact]
+    public void ChoosingAProtocolShowsTheChannelsPacketTableBelowTheGraph()
+    {
+        ChannelStore store = new ChannelStore();
+        var host = new Velbebex.GarraRio.ViewportHost2(store);
+        var graph = new System.Windows.Forms.Control();
+        new System.Windows.Forms.Control().Controls.Add(graph);
+        host.AddControl(graph, false);
+        DataCache cache = store.GetDataCache(Channel(), true);
+        cache.SetProtocol("CAN Low");
+        Assert.True(((LowerSection)host.GetPane()).ContainsItem(cache));
+    }
+
+    [Fact]
     public void CanDecoderRefusesSettingsOfAnotherProtocol()
     {
         var uart = DecoderFactory.CreateSettings("RS232/UART", Channel(), new ChannelStore());

@@ -30,9 +30,9 @@ namespace Velbebex.GarraRio
                 table.View().Dock = DockStyle.Fill;
                 page.Controls.Add(table.View());
                 miniScopeTabControl.TabPages.Add(page);
-                UpdateTabTitle(cache);
                 table.ReloadPackets();
             }
+            UpdateTabTitle(cache);
             foreach (TabPage page in miniScopeTabControl.TabPages)
                 if (page.Contains(table.View()))
                     miniScopeTabControl.SelectedTab = page;
