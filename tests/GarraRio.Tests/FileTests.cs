@@ -337,6 +337,7 @@ public class FileTests
         using (DropHostForm form = new DropHostForm())
         {
             form.Show();
+            form.StopAutoUpdateTimer();
             UiInvoker.SyncInvoker = form;
             CaptureWindow live = (CaptureWindow)form.InterfaceManager.ActiveWindow;
             live.AlarmController.Devices[Velbebex.GarraRio.Alarms.AlarmSourceType.Capture].PopulateAlarms(new List<Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem> { new Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.SaveCurrent, file, 0, false) });
@@ -349,6 +350,7 @@ public class FileTests
             Assert.NotSame(live, form.InterfaceManager.ActiveWindow);
             Assert.Equal(1, form.InterfaceManager.ActiveWindow.CircularBuffer.NumElements);
             new FileSaver(null, form.InterfaceManager, null, null).Save(again, FileType.Waveform, SavePreference.CurrentBuffer, 0);
+            form.Close();
         }
         AssertSame(Load(file)[0], Load(again)[0]);
         File.Delete(file);
