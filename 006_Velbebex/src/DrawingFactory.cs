@@ -24,17 +24,20 @@ internal class DrawingFactory : GraphSurface, IGraphHost
 		{
 			return;
 		}
-		if (backBuffer == null || backBuffer.Size != size)
+		lock (PlotControl.DrawLock)
 		{
-			if (backBuffer != null)
+			if (backBuffer == null || backBuffer.Size != size)
 			{
-				backBuffer.Dispose();
+				if (backBuffer != null)
+				{
+					backBuffer.Dispose();
+				}
+				backBuffer = BitmapFactory.CreateCompatibleBitmap(size);
 			}
-			backBuffer = BitmapFactory.CreateCompatibleBitmap(size);
-		}
-		using (Graphics graphics = Graphics.FromImage(backBuffer))
-		{
-			graph.Render(graphics);
+			using (Graphics graphics = Graphics.FromImage(backBuffer))
+			{
+				graph.Render(graphics);
+			}
 		}
 	}
 

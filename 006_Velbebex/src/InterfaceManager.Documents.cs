@@ -156,12 +156,13 @@ internal partial class InterfaceManager
         CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow != null ? (oa)mainWindow : new ConsoleProgressDisplay());
         window.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
         Add(window);
-        window.Load(captures);
         if (gui != null)
         {
-            // Without a main window the window is laid out at the size of an exported image.
+            // Without a main window the window is laid out at the size of an exported image, before
+            // the captures come (a resize while they are drawn on another thread crashes cairo).
             gui.Size = new System.Drawing.Size(800, 600);
             gui.Presenter.SetCaptureWindow(window);
         }
+        window.Load(captures);
     }
 }

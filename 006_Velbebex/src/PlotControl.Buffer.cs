@@ -8,12 +8,18 @@ internal partial class PlotControl
 {
     private Bitmap gza;
 
+    /// <summary> Held while a graph is drawn or its picture copied: views draw from several threads, and cairo takes one at a time </summary>
+    internal static readonly object DrawLock = new object();
+
     private void a(Size size, Graphics graphics)
     {
-        this.ReleaseBuffer();
-        this.gza = new Bitmap(size.Width, size.Height, graphics);
-        this.gzb.a(this);
-        this.a(this.gzb.d());
+        lock (DrawLock)
+        {
+            this.ReleaseBuffer();
+            this.gza = new Bitmap(size.Width, size.Height, graphics);
+            this.gzb.a(this);
+            this.a(this.gzb.d());
+        }
     }
 
     /// <summary>
@@ -25,9 +31,12 @@ internal partial class PlotControl
         {
             return;
         }
-        using (Graphics graphics = Graphics.FromImage(this.gza))
+        lock (DrawLock)
         {
-            graphics.DrawImageUnscaled(picture, 0, 0);
+            using (Graphics graphics = Graphics.FromImage(this.gza))
+            {
+                graphics.DrawImageUnscaled(picture, 0, 0);
+            }
         }
         this.OnChanged();
         this.Invalidate();
@@ -35,9 +44,12 @@ internal partial class PlotControl
 
     protected override void OnPaint(PaintEventArgs e)
     {
-        if (this.gza != null)
+        lock (DrawLock)
         {
-            e.Graphics.DrawImageUnscaled(this.gza, 0, 0);
+            if (this.gza != null)
+            {
+                e.Graphics.DrawImageUnscaled(this.gza, 0, 0);
+            }
         }
         base.OnPaint(e);
     }
