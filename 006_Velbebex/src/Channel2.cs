@@ -56,7 +56,7 @@ internal class Channel2 : IChannelSource, IComparable<Channel2>, IDisposable
 
     public string Name
     {
-        get { return ((char)('A' + source.Channel)).ToString(); }
+        get { return source is ChannelNode ? ((ChannelNode)source).GetId() : ((char)('A' + source.Channel)).ToString(); }
     }
 
     public Color Colour

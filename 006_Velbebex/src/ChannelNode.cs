@@ -14,7 +14,7 @@ internal class ChannelNode : ChannelSource
     private bool enabled = true;
 
     public ChannelNode(int session, MathsFormula formula, ChannelRepository repository, IDeviceModel model)
-        : base(session, -1, null, formula.Colour)
+        : base(session, session, null, formula.Colour)
     {
         this.formula = formula;
         this.repository = repository;
@@ -46,19 +46,7 @@ internal class ChannelNode : ChannelSource
     /// </summary>
     public override IBufferIndexSet a(CaptureSignature signature)
     {
-        List<Variable> channels = new List<Variable>();
-        foreach (ChannelSource source in repository.lsr())
-        {
-            if (source.IsDevice && source.IsEnabled)
-            {
-                ChannelResult samples = source.a(signature) as ChannelResult;
-                if (samples != null && samples.GetValues() != null)
-                {
-                    channels.Add(new ChannelVariable(((char)('A' + source.Channel)).ToString(), samples.GetValues(), model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6f));
-                }
-            }
-        }
-        Variable result = new VariableRepository(channels).GetVariable(formula);
+        Variable result = Variables(signature).GetVariable(formula);
         if (result == null || !result.CanEvaluate(0))
         {
             return null;
@@ -69,6 +57,38 @@ internal class ChannelNode : ChannelSource
     }
 
     /// <summary>
+    /// The ± range of the channel's axis: the formula's own range, else the range the formula engine
+    /// calculates from the ranges of the channels it names.
+    /// </summary>
+    public float GetRange()
+    {
+        Range<float> range = formula.Range ?? new FormulaItem(Variables(null), formula).GetCalculatedRange();
+        return range == null ? 0f : System.Math.Max(System.Math.Abs(range.Min), System.Math.Abs(range.Max));
+    }
+
+    /// <summary>
+    /// The window's enabled device channels as variables named by letter: their samples of the
+    /// capture, or (no capture) only their ranges.
+    /// </summary>
+    private VariableRepository Variables(CaptureSignature signature)
+    {
+        List<Variable> channels = new List<Variable>();
+        foreach (ChannelSource source in repository.lsr())
+        {
+            if (source.IsDevice && source.IsEnabled)
+            {
+                ChannelResult samples = signature == null ? null : source.a(signature) as ChannelResult;
+                if (signature == null || (samples != null && samples.GetValues() != null))
+                {
+                    float range = model.ChannelConfig(source.Channel).ProbeRange.ScaledRange.Max.GetValueOrDefault();
+                    channels.Add(new ChannelVariable(((char)('A' + source.Channel)).ToString(), samples == null ? null : samples.GetValues(), model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6f, new Range<float>(-range, range)));
+                }
+            }
+        }
+        return new VariableRepository(channels);
+    }
+
+    /// <summary>
     /// One channel's samples of a capture as a variable of the formula engine.
     /// </summary>
     private class ChannelVariable : Variable
@@ -76,12 +96,14 @@ internal class ChannelNode : ChannelSource
         private readonly string name;
         private readonly float[] volts;
         private readonly float interval;
+        private readonly Range<float> range;
 
-        public ChannelVariable(string name, float[] volts, float interval)
+        public ChannelVariable(string name, float[] volts, float interval, Range<float> range)
         {
             this.name = name;
             this.volts = volts;
             this.interval = interval;
+            this.range = range;
         }
 
         public string Name { get { return name; } }
@@ -92,20 +114,17 @@ internal class ChannelNode : ChannelSource
 
         public bool CanEvaluate(uint bufferIndex)
         {
-            return volts.Length > 0;
+            return volts == null || volts.Length > 0;
         }
 
+        /// <summary>
+        /// The samples with the channel's ± range; without samples (a range-only evaluation) the range alone.
+        /// </summary>
         public DataBlock[] Evaluate(bool calculateResult, uint bufferIndex)
         {
-            float min = float.MaxValue, max = float.MinValue;
-            foreach (float v in volts)
-            {
-                min = System.Math.Min(min, v);
-                max = System.Math.Max(max, v);
-            }
-            Range<float> range = new Range<float>(min, max);
-            NumberArray axis = new EquidistantNumberArray(0, interval, volts.Length, EngineeringUnit.Seconds);
-            return new DataBlock[] { new DataBlock((float[])volts.Clone(), range, range, EngineeringUnit.Volts, new Range<int>(0, volts.Length - 1), axis, false) };
+            float[] data = volts == null ? null : (float[])volts.Clone();
+            NumberArray axis = new EquidistantNumberArray(0, interval, data == null ? 0 : data.Length, EngineeringUnit.Seconds);
+            return new DataBlock[] { new DataBlock(data, range, range, EngineeringUnit.Volts, new Range<int>(0, data == null ? 0 : data.Length - 1), axis, false) };
         }
     }
 }

@@ -133,11 +133,12 @@ internal partial class MathChannelsDialog
         ChannelNode channel = FindChannel(formula.Name);
         if (e.Node.Checked && channel == null)
         {
-            _repository.Add(formula);
+            AppHost.Current.ViewportGrid.AddChannelToViewportChild(_repository.Add(formula).a());
         }
         else if (!e.Node.Checked && channel != null)
         {
             _repository.Remove(channel);
+            AppHost.Current.ViewportGrid.UpdateViewportsByChannel(channel.a());
         }
     }
 

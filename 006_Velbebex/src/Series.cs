@@ -93,9 +93,12 @@ internal class Series {
 		}
 	}
 	/// <summary>
-	/// The channel's range (±volts, probe-scaled) of a device channel; 0 (no span) for any other source.
+	/// The channel's range (±volts, probe-scaled) of a device channel, a maths channel's calculated range; 0 (no span) for any other source.
 	/// </summary>
 	public float Range() {
+		if (source != null && source.DataSource is ChannelNode) {
+			return ((ChannelNode)source.DataSource).GetRange();
+		}
 		if (source == null || !source.IsDevice || deviceModel.CurrentModel == null) {
 			return 0f;
 		}
