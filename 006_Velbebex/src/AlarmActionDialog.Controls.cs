@@ -20,7 +20,8 @@ internal partial class AlarmActionDialog
         SetApplyVisible(false);
         foreach (AlarmRegistry.AlarmAction value in Enum.GetValues(typeof(AlarmRegistry.AlarmAction)))
         {
-            if (value != AlarmRegistry.AlarmAction.None)
+            // A digital output is offered only by a unit that has digital I/O ports to set.
+            if (value != AlarmRegistry.AlarmAction.None && (value != AlarmRegistry.AlarmAction.DigitalOut || deviceSettings.DigitalIoConfigs.Count > 0))
             {
                 AlarmActionStore.Items.Add(value);
             }

@@ -51,6 +51,8 @@ internal partial class AlarmsDialog
         _upButton.Click += MoveActionUp;
         _downButton.Click += MoveActionDown;
         ApplyDialogButton.Click += OnButtonClicked;
+        // OK writes the pages back as Apply does, then closes.
+        GetOkButton().Click += OnButtonClicked;
         CancelDialogButton.Click += OnButtonClicked;
         ApplyDialogButton.Enabled = false;
         if (_devices.Count > 0)

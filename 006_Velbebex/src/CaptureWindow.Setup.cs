@@ -48,6 +48,8 @@ internal partial class CaptureWindow
     this.dataDispatcher.AddReceiver(this.testStore);
     this.alarmController = new AlarmRegistry(interfaceManager);
     buffer.DisplayChanged += this.RefreshIfStopped;
+    // Each capture written raises the capture alarm; the write that fills the last slot of the ring, the buffers-full alarm too.
+    buffer.BufferWritten += delegate { this.RaiseAlarms(buffer.WriteIndex == 0); };
 
     ViewportFactory factory = new ViewportFactory(this.deviceModelAdapters, this.channelRepository, this.synchroniser, this.spectrumConfig, this.persistanceConfig,
       new GarraRioGraphAppearanceFactory(), scopeTransforms, spectrumTransforms, this.testStore, this.dataDispatcher, new ContextMenuStrip());

@@ -164,9 +164,9 @@ internal partial class FileSaver
         {
             this.SaveImage(stream, FileTypeDetector.GetImageFormat(fileType), false);
         }
-        else if (this.ReadFrame(this.frameIndex) != null)
+        else if (this.interfaceManager.ActiveWindow.CircularBuffer[this.frameIndex] != null)
         {
-            this.interfaceManager.ActiveWindow.GetExporter().Export(stream ?? this.fileStream, fileType, (uint)this.frameIndex);
+            this.interfaceManager.ActiveWindow.GetExporter().Export(stream ?? this.fileStream, fileType, this.interfaceManager.ActiveWindow.CircularBuffer[this.frameIndex].GetId());
         }
         this.CopyNextFrame(stream, fileType);
     }
@@ -207,7 +207,7 @@ internal partial class FileSaver
     /// </summary>
     private CaptureData ReadFrame(int index)
     {
-        BufferElement element = this.interfaceManager.ActiveWindow.CircularBuffer.GetElement((uint)index);
+        BufferElement element = this.interfaceManager.ActiveWindow.CircularBuffer[index];
         if (element == null)
         {
             return null;

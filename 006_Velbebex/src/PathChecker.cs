@@ -1,16 +1,14 @@
-using System.IO;
-
 /// <summary>
-/// Checks a path typed by the user before a file is written there.
+/// Checks a path typed by the user for an alarm action.
 /// </summary>
 internal static class PathChecker
 {
     /// <summary>
-    /// True when the path names a file in a folder that exists.
+    /// True when the path, or a run-program command's part before its arguments, names a file that
+    /// exists; a file still to be saved fails, which is why the caller accepts the save actions anyway.
     /// </summary>
     public static bool IsValidSave(string path)
     {
-        string full = Path.GetFullPath(path);
-        return !string.IsNullOrEmpty(Path.GetFileName(full)) && Directory.Exists(Path.GetDirectoryName(full));
+        return ExecutablePathParser.HasExecutable(path);
     }
 }
