@@ -25,8 +25,11 @@ internal partial class Axis
     public float[] CalculateLayout(AxisView view, SizeF size, int decimalPrecision)
     {
         float length = this.direction == AxisDirection.Vertical ? size.Height : size.Width;
-        double low = view.ValueToPosition(0d);
-        double high = view.ValueToPosition(length);
+        // The graph's pixel origins: the time axis counts from the plot's centre, a series axis
+        // (negative span) up from the plot's bottom.
+        float start = this.direction == AxisDirection.Horizontal ? -length / 2f : view.Transform.Span < 0 ? -length : 0f;
+        double low = view.ValueToPosition(start);
+        double high = view.ValueToPosition(start + length);
         if (high < low)
         {
             double swap = low;

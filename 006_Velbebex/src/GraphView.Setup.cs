@@ -30,7 +30,7 @@ internal partial class GraphView
 		PointScale pointScale = new PointScale(Graphics().DpiY);
 		AxisLabelFactory labelFactory = new AxisLabelFactory(AxisDirection.Vertical, System.Windows.Forms.Control.DefaultFont);
 		UnitChangeNotifier units = new UnitChangeNotifier();
-		AxisPresenter timeAxis = new AxisPresenter(null, bounds.Scale, numberFormatter, bounds, pointScale, labelFactory, units, appearance, this);
+		AxisPresenter timeAxis = new AxisPresenter(null, bounds.Scale, numberFormatter, bounds, pointScale, new AxisLabelFactory(AxisDirection.Horizontal, System.Windows.Forms.Control.DefaultFont), units, appearance, this);
 		axisSet = new AxisSet(timeAxis, bounds.Scale, numberFormatter, bounds, pointScale, labelFactory, units, appearance, this);
 		labelFormatter = new AxisLabelFormatter(axisSet);
 		updateScope = new UpdateScope(this, GetXTransform(), yTransform);

@@ -90,12 +90,13 @@ internal partial class GraphView : IDisposable {
 		Redraw();
 	}
 	/// <summary>
-	/// Draws the background and every series' trace on the given graphics (the back buffer).
+	/// Draws the background, the axes and every series' trace on the given graphics (the back buffer).
 	/// </summary>
 	internal void Render(System.Drawing.Graphics target) {
 		renderTarget = target;
 		try {
 			target.Clear(GetStyle().BackgroundColour);
+			DrawAxes(target);
 			seriesRegistry.DrawAll(this);
 		} finally {
 			renderTarget = null;

@@ -31,6 +31,7 @@ internal partial class ViewportFactory
         adornmentControl = new ViewportState(markers, channels, manager, serialDecoding, null, graph);
         measurementStore = manager;
         ScopeControl scopeControl = new ScopeControl(graph, graph.GetDrawingFactory(), SharedMouseController, _graphContextMenuStrip);
+        graph.AttachLayers((PlotSurfaceBase)scopeControl.GraphicObjectSelectable, true);
         GraphView2 view = new GraphView2(viewType, _viewName, graph, bounds, scopeControl, channels, modelAdapter, markers, measurementView, serialDecoding, appearance, adornmentControl);
         measurementView.ApplyLayout(view);
         return view;
