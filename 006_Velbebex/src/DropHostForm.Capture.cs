@@ -60,7 +60,7 @@ internal partial class DropHostForm
     }
 
     /// <summary>
-    /// The toolbar over the capture window: the mode buttons, the trigger and the buffer navigator,
+    /// The toolbar over the capture window: the mode buttons, the trigger, the buffer navigator and the zoom tools,
     /// whose tools follow the active window through the toolbar set.
     /// </summary>
     private void AddToolbar()
@@ -82,6 +82,9 @@ internal partial class DropHostForm
         triggerBar.Items.AddRange(trigger.Items);
         ToolStrip modeBar = new ToolStrip();
         modeBar.Items.AddRange(modes.Items);
+        ZoomTools zoomTools = new ZoomTools(ViewportFactory.SharedMouseController);
+        toolbarSet.a(zoomTools);
+        documentArea.Controls.Add(zoomTools.Host.Strip);
         documentArea.Controls.Add(buffers.Strip);
         documentArea.Controls.Add(triggerBar);
         documentArea.Controls.Add(modeBar);

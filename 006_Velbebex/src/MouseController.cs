@@ -4,14 +4,32 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Drives the graph's mouse input: a left press takes hold of the draggable object under the
-/// pointer, further presses while holding move it, the release lets it go.
+/// pointer, further presses while holding move it, the release lets it go. The zoom tools change
+/// what the press does: pan only, zoom about the point, or draw a zoom box.
 /// </summary>
 internal class MouseController : IDisposable
 {
+    internal enum Tool { Select, Drag, Zoom, Marquee }
+
     private IPointSelectable selectable;
     private IDraggable dragging;
     private Point lastPoint;
     private bool active;
+    private bool pressed;
+    private Tool tool;
+    private double zoomFactor;
+    private MarqueeZoom marquee;
+    private Point marqueeStart;
+
+    /// <summary> Raised with the graph about to be zoomed by a press </summary>
+    public event Action<GraphView> Zooming;
+
+    public void SetTool(Tool value, double factor)
+    {
+        EndDrag();
+        tool = value;
+        zoomFactor = factor;
+    }
 
     public void Activate()
     {
@@ -36,23 +54,68 @@ internal class MouseController : IDisposable
         {
             return;
         }
-        if (dragging == null)
+        if (!pressed)
         {
-            dragging = FindAt(input.Location);
-            if (dragging != null)
-            {
-                dragging.StartDrag(input.Location);
-            }
+            pressed = true;
+            Press(input.Location);
         }
-        else
+        else if (marquee != null)
+        {
+            marquee.Track(new Size(input.Location.X - marqueeStart.X, input.Location.Y - marqueeStart.Y));
+        }
+        else if (dragging != null)
         {
             dragging.MoveBy(new SizeF(input.Location.X - lastPoint.X, input.Location.Y - lastPoint.Y));
         }
         lastPoint = input.Location;
     }
 
+    private void Press(Point point)
+    {
+        GraphController graph = ChartContext.Instance.Model;
+        if (tool == Tool.Marquee)
+        {
+            if (graph != null)
+            {
+                RaiseZooming(graph.GraphView);
+                marquee = graph.GraphView.CreateDrawer();
+                marqueeStart = point;
+                marquee.Begin(point);
+            }
+            return;
+        }
+        dragging = FindAt(point);
+        if (dragging != null && tool == Tool.Zoom)
+        {
+            if (graph != null)
+            {
+                RaiseZooming(graph.GraphView);
+            }
+            ((ZoomPanDragHandler)dragging).ZoomAtPoint(point, zoomFactor);
+            dragging = null;
+        }
+        else if (dragging != null)
+        {
+            dragging.StartDrag(point);
+        }
+    }
+
+    private void RaiseZooming(GraphView graph)
+    {
+        if (Zooming != null)
+        {
+            Zooming(graph);
+        }
+    }
+
     public void HandleMouseUp(MouseEventDetails input)
     {
+        pressed = false;
+        if (marquee != null)
+        {
+            marquee.Finish();
+            marquee = null;
+        }
         if (dragging != null)
         {
             dragging.MoveBy(new SizeF(input.Location.X - lastPoint.X, input.Location.Y - lastPoint.Y));
@@ -76,6 +139,7 @@ internal class MouseController : IDisposable
             return null;
         }
         FirstDraggable found = new FirstDraggable();
+        found.GraphOnly = tool != Tool.Select;
         selectable.SelectObjectsAtPoint(point, found);
         return found.Item;
     }
@@ -98,11 +162,12 @@ internal class MouseController : IDisposable
     private class FirstDraggable : ISelectionAccumulator
     {
         public IDraggable Item;
+        public bool GraphOnly;
 
         public void Collect(object graphicObject)
         {
             IDraggable draggable = graphicObject as IDraggable;
-            if (Item == null && draggable != null && draggable.CanDrag)
+            if (Item == null && draggable != null && draggable.CanDrag && (!GraphOnly || draggable is ZoomPanDragHandler))
             {
                 Item = draggable;
             }

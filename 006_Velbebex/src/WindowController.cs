@@ -18,7 +18,7 @@ internal partial class ViewportFactory : IViewportChildFactory
     /// views are counted; XY and web views with an empty name take the empty name as given.
     /// </summary>
     private static readonly Dictionary<ViewType, int> ViewTypes;
-    private static readonly MouseController SharedMouseController;
+    internal static readonly MouseController SharedMouseController;
     private readonly CaptureWindow2 _modelAdapterFactory;
     private readonly ChannelRepository _viewportTabStore;
     private string _viewName;
