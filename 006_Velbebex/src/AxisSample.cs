@@ -256,6 +256,36 @@ internal abstract class AxisSample : IGraphicSelectable, IDraggable, ILimitListe
         }
     }
 
+    /// <summary>
+    /// Paints the ruler: a placed one in view as a line across the plot with its value, one not
+    /// placed as the box of its indicator.
+    /// </summary>
+    public void Draw(Graphics graphics, Pen pen, Font font)
+    {
+        RectangleF plot = Host.AxisLayout.PlotArea();
+        PointF at = OrientedLocation(MarkerPosition);
+        if (!isPlaced)
+        {
+            graphics.DrawRectangle(pen, at.X - IndicatorSpacing / 2 + 1, at.Y - IndicatorSpacing / 2 + 1, IndicatorSpacing - 2, IndicatorSpacing - 2);
+            return;
+        }
+        if (!IsVisible())
+        {
+            return;
+        }
+        bool time = this is TimeMarker;
+        PointF end = time ? new PointF(at.X, plot.Bottom) : new PointF(plot.Right, at.Y);
+        if (!time)
+        {
+            at.X = plot.Left;
+        }
+        graphics.DrawLine(pen, at, end);
+        using (Brush brush = new SolidBrush(pen.Color))
+        {
+            graphics.DrawString(FormatBestPrecision(), font, brush, at);
+        }
+    }
+
     #region IDraggable
 
     public void StartDrag(Point point)

@@ -41,6 +41,22 @@ internal partial class GraphView
 	}
 
 	/// <summary>
+	/// Draws the rulers (and their indicators) on the graph's surface over the traces.
+	/// </summary>
+	private void DrawRulers(Graphics target) {
+		System.Collections.Generic.List<IGraphicSelectable> rulers = surface.GetTypes(typeof(AxisSample));
+		if (rulers == null) {
+			return;
+		}
+		using (Pen pen = new Pen(GetStyle().TextColour)) {
+			pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+			foreach (AxisSample ruler in rulers) {
+				ruler.Draw(target, pen, System.Windows.Forms.Control.DefaultFont);
+			}
+		}
+	}
+
+	/// <summary>
 	/// Labels the axis over the plot's size and places its labels from the origin; returns the label positions.
 	/// </summary>
 	private static float[] PlaceLabels(AxisPresenter presenter, SizeF size, PointF origin) {

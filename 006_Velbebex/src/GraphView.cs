@@ -90,7 +90,7 @@ internal partial class GraphView : IDisposable {
 		Redraw();
 	}
 	/// <summary>
-	/// Draws the background, the axes and every series' trace on the given graphics (the back buffer).
+	/// Draws the background, the axes, every series' trace and the rulers on the given graphics (the back buffer).
 	/// </summary>
 	internal void Render(System.Drawing.Graphics target) {
 		renderTarget = target;
@@ -98,6 +98,7 @@ internal partial class GraphView : IDisposable {
 			target.Clear(GetStyle().BackgroundColour);
 			DrawAxes(target);
 			seriesRegistry.DrawAll(this);
+			DrawRulers(target);
 		} finally {
 			renderTarget = null;
 		}

@@ -138,7 +138,7 @@ internal class MouseController : IDisposable
         {
             return null;
         }
-        FirstDraggable found = new FirstDraggable();
+        TopDraggable found = new TopDraggable();
         found.GraphOnly = tool != Tool.Select;
         selectable.SelectObjectsAtPoint(point, found);
         return found.Item;
@@ -159,7 +159,7 @@ internal class MouseController : IDisposable
         selectable = null;
     }
 
-    private class FirstDraggable : ISelectionAccumulator
+    private class TopDraggable : ISelectionAccumulator
     {
         public IDraggable Item;
         public bool GraphOnly;
@@ -167,7 +167,8 @@ internal class MouseController : IDisposable
         public void Collect(object graphicObject)
         {
             IDraggable draggable = graphicObject as IDraggable;
-            if (Item == null && draggable != null && draggable.CanDrag && (!GraphOnly || draggable is ZoomPanDragHandler))
+            // Elements are hit in z order, so the last one collected lies on top (a ruler over the graph).
+            if (draggable != null && draggable.CanDrag && (!GraphOnly || draggable is ZoomPanDragHandler))
             {
                 Item = draggable;
             }

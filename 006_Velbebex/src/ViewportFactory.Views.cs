@@ -20,6 +20,7 @@ internal partial class ViewportFactory
         AppearanceProxy appearance = new AppearanceProxy(viewType, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
         GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(1, 1)), null, appearance, modelAdapter, channels, bounds, formatter, MaxZoom, isTimeDomain, false);
         MarkerGroup markers = new MarkerGroup(graph);
+        markers.Activate();
         MeasurementManager manager = new MeasurementManager(markers, _synchroniser, _measurementStore, _histogramCollection, modelAdapter, channels, _testRun, false);
         markers.AddChangedHandler(delegate { manager.QueueMeasurements(); });
         MeasurementView measurementView = new MeasurementView(manager, channels);
