@@ -12,6 +12,11 @@ partial class ToolbarPresenter
         // Handlers are attached before the aliases are mapped; all buttons exist in the control
         // set at this point.
         addEvents();
+        controls._addSpectrumViewButton.Click += delegate
+        {
+            Log.Write(System.Diagnostics.TraceLevel.Info, "Add Spectrum View button pressed.", "UI");
+            interfaceManager.a().AddViewType(Velbebex.GarraRio.ViewType.SpectrumView);
+        };
 
         controls._autoSetupButton.MapAlias("AutoSetup.AutoSetup");
         controls._persistanceButton.MapAlias("Instruments.Persistence");
