@@ -37,6 +37,9 @@ internal partial class DropHostForm
         CaptureWindow window = new CaptureWindow(model, CaptureWindowType.Scope, captureWindowGui.Presenter, InterfaceManager, fileDropHandler, this);
         InterfaceManager.Add(window);
         window.AddViewType(ViewType.ScopeView);
+        // The notes given on the command line (/n) show in the window's notes panel.
+        if (NotesCommand.Notes != null)
+            window.ShowNotes(NotesCommand.Notes);
         window.Start();
         AddDeviceToolbar(model);
     }
