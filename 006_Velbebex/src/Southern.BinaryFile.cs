@@ -1416,7 +1416,8 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 	{
 		ScopeViewBase viewportChild = viewportContainer.CreateViewportChild(viewType, this, this.CreateUniqueViewportChildName(viewType), showInUI);
         this.pAddViewportChild(viewportChild, null);
-		// Mono moves no focus into the new view, so its Enter never selects it.
+		// Mono moves no focus into the new view, so its Enter never selects it and its viewport.
+		this.SetViewportContext(this.pGetViewportOfViewportChild(viewportChild));
 		this.SetSelectedViewportChild(viewportChild);
 	}
 

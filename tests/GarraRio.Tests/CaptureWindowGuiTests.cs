@@ -87,6 +87,18 @@ public class CaptureWindowGuiTests
         Assert.Equal(0, reader.ReadInt());
     }
 
+    [Fact]
+    public void TheCommandLinesNotesShowInTheNotesPanel()
+    {
+        new CommandRouter().Dispatch(new[] { "/n", "crank", "sensor" });
+        using (CaptureWindowGui gui = new CaptureWindowGui())
+        {
+            gui.Presenter.ShowNotes(NotesCommand.Notes);
+            Assert.Equal("crank sensor", gui.Notes);
+            Assert.False(((SplitContainer)gui.Controls[0].Controls[1]).Panel2Collapsed);
+        }
+    }
+
     private class RecordingZoom : IZoomController
     {
         public string Calls = "";

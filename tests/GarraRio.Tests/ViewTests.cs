@@ -116,4 +116,91 @@ public class ViewTests
             config.Dispose();
         }
     }
+
+    private static GraphView NewGraph()
+    {
+        AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(10, 10)), null, appearance, new DeviceModelSelector(null),
+            null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
+        graph.SetGraphSize(new Size(400, 300));
+        graph.ResizeGraph();
+        return graph;
+    }
+
+    private static System.Windows.Forms.MouseEventArgs Left(int x, int y)
+    {
+        return new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0);
+    }
+
+    [Fact]
+    public void AxisLabelsLieOnThePlotFromTheGraphsPixelOrigins()
+    {
+        ViewBounds bounds = new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0);
+        AxisView view = new AxisView(bounds, false, new PointScale(72));
+        view.Step = 500;
+        view.Transform.SetSpan(-10);
+        AxisFormatter formatter = new AxisFormatter(bounds.Scale, 4, new FixedDigitFormatter());
+        Axis series = new Axis(bounds.Scale, AxisDirection.Vertical, new AxisLabelGenerator(formatter, new AxisLabelFactory(AxisDirection.Vertical, SystemFonts.DefaultFont)), null);
+        float[] rows = series.CalculateLayout(view, new SizeF(100, 500), 4);
+        Assert.NotEmpty(rows);
+        Assert.All(rows, row => Assert.InRange(row, -500f, 0f));
+        view.Transform.SetSpan(10);
+        Axis time = new Axis(bounds.Scale, AxisDirection.Horizontal, new AxisLabelGenerator(formatter, new AxisLabelFactory(AxisDirection.Horizontal, SystemFonts.DefaultFont)), null);
+        float[] columns = time.CalculateLayout(view, new SizeF(500, 100), 4);
+        Assert.NotEmpty(columns);
+        Assert.All(columns, column => Assert.InRange(column, -250f, 250f));
+    }
+
+    [Fact]
+    public void AZoomToolPressZoomsTheGraphAndUndoRestoresIt()
+    {
+        GraphView graph = NewGraph();
+        MouseController mouse = new MouseController();
+        GraphController controller = new GraphController(null, graph, graph.GetDrawingFactory(), mouse);
+        PlotControl plot = new PlotControl();
+        graph.AttachLayers(plot, false);
+        mouse.SetSelectable(plot);
+        mouse.Activate();
+        ChartContext.Instance.Model = controller;
+        ZoomTools tools = new ZoomTools(mouse);
+        tools.SetModel(controller);
+        tools.c();
+        mouse.HandleMouseDown(new MouseEventDetails(Left(200, 150)));
+        mouse.HandleMouseDown(new MouseEventDetails(Left(210, 150)));
+        mouse.HandleMouseUp(new MouseEventDetails(Left(210, 150)));
+        Assert.Equal(2, graph.GetXTransform().Zoom(), 6);
+        tools.g();
+        Assert.Equal(1, graph.GetXTransform().Zoom(), 6);
+        ChartContext.Instance.Model = null;
+    }
+
+    [Fact]
+    public void ARulerDraggedUpFromItsIndicatorIsPlacedOverTheGraph()
+    {
+        GraphView graph = NewGraph();
+        MarkerGroup markers = new MarkerGroup(graph);
+        markers.Activate();
+        PlotControl plot = new PlotControl();
+        graph.GetDrawingFactory().a(plot, true);
+        graph.AttachLayers(plot, true);
+        MouseController mouse = new MouseController();
+        mouse.SetSelectable(plot);
+        mouse.Activate();
+        RectangleF area = graph.GetAxisLayout().PlotArea();
+        Point indicator = Point.Round(new PointF(area.Left + 12, area.Bottom));
+        mouse.HandleMouseDown(new MouseEventDetails(Left(indicator.X, indicator.Y)));
+        mouse.HandleMouseDown(new MouseEventDetails(Left(indicator.X + 60, indicator.Y - 100)));
+        mouse.HandleMouseUp(new MouseEventDetails(Left(indicator.X + 60, indicator.Y - 100)));
+        Assert.True(markers.PrimaryPair.Line1().IsFloatValueSet());
+    }
+
+    [Fact]
+    public void TheScopePropertiesBoxLaysOutItsCaptionedRows()
+    {
+        using (ScopePropertiesBox box = new ScopePropertiesBox())
+        {
+            box.SetSampleRate("1 MS/s");
+            Assert.True(box.GetPreferredSize(Size.Empty).Height > 40);
+        }
+    }
 }

@@ -85,4 +85,23 @@ public class ViewportTests
         window.SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
         Assert.Equal(scopeCount, window.a().SamplingConfig.CurrentNumSamples);
     }
+
+    [Fact]
+    public void AddSpectrumViewSplitsTheActiveWindowsGridAndSelectsTheNewView()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        InterfaceManager hub = new InterfaceManager(null);
+        CaptureWindow window = new CaptureWindow(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope,
+            new CaptureWindowGui().Presenter, hub, null, new CaptureTests.NoProgress());
+        hub.Add(window);
+        window.AddViewType(ViewType.ScopeView);
+        ToolbarPresenter.ControlSet controls = new ToolbarPresenter.ControlSet(hub);
+        new ToolbarPresenter(hub, controls);
+        controls._addSpectrumViewButton.Enabled = true;
+        controls._addSpectrumViewButton.PerformClick();
+        Assert.Equal(GridLayout.GridSplit2, window.ViewportGrid.GridLayout);
+        Assert.Equal(ViewType.SpectrumView, window.ViewportGrid.SelectedViewport.GetSelectedViewportChild().ViewType);
+        window.Dispose();
+    }
 }
