@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using Velbebex.Common.Dal;
 using Velbebex.Common.Dal.Settings;
 using Velbebex.GarraRio.Alarms;
 using Xunit;
@@ -46,5 +49,52 @@ public class AlarmTests
         Assert.Single(registry.Devices[AlarmSourceType.Capture].Actions);
         registry.Devices[AlarmSourceType.Capture].Enabled = false;
         Assert.False(registry.IsEnabled());
+    }
+
+    [Fact]
+    public void ACaptureAlarmSavesTheCurrentBufferWithItsSamples()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        InterfaceManager hub = new InterfaceManager(null);
+        CaptureWindow window = new CaptureWindow(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope,
+            new CaptureWindowGui().Presenter, hub, null, new CaptureTests.NoProgress());
+        hub.Add(window);
+        FieldInfo mainHub = typeof(AppHost).GetField("hub", BindingFlags.NonPublic | BindingFlags.Static);
+        object previous = mainHub.GetValue(null);
+        mainHub.SetValue(null, hub);
+        string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+        window.AlarmController.Devices[AlarmSourceType.Capture].PopulateAlarms(new List<AlarmSettings.ActionItem> { new AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.SaveCurrent, file, 0, false) });
+
+        window.Start();
+        for (int i = 0; i < 100 && !File.Exists(file); i++)
+        {
+            Thread.Sleep(100);
+        }
+        window.Stop();
+        Thread.Sleep(1000);
+        Assert.StartsWith("Time", File.ReadAllLines(file)[0]);
+        Assert.True(File.ReadAllLines(file).Length > 10);
+        window.Dispose();
+        mainHub.SetValue(null, previous);
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void ARunProgramCommandIsAcceptedWhenItsProgramExistsWhateverItsArguments()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        MethodInfo okButton = typeof(DialogBase).GetMethod("GetOkButton", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        using (AlarmActionDialog dialog = new AlarmActionDialog(AlarmRegistry.AlarmAction.RunExe, "/bin/cp /etc/hostname /tmp/copy.txt", 0, false, model))
+        {
+            Assert.True(((Control)okButton.Invoke(dialog, null)).Enabled);
+        }
+        using (AlarmActionDialog dialog = new AlarmActionDialog(AlarmRegistry.AlarmAction.RunExe, "/no/such/program /tmp/copy.txt", 0, false, model))
+        {
+            Assert.False(((Control)okButton.Invoke(dialog, null)).Enabled);
+        }
     }
 }

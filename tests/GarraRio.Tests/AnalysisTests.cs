@@ -32,6 +32,25 @@ public class AnalysisTests
         Assert.Null(new ChannelNode(3, new MathsFormula("{A}-{D}", Color.Green, "Unknown", null, null), repository, model).a(capture));
     }
 
+    [Fact]
+    public void MathsChannelAxisSpansTheRangeItsFormulaCalculatesFromItsChannels()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        model.ChannelConfig(0).Enabled = true;
+        model.ChannelConfig(1).Enabled = true;
+        ChannelRepository repository = new ChannelRepository(model, new[] { Color.Blue, Color.Red });
+        ChannelNode maths = repository.Add(new MathsFormula("{A}-{B}", Color.Green, "Difference", null, null));
+        ChannelNode other = repository.Add(new MathsFormula("{A}*2", Color.Green, "Twice", null, null));
+
+        Series series = new Series(Guid.NewGuid(), null, new Channel2(maths, null, null, null, null), null);
+        float a = model.ChannelConfig(0).ProbeRange.ScaledRange.Max.Value;
+        float b = model.ChannelConfig(1).ProbeRange.ScaledRange.Max.Value;
+        Assert.Equal(a + b, series.Range(), 4);
+        Assert.NotEqual(new Channel2(maths, null, null, null, null).SourceIndex, new Channel2(other, null, null, null, null).SourceIndex);
+    }
+
     private static CaptureSignature Capture(IDeviceModel model)
     {
         model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
