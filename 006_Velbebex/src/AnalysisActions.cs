@@ -57,7 +57,18 @@ internal class AnalysisActions
             if (channel != null)
             {
                 ToolStripMenuItem item = new ToolStripMenuItem(channel.GetId()) { Checked = channel.IsEnabled, CheckOnClick = true };
-                item.CheckedChanged += delegate { channel.SetEnabled(item.Checked); };
+                item.CheckedChanged += delegate
+                {
+                    channel.SetEnabled(item.Checked);
+                    if (item.Checked)
+                    {
+                        window.ViewportGrid.AddChannelToViewportChild(channel.a());
+                    }
+                    else
+                    {
+                        window.ViewportGrid.UpdateViewportsByChannel(channel.a());
+                    }
+                };
                 mathsItems.Add(item);
                 mathsMenu.DropDownItems.Add(item);
             }
