@@ -63,6 +63,7 @@ internal partial class CaptureWindow
   {
     this.windowType = windowType;
     this.deviceModelAdapters.SetWindowType(windowType);
+    this.deviceModelAdapters.SetScopeSettings(windowType == CaptureWindowType.Persistence ? this.persistanceConfig : null);
     foreach (ScopeViewBase child in new System.Collections.Generic.List<ScopeViewBase>(this.ViewportChildren))
       this.RemoveViewportChild(child);
     this.AddViewType(windowType == CaptureWindowType.Spectrum ? ViewType.SpectrumView : windowType == CaptureWindowType.Persistence ? ViewType.PersistanceView : ViewType.ScopeView);

@@ -342,6 +342,24 @@ internal class AxisDataRegistry
 			if (series.IsSourceOf(channel))
 			{
 				registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(registry.graph.IsTimeAxisInstance() ? registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentNumSamples : samples.GetValues().Length);
+				// A persistence view's series keeps one renderer that takes every capture at full scale ±1.
+				if (registry.graph.GetLiveDisplayEnabled() && series.Range() > 0f)
+				{
+					BaseRenderer renderer = series.RenderState() as BaseRenderer;
+					if (renderer == null)
+					{
+						PersistanceConfig config = registry.graph.Persistance;
+						renderer = config.GetPersistanceMode() == Velbebex.GarraRio.Persistance.PersistanceMode.TimeDecay ? (BaseRenderer)new DecayRenderer(config, channel.DataSource, null, null) : new ShadedLineRenderer(config, channel.DataSource, null, null);
+					}
+					float[] scaled = (float[])samples.GetValues().Clone();
+					for (int i = 0; i < scaled.Length; i++)
+					{
+						scaled[i] /= series.Range();
+					}
+					renderer.Update(new ChannelResult(new NonEquidistantArray(scaled, samples.Samples.Unit), samples.Indices, samples.BufferIndex), DateTime.Now);
+					registry.SetData(series.Id(), renderer);
+					return;
+				}
 				IDrawable drawable = new ResultDrawable(samples);
 				if (registry.acquisitionState != null && registry.acquisitionState.IsProgressive)
 				{

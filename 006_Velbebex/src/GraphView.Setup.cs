@@ -68,6 +68,11 @@ internal partial class GraphView
 		Redraw();
 	}
 
+	/// <summary>
+	/// A persistence view's settings, over which its series' renderers are made.
+	/// </summary>
+	public PersistanceConfig Persistance { get; set; }
+
 	public GraphSurface Surface
 	{
 		get { return surface; }

@@ -62,9 +62,11 @@ internal partial class ShadedLineRenderer
 			var from = ToCell(values[i]);
 			var to = i + 1 < values.Length ? ToCell(values[i + 1]) : from;
 			var step = to < from ? -1 : 1;
-			for (var y = from; y == from || y != to; y += step) {
+			var y = from;
+			do {
 				Hit(offset + i, y);
-			}
+				y += step;
+			} while (y != to && y - step != to);
 		}
 
 		sampleCount = Math.Min(rowCount, offset + values.Length);

@@ -165,6 +165,10 @@ internal partial class ViewportFactory : IViewportChildFactory
         }
 
         SetupEventHandlers(genericFeaturesListBox, modelAdapter, _modelAdapterFactory, genericView);
+        if (viewType == ViewType.PersistanceView)
+        {
+            genericView.GetData().Persistance = _persistanceFeatures;
+        }
 
         // An XY view needs a selected channel from the start; this takes the first available one
         // and throws if the list is empty.
