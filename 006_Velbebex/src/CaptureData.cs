@@ -40,8 +40,15 @@ internal class CaptureData : IDecimationSettings, IDisposable
                 VoltageConverterFactory.CreateConverter(config, false).ToVolts(data.Channel(channel), volts[channel], (int)data.NumSamples);
             }
         }
-        return new CaptureData(volts, data.NumSamples, request.Type, new IndexRange(data.StartIndex, data.StartIndex + data.NumSamples), request.DownSampleRatio, data.CaptureTime);
+        CaptureData capture = new CaptureData(volts, data.NumSamples, request.Type, new IndexRange(data.StartIndex, data.StartIndex + data.NumSamples), request.DownSampleRatio, data.CaptureTime);
+        capture.SampleSeconds = model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6;
+        return capture;
     }
+
+    /// <summary>
+    /// The interval the unit took the samples at, in seconds (0 when not known).
+    /// </summary>
+    public double SampleSeconds { get; private set; }
 
     public DataRequestType Type
     {

@@ -91,7 +91,8 @@ internal class Channel2 : IChannelSource, IComparable<Channel2>, IDisposable
     {
         IBufferIndexSet data = source.a(result);
         FftProcessor spectrum = transforms?.GetTransform(source) as FftProcessor;
-        return spectrum != null && data is ChannelResult ? spectrum.ProcessSpectrum((ChannelResult)data) : data;
+        CaptureData capture = result == null ? null : result.a() as CaptureData;
+        return spectrum != null && data is ChannelResult ? spectrum.ProcessSpectrum((ChannelResult)data, capture == null ? 0 : capture.SampleSeconds) : data;
     }
 
     public int CompareTo(Channel2 other)

@@ -32,11 +32,11 @@ internal partial class FftProcessor
   }
 
   /// <summary>
-  /// The spectrum of one capture of the channel, sampled at twice the band's top frequency, as the
-  /// display mode sets it: this capture's magnitudes, their average or peak over the captures since
-  /// the last change of settings, or the phase in degrees.
+  /// The spectrum of one capture of the channel up to the band's top frequency, as the display mode
+  /// sets it: this capture's magnitudes, their average or peak over the captures since the last
+  /// change of settings, or the phase in degrees; in dB on the logarithmic scale.
   /// </summary>
-  public ChannelResult ProcessSpectrum(ChannelResult samples)
+  public ChannelResult ProcessSpectrum(ChannelResult samples, double sampleSeconds = 0)
   {
     SpectrumSettings settings = m_channelSource.Clone();
     if (SourceChanged(settings) || settings.GetDisplayMode() != m_currentFftMode)
@@ -51,7 +51,9 @@ internal partial class FftProcessor
 
     NumberArray values = samples.Samples;
     int fftSize = 2 * settings.GetNumBins();
-    var interval = new UnitValue(1.0 / (2.0 * settings.GetMaxFrequency()), EngineeringUnit.Seconds);
+    // The interval the unit took the capture at (0: unknown), which may be longer than the band's.
+    double seconds = sampleSeconds > 0 ? sampleSeconds : 1.0 / (2.0 * settings.GetMaxFrequency());
+    var interval = new UnitValue(seconds, EngineeringUnit.Seconds);
     var level = new Range<UnitValue>(new UnitValue(float.MinValue, values.Unit), new UnitValue(float.MaxValue, values.Unit));
     NumberArray frequencies, spectrum;
     using (var fft = new FastFourierTransform(settings.GetWindowType(), Math.Min(values.GetValues.Length, fftSize)))
@@ -60,6 +62,11 @@ internal partial class FftProcessor
     }
 
     float[] bins = spectrum.GetValues;
+    // The bins up to the band's top frequency, which the indices span even where the capture's
+    // own top frequency is lower.
+    int bandBins = (int)Math.Round(2 * bins.Length * settings.GetMaxFrequency() * seconds);
+    Array.Resize(ref bins, Math.Min(bins.Length, bandBins));
+    var band = new IndexRange(0, (uint)bandBins - 1);
     lock (m_syncRoot)
     {
       switch (m_currentFftMode)
@@ -95,7 +102,14 @@ internal partial class FftProcessor
           break;
       }
     }
-    return new ChannelResult(new NonEquidistantArray(bins, spectrum.Unit), samples.Indices, samples.BufferIndex);
+    // The logarithmic scale (0) shows the magnitudes in dB of the log unit's reference.
+    if (settings.GetScaleType() == 0 && m_currentFftMode != FFTMode.Phase)
+    {
+      bins = (float[])bins.Clone();
+      FastFourierTransform.ConvertToDecibels(bins, settings.GetLogReference());
+      return new ChannelResult(new NonEquidistantArray(bins, EngineeringUnit.Decibel), band, samples.BufferIndex);
+    }
+    return new ChannelResult(new NonEquidistantArray(bins, spectrum.Unit), band, samples.BufferIndex);
   }
 
   public void Dispose()

@@ -16,7 +16,7 @@ internal class SpectrumSettings
     private FastFourierTransform.FFTWindow windowType = FastFourierTransform.FFTWindow.BlackmanHarris;
     private int frequencyBand = 8;
     private int numBins = 1024;
-    private int scaleType = 1;
+    private int scaleType;
     private int logUnit;
     private double referenceImpedance = 50;
     private double referenceVoltage = 1;
@@ -128,6 +128,21 @@ internal class SpectrumSettings
         {
             lock (syncRoot) referenceVoltage = value;
             OnChanged();
+        }
+    }
+
+    /// <summary>
+    /// The volts that 0 dB stands for in the log unit: 1 V (dBV), 0.775 V (dBu), 1 mW into the
+    /// reference impedance (dBm), or the reference voltage (arbitrary dB).
+    /// </summary>
+    public float GetLogReference()
+    {
+        switch (logUnit)
+        {
+            case 1: return (float)Math.Sqrt(0.6);
+            case 2: return (float)Math.Sqrt(0.001 * referenceImpedance);
+            case 3: return (float)referenceVoltage;
+            default: return 1f;
         }
     }
 
