@@ -60,7 +60,9 @@ partial class ToolbarPresenter
                 {
                     item.Dispose();
                 }
-                _spectrumOptionsButton.DropDownItems.Add(new ToolStripControlHost(new SpectrumSettingsPanel(interfaceManager)));
+                SpectrumSettingsPanel panel = new SpectrumSettingsPanel(interfaceManager);
+                // Mono sizes the host before the panel has laid out its rows
+                _spectrumOptionsButton.DropDownItems.Add(new ToolStripControlHost(panel) { AutoSize = false, Size = panel.PreferredSize });
             };
         }
 
