@@ -11,6 +11,7 @@ using Velbebex.GarraRio.Gui;
 internal partial class CaptureWindow
 {
   private readonly IDeviceModel device;
+  private int scopeSampleCount;
 
   /// <summary>
   /// Each part of the pipeline takes the ones made before it: data pool, buffer, auto-repeat,
@@ -61,9 +62,14 @@ internal partial class CaptureWindow
   /// </summary>
   public void SetWindowType(CaptureWindowType windowType)
   {
+    // The scope's own sample count comes back after the persistence mode's fixed count.
+    if (this.windowType == CaptureWindowType.Scope)
+      this.scopeSampleCount = this.deviceModelAdapters.GetActiveSampleSettings().CurrentMaxNumSamples;
     this.windowType = windowType;
     this.deviceModelAdapters.SetWindowType(windowType);
     this.deviceModelAdapters.SetScopeSettings(windowType == CaptureWindowType.Persistence ? this.persistanceConfig : null);
+    if (windowType == CaptureWindowType.Scope && this.scopeSampleCount > 0)
+      this.deviceModelAdapters.GetActiveSampleSettings().ConfigureMaxNumSamples(this.scopeSampleCount);
     foreach (ScopeViewBase child in new System.Collections.Generic.List<ScopeViewBase>(this.ViewportChildren))
       this.RemoveViewportChild(child);
     this.AddViewType(windowType == CaptureWindowType.Spectrum ? ViewType.SpectrumView : windowType == CaptureWindowType.Persistence ? ViewType.PersistanceView : ViewType.ScopeView);
