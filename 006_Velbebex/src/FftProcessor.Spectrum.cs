@@ -105,7 +105,6 @@ internal partial class FftProcessor
     // The logarithmic scale (0) shows the magnitudes in dB of the log unit's reference.
     if (settings.GetScaleType() == 0 && m_currentFftMode != FFTMode.Phase)
     {
-      bins = (float[])bins.Clone();
       FastFourierTransform.ConvertToDecibels(bins, settings.GetLogReference());
       return new ChannelResult(new NonEquidistantArray(bins, EngineeringUnit.Decibel), band, samples.BufferIndex);
     }
