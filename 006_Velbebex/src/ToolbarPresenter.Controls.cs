@@ -51,6 +51,18 @@ partial class ToolbarPresenter
         {
             // The placeholder lets the empty drop down open; the button is enabled only with a spectrum view.
             _spectrumOptionsButton.DropDownItems.Add(new ToolStripLabel());
+            // Clearing drops each persistence view's pictures; the next capture starts them again.
+            _clearPersistenceButton.Click += delegate
+            {
+                foreach (ScopeViewBase view in interfaceManager.a().ViewportChildren)
+                {
+                    GraphView2 graph = view as GraphView2;
+                    if (graph != null && graph.GetData().GetLiveDisplayEnabled())
+                    {
+                        graph.GetData().f();
+                    }
+                }
+            };
             _spectrumOptionsButton.DropDownOpening += delegate
             {
                 ToolStripItem[] old = new ToolStripItem[_spectrumOptionsButton.DropDownItems.Count];
