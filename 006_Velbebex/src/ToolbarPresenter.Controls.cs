@@ -51,7 +51,6 @@ partial class ToolbarPresenter
         {
             // The placeholder lets the empty drop down open; the button is enabled only with a spectrum view.
             _spectrumOptionsButton.DropDownItems.Add(new ToolStripLabel());
-            _addSpectrumViewButton.Click += delegate { interfaceManager.a().AddViewType(Velbebex.GarraRio.ViewType.SpectrumView); };
             // Clearing drops each persistence view's pictures; the next capture starts them again.
             _clearPersistenceButton.Click += delegate
             {
