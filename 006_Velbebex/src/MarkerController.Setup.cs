@@ -7,6 +7,8 @@ using Velbebex.GarraRio.Drawing;
 /// </summary>
 internal partial class MarkerController
 {
+  private SizeF dragged;
+
   private MarkerController(CursorListBox featuresListBox, CaptureWindow2 captureWindow, GraphView2 graphView)
   {
     this.captureWindow = captureWindow;
@@ -25,8 +27,12 @@ internal partial class MarkerController
     this.marker = new LiveTriggerDragHandle(new Rectangle(-5, -5, 11, 11), this.graphHost, ZOrder.AfterWaveforms, BitmapFactory.SpriteKind.TriggerMarker);
     this.marker.SetLocationProvider(this.ClampToInnerArea);
     this.marker.SetAxisDataProvider(this.GetSeries);
-    this.marker.SetDragHandlers(p => this.OnDragged(p), this.OnResized, this.ResetDrag);
+    // The marker moves by steps; the line takes the offset from the drag's start.
+    this.marker.SetDragHandlers(p => { this.dragged = SizeF.Empty; this.OnDragged(p); }, step => this.OnResized(this.dragged += step), this.ResetDrag);
     this.overlay = new MarkerOverlay(this.graphHost);
+    // Handles before the marker: at a single level both sit on one point, and the handle sets it.
+    foreach (ThresholdDragger dragger in new[] { this.primaryDragger, this.secondaryDragger, this.risingDragger, this.fallingDragger })
+      graphView.GetData().GetSurface().AddEditor(dragger.Handle);
     graphView.GetData().GetSurface().AddEditor(this.marker);
     graphView.GetData().GetSurface().AddEditor(this.overlay);
     graphView.GetData().AddRenderedHandler(this.OnRendered);

@@ -16,7 +16,16 @@ internal partial class ThresholdDragger
         _adornmentControl = adornmentControl;
         _axisDataLookup = axisDataLookup;
         _markerController = markerController;
-        _graphController = new TriggerThresholdHandle(adornmentControl, p => StartDrag(p), Drag, CompleteDrag);
+        // The handle moves by steps; Drag takes the offset from the drag's start.
+        _graphController = new TriggerThresholdHandle(adornmentControl, p => StartDrag(p), step => Drag(_adornmentGeometry.Size + step), CompleteDrag);
+    }
+
+    /// <summary>
+    /// The handle the graph surface hit-tests and drags.
+    /// </summary>
+    public TriggerThresholdHandle Handle
+    {
+        get { return _graphController; }
     }
 
     /// <summary>

@@ -24,7 +24,7 @@ internal partial class TriggerController2
 		/// </summary>
 		public readonly NumericUpDown PreTrigger = new NumericUpDown { Maximum = 100m, Width = 50 };
 
-		public readonly ToolStripButton DelaySwitch = new ToolStripButton { CheckOnClick = true };
+		public readonly ToolStripButton DelaySwitch = new ToolStripButton { CheckOnClick = true, Text = "Delay" };
 
 		/// <summary>
 		/// The trigger delay in µs.
@@ -36,7 +36,7 @@ internal partial class TriggerController2
 		/// </summary>
 		public readonly NumericUpDown Rapid = new NumericUpDown { Minimum = 1m, Maximum = 100000m, Width = 60 };
 
-		public readonly ToolStripDropDownButton Advanced = new ToolStripDropDownButton();
+		public readonly ToolStripDropDownButton Advanced = new ToolStripDropDownButton { Text = "Advanced" };
 
 		public readonly ToolStripDropDown d = new ToolStripDropDown();
 

@@ -23,14 +23,14 @@ internal partial class TriggerDialog
 	{
 		this.components = new System.ComponentModel.Container();
 		this.imageList = new ImageList(this.components) { ImageSize = new Size(48, 32), ColorDepth = ColorDepth.Depth24Bit };
-		this.ipc = new ListView { Location = new Point(4, 4), Size = new Size(150, 290), View = View.LargeIcon, LargeImageList = this.imageList, MultiSelect = false, HideSelection = false };
+		this.ipc = new ListView { Location = new Point(4, 4), Size = new Size(330, 290), View = View.Tile, TileSize = new Size(306, 36), LargeImageList = this.imageList, MultiSelect = false, HideSelection = false };
 		this.ipc.SelectedIndexChanged += this.TypeList_SelectedIndexChanged;
 		this.closeButton = new Button { Text = "Close", Location = new Point(4, 300), Size = new Size(72, 23) };
 		this.closeButton.Click += this.CloseButton_Click;
 		this.helpButton = new Button { Text = "Help", Location = new Point(82, 300), Size = new Size(72, 23) };
 		this.helpButton.Click += this.HelpButton_Click;
 		this.Padding = new Padding(6);
-		this.Size = new Size(640, 330);
+		this.Size = new Size(820, 330);
 		this.Controls.Add(this.ipc);
 		this.Controls.Add(this.closeButton);
 		this.Controls.Add(this.helpButton);
@@ -75,6 +75,7 @@ internal partial class TriggerDialog
 		if (typeIndex >= 0 && typeIndex < this.ipc.Items.Count)
 		{
 			this.ipc.Items[typeIndex].Selected = true;
+			this.ipc.Items[typeIndex].EnsureVisible();
 		}
 		this.suspendUpdates = suspended;
 	}
