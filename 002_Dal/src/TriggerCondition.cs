@@ -22,12 +22,12 @@ public class TriggerCondition
     /// <summary>
     /// The first sample (from 1) at which the trigger fires, or -1. A qualified pulse runs from the
     /// last pulse-direction event to the trigger event; a dropout (either edge, greater than) fires
-    /// once no edge has followed the last one (or the start) for longer than PulseLower.
+    /// once no edge has followed the last one for longer than PulseLower.
     /// </summary>
     public int Find(Func<int, short> counts, int numSamples)
     {
         bool dropout = PulseDirection == TriggerThresholdDirection.RisingOrFalling && PulseType == PulseWidthQualifierType.GreaterThan;
-        int pulseStart = dropout ? 0 : -1;
+        int pulseStart = -1;
         bool inRunt = false, reached = false;
         bool positive = Direction == TriggerThresholdDirection.PositiveRunt;
         short runtLevel = positive ? Lower : Upper;
@@ -59,7 +59,7 @@ public class TriggerCondition
             }
             if (PulseEnabled)
             {
-                fired = dropout ? i - pulseStart > PulseLower : fired && pulseStart >= 0 && Qualifies(i - pulseStart);
+                fired = pulseStart >= 0 && (dropout ? i - pulseStart > PulseLower : fired && Qualifies(i - pulseStart));
                 if (IsEvent(PulseDirection, Mode, previous, current, Lower, Upper))
                 {
                     pulseStart = i;

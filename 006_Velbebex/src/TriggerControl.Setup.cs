@@ -62,7 +62,11 @@ internal partial class TriggerControl : IModelPresenter
         this.ContentPicklistsFromFacade();
         if (hasTrigger)
         {
-            this.m_UCTriggerEdge1.PopulateDirection(this.GetTriggerDirection);
+            // Dropout and logic triggers have no threshold direction.
+            if (this.m_TriggerFacade.GetTriggerController().GetTriggerAdapter().DirectionAdapter != null)
+            {
+                this.m_UCTriggerEdge1.PopulateDirection(this.GetTriggerDirection);
+            }
             this.m_UCTriggerEdge1.PopulateRapid(this.m_TriggerFacade.GetTriggerController().TriggerConfig.NumRapidBlocks);
         }
         this.m_UCTriggerEdge1.ModeEnabled(hasTrigger);
