@@ -133,4 +133,20 @@ public class TriggerTests
         calculator.TimeDelay = 10f;
         Assert.Equal(10f, calculator.TimeDelay);
     }
+
+    /// <summary>
+    /// The demo's channel B crosses zero every 500 µs: a 200 µs dropout fires well between two
+    /// crossings, not at the next one.
+    /// </summary>
+    [Fact]
+    public void ADropoutFiresTheSetTimeAfterTheLastEdge()
+    {
+        IDeviceModel model = OpenDemo();
+        TriggerController controller = AttachedController(model);
+        controller.TriggerConfig.Mode = TriggerMode.Repeat;
+        controller.SetAdvancedType(AdvancedTriggerType.LevelDropout);
+        controller.GetTriggerAdapter().SetSources(new[] { 1 });
+        controller.GetPreTriggerCalculator().SetLowerTime(200f);
+        Assert.True(Math.Abs(CaptureVolts(model, 1)[0]) > 0.5f);
+    }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Velbebex.GarraRio.DeviceConfiguration.Adapters.TriggerAdapters;
 using Velbebex.GarraRio.Gui;
@@ -129,5 +130,62 @@ public class TriggerUiTests
         strategy.ApplyLevel(0.4f);
         TriggerController controller = provider.DeviceModelAdapters.GetTriggerController();
         Assert.Equal(0.4f, controller.TriggerConfig.GetTriggerProperties(controller.GetTriggerAdapter().MainSource).LevelVolts);
+    }
+
+    private static TriggerController2.TriggerData Toolbar(CaptureWindow2 window, InterfaceManager documents)
+    {
+        ToolbarSet toolbarSet = new ToolbarSet();
+        TriggerController2.TriggerData trigger = new TriggerController2.TriggerData();
+        new TriggerPresenterBuilder().BuildPresenter(toolbarSet, trigger, documents);
+        toolbarSet.a(window);
+        toolbarSet.a(typeof(TriggerControl));
+        toolbarSet.b();
+        return trigger;
+    }
+
+    [Fact]
+    public void ASourcePickedOnTheToolbarOfANewCaptureWindowReachesTheDevice()
+    {
+        IDeviceModel model = Open(DeviceSeries.None);
+        InterfaceManager documents = new InterfaceManager(null);
+        CaptureWindow document = new CaptureWindow(model, CaptureWindowType.Scope, null, documents, null, null);
+        documents.Add(document);
+        try
+        {
+            TriggerController2.TriggerData trigger = Toolbar(document.DeviceModelAdapters, documents);
+            trigger.Mode.SelectedIndex = trigger.Mode.Items.IndexOf(TriggerMode.Repeat);
+            trigger.Source.SelectedIndex = 1;
+            Assert.Equal(1, model.TriggerConfig.CurrentSource.Channel);
+        }
+        finally
+        {
+            document.Dispose();
+        }
+    }
+
+    [Fact]
+    public void TheToolbarShowsATriggerWithoutADirectionWithItsDirectionOff()
+    {
+        CaptureWindow2 window = Window(Open(DeviceSeries.None)).DeviceModelAdapters;
+        window.GetTriggerController().SetAdvancedType(AdvancedTriggerType.LevelDropout);
+        TriggerController2.TriggerData trigger = Toolbar(window, new InterfaceManager(null));
+        Assert.False(trigger.Direction.Enabled);
+    }
+
+    [Fact]
+    public void EachTypeTheAdvancedDialogListsCanBePickedThere()
+    {
+        CaptureWindow2 window = Window(Open(DeviceSeries.None)).DeviceModelAdapters;
+        TriggerController2.TriggerData trigger = Toolbar(window, new InterfaceManager(null));
+        trigger.d.Show(System.Drawing.Point.Empty);
+        ListView types = (ListView)((ToolStripControlHost)trigger.d.Items[0]).Control.Controls[0];
+        List<AdvancedTriggerType> offered = new List<AdvancedTriggerType>(window.GetTriggerController().GetAvailableTypes());
+        Assert.Equal(offered.Count, types.Items.Count);
+        for (int i = offered.Count - 1; i >= 0; i--)
+        {
+            types.Items[i].Selected = true;
+            Assert.Equal(offered[i], window.GetTriggerController().GetAdvancedType());
+        }
+        trigger.d.Close();
     }
 }
