@@ -26,8 +26,6 @@ internal partial class CaptureWindow
     this.coloursConfig = new ColourConfig();
     this.spectrumConfig = new SpectrumSettings();
     this.deviceModelAdapters.SetSpectrumSettings(this.spectrumConfig);
-    // The trigger and sample adapters write to the device only while attached.
-    this.deviceModelAdapters.AttachComponents();
     this.persistanceConfig = new PersistanceConfig(this.deviceModelAdapters);
     this.filterManager = new DataSource();
     this.autoRanger = new ChannelSelection();

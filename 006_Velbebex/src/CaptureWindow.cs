@@ -86,6 +86,8 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
 
   public void Start()
   {
+    // The trigger and sample adapters write to the device only while attached.
+    this.deviceModelAdapters.AttachComponents();
     this.deviceMonitor.Start();
   }
 

@@ -30,11 +30,11 @@ internal partial class MarkerController
     // The marker moves by steps; the line takes the offset from the drag's start.
     this.marker.SetDragHandlers(p => { this.dragged = SizeF.Empty; this.OnDragged(p); }, step => this.OnResized(this.dragged += step), this.ResetDrag);
     this.overlay = new MarkerOverlay(this.graphHost);
-    // Handles before the marker: at a single level both sit on one point, and the handle sets it.
-    foreach (ThresholdDragger dragger in new[] { this.primaryDragger, this.secondaryDragger, this.risingDragger, this.fallingDragger })
-      graphView.GetData().GetSurface().AddEditor(dragger.Handle);
     graphView.GetData().GetSurface().AddEditor(this.marker);
     graphView.GetData().GetSurface().AddEditor(this.overlay);
+    // Handles after (over) the marker: at a single level both sit on one point, and the handle sets it.
+    foreach (ThresholdDragger dragger in new[] { this.primaryDragger, this.secondaryDragger, this.risingDragger, this.fallingDragger })
+      graphView.GetData().GetSurface().AddEditor(dragger.Handle);
     graphView.GetData().AddRenderedHandler(this.OnRendered);
     graphView.Disposed += this.OnDisposed;
   }

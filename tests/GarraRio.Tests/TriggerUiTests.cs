@@ -144,12 +144,13 @@ public class TriggerUiTests
     }
 
     [Fact]
-    public void ASourcePickedOnTheToolbarOfANewCaptureWindowReachesTheDevice()
+    public void ASourcePickedOnTheToolbarOfAStartedCaptureWindowReachesTheDevice()
     {
         IDeviceModel model = Open(DeviceSeries.None);
         InterfaceManager documents = new InterfaceManager(null);
-        CaptureWindow document = new CaptureWindow(model, CaptureWindowType.Scope, null, documents, null, null);
+        CaptureWindow document = new CaptureWindow(model, CaptureWindowType.Scope, null, documents, null, new CaptureTests.NoProgress());
         documents.Add(document);
+        document.Start();
         try
         {
             TriggerController2.TriggerData trigger = Toolbar(document.DeviceModelAdapters, documents);
