@@ -165,7 +165,7 @@ internal sealed partial class ViewUpdater : IDisposable
 
         UpdateGraphs();
 
-        foreach (GraphView2 viewport in _viewports)
+        foreach (GraphView2 viewport in _viewports.ToArray())
         {
             viewport.RefreshTrace();
         }
