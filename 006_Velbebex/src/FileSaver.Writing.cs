@@ -164,7 +164,7 @@ internal partial class FileSaver
         {
             this.SaveImage(stream, FileTypeDetector.GetImageFormat(fileType), false);
         }
-        else if (this.ReadFrame(this.frameIndex) != null)
+        else if (this.interfaceManager.ActiveWindow.CircularBuffer[this.frameIndex] != null)
         {
             this.interfaceManager.ActiveWindow.GetExporter().Export(stream ?? this.fileStream, fileType, this.interfaceManager.ActiveWindow.CircularBuffer[this.frameIndex].GetId());
         }
