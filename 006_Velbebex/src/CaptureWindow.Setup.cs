@@ -8,7 +8,7 @@ using Velbebex.GarraRio.Gui;
 /// <summary>
 /// The capture window's set-up: the capture pipeline over the device's model, then the viewport grid.
 /// </summary>
-internal partial class CaptureWindow : IDataReceiver
+internal partial class CaptureWindow
 {
   private readonly IDeviceModel device;
   private readonly DataPool dataPool;
@@ -50,7 +50,6 @@ internal partial class CaptureWindow : IDataReceiver
     this.testStore = new TestDataStore(buffer, this.synchroniser);
     this.dataDispatcher.AddReceiver(this.testStore);
     this.alarmController = new AlarmRegistry(interfaceManager);
-    this.dataDispatcher.AddReceiver(this);
     buffer.DisplayChanged += this.RefreshIfStopped;
     // Each capture written raises the capture alarm; the write that fills the last slot of the ring, the buffers-full alarm too.
     buffer.BufferWritten += delegate { this.RaiseAlarms(buffer.WriteIndex == 0); };
@@ -79,13 +78,6 @@ internal partial class CaptureWindow : IDataReceiver
       this.RemoveViewportChild(child);
     this.AddViewType(windowType == CaptureWindowType.Spectrum ? ViewType.SpectrumView : windowType == CaptureWindowType.Persistence ? ViewType.PersistanceView : ViewType.ScopeView);
     this.RaiseViewportChildChanged();
-  }
-
-  /// <summary> Each new capture raises the capture alarms (and the buffers-full alarm once the ring is full) </summary>
-  void IDataReceiver.ReceiveData(AcquisitionState state, BufferSynchroniser.SyncNode node)
-  {
-    if (state.HasNewlyCapturedData)
-      this.RaiseAlarms(((CircularBuffer) this.circularBuffer).IsFull);
   }
 
   /// <summary> Shows the captures of a data file: the buffer holds them in the file's order, the last one shown </summary>

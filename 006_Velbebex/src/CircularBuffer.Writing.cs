@@ -9,11 +9,6 @@ sealed partial class CircularBuffer
 	public event Action OnDataCancelled;
 	public event Action<int> BufferWritten;
 
-	public bool IsFull
-	{
-		get { return m_bFull; }
-	}
-
 	/// <summary>
 	/// An empty ring of maxElements slots for the captures of one window.
 	/// </summary>
