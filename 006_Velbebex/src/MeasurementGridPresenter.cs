@@ -21,6 +21,9 @@ internal partial class MeasurementGridPresenter : IDisposable
             var row = _view.Grid.Rows[e.NewIndex];
             // The row header cell holds the channel colour taken from the bound channel cell.
             row.HeaderCell.Value = GetChannelColour((Channel2) row.Cells[Resources.my()].Value);
+            // Auto-sized columns follow the values as they change.
+            if (IsAutoSizeColumns())
+                _view.Grid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
         }
     }
 

@@ -78,6 +78,17 @@ namespace GarraRio.Tests
 		}
 
 		[Fact]
+		public void ASpectrumRowMeasuresTheSpectrumItsViewGives()
+		{
+			MeasurementManager manager = Manager();
+			manager.CreateAndAdd(new Channel2(new SpikeSource(0), null, null, null, null), new SpectrumFrequencyMeasurement(), MeasurementScope.WholeTrace, null, false);
+			float[] spectrum = new float[512];
+			spectrum[10] = 1;
+			// 512 bins of a 1024-point FFT at 1 us a sample: 976.5625 Hz a bin
+			Assert.Equal(9765.625, manager.GetMeasurements()[0].Calculate(spectrum, 1e-6, 0, double.NaN, double.NaN), 3);
+		}
+
+		[Fact]
 		public void EditingARowRemeasuresTheLatestCaptureAfreshAndRemovingForAChannelLeavesTheOthers()
 		{
 			MeasurementManager manager = Manager();
@@ -111,6 +122,7 @@ namespace GarraRio.Tests
 				DataGridViewRow row = Assert.Single(pane.Grid.Rows.Cast<DataGridViewRow>());
 				Assert.Equal(Color.Blue, row.HeaderCell.Value);
 				Assert.Equal(Volts(2), row.Cells["Max"].FormattedValue);
+				Assert.InRange(pane.Grid.Columns["Name"].Width, TextRenderer.MeasureText((string)row.Cells["Name"].FormattedValue, pane.Grid.Font).Width, 1000);
 				row.Selected = true;
 				pane.ChannelLayout.DeleteSelectedMeasurement();
 				Assert.Empty(manager.GetMeasurements());

@@ -69,6 +69,16 @@ namespace GarraRio.Tests
 			Assert.Equal(10000, Measure(new BurnVoltagePeakMeasurement(), MeasurementScope.WholeTrace, samples));
 		}
 
+		[Fact]
+		public void AreaMinMaxAndOvershootOfAPulseTrain()
+		{
+			// 100-sample cycles: 50 samples at 1 V opening on a 1.2 V overshoot, then 50 at 0 V
+			float[] samples = Wave(450, i => i % 100 == 0 ? 1.2 : i % 100 < 50 ? 1 : 0);
+			Assert.Equal(3 * 50.2 * Interval, Measure(new AreaUnderWaveformMeasurement(), MeasurementScope.WholeTrace, samples), 9);
+			Assert.Equal(1.2, Measure(new MinMaxVoltageMeasurement(), MeasurementScope.WholeTrace, samples), 5);
+			Assert.Equal(20, Measure(new OvershootMeasurement(), MeasurementScope.WholeTrace, samples), 4);
+		}
+
 		// 1 V fundamental at bin 64, harmonics 0.1 V and 0.05 V, a 0.01 V non-harmonic tone as noise
 		[Theory]
 		[InlineData(typeof(ThdMeasurement), -19.0309)]
