@@ -21,9 +21,16 @@ internal partial class MeasurementGridPresenter : IDisposable
             var row = _view.Grid.Rows[e.NewIndex];
             // The row header cell holds the channel colour taken from the bound channel cell.
             row.HeaderCell.Value = GetChannelColour((Channel2) row.Cells[Resources.my()].Value);
-            // Auto-sized columns follow the values as they change.
+            // Auto-sized columns follow the values as they change, on the grid's thread (captures are
+            // measured on a worker thread).
             if (IsAutoSizeColumns())
-                _view.Grid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+            {
+                MethodInvoker resize = () => _view.Grid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+                if (_view.Grid.InvokeRequired)
+                    _view.Grid.BeginInvoke(resize);
+                else
+                    resize();
+            }
         }
     }
 
