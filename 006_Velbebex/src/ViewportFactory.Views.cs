@@ -33,6 +33,8 @@ internal partial class ViewportFactory
         ScopeControl scopeControl = new ScopeControl(graph, graph.GetDrawingFactory(), SharedMouseController, _graphContextMenuStrip);
         GraphView2 view = new GraphView2(viewType, _viewName, graph, bounds, scopeControl, channels, modelAdapter, markers, measurementView, serialDecoding, appearance, adornmentControl);
         measurementView.ApplyLayout(view);
+        // The rulers reach the graph's surface, where they can be dragged onto the plot.
+        markers.Activate();
         return view;
     }
 
