@@ -77,6 +77,12 @@ internal class WindowHost : ScopePanel, IMeasurementsView
     public void SetCurrentFontSize(float value)
     {
         grid.Font = new Font(grid.Font.FontFamily, value);
+        // Mono's grid keeps the font its cell styles were made with, and the rows their height:
+        // they take the new font and a height that fits it.
+        grid.DefaultCellStyle.Font = grid.ColumnHeadersDefaultCellStyle.Font = grid.Font;
+        grid.ColumnHeadersHeight = grid.RowTemplate.Height = grid.Font.Height + 8;
+        foreach (DataGridViewRow row in grid.Rows)
+            row.Height = grid.RowTemplate.Height;
     }
 
     public void ShowAddDialog(ChannelManager viewChannelStore, IMeasurementManager measurementStore)

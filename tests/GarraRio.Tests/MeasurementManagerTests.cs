@@ -112,6 +112,22 @@ namespace GarraRio.Tests
 		}
 
 		[Fact]
+		public void AChosenFontSizeReachesTheGridsCellsAndRowHeight()
+		{
+			using (WindowHost pane = new WindowHost(Manager(), null))
+				try
+				{
+					pane.ChannelLayout.SetFontSizeIndex(3);
+					Assert.Equal(14f, pane.Grid.DefaultCellStyle.Font.Size);
+					Assert.InRange(pane.Grid.RowTemplate.Height, pane.Grid.Font.Height, 100);
+				}
+				finally
+				{
+					pane.ChannelLayout.SetFontSizeIndex(0);
+				}
+		}
+
+		[Fact]
 		public void TheGridShowsARowPerMeasurementInItsChannelColourAndDeletesTheSelectedOne()
 		{
 			MeasurementManager manager = Manager();
