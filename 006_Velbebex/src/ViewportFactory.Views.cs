@@ -40,8 +40,6 @@ internal partial class ViewportFactory
         packetTables.SetContent(view);
         packetTables.AddControl(scopeControl, false);
         _captureDataHandler.AddReceiver(new DecodingFrameHandler(view, _synchroniser));
-        // The rulers reach the graph's surface, where they can be dragged onto the plot.
-        markers.Activate();
         return view;
     }
 
