@@ -108,7 +108,8 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 	/// </summary>
 	public void Process(CaptureSignature capture)
 	{
-		ChannelResult data = channel.GetData(capture) as ChannelResult;
+		// The channel's own samples: a spectrum view's data (Channel2.GetData) is its spectrum, in dB on the log scale.
+		ChannelResult data = channel.DataSource.a(capture) as ChannelResult;
 		float[] samples = data == null ? null : data.GetValues();
 		if (samples == null || samples.Length == 0)
 			return;
@@ -133,9 +134,16 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 			MeasurementCalculator.GetSpan(scope, samples.Length, ToIndex(ruler1, trigger, interval), ToIndex(ruler2, trigger, interval), trigger, out int first, out int last);
 			return MeasurementCalculator.Calculate(strategy, samples, first, last, interval);
 		}
-		// A spectrum view's channel data is already its spectrum (Channel2.GetData): half as many bins as the FFT's samples.
-		double binWidth = 1 / (2 * samples.Length * interval);
-		return spectral.Calculate(scope, samples, binWidth, settings.GetHarmonicLevel(), settings.GetHarmonicArea(), ToBin(ruler1, binWidth), ToBin(ruler2, binWidth));
+		int size = 1;
+		while (size * 2 <= samples.Length)
+			size *= 2;
+		var range = new Range<UnitValue>(new UnitValue(float.MinValue, EngineeringUnit.Volts), new UnitValue(float.MaxValue, EngineeringUnit.Volts));
+		var wave = new NonEquidistantArray(samples, EngineeringUnit.Volts);
+		NumberArray spectrum;
+		using (var fft = new FastFourierTransform(FastFourierTransform.FFTWindow.BlackmanHarris, size))
+			fft.ComputeSpectrum(wave, wave, new Range<int>(0, size - 1), size, out NumberArray _, out spectrum, false, new UnitValue(interval, EngineeringUnit.Seconds), range);
+		double binWidth = 1 / (size * interval);
+		return spectral.Calculate(scope, spectrum.GetValues, binWidth, settings.GetHarmonicLevel(), settings.GetHarmonicArea(), ToBin(ruler1, binWidth), ToBin(ruler2, binWidth));
 	}
 
 	/// <summary>
