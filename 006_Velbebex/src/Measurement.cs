@@ -114,7 +114,9 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 		if (samples == null || samples.Length == 0)
 			return;
 		IDeviceModel device = model.a();
-		double interval = device.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
+		// The interval the capture was taken at, where it tells; else the device's.
+		CaptureData captured = capture.a() as CaptureData;
+		double interval = captured != null && captured.SampleSeconds > 0 ? captured.SampleSeconds : device.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
 		int trigger = (int)(samples.Length * device.TriggerConfig.CurrentPreTrigger / 100f);
 		MarkerPair rulers = markers == null ? null : markers.PrimaryPair;
 		double ruler1 = RulerPosition(rulers == null ? null : rulers.Line1());
