@@ -77,6 +77,32 @@ namespace GarraRio.Tests
 			Assert.Equal(9, row.Calculate(samples, 1e-3, 2, double.NaN, double.NaN));
 		}
 
+		/// <summary>A channel whose every capture is 100 cycles of a 1 V sine over 2048 samples, with a 0.1 V second harmonic.</summary>
+		class ToneSource : ChannelSource
+		{
+			public ToneSource() : base(0, 1, null, Color.Red) { }
+
+			public override IBufferIndexSet a(CaptureSignature signature)
+			{
+				float[] volts = new float[2048];
+				for (int i = 0; i < volts.Length; i++)
+					volts[i] = (float)(Math.Sin(2 * Math.PI * 100 * i / 2048) + 0.1 * Math.Sin(2 * Math.PI * 200 * i / 2048));
+				return new ChannelResult(new NonEquidistantArray(volts, EngineeringUnit.Volts), new IndexRange(0, 2047), 0);
+			}
+		}
+
+		[Fact]
+		public void ASpectrumRowMeasuresItsChannelsSamplesWhateverScaleItsViewShows()
+		{
+			MeasurementManager manager = Manager();
+			SpectrumSettings settings = new SpectrumSettings();
+			settings.SetScaleType(0);
+			Channel2 channel = new Channel2(new ToneSource(), new TransformRegistry(source => new FftProcessor(settings, null, source, false)), null, null, null);
+			manager.CreateAndAdd(channel, new ThdMeasurement(), MeasurementScope.WholeTrace, null, false);
+			manager.ProcessCapture(Capture);
+			Assert.Equal("-20.00 dB", manager.GetMeasurements()[0].Result);
+		}
+
 		[Fact]
 		public void EditingARowRemeasuresTheLatestCaptureAfreshAndRemovingForAChannelLeavesTheOthers()
 		{
@@ -101,6 +127,22 @@ namespace GarraRio.Tests
 		}
 
 		[Fact]
+		public void AChosenFontSizeReachesTheGridsCellsAndRowHeight()
+		{
+			using (WindowHost pane = new WindowHost(Manager(), null))
+				try
+				{
+					pane.ChannelLayout.SetFontSizeIndex(3);
+					Assert.Equal(14f, pane.Grid.DefaultCellStyle.Font.Size);
+					Assert.InRange(pane.Grid.RowTemplate.Height, pane.Grid.Font.Height, 100);
+				}
+				finally
+				{
+					pane.ChannelLayout.SetFontSizeIndex(0);
+				}
+		}
+
+		[Fact]
 		public void TheGridShowsARowPerMeasurementInItsChannelColourAndDeletesTheSelectedOne()
 		{
 			MeasurementManager manager = Manager();
@@ -111,6 +153,7 @@ namespace GarraRio.Tests
 				DataGridViewRow row = Assert.Single(pane.Grid.Rows.Cast<DataGridViewRow>());
 				Assert.Equal(Color.Blue, row.HeaderCell.Value);
 				Assert.Equal(Volts(2), row.Cells["Max"].FormattedValue);
+				Assert.InRange(pane.Grid.Columns["Name"].Width, TextRenderer.MeasureText((string)row.Cells["Name"].FormattedValue, pane.Grid.Font).Width, 1000);
 				row.Selected = true;
 				pane.ChannelLayout.DeleteSelectedMeasurement();
 				Assert.Empty(manager.GetMeasurements());
