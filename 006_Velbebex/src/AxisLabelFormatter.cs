@@ -8,8 +8,7 @@ internal class AxisLabelFormatter {
   }
 
   /// <summary>
-  /// NaN gives an empty label. Other values become the value in its best multiplier plus the
-  /// precision-formatted text, joined by a space.
+  /// NaN gives an empty label. Other values are written as the axis labels them.
   /// </summary>
   public string FormatValue(double value) {
     return FormatValue(value, axisSet.TimeAxis());
@@ -26,10 +25,8 @@ internal class AxisLabelFormatter {
     if (double.IsNaN(value)) {
       return "";
     }
-    AxisValueDisplay display = axis.Formatter.CreateMultiplierDisplay();
-    display.SetValue(value);
-    string text = display.FormatWithPrecision(axis.Precision());
-    string text2 = display.ValueString() + ' ' + text;
-    return text2;
+    // The axes share one factoriser: take this axis' range again, as its labels do (Axis.Update).
+    axis.Formatter.CalculateRange(axis.AxisView.Transform.Extent, axis.AxisView.Transform.Span);
+    return axis.Formatter.FormatValue(value, axis.Precision());
   }
 }

@@ -16,7 +16,13 @@ internal partial class AxisView
 
 	public VisibleRange VisibleRange
 	{
-		get { return new VisibleRange(ValueToPosition(0d), ValueToPosition(Step), Bounds.Scale.Base); }
+		get
+		{
+			// Step is in points; the pixels count from the plot's centre for time, up from its bottom for a series (negative span).
+			double length = pointScale.FromAxisUnits(Step);
+			double start = Transform.Span < 0 ? -length : -length / 2;
+			return new VisibleRange(ValueToPosition(start), ValueToPosition(start + length), Bounds.Scale.Base);
+		}
 	}
 
 	public void SetPlotArea(AxisRowView view, float width)

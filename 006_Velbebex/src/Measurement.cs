@@ -121,6 +121,12 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 		MarkerPair rulers = markers == null ? null : markers.PrimaryPair;
 		double ruler1 = RulerPosition(rulers == null ? null : rulers.Line1());
 		double ruler2 = RulerPosition(rulers == null ? null : rulers.Line2());
+		// A time ruler reads in samples from the capture's start (the time axis' units); Calculate takes seconds from the trigger.
+		if (!(strategy is SpectrumMeasurementCommon))
+		{
+			ruler1 = (ruler1 - trigger) * interval;
+			ruler2 = (ruler2 - trigger) * interval;
+		}
 		Add(Calculate(samples, interval, trigger, ruler1, ruler2));
 	}
 

@@ -195,6 +195,34 @@ public class ViewTests
     }
 
     [Fact]
+    public void TwoRulersDroppedApartReadTheirOwnTimesInTheAxisUnits()
+    {
+        GraphView graph = NewGraph();
+        graph.GetAxisSet().TimeAxisView().Transform.SetSpan(1000);
+        MarkerGroup markers = new MarkerGroup(graph);
+        markers.Activate();
+        PlotControl plot = new PlotControl();
+        graph.GetDrawingFactory().a(plot, true);
+        graph.AttachLayers(plot, true);
+        MouseController mouse = new MouseController();
+        mouse.SetSelectable(plot);
+        mouse.Activate();
+        RectangleF area = graph.GetAxisLayout().PlotArea();
+        for (int i = 1; i <= 2; i++)
+        {
+            Point indicator = Point.Round(new PointF(area.Left + 12 * i, area.Bottom));
+            Point drop = Point.Round(new PointF(area.Left + area.Width * (2 * i - 1) / 4, area.Top + 20));
+            mouse.HandleMouseDown(new MouseEventDetails(Left(indicator.X, indicator.Y)));
+            mouse.HandleMouseDown(new MouseEventDetails(Left(drop.X, drop.Y)));
+            mouse.HandleMouseUp(new MouseEventDetails(Left(drop.X, drop.Y)));
+        }
+        Assert.InRange(markers.PrimaryPair.Line1().Data(), 240, 260);
+        Assert.InRange(markers.PrimaryPair.Line2().Data(), 740, 760);
+        graph.Render(Graphics.FromImage(new Bitmap(400, 300)));
+        Assert.InRange(double.Parse(markers.PrimaryPair.Line2().FormatBestPrecision()), 0.74, 0.76);
+    }
+
+    [Fact]
     public void TheScopePropertiesBoxLaysOutItsCaptionedRows()
     {
         using (ScopePropertiesBox box = new ScopePropertiesBox())
