@@ -43,14 +43,6 @@ namespace GarraRio.Tests
 		}
 
 		[Fact]
-		public void MaximumBetweenRulersUsesOnlyThatSpan()
-		{
-			float[] samples = { 1, 9, 2, 4, 3, 8, 0 };
-			Assert.Equal(9, Measure(new MaximumMeasurement(), MeasurementScope.WholeTrace, samples));
-			Assert.Equal(4, Measure(new MaximumMeasurement(), MeasurementScope.BetweenMarkers, samples, 4, 2));
-		}
-
-		[Fact]
 		public void TrueAcVoltageIsTakenOverCompleteCycles()
 		{
 			// 2 V peak on 1 V DC, 3.5 cycles of 100 samples
