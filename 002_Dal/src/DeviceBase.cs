@@ -144,6 +144,8 @@ public abstract partial class DeviceBase : DriverBase
     {
         lock (driver.SyncRoot)
         {
+            // The window's own model learns the interval the unit samples at, not only a capture's copy.
+            FindTimebase(deviceModel);
             for (int ch = 0; ch < NumChannels; ch++)
             {
                 IChannelConfig channel = deviceModel.ChannelConfig(ch);

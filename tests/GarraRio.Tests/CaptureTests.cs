@@ -107,6 +107,21 @@ public class CaptureTests
         Assert.Equal(1, buffer.NumElements);
     }
 
+    [Fact]
+    public void TheWindowsModelHoldsTheIntervalTheUnitSamplesAt()
+    {
+        CaptureWindow2 window = DemoWindow();
+        CaptureData captured = null;
+        ManualResetEvent done = new ManualResetEvent(false);
+        CaptureWorker worker = new CaptureWorker(window, delegate(CaptureData data) { captured = data; });
+        worker.Finished += delegate { done.Set(); };
+        worker.Go();
+        Assert.True(done.WaitOne(5000));
+        // The window asks for 1 µs; the demo unit samples at 1.28 µs.
+        Assert.Equal(1.28e-6, captured.SampleSeconds, 12);
+        Assert.Equal(captured.SampleSeconds, window.a().SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6, 12);
+    }
+
     private static CaptureWindow2 DemoWindow()
     {
         DeviceSelectionManager manager = new DeviceSelectionManager();
