@@ -9,7 +9,7 @@ internal partial class Axis
     public void Update(float[] axisValues, AxisView view, SizeF size, int decimalPrecision)
     {
         this.labelGenerator.SetDecimalPlaces(decimalPrecision);
-        this.labelGenerator.SetRange(view.Transform.Extent, view.Transform.Span);
+        this.labelGenerator.SetRange(view.Transform.Extent * view.LabelScale, view.Transform.Span * view.LabelScale);
         this.CreateLabels(this.GenerateLabel(axisValues, view), view);
     }
 
@@ -28,8 +28,8 @@ internal partial class Axis
         // The graph's pixel origins: the time axis counts from the plot's centre, a series axis
         // (negative span) up from the plot's bottom.
         float start = this.direction == AxisDirection.Horizontal ? -length / 2f : view.Transform.Span < 0 ? -length : 0f;
-        double low = view.ValueToPosition(start);
-        double high = view.ValueToPosition(start + length);
+        double low = view.ValueToPosition(start) * view.LabelScale;
+        double high = view.ValueToPosition(start + length) * view.LabelScale;
         if (high < low)
         {
             double swap = low;
@@ -58,7 +58,7 @@ internal partial class Axis
         var positions = new System.Collections.Generic.List<float>();
         for (double value = Math.Ceiling(low / step) * step; value <= high; value += step)
         {
-            positions.Add((float)view.PositionToValue(value));
+            positions.Add((float)view.PositionToValue(value / view.LabelScale));
         }
 
         float[] result = positions.ToArray();

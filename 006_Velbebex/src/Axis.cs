@@ -148,7 +148,7 @@ internal partial class Axis
         {
             float axisVal = axisValue;
 
-            double realSpaceAxisValue = view.ValueToPosition(axisVal);
+            double realSpaceAxisValue = view.ValueToPosition(axisVal) * view.LabelScale;
 
             // The mapped position is formatted as the label text, and the raw value is passed as
             // the position on the axis.

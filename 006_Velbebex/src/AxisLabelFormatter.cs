@@ -26,7 +26,8 @@ internal class AxisLabelFormatter {
       return "";
     }
     // The axes share one factoriser: take this axis' range again, as its labels do (Axis.Update).
-    axis.Formatter.CalculateRange(axis.AxisView.Transform.Extent, axis.AxisView.Transform.Span);
-    return axis.Formatter.FormatValue(value, axis.Precision());
+    double scale = axis.AxisView.LabelScale;
+    axis.Formatter.CalculateRange(axis.AxisView.Transform.Extent * scale, axis.AxisView.Transform.Span * scale);
+    return axis.Formatter.FormatValue(value * scale, axis.Precision());
   }
 }

@@ -40,6 +40,24 @@ internal partial class AxisView
 		Offset = transform.Offset();
 	}
 
+	private double labelScale = 1;
+
+	/// <summary>
+	/// What one axis value is in the unit its labels and rulers read: the time axis counts samples and reads seconds.
+	/// </summary>
+	public double LabelScale
+	{
+		get { return labelScale; }
+		set
+		{
+			if (labelScale != value)
+			{
+				labelScale = value;
+				MarkDirty();
+			}
+		}
+	}
+
 	public void Dispose()
 	{
 		axisTransform = null;

@@ -342,6 +342,10 @@ internal class AxisDataRegistry
 			if (series.IsSourceOf(channel))
 			{
 				registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(registry.graph.IsTimeAxisInstance() ? registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentNumSamples : samples.Indices.Maximum + 1);
+				if (registry.graph.IsTimeAxisInstance())
+				{
+					registry.graph.GetAxisSet().TimeAxisView().LabelScale = registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
+				}
 				// A persistence view's series keeps one renderer that takes every capture at full scale ±1.
 				if (registry.graph.GetLiveDisplayEnabled() && series.Range() > 0f)
 				{

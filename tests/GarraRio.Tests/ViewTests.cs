@@ -117,6 +117,30 @@ public class ViewTests
         }
     }
 
+    [Fact]
+    public void TheTimeAxisAndItsRulersReadTheCapturesTime()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(Velbebex.Common.Dal.DeviceSeries.None, null, new Velbebex.Common.Dal.DeviceSeries[0], true);
+        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
+        AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(400, 300)), null, appearance, models,
+            null, new ViewBounds(new LogAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
+        graph.SetGraphSize(new Size(400, 300));
+        graph.ResizeGraph();
+        Channel2 channel = new Channel2(new ChannelSource(0, 0, models.CurrentModel.a(), Color.Red), null, null, null, null);
+        Series series = new Series(models, channel, appearance);
+        graph.GetAxisSet().AddAxis(series);
+        AxisDataRegistry registry = graph.CreateSeriesPainter(null);
+        registry.AxisData.Add(series.Id(), series);
+        AxisDataRegistry.AddChannelResult(registry, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[1000], EngineeringUnit.Volts), new IndexRange(0, 999), 0), null), channel);
+        // 1000 samples at the demo unit's 1.28 µs: sample 500 reads 0.640 (ms), the last label 1.2 or more.
+        AxisPresenter time = graph.GetAxisSet().TimeAxis();
+        time.Axis.CalculateLayout(time.AxisView, graph.GetAxisLayout().PlotArea().Size, 4);
+        Assert.InRange(double.Parse(((AxisLabel)time.Axis.Labels[time.Axis.Labels.Count - 1]).Text), 1.2, 1.28);
+        Assert.InRange(double.Parse(graph.Formatter.FormatValue(500)), 0.6395, 0.6405);
+    }
+
     private static GraphView NewGraph()
     {
         AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
