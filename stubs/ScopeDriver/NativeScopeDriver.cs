@@ -355,9 +355,10 @@ namespace ScopeDriver
             bool on = false;
             lock (units)
             {
-                foreach (Unit unit in units.Values)
+                // The newest unit opened with that serial (handles only grow).
+                foreach (short unit in new SortedSet<short>(units.Keys))
                 {
-                    if (unit.Serial == serial) on = unit.ProbeLight;
+                    if (units[unit].Serial == serial) on = units[unit].ProbeLight;
                 }
             }
             return on;
