@@ -9,8 +9,9 @@ using Velbebex.Common.DalDefinitions;
 /// </summary>
 internal class SiggenHost : IParentHost
 {
+    // ArbitraryWaveform is the entry that opens the waveform editor; Arbitrary plays the last waveform sent.
     private static readonly ReadOnlyCollection<WaveType> WaveTypes = new ReadOnlyCollection<WaveType>(
-        new[] { WaveType.Sine, WaveType.Square, WaveType.Triangle, WaveType.RampUp, WaveType.RampDown, WaveType.DcVoltage, WaveType.Arbitrary });
+        new[] { WaveType.Sine, WaveType.Square, WaveType.Triangle, WaveType.RampUp, WaveType.RampDown, WaveType.DcVoltage, WaveType.Arbitrary, WaveType.ArbitraryWaveform });
 
     private readonly IDeviceModel model;
     private readonly int channel;

@@ -105,7 +105,11 @@ partial class SiggenPresenter
         if (choice is WaveType && (WaveType)choice != WaveType.ArbitraryWaveform)
             mSigGenSmartView.SwitchToWaveType((WaveType)choice);
         else
+        {
             createWaveMenuItemPressed(menu, EventArgs.Empty);
+            // A cancelled editor leaves the generator as it was: show its wave type again.
+            menu.SelectIndex(mSigGenSmartView.CurrentIndex);
+        }
     }
 
     /// <summary>
