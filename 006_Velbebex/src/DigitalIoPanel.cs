@@ -27,7 +27,7 @@ internal partial class DigitalIoPanel : UserControl
 
             // Only one of these two panels is shown, chosen by the port direction. The disabled
             // overlay appears only for an output port that is not available.
-            digitalPulsePanel.Visible = portControl.Direction == Velbebex.Common.Dal.Settings.DigitalIoDirection.Input;
+            digitalPulsePanel.Visible = portControl.Direction == Velbebex.Common.Dal.Settings.DigitalIoDirection.Output;
             panelDisabled.Visible = portControl.Direction == Velbebex.Common.Dal.Settings.DigitalIoDirection.Output && !portControl.Available;
             digitalStaticPanel.Visible = portControl.Direction == Velbebex.Common.Dal.Settings.DigitalIoDirection.Pwm;
         }

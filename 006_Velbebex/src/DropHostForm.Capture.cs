@@ -26,9 +26,8 @@ internal partial class DropHostForm
 
     private void OpenDeviceWindow()
     {
-        DeviceSelectionManager manager = new DeviceSelectionManager();
-        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
-        DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+        // A unit found is opened, else the demo: with both found, SelectDevice would ask a picker dialog that nothing supplies.
+        DeviceConnection connection = SelectDevice(false) ?? SelectDevice(true);
         if (connection == null)
         {
             return;
@@ -39,6 +38,13 @@ internal partial class DropHostForm
         window.AddViewType(ViewType.ScopeView);
         window.Start();
         AddDeviceToolbar(model);
+    }
+
+    private static DeviceConnection SelectDevice(bool demo)
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], demo);
+        return manager.SelectDevice(null, false, false, null);
     }
 
     /// <summary>

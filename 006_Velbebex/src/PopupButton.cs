@@ -8,8 +8,11 @@ internal class PopupButton : ToolStripDropDownButton
     public PopupButton(string text, Control popup)
         : base(text)
     {
+        // Mono scales a font-scaled control again once the drop-down parents it, past the host's size.
+        if (popup is ContainerControl container)
+            container.AutoScaleMode = AutoScaleMode.None;
         ToolStripDropDown dropDown = new ToolStripDropDown();
-        dropDown.Items.Add(new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size });
+        dropDown.Items.Add(new ToolStripControlHost(popup) { AutoSize = false, Size = popup.AutoSize ? popup.PreferredSize : popup.Size });
         DropDown = dropDown;
     }
 

@@ -75,6 +75,7 @@ internal partial class RgbLedPopup : UserControl
         // checkBoxEnable
         // 
         this.checkBoxEnable.AutoSize = true;
+        this.checkBoxEnable.Text = "Enable";
         this.checkBoxEnable.Font = new Font("Tahoma", 8f);
         this.checkBoxEnable.Location = new Point(16, 16);
         this.checkBoxEnable.Name = "_checkBoxEnable";
