@@ -222,9 +222,14 @@ namespace ScopeDriver
             Logger unit = null;
             lock (units)
             {
-                foreach (Logger open in units.Values)
+                short last = 0;
+                foreach (KeyValuePair<short, Logger> open in units)
                 {
-                    if (open.Serial == serial) unit = open;
+                    if (open.Value.Serial == serial && open.Key > last)
+                    {
+                        last = open.Key;
+                        unit = open.Value;
+                    }
                 }
             }
             outputs = unit == null ? null : (int[])unit.Output.Clone();

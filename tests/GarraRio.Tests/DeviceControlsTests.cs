@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Velbebex.Common.DalDefinitions;
 using ScopeDriver;
 using Velbebex.Common.Dal;
@@ -161,5 +163,53 @@ public class DeviceControlsTests
         int fast = Crossings(model);
         Assert.True(slow > 0);
         Assert.InRange(fast, 3 * slow - 2, 3 * slow + 2);
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    [Fact]
+    public void TheMainWindowOpensTheStandInUnitWhoseDigitalIoAndLedButtonsReachIt()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "DrDaq/DrDaq");
+        try
+        {
+            using (DropHostForm form = new DropHostForm())
+            {
+                UiInvoker.SyncInvoker = form;
+                form.Show();
+                for (DateTime end = DateTime.Now.AddSeconds(1); DateTime.Now < end; )
+                    Application.DoEvents();
+                ToolStripItem[] items = All(form).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).ToArray();
+                Func<string, Control> popup = text => ((ToolStripControlHost)((ToolStripDropDownButton)items.First(i => i.Text == text)).DropDown.Items[0]).Control;
+                ((ToolStripDropDownButton)items.First(i => i.Text == "Digital I/O")).ShowDropDown();
+                OnOffButton line2 = All(popup("Digital I/O")).OfType<OnOffButton>().ElementAt(2);
+                bool shown = line2.Parent.Visible;
+                line2.Checked = true;
+                All(popup("LED")).OfType<VisualCheckBox>().Single().Checked = true;
+                int[] outputs;
+                int led;
+                // The running capture sends the change between two captures
+                DateTime timeout = DateTime.Now.AddSeconds(5);
+                do
+                {
+                    Application.DoEvents();
+                    NativeLoggerDriver.ReadOutputs("SIMDAQ-0001", out outputs, out led);
+                } while ((outputs[2] != 100 || led == -1) && DateTime.Now < timeout);
+                // Stops the captures, and lets the last one finish, before the window goes
+                ((IDisposable)form.InterfaceManager.ActiveWindow).Dispose();
+                for (DateTime end = DateTime.Now.AddSeconds(0.5); DateTime.Now < end; )
+                    Application.DoEvents();
+                Assert.True(shown);
+                Assert.Equal(100, outputs[2]);
+                Assert.NotEqual(-1, led);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Velbebex.Common.DalDefinitions;
 using Xunit;
@@ -18,5 +21,73 @@ public class SiggenPanelTests
         SignalGenerator generator = (SignalGenerator)model.Device.SiggenController(0);
         Assert.True(generator.Enabled);
         Assert.Equal(WaveType.Square, generator.WaveType);
+    }
+
+    [Fact]
+    public void TheArbitraryWaveformEntryOpensTheEditorWhoseShapeReachesTheDemoUnit()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        SiggenPanel panel = new SiggenPanel();
+        new SiggenPresenter(new SiggenHost(model, 0), null, new PopUpButtonGroup(panel)).SetModel(panel.State);
+        EventHandler drawSquare = null;
+        drawSquare = delegate
+        {
+            AwgEditorForm form = Application.OpenForms.OfType<AwgEditorForm>().FirstOrDefault();
+            if (form == null)
+                return;
+            Application.Idle -= drawSquare;
+            foreach (string button in new[] { "Square", "OK" })
+                form.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.Name == button).PerformClick();
+        };
+        Application.Idle += drawSquare;
+        panel.State.WaveTypeMenu.SelectedIndex = panel.State.WaveTypeMenu.Options.IndexOf(WaveType.ArbitraryWaveform);
+        SignalGenerator generator = (SignalGenerator)model.Device.SiggenController(0);
+        Assert.Equal(WaveType.Arbitrary, generator.WaveType);
+        // 1024 samples, 2 cycles between -0.5 and 0.5 V
+        Assert.Equal(short.MaxValue / 2, generator.ArbitraryWaveform[100], 1f);
+        Assert.Equal(-short.MaxValue / 2, generator.ArbitraryWaveform[300], 1f);
+        Assert.Equal(WaveType.Arbitrary, panel.State.WaveTypeMenu.SelectedItem);
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    [Fact]
+    public void AWaveformFileImportedOnThePanelReachesTheDemoUnit()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        SiggenPanel panel = new SiggenPanel();
+        new SiggenPresenter(new SiggenHost(model, 0), null, new PopUpButtonGroup(panel)).SetModel(panel.State);
+        panel.State.SiggenOnMenu.Checked = true;
+        string file = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllText(file, "0\n2\n-2\n");
+        EventHandler open = null;
+        open = delegate
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => All(f).Any(c => c is Button && c.Text == "Open"));
+            if (dialog == null)
+                return;
+            Application.Idle -= open;
+            All(dialog).OfType<ComboBox>().First(c => c.Text == "").Text = file;
+            ((Button)All(dialog).First(c => c is Button && c.Text == "Open")).PerformClick();
+        };
+        Application.Idle += open;
+        try
+        {
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel.State.ImportMenu, new object[] { EventArgs.Empty });
+        }
+        finally
+        {
+            System.IO.File.Delete(file);
+        }
+        SignalGenerator generator = (SignalGenerator)model.Device.SiggenController(0);
+        Assert.Equal(WaveType.Arbitrary, generator.WaveType);
+        Assert.Equal(new short[] { 0, short.MaxValue, -short.MaxValue }, generator.ArbitraryWaveform);
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
 using System.Threading;
 using Velbebex.Common.Dal;
 using Xunit;
@@ -56,6 +58,56 @@ public class ToolsTests
         finally
         {
             StateNotifier.Default.Clear();
+        }
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    [Fact]
+    public void ANewProbeNamedInTheWizardIsAddedToTheLibrary()
+    {
+        string library = CustomProbesDialog.LibraryPath;
+        byte[] kept = System.IO.File.Exists(library) ? System.IO.File.ReadAllBytes(library) : null;
+        bool overlapped = true;
+        int clicks = 0;
+        EventHandler step = null;
+        step = delegate
+        {
+            CustomProbesWizard wizard = Application.OpenForms.OfType<CustomProbesWizard>().FirstOrDefault();
+            if (wizard == null)
+                return;
+            TextBox name = All(wizard).OfType<TextBox>().FirstOrDefault(t => t.Name == "_name");
+            if (name != null && name.Parent.Parent != null && name.Text == "")
+            {
+                overlapped = name.Bounds.IntersectsWith(name.Parent.Controls["Description"].Bounds);
+                name.Text = "Clamp";
+            }
+            if (++clicks > 20)
+                Application.Idle -= step;
+            ((Button)All(wizard).First(c => c.Name == "next")).PerformClick();
+        };
+        Application.Idle += step;
+        try
+        {
+            using (CustomProbesDialog dialog = new CustomProbesDialog())
+            {
+                dialog.Show();
+                ((Button)All(dialog).First(c => c.Text == "New probe...")).PerformClick();
+            }
+            Application.Idle -= step;
+            Assert.False(overlapped);
+            Assert.Contains(ProbeRegistry.LoadProbes(library), p => p.GetLocalizedName() == "Clamp");
+        }
+        finally
+        {
+            ProbeRegistry.Instance.LibraryProbes.Clear();
+            if (kept != null)
+                System.IO.File.WriteAllBytes(library, kept);
+            else
+                System.IO.File.Delete(library);
         }
     }
 }
