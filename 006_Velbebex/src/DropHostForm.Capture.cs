@@ -36,6 +36,9 @@ internal partial class DropHostForm
         CaptureWindow window = new CaptureWindow(model, CaptureWindowType.Scope, captureWindowGui.Presenter, InterfaceManager, fileDropHandler, this);
         InterfaceManager.Add(window);
         window.AddViewType(ViewType.ScopeView);
+        // The notes given on the command line (/n) show in the window's notes panel.
+        if (NotesCommand.Notes != null)
+            window.ShowNotes(NotesCommand.Notes);
         window.Start();
         AddDeviceToolbar(model);
     }
@@ -66,7 +69,7 @@ internal partial class DropHostForm
     }
 
     /// <summary>
-    /// The toolbar over the capture window: the mode buttons, the trigger and the buffer navigator,
+    /// The toolbar over the capture window: the mode buttons, the trigger, the buffer navigator and the zoom tools,
     /// whose tools follow the active window through the toolbar set.
     /// </summary>
     private void AddToolbar()
@@ -88,6 +91,9 @@ internal partial class DropHostForm
         triggerBar.Items.AddRange(trigger.Items);
         ToolStrip modeBar = new ToolStrip();
         modeBar.Items.AddRange(modes.Items);
+        ZoomTools zoomTools = new ZoomTools(ViewportFactory.SharedMouseController);
+        toolbarSet.a(zoomTools);
+        documentArea.Controls.Add(zoomTools.Host.Strip);
         documentArea.Controls.Add(buffers.Strip);
         documentArea.Controls.Add(triggerBar);
         documentArea.Controls.Add(modeBar);

@@ -20,6 +20,7 @@ internal partial class ViewportFactory
         AppearanceProxy appearance = new AppearanceProxy(viewType, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
         GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(1, 1)), null, appearance, modelAdapter, channels, bounds, formatter, MaxZoom, isTimeDomain, false);
         MarkerGroup markers = new MarkerGroup(graph);
+        markers.Activate();
         MeasurementManager manager = new MeasurementManager(markers, _synchroniser, _measurementStore, _histogramCollection, modelAdapter, channels, _testRun, false);
         markers.AddChangedHandler(delegate { manager.QueueMeasurements(); });
         MeasurementView measurementView = new MeasurementView(manager, channels);
@@ -31,8 +32,14 @@ internal partial class ViewportFactory
         adornmentControl = new ViewportState(markers, channels, manager, serialDecoding, null, graph);
         measurementStore = manager;
         ScopeControl scopeControl = new ScopeControl(graph, graph.GetDrawingFactory(), SharedMouseController, _graphContextMenuStrip);
+        graph.AttachLayers((PlotSurfaceBase)scopeControl.GraphicObjectSelectable, true);
         GraphView2 view = new GraphView2(viewType, _viewName, graph, bounds, scopeControl, channels, modelAdapter, markers, measurementView, serialDecoding, appearance, adornmentControl);
         measurementView.ApplyLayout(view);
+        serialDecoding.Device = modelAdapter;
+        ViewportHost2 packetTables = new ViewportHost2(serialDecoding);
+        packetTables.SetContent(view);
+        packetTables.AddControl(scopeControl, false);
+        _captureDataHandler.AddReceiver(new DecodingFrameHandler(view, _synchroniser));
         return view;
     }
 

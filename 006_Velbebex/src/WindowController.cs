@@ -18,7 +18,7 @@ internal partial class ViewportFactory : IViewportChildFactory
     /// views are counted; XY and web views with an empty name take the empty name as given.
     /// </summary>
     private static readonly Dictionary<ViewType, int> ViewTypes;
-    private static readonly MouseController SharedMouseController;
+    internal static readonly MouseController SharedMouseController;
     private readonly CaptureWindow2 _modelAdapterFactory;
     private readonly ChannelRepository _viewportTabStore;
     private string _viewName;
@@ -165,6 +165,10 @@ internal partial class ViewportFactory : IViewportChildFactory
         }
 
         SetupEventHandlers(genericFeaturesListBox, modelAdapter, _modelAdapterFactory, genericView);
+        if (viewType == ViewType.PersistanceView)
+        {
+            genericView.GetData().Persistance = _persistanceFeatures;
+        }
 
         // An XY view needs a selected channel from the start; this takes the first available one
         // and throws if the list is empty.
