@@ -11,6 +11,7 @@ using Velbebex.GarraRio.Gui;
 internal partial class CaptureWindow
 {
   private readonly IDeviceModel device;
+  private readonly DataPool dataPool;
   private int scopeSampleCount;
 
   /// <summary>
@@ -33,6 +34,7 @@ internal partial class CaptureWindow
     this.channelRepository = new ChannelRepository(device, PreferenceStore.Instance.GetColourPreferences()[ColourPreference.Channel].ToArray());
 
     DataPool dataPool = new DataPool();
+    this.dataPool = dataPool;
     CircularBuffer buffer = new CircularBuffer(this.deviceModelAdapters, this.filterManager, dataPool, WaveformBufferController.WaveformBufferSetting.Value);
     this.circularBuffer = buffer;
     AutoRepeatController autoRepeat = new AutoRepeatController(dataPool, progress);
@@ -76,5 +78,13 @@ internal partial class CaptureWindow
       this.RemoveViewportChild(child);
     this.AddViewType(windowType == CaptureWindowType.Spectrum ? ViewType.SpectrumView : windowType == CaptureWindowType.Persistence ? ViewType.PersistanceView : ViewType.ScopeView);
     this.RaiseViewportChildChanged();
+  }
+
+  /// <summary> Shows the captures of a data file: the buffer holds them in the file's order, the last one shown </summary>
+  public void Load(System.Collections.Generic.IList<CaptureData> captures)
+  {
+    foreach (CaptureData data in captures)
+      this.circularBuffer.AddElement(new DataCacheAdapter(this.deviceModelAdapters.CloneReadOnly(), this.dataPool, this.filterManager, data));
+    this.Update(true);
   }
 }

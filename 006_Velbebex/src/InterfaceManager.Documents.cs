@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using Velbebex.Common.Dal;
 
 /// <summary>
 /// The hub's document half: the open windows, the active one and their captures.
@@ -103,6 +104,10 @@ internal partial class InterfaceManager
                 {
                     Add(window);
                 }
+                if (loaded && loader.ChannelValues.Count == 0)
+                {
+                    OpenFileWindow(loader.Captures);
+                }
             }
             catch (IOException e)
             {
@@ -135,5 +140,29 @@ internal partial class InterfaceManager
                 captureWindow.Reconnect();
             }
         }
+    }
+
+    /// <summary>
+    /// A scope window (not started) that shows a data file's captures; the file holds samples only,
+    /// so the window takes a demo unit's settings.
+    /// </summary>
+    private void OpenFileWindow(IList<CaptureData> captures)
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        IDeviceModel model = manager.SelectDevice(null, false, true, null).Open().CreateModel(false);
+        CaptureWindowGui gui = mainWindow != null ? null : new CaptureWindowGui();
+        PropertiesPanelHost panel = gui == null ? mainWindow.PropertiesPanel : gui.Presenter;
+        CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow != null ? (oa)mainWindow : new ConsoleProgressDisplay());
+        window.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
+        Add(window);
+        if (gui != null)
+        {
+            // Without a main window the window is laid out at the size of an exported image, before
+            // the captures come (a resize while they are drawn on another thread crashes cairo).
+            gui.Size = new System.Drawing.Size(800, 600);
+            gui.Presenter.SetCaptureWindow(window);
+        }
+        window.Load(captures);
     }
 }

@@ -108,12 +108,15 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 	/// </summary>
 	public void Process(CaptureSignature capture)
 	{
-		ChannelResult data = channel.GetData(capture) as ChannelResult;
+		// The channel's own samples: a spectrum view's data (Channel2.GetData) is its spectrum, in dB on the log scale.
+		ChannelResult data = channel.DataSource.a(capture) as ChannelResult;
 		float[] samples = data == null ? null : data.GetValues();
 		if (samples == null || samples.Length == 0)
 			return;
 		IDeviceModel device = model.a();
-		double interval = device.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
+		// The interval the capture was taken at, where it tells; else the device's.
+		CaptureData captured = capture.a() as CaptureData;
+		double interval = captured != null && captured.SampleSeconds > 0 ? captured.SampleSeconds : device.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
 		int trigger = (int)(samples.Length * device.TriggerConfig.CurrentPreTrigger / 100f);
 		MarkerPair rulers = markers == null ? null : markers.PrimaryPair;
 		double ruler1 = RulerPosition(rulers == null ? null : rulers.Line1());
