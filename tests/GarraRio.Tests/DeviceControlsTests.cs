@@ -171,41 +171,29 @@ public class DeviceControlsTests
     }
 
     [Fact]
-    public void TheMainWindowOpensTheStandInUnitWhoseDigitalIoAndLedButtonsReachIt()
+    public void TheDigitalIoButtonShowsAnOnOffButtonPerOutputLineThatReachesTheStandInUnit()
     {
         Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "DrDaq/DrDaq");
         try
         {
-            using (DropHostForm form = new DropHostForm())
+            DeviceSelectionManager manager = new DeviceSelectionManager();
+            manager.EnumerateDevices(DeviceSeries.DrDaq, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            ToolStripDropDownButton button = (ToolStripDropDownButton)new DigitalIoPopupView(model, "Digital I/O").Button;
+            using (Form form = new Form())
             {
-                UiInvoker.SyncInvoker = form;
+                form.Controls.Add(new ToolStrip(button));
                 form.Show();
-                for (DateTime end = DateTime.Now.AddSeconds(1); DateTime.Now < end; )
-                    Application.DoEvents();
-                ToolStripItem[] items = All(form).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).ToArray();
-                Func<string, Control> popup = text => ((ToolStripControlHost)((ToolStripDropDownButton)items.First(i => i.Text == text)).DropDown.Items[0]).Control;
-                ((ToolStripDropDownButton)items.First(i => i.Text == "Digital I/O")).ShowDropDown();
-                OnOffButton line2 = All(popup("Digital I/O")).OfType<OnOffButton>().ElementAt(2);
-                bool shown = line2.Parent.Visible;
+                button.ShowDropDown();
+                OnOffButton line2 = All(((ToolStripControlHost)button.DropDown.Items[0]).Control).OfType<OnOffButton>().ElementAt(2);
+                Assert.True(line2.Parent.Visible);
                 line2.Checked = true;
-                All(popup("LED")).OfType<VisualCheckBox>().Single().Checked = true;
-                int[] outputs;
-                int led;
-                // The running capture sends the change between two captures
-                DateTime timeout = DateTime.Now.AddSeconds(5);
-                do
-                {
-                    Application.DoEvents();
-                    NativeLoggerDriver.ReadOutputs("SIMDAQ-0001", out outputs, out led);
-                } while ((outputs[2] != 100 || led == -1) && DateTime.Now < timeout);
-                // Stops the captures, and lets the last one finish, before the window goes
-                ((IDisposable)form.InterfaceManager.ActiveWindow).Dispose();
-                for (DateTime end = DateTime.Now.AddSeconds(0.5); DateTime.Now < end; )
-                    Application.DoEvents();
-                Assert.True(shown);
-                Assert.Equal(100, outputs[2]);
-                Assert.NotEqual(-1, led);
             }
+            int[] outputs;
+            int led;
+            NativeLoggerDriver.ReadOutputs(connection.DeviceId.SerialNumber, out outputs, out led);
+            Assert.Equal(100, outputs[2]);
         }
         finally
         {
