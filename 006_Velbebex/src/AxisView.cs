@@ -16,7 +16,13 @@ internal partial class AxisView
 
 	public VisibleRange VisibleRange
 	{
-		get { return new VisibleRange(ValueToPosition(0d), ValueToPosition(Step), Bounds.Scale.Base); }
+		get
+		{
+			// Step is in points; the pixels count from the plot's centre for time, up from its bottom for a series (negative span).
+			double length = pointScale.FromAxisUnits(Step);
+			double start = Transform.Span < 0 ? -length : -length / 2;
+			return new VisibleRange(ValueToPosition(start), ValueToPosition(start + length), Bounds.Scale.Base);
+		}
 	}
 
 	public void SetPlotArea(AxisRowView view, float width)
@@ -32,6 +38,24 @@ internal partial class AxisView
 	{
 		Zoom = transform.Zoom();
 		Offset = transform.Offset();
+	}
+
+	private double labelScale = 1;
+
+	/// <summary>
+	/// What one axis value is in the unit its labels and rulers read: the time axis counts samples and reads seconds.
+	/// </summary>
+	public double LabelScale
+	{
+		get { return labelScale; }
+		set
+		{
+			if (labelScale != value)
+			{
+				labelScale = value;
+				MarkDirty();
+			}
+		}
 	}
 
 	public void Dispose()
