@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Velbebex.Common.DalDefinitions;
 using ScopeDriver;
 using Velbebex.Common.Dal;
@@ -161,5 +163,41 @@ public class DeviceControlsTests
         int fast = Crossings(model);
         Assert.True(slow > 0);
         Assert.InRange(fast, 3 * slow - 2, 3 * slow + 2);
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    [Fact]
+    public void TheDigitalIoButtonShowsAnOnOffButtonPerOutputLineThatReachesTheStandInUnit()
+    {
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "DrDaq/DrDaq");
+        try
+        {
+            DeviceSelectionManager manager = new DeviceSelectionManager();
+            manager.EnumerateDevices(DeviceSeries.DrDaq, null, new DeviceSeries[0], false);
+            DeviceConnection connection = manager.SelectDevice(null, false, false, null);
+            IDeviceModel model = connection.Open().CreateModel(false);
+            ToolStripDropDownButton button = (ToolStripDropDownButton)new DigitalIoPopupView(model, "Digital I/O").Button;
+            using (Form form = new Form())
+            {
+                form.Controls.Add(new ToolStrip(button));
+                form.Show();
+                button.ShowDropDown();
+                OnOffButton line2 = All(((ToolStripControlHost)button.DropDown.Items[0]).Control).OfType<OnOffButton>().ElementAt(2);
+                Assert.True(line2.Parent.Visible);
+                line2.Checked = true;
+            }
+            int[] outputs;
+            int led;
+            NativeLoggerDriver.ReadOutputs(connection.DeviceId.SerialNumber, out outputs, out led);
+            Assert.Equal(100, outputs[2]);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
     }
 }
