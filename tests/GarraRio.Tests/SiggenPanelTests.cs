@@ -31,17 +31,18 @@ public class SiggenPanelTests
         IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
         SiggenPanel panel = new SiggenPanel();
         new SiggenPresenter(new SiggenHost(model, 0), null, new PopUpButtonGroup(panel)).SetModel(panel.State);
-        EventHandler drawSquare = null;
-        drawSquare = delegate
+        // A timer, not Application.Idle: Mono's modal loop may go idle once, before the editor is listed.
+        System.Windows.Forms.Timer drawSquare = new System.Windows.Forms.Timer { Interval = 50 };
+        drawSquare.Tick += delegate
         {
             AwgEditorForm form = Application.OpenForms.OfType<AwgEditorForm>().FirstOrDefault();
             if (form == null)
                 return;
-            Application.Idle -= drawSquare;
+            drawSquare.Stop();
             foreach (string button in new[] { "Square", "OK" })
                 form.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.Name == button).PerformClick();
         };
-        Application.Idle += drawSquare;
+        drawSquare.Start();
         panel.State.WaveTypeMenu.SelectedIndex = panel.State.WaveTypeMenu.Options.IndexOf(WaveType.ArbitraryWaveform);
         SignalGenerator generator = (SignalGenerator)model.Device.SiggenController(0);
         Assert.Equal(WaveType.Arbitrary, generator.WaveType);
@@ -67,17 +68,17 @@ public class SiggenPanelTests
         panel.State.SiggenOnMenu.Checked = true;
         string file = System.IO.Path.GetTempFileName();
         System.IO.File.WriteAllText(file, "0\n2\n-2\n");
-        EventHandler open = null;
-        open = delegate
+        System.Windows.Forms.Timer open = new System.Windows.Forms.Timer { Interval = 50 };
+        open.Tick += delegate
         {
             Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => All(f).Any(c => c is Button && c.Text == "Open"));
             if (dialog == null)
                 return;
-            Application.Idle -= open;
+            open.Stop();
             All(dialog).OfType<ComboBox>().First(c => c.Text == "").Text = file;
             ((Button)All(dialog).First(c => c is Button && c.Text == "Open")).PerformClick();
         };
-        Application.Idle += open;
+        open.Start();
         try
         {
             typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel.State.ImportMenu, new object[] { EventArgs.Empty });

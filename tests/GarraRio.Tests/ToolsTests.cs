@@ -73,8 +73,9 @@ public class ToolsTests
         byte[] kept = System.IO.File.Exists(library) ? System.IO.File.ReadAllBytes(library) : null;
         bool overlapped = true;
         int clicks = 0;
-        EventHandler step = null;
-        step = delegate
+        // A timer, not Application.Idle: Mono's modal loop may go idle once, before the wizard is listed.
+        System.Windows.Forms.Timer step = new System.Windows.Forms.Timer { Interval = 50 };
+        step.Tick += delegate
         {
             CustomProbesWizard wizard = Application.OpenForms.OfType<CustomProbesWizard>().FirstOrDefault();
             if (wizard == null)
@@ -86,10 +87,10 @@ public class ToolsTests
                 name.Text = "Clamp";
             }
             if (++clicks > 20)
-                Application.Idle -= step;
+                step.Stop();
             ((Button)All(wizard).First(c => c.Name == "next")).PerformClick();
         };
-        Application.Idle += step;
+        step.Start();
         try
         {
             using (CustomProbesDialog dialog = new CustomProbesDialog())
@@ -97,7 +98,7 @@ public class ToolsTests
                 dialog.Show();
                 ((Button)All(dialog).First(c => c.Text == "New probe...")).PerformClick();
             }
-            Application.Idle -= step;
+            step.Stop();
             Assert.False(overlapped);
             Assert.Contains(ProbeRegistry.LoadProbes(library), p => p.GetLocalizedName() == "Clamp");
         }
