@@ -53,6 +53,8 @@ namespace GarraRio.Tests
             using (var form = new DropHostForm())
             {
                 form.Show();
+                // Disposing does not close the form, so its update check would still fire in a later test.
+                form.StopAutoUpdateTimer();
                 UiInvoker.SyncInvoker = form;
                 var client = Task.Run(() =>
                 {
