@@ -44,7 +44,13 @@ namespace ScopeDriver
             lock (units)
             {
                 handle = nextHandle++;
-                units[handle] = new Logger { Serial = serial };
+                // A unit opened again keeps its outputs: every handle to one serial shares its state.
+                Logger same = null;
+                foreach (Logger open in units.Values)
+                {
+                    if (open.Serial == serial) same = open;
+                }
+                units[handle] = same ?? new Logger { Serial = serial };
             }
             return Ok;
         }

@@ -39,8 +39,17 @@ public class SiggenPanelTests
             if (form == null)
                 return;
             drawSquare.Stop();
-            foreach (string button in new[] { "Square", "OK" })
-                form.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.Name == button).PerformClick();
+            try
+            {
+                foreach (string button in new[] { "Square", "OK" })
+                    form.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.Name == button).PerformClick();
+            }
+            finally
+            {
+                // A failed click ends the editor, so the test fails rather than waits.
+                if (form.Visible)
+                    form.Close();
+            }
         };
         drawSquare.Start();
         panel.State.WaveTypeMenu.SelectedIndex = panel.State.WaveTypeMenu.Options.IndexOf(WaveType.ArbitraryWaveform);
