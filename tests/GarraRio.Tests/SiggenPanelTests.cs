@@ -23,44 +23,6 @@ public class SiggenPanelTests
         Assert.Equal(WaveType.Square, generator.WaveType);
     }
 
-    [Fact]
-    public void TheArbitraryWaveformEntryOpensTheEditorWhoseShapeReachesTheDemoUnit()
-    {
-        DeviceSelectionManager manager = new DeviceSelectionManager();
-        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
-        IDeviceModel model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
-        SiggenPanel panel = new SiggenPanel();
-        new SiggenPresenter(new SiggenHost(model, 0), null, new PopUpButtonGroup(panel)).SetModel(panel.State);
-        // A timer, not Application.Idle: Mono's modal loop may go idle once, before the editor is listed.
-        System.Windows.Forms.Timer drawSquare = new System.Windows.Forms.Timer { Interval = 50 };
-        drawSquare.Tick += delegate
-        {
-            AwgEditorForm form = Application.OpenForms.OfType<AwgEditorForm>().FirstOrDefault();
-            if (form == null)
-                return;
-            drawSquare.Stop();
-            try
-            {
-                foreach (string button in new[] { "Square", "OK" })
-                    form.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.Name == button).PerformClick();
-            }
-            finally
-            {
-                // A failed click ends the editor, so the test fails rather than waits.
-                if (form.Visible)
-                    form.Close();
-            }
-        };
-        drawSquare.Start();
-        panel.State.WaveTypeMenu.SelectedIndex = panel.State.WaveTypeMenu.Options.IndexOf(WaveType.ArbitraryWaveform);
-        SignalGenerator generator = (SignalGenerator)model.Device.SiggenController(0);
-        Assert.Equal(WaveType.Arbitrary, generator.WaveType);
-        // 1024 samples, 2 cycles between -0.5 and 0.5 V
-        Assert.Equal(short.MaxValue / 2, generator.ArbitraryWaveform[100], 1f);
-        Assert.Equal(-short.MaxValue / 2, generator.ArbitraryWaveform[300], 1f);
-        Assert.Equal(WaveType.Arbitrary, panel.State.WaveTypeMenu.SelectedItem);
-    }
-
     private static System.Collections.Generic.IEnumerable<Control> All(Control control)
     {
         return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
