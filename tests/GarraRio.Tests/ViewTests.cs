@@ -198,11 +198,10 @@ public class ViewTests
         ChartContext.Instance.Model = null;
     }
 
-    [Fact]
-    public void ARulerDraggedUpFromItsIndicatorIsPlacedOverTheGraph()
+    /// <summary>The graph's rulers on a plot surface, with the mouse that drags them.</summary>
+    private static MouseController RulerMouse(GraphView graph, out MarkerGroup markers)
     {
-        GraphView graph = NewGraph();
-        MarkerGroup markers = new MarkerGroup(graph);
+        markers = new MarkerGroup(graph);
         markers.Activate();
         PlotControl plot = new PlotControl();
         graph.GetDrawingFactory().a(plot, true);
@@ -210,6 +209,15 @@ public class ViewTests
         MouseController mouse = new MouseController();
         mouse.SetSelectable(plot);
         mouse.Activate();
+        return mouse;
+    }
+
+    [Fact]
+    public void ARulerDraggedUpFromItsIndicatorIsPlacedOverTheGraph()
+    {
+        GraphView graph = NewGraph();
+        MarkerGroup markers;
+        MouseController mouse = RulerMouse(graph, out markers);
         RectangleF area = graph.GetAxisLayout().PlotArea();
         Point indicator = Point.Round(new PointF(area.Left + 12, area.Bottom));
         mouse.HandleMouseDown(new MouseEventDetails(Left(indicator.X, indicator.Y)));
@@ -223,14 +231,8 @@ public class ViewTests
     {
         GraphView graph = NewGraph();
         graph.GetAxisSet().TimeAxisView().Transform.SetSpan(1000);
-        MarkerGroup markers = new MarkerGroup(graph);
-        markers.Activate();
-        PlotControl plot = new PlotControl();
-        graph.GetDrawingFactory().a(plot, true);
-        graph.AttachLayers(plot, true);
-        MouseController mouse = new MouseController();
-        mouse.SetSelectable(plot);
-        mouse.Activate();
+        MarkerGroup markers;
+        MouseController mouse = RulerMouse(graph, out markers);
         RectangleF area = graph.GetAxisLayout().PlotArea();
         for (int i = 1; i <= 2; i++)
         {
