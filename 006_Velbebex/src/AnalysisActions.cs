@@ -148,7 +148,7 @@ internal class AnalysisActions
     }
     /// <summary>
     /// Decodes the current view's selected (else first active) channel: its packet table opens below
-    /// the graph, and the table's protocol box chooses the protocol.
+    /// the graph, the table's protocol box chooses the protocol, and the protocol's settings show.
     /// </summary>
     public void l()
     {
@@ -165,6 +165,7 @@ internal class AnalysisActions
         {
             cache.SetProtocol(cache.GetMapNames()[0]);
         }
+        cache.EditSettings(owner);
     }
     public void n() { Unavailable("n"); }
     public void o() { Unavailable("o"); }

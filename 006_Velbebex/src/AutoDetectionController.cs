@@ -3,8 +3,8 @@ using System.Windows.Forms;
 using Velbebex.GarraRio.SerialDecoding;
 
 /// <summary>
-/// The LIN settings panel: checksum, idle state and bit order lists, a detect button and the
-/// status line the view model's status presenter writes to.
+/// The LIN settings panel: bit rate and threshold, checksum, idle state and bit order lists, a
+/// detect button and the status line the view model's status presenter writes to.
 /// </summary>
 internal class AutoDetectionController : UserControl {
     private readonly LinDecoderChannel settings;
@@ -14,6 +14,8 @@ internal class AutoDetectionController : UserControl {
     private readonly OptionComboBox idleStateList = new OptionComboBox();
     private readonly OptionComboBox bitOrderList = new OptionComboBox();
     private readonly Button detectButton = new Button();
+    private readonly TextBox bitRateBox = new TextBox();
+    private readonly TextBox thresholdBox = new TextBox();
 
     public AutoDetectionController(LinDecoderChannel settings, AutoDetectionViewModel model) {
         this.settings = settings;
@@ -29,9 +31,11 @@ internal class AutoDetectionController : UserControl {
         idleStateList.AddValueChangedHandler(delegate { model.IdleState = (SerialLINIdleState)idleStateList.SelectedItem; });
         bitOrderList.AddValueChangedHandler(delegate { model.BitOrdering = (SerialBitOrdering)bitOrderList.SelectedItem; });
         detectButton.Click += delegate { model.Start(); };
+        bitRateBox.TextChanged += delegate { model.SetBitRate(bitRateBox.Text); };
+        thresholdBox.TextChanged += delegate { model.SetThreshold(thresholdBox.Text); };
         FlowLayoutPanel layout = new FlowLayoutPanel();
         layout.Dock = DockStyle.Fill;
-        layout.Controls.AddRange(new Control[] { checksumList, idleStateList, bitOrderList, detectButton, statusView });
+        layout.Controls.AddRange(new Control[] { new Label { Text = "Bit rate", AutoSize = true }, bitRateBox, new Label { Text = "Threshold (V)", AutoSize = true }, thresholdBox, checksumList, idleStateList, bitOrderList, detectButton, statusView });
         Controls.Add(layout);
         AutoSize = true;
     }
@@ -46,6 +50,8 @@ internal class AutoDetectionController : UserControl {
         checksumList.SelectItem(settings.Checksum);
         idleStateList.SelectItem(settings.IdleState);
         bitOrderList.SelectItem(settings.BitOrdering);
+        bitRateBox.Text = settings.BitRate.ToString();
+        thresholdBox.Text = settings.Threshold.ToString();
         base.Refresh();
     }
 

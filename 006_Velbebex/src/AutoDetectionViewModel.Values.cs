@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows.Forms;
 using Velbebex.GarraRio.SerialDecoding;
 
@@ -10,6 +11,8 @@ internal partial class AutoDetectionViewModel {
     private SerialBitOrdering bkc;
     private SerialLINChecksum bkd;
     private SerialLINIdleState bke;
+    private float bitRate;
+    private float threshold;
 
     /// <summary>The settings panel (the controller).</summary>
     public Control Control {
@@ -32,8 +35,29 @@ internal partial class AutoDetectionViewModel {
     }
 
     /// <summary>A channel to decode and a positive bit rate.</summary>
+    /// <summary>The bit rate and threshold as edited; SaveSettings takes them into the settings.</summary>
+    public float BitRate {
+        get { return bitRate; }
+    }
+
+    public float Threshold {
+        get { return threshold; }
+    }
+
+    public void SetBitRate(string text) {
+        float value;
+        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value) && value > 0)
+            bitRate = value;
+    }
+
+    public void SetThreshold(string text) {
+        float value;
+        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+            threshold = value;
+    }
+
     public bool HasValidSettings {
-        get { return bkb != null && bjv.BitRate > 0; }
+        get { return bkb != null && bitRate > 0; }
     }
 
     /// <summary>Writes the edited values into the settings; false when they cannot be used.</summary>
@@ -43,7 +67,14 @@ internal partial class AutoDetectionViewModel {
         bjv.BitOrdering = bkc;
         bjv.Checksum = bkd;
         bjv.IdleState = bke;
+        bjv.BitRate = bitRate;
+        bjv.Threshold = threshold;
         return true;
+    }
+
+    private void LoadRateAndThreshold() {
+        bitRate = bjv.BitRate;
+        threshold = bjv.Threshold;
     }
 
     public void RefreshValues() {

@@ -49,6 +49,7 @@ internal partial class AutoDetectionViewModel {
         bkc = bjv.BitOrdering;
         bkd = bjv.Checksum;
         bke = bjv.IdleState;
+        LoadRateAndThreshold();
         controller = new AutoDetectionController(bjv, this);
         statusPresenter.SetView(controller.StatusView);
         isShutDown = false;
@@ -64,6 +65,7 @@ internal partial class AutoDetectionViewModel {
         bkc = bjv.BitOrdering;
         bkd = bjv.Checksum;
         bke = bjv.IdleState;
+        LoadRateAndThreshold();
         if (controller != null) {
             controller.Reset();
         }
@@ -77,6 +79,7 @@ internal partial class AutoDetectionViewModel {
         bkc = bjv.BitOrdering;
         bkd = bjv.Checksum;
         bke = bjv.IdleState;
+        LoadRateAndThreshold();
         if (controller != null) {
             controller.Refresh();
         }

@@ -27,6 +27,20 @@ internal partial class LinDecoderChannel
 	/// <summary>
 	/// Midway between the recessive and dominant thresholds.
 	/// </summary>
+	/// <summary>
+	/// The logic threshold (volts): midway between the idle thresholds, which keep their gap when it moves.
+	/// </summary>
+	public float Threshold
+	{
+		get { return CalculateDisplayLocation(); }
+		set
+		{
+			float half = (_IDLE_HIGHER_THRESHOLD - _IDLE_LOWER_THRESHOLD) / 2;
+			_IDLE_HIGHER_THRESHOLD = value + half;
+			_IDLE_LOWER_THRESHOLD = value - half;
+		}
+	}
+
 	public override float CalculateDisplayLocation()
 	{
 		return (_IDLE_HIGHER_THRESHOLD + _IDLE_LOWER_THRESHOLD) / 2;

@@ -99,10 +99,7 @@ internal partial class DataCache : IDisposable
         uint bufferId = synchroniser.Current;
         if (store.Device != null)
             SampleInterval = (float)(store.Device.CurrentModel.a().SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9);
-        List<Channel2> sources = new List<Channel2>();
-        sources.Add(channel);
-        if (settings.OtherChannels != null)
-            sources.AddRange(settings.OtherChannels);
+        List<Channel2> sources = GetSources();
         float[][] samples = new float[sources.Count][];
         int remaining = sources.Count;
         using (BufferSynchroniser.SyncNode node = new BufferSynchroniser.SyncNode(synchroniser))
@@ -119,6 +116,18 @@ internal partial class DataCache : IDisposable
                 });
             }
         }
+    }
+
+    /// <summary>
+    /// The channels decoded, in the order the decoder takes them: this one, then the settings' others.
+    /// </summary>
+    public List<Channel2> GetSources()
+    {
+        List<Channel2> sources = new List<Channel2>();
+        sources.Add(channel);
+        if (settings.OtherChannels != null)
+            sources.AddRange(settings.OtherChannels);
+        return sources;
     }
 
     /// <summary>Decodes the samples of one buffer with the current settings.</summary>

@@ -161,6 +161,7 @@ internal class FilterPresenter
         grid.SetProtocolName((string)items.ProtocolBox.SelectedItem);
         if (cache.Decoder != null)
         {
+            cache.EditSettings(panel.FindForm());
             Model.ReloadPackets();
             Model.RebuildFromCache();
         }

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Windows.Forms;
 
 /// <summary>
@@ -12,9 +11,15 @@ internal partial class SerialDecoderSmartView
   private bool _isReady;
   private Velbebex.GarraRio.SerialDecoding.PacketDecoderBase.DecoderOptions _displayOptions;
 
+  /// <summary>The baud rate and threshold as edited; OK takes them into the settings.</summary>
   public float BitRate
   {
-    get { return _settings.BitRate; }
+    get { return _serialUARTLogic.BitRate; }
+  }
+
+  public float Threshold
+  {
+    get { return _serialUARTLogic.Threshold; }
   }
 
   /// <summary>The settings panel.</summary>
@@ -26,7 +31,7 @@ internal partial class SerialDecoderSmartView
   /// <summary>Whether the bit rate and the framing values are usable.</summary>
   public bool c()
   {
-    return _settings.BitRate > 0 && _serialUARTLogic != null && _serialUARTLogic.IsValid;
+    return _serialUARTLogic != null && _serialUARTLogic.BitRate > 0 && _serialUARTLogic.IsValid;
   }
 
   /// <summary>Accepts the edited values into the settings; false when they are not usable.</summary>
@@ -50,12 +55,14 @@ internal partial class SerialDecoderSmartView
       _serialUARTLogic.ParameterWizard.Hide();
   }
 
-  /// <summary>Takes a typed bit rate when it is a positive number.</summary>
   public void SetBitRate(string text)
   {
-    float rate;
-    if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out rate) && rate > 0)
-      _settings.BitRate = rate;
+    _serialUARTLogic.SetBaudRate(text);
+  }
+
+  public void SetThreshold(string text)
+  {
+    _serialUARTLogic.SetThreshold(text);
   }
 
   public void SetDataLength(object value)

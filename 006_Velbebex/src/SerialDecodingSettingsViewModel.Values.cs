@@ -12,6 +12,8 @@ internal partial class SerialDecodingSettingsViewModel
     private bool isTriggerDefinedInDiagram;
     private bool triggerIsValid;
     private string title;
+    private float rate;
+    private float threshold;
 
     public string GetTitle()
     {
@@ -29,18 +31,37 @@ internal partial class SerialDecodingSettingsViewModel
             msoPanel.RebindControls();
     }
 
-    /// <summary>The bit rate (bit/s).</summary>
+    /// <summary>The bit rate (bit/s) as edited; OK takes it and the threshold into the settings.</summary>
     public float GetValue()
     {
-        return _settings.BitRate;
+        return rate;
     }
 
     /// <summary>Takes a typed bit rate when it is a positive number.</summary>
     public void SetValue(string text)
     {
-        float rate;
-        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out rate) && rate > 0)
-            _settings.BitRate = rate;
+        float value;
+        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value) && value > 0)
+            rate = value;
+    }
+
+    /// <summary>The threshold (volts) as edited.</summary>
+    public float GetThreshold()
+    {
+        return threshold;
+    }
+
+    public void SetThreshold(string text)
+    {
+        float value;
+        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+            threshold = value;
+    }
+
+    private void LoadValues()
+    {
+        rate = _settings.BitRate;
+        threshold = _settings.Threshold;
     }
 
     public List<float> GetBitRates()
@@ -51,7 +72,7 @@ internal partial class SerialDecodingSettingsViewModel
     public void SetSelection(object item)
     {
         if (item is float)
-            _settings.BitRate = (float)item;
+            rate = (float)item;
     }
 
     public bool IsAutoDetectEnabled()
@@ -62,13 +83,17 @@ internal partial class SerialDecodingSettingsViewModel
     /// <summary>Whether the settings can be used: a positive bit rate.</summary>
     public bool c()
     {
-        return _settings != null && _settings.BitRate > 0;
+        return _settings != null && rate > 0;
     }
 
-    /// <summary>Whether the edited values can be accepted.</summary>
+    /// <summary>Takes the edited values into the settings; false when they are not usable.</summary>
     public bool d()
     {
-        return c();
+        if (!c())
+            return false;
+        _settings.BitRate = rate;
+        _settings.Threshold = threshold;
+        return true;
     }
 
     public void mgm()

@@ -74,6 +74,7 @@ internal partial class SerialDecodingSettingsViewModel
         newDefinition = settings.TriggerDefinitionLastFromGui;
         isTriggerDefinedInDiagram = settings.IsTriggerDefinedInDiagram;
         triggerIsValid = settings.TriggerIsValid;
+        LoadValues();
         isDisposed = false;
     }
 
@@ -90,6 +91,7 @@ internal partial class SerialDecodingSettingsViewModel
         newDefinition = _settings.TriggerDefinitionLastFromGui;
         isTriggerDefinedInDiagram = _settings.IsTriggerDefinedInDiagram;
         triggerIsValid = _settings.TriggerIsValid;
+        LoadValues();
         isDisposed = false;
     }
 
@@ -102,6 +104,7 @@ internal partial class SerialDecodingSettingsViewModel
         newDefinition = _settings.TriggerDefinitionLastFromGui;
         isTriggerDefinedInDiagram = _settings.IsTriggerDefinedInDiagram;
         triggerIsValid = _settings.TriggerIsValid;
+        LoadValues();
     }
 
     public void ApplyTitle()

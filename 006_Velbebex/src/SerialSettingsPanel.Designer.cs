@@ -6,6 +6,7 @@ internal partial class SerialSettingsPanel
   private Label _protocolLabel;
   private Label _messageLabel;
   private TextBox _bitRate;
+  private TextBox _threshold;
   private OptionComboBox _dataLength;
   private Button _detectAutomatically;
   private Button _resetButton;
@@ -17,6 +18,10 @@ internal partial class SerialSettingsPanel
     _protocolLabel = new Label();
     _messageLabel = new Label();
     _bitRate = new TextBox();
+    _bitRate.Name = "_bitRate";
+    _threshold = new TextBox();
+    _threshold.Name = "_threshold";
+    _threshold.TextChanged += delegate { _parentSmartView.SetThreshold(_threshold.Text); };
     _dataLength = new OptionComboBox();
     _autoDetectToggle = new VisualCheckBox();
     _interactiveToggle = new VisualCheckBox();
@@ -37,9 +42,19 @@ internal partial class SerialSettingsPanel
     _resetButton.Click += new EventHandler(HandleResetClicked);
     _autoDetectToggle.AddCheckedChangedHandler(new EventHandler(HandleAutoDetectChanged));
     _interactiveToggle.AddCheckedChangedHandler(new EventHandler(HandleInteractiveChanged));
-    layout.Controls.AddRange(new Control[] { _protocolLabel, _bitRate, _dataLength, _autoDetectToggle, _interactiveToggle, _detectAutomatically, _resetButton, _messageLabel });
+    layout.Controls.AddRange(new Control[] { _protocolLabel, NewLabel("Baud rate"), _bitRate, NewLabel("Threshold (V)"), _threshold, _dataLength, _autoDetectToggle, _interactiveToggle, _detectAutomatically, _resetButton, _messageLabel });
     Controls.Add(layout);
     AutoSize = true;
+  }
+
+  private static Label NewLabel(string text)
+  {
+    return new Label { Text = text, AutoSize = true, Padding = new Padding(0, 6, 0, 0) };
+  }
+
+  private void DisplayThreshold()
+  {
+    _threshold.Text = _parentSmartView.Threshold.ToString();
   }
 
   /// <summary>

@@ -79,6 +79,7 @@ internal partial class SerialSettingsPanel : UserControl
 
     DisplayProtocolName();
     DisplayBitRate();
+    DisplayThreshold();
     BindDataLength();
     BindToggles();
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 
 /// <summary>
@@ -8,15 +9,52 @@ internal partial class SerialSettingsPresenter
 {
   private UartDecoderSettings _settings;
   private UartSettingsDialog _parameterWizard;
+  private float _baudRate;
+  private float _tempBaudRate;
+  private float _threshold;
 
   public List<int> BaudRates
   {
     get { return new List<int>(UartPacketDecoder.StandardBaudRates); }
   }
 
+  /// <summary>The baud rate as edited, taken into the settings with the other values.</summary>
   public int BaudRate
   {
-    get { return (int)_settings.BitRate; }
+    get { return (int)_baudRate; }
+  }
+
+  public float BitRate
+  {
+    get { return _baudRate; }
+  }
+
+  /// <summary>The threshold (volts) as edited.</summary>
+  public float Threshold
+  {
+    get { return _threshold; }
+  }
+
+  /// <summary>Takes a chosen or typed baud rate when it is a positive number.</summary>
+  public void SetBaudRate(object value)
+  {
+    float rate;
+    if (value != null && float.TryParse(value.ToString(), NumberStyles.Float, CultureInfo.CurrentCulture, out rate) && rate > 0)
+      _baudRate = rate;
+  }
+
+  /// <summary>Takes a typed threshold when it is a number.</summary>
+  public void SetThreshold(string text)
+  {
+    float volts;
+    if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out volts))
+      _threshold = volts;
+  }
+
+  private void LoadRateAndThreshold()
+  {
+    _baudRate = _settings.BitRate;
+    _threshold = _settings.Threshold;
   }
 
   /// <summary>

@@ -205,6 +205,7 @@ internal partial class SerialSettingsPresenter
     _stopBits = _settings.StopBits;
     _parityDefinition = _settings.Parity;
     _bitOrdering = _settings.BitOrder;
+    LoadRateAndThreshold();
   }
   #endregion
 
@@ -220,6 +221,7 @@ internal partial class SerialSettingsPresenter
     _stopBits = _settings.StopBits;
     _parityDefinition = _settings.Parity;
     _bitOrdering = _settings.BitOrder;
+    LoadRateAndThreshold();
   }
 
   /// <summary>
@@ -232,10 +234,12 @@ internal partial class SerialSettingsPresenter
     _settings.StopBits = _stopBits;
     _settings.Parity = _parityDefinition;
     _settings.BitOrder = _bitOrdering;
+    _settings.BitRate = _baudRate;
+    _settings.Threshold = _threshold;
   }
 
   /// <summary>
-  /// Takes a snapshot of the five working values so RestoreState can undo edits. The settings
+  /// Takes a snapshot of the working values so RestoreState can undo edits. The settings
   /// object itself is not copied or changed.
   /// </summary>
   public void BackupValues()
@@ -245,6 +249,7 @@ internal partial class SerialSettingsPresenter
     _tempStopBits = _stopBits;
     _tempParityDefinitions = _parityDefinition;
     _tempBitOrdering = _bitOrdering;
+    _tempBaudRate = _baudRate;
   }
 
   /// <summary>
@@ -258,6 +263,7 @@ internal partial class SerialSettingsPresenter
     _stopBits = _tempStopBits;
     _parityDefinition = _tempParityDefinitions;
     _bitOrdering = _tempBitOrdering;
+    _baudRate = _tempBaudRate;
   }
 
   /// <summary>
@@ -280,6 +286,7 @@ internal partial class SerialSettingsPresenter
     _stopBits = _settings.StopBits;
     _parityDefinition = _settings.Parity;
     _bitOrdering = _settings.BitOrder;
+    LoadRateAndThreshold();
   }
 
   /// <summary>

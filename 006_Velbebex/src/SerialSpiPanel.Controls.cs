@@ -20,6 +20,7 @@ internal partial class SerialSpiPanel
         titleLabel = new Label();
         statusLabel = new Label();
         clockTextBox = new TextBox();
+        clockTextBox.Name = "clockTextBox";
         channelTextBox = new TextBox();
         selectTextBox = new TextBox();
         sourceComboBox = new ComboBox();
@@ -49,7 +50,7 @@ internal partial class SerialSpiPanel
         AttachTextHandlers();
         FlowLayoutPanel layout = new FlowLayoutPanel();
         layout.Dock = DockStyle.Fill;
-        layout.Controls.AddRange(new Control[] { titleLabel, channelTextBox, clockTextBox, sourceComboBox, selectCheckBox, selectTextBox, dataComboBox, autoDetectCheckBox, secondaryCheckBox, applyButton, advancedButton, statusLabel });
+        layout.Controls.AddRange(new Control[] { titleLabel, channelTextBox, new Label { Text = "Clock", AutoSize = true }, clockTextBox, sourceComboBox, selectCheckBox, new Label { Text = "Chip select", AutoSize = true }, selectTextBox, dataComboBox, autoDetectCheckBox, secondaryCheckBox, applyButton, advancedButton, statusLabel });
         Controls.Add(layout);
         AutoSize = true;
     }
@@ -84,6 +85,7 @@ internal partial class SerialSpiPanel
         if (!selectCheckBox.Checked || m_smartView.SelectChannel != null)
             UpdateSelectText();
         UpdateFlagCheckBoxes();
+        UpdateControls();
         selectCheckBox.AddCheckedChangedHandler(selectCheckBox_CheckedChanged);
         AttachTextHandlers();
     }

@@ -42,7 +42,7 @@ internal partial class SerialSpiPresenter
         m_autoDetect = m_settings.IsEnabled;
         m_secondary = m_settings.IsModified;
         m_bitTimingIndex = m_settings.BitTimingIndex;
-        m_clockChannel = m_settings.GetChannel();
+        m_clockChannel = m_settings.SPIClockChannel;
         m_Mossource = m_settings.GetChannel();
         m_Missource = m_settings.GetChannel();
         m_Sselsource = m_settings.SecondaryChannel;
@@ -236,7 +236,7 @@ internal partial class SerialSpiPresenter
         m_autoDetect = m_settings.IsEnabled;
         m_secondary = m_settings.IsModified;
         m_bitTimingIndex = m_settings.BitTimingIndex;
-        m_clockChannel = m_settings.GetChannel();
+        m_clockChannel = m_settings.SPIClockChannel;
         m_Mossource = m_settings.GetChannel();
         m_Missource = m_settings.GetChannel();
         m_Sselsource = m_settings.SecondaryChannel;
@@ -260,7 +260,7 @@ internal partial class SerialSpiPresenter
         m_autoDetect = m_settings.IsEnabled;
         m_secondary = m_settings.IsModified;
         m_bitTimingIndex = m_settings.BitTimingIndex;
-        m_clockChannel = m_settings.GetChannel();
+        m_clockChannel = m_settings.SPIClockChannel;
         m_Mossource = m_settings.GetChannel();
         m_Missource = m_settings.GetChannel();
         m_Sselsource = m_settings.SecondaryChannel;

@@ -181,8 +181,7 @@ internal partial class SerialSpiSettingsModel
     {
         m_model.EdgeClock = m_samplingEdge;
         m_model.ActiveEdge = m_chipSelActiveEdge;
-        // The word length is stored through SetBitTimingIndex rather than a WordLength setter.
-        m_model.SetBitTimingIndex(m_wordLength);
+        m_model.NumBits = m_wordLength;
         m_model.BitOrder = m_bitOrdering;
     }
 

@@ -25,7 +25,7 @@ public class SerialTests
         return decoder.Decode(0);
     }
 
-    static Channel2 Channel() => new Channel2(new ChannelSource(0, 0, null, System.Drawing.Color.Blue), null, null, null, null);
+    static Channel2 Channel(int index = 0) => new Channel2(new ChannelSource(0, index, null, System.Drawing.Color.Blue), null, null, null, null);
 
     static string Field(SerialPacket p, string name) => p.PacketInfo.GetPropertyContentBasedOnDataProperty(name);
 
@@ -107,6 +107,53 @@ public class SerialTests
         cache.PacketsUpdated += (c, p) => raised = p;
         cache.Decode(new[] { Wave("11" + Uart(0x5A, false) + "11") }, 0);
         Assert.Equal("5A", Field(Assert.Single(raised), "DATA"));
+    }
+
+    static string[] Bytes(List<SerialPacket> packets) => packets.Select(p => Field(p, "DATA")).ToArray();
+
+    [Fact]
+    public void UartDecodesAtTheBaudRateAndThresholdOnlyOnceTheyAreAcceptedInTheSettings()
+    {
+        DataCache cache = new ChannelStore().GetDataCache(Channel(), true);
+        cache.SetProtocol("RS232/UART");
+        cache.SampleInterval = Interval;
+        cache.Hysteresis = 0.2f;
+        // A 100 kbaud frame between 5 V and 8.3 V: the defaults (9600 baud, 1.65 V) find no byte in it.
+        float[][] frame = { Wave("11" + Uart(0x5A, false) + "11").Select(v => v + 5f).ToArray() };
+        foreach (bool accepted in new[] { false, true })
+        {
+            System.Windows.Forms.Control panel = cache.BeginSettings();
+            panel.Controls.Find("_bitRate", true)[0].Text = "100000";
+            panel.Controls.Find("_threshold", true)[0].Text = "6.65";
+            Assert.Empty(cache.Decode(frame, 0));
+            cache.EndSettings(accepted);
+        }
+        Assert.Equal(new[] { "5A" }, Bytes(cache.Decode(frame, 0)));
+        cache.Dispose();
+    }
+
+    [Fact]
+    public void SpiDecodesOnceItsClockChannelIsSetInTheSettings()
+    {
+        Channel2 data = Channel(0), other = Channel(1), clock = Channel(2);
+        ChannelStore store = new ChannelStore();
+        typeof(ChannelStore).GetField("availableChannels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(store, new System.Func<Channel2[]>(() => new[] { data, other, clock }));
+        DataCache cache = store.GetDataCache(data, true);
+        cache.SetProtocol("SPI");
+        cache.SampleInterval = Interval;
+        cache.Hysteresis = 0.2f;
+        string bits = "", ticks = "";
+        for (int k = 7; k >= 0; k--) { char bit = (0x5A >> k & 1) == 1 ? '1' : '0'; bits += new string(bit, 2); ticks += "01"; }
+        var waves = new Dictionary<Channel2, float[]> { { data, Wave("0" + bits + "0") }, { other, Wave(new string('0', 18)) }, { clock, Wave("0" + ticks + "0") } };
+        System.Func<List<SerialPacket>> decode = () => cache.Decode(cache.GetSources().Select(c => waves[c]).ToArray(), 0);
+        // The clock starts as the first other channel, which is idle.
+        Assert.DoesNotContain("5A", Bytes(decode()));
+        System.Windows.Forms.Control panel = cache.BeginSettings();
+        panel.Controls.Find("clockTextBox", true)[0].Text = "C";
+        cache.EndSettings(true);
+        Assert.Equal(new[] { "5A" }, Bytes(decode()));
+        cache.Dispose();
     }
 
     [Fact]

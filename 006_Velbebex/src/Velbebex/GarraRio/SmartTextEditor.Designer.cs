@@ -10,6 +10,7 @@ namespace Velbebex.GarraRio
         private Label titleLabel;
         private Label valueLabel;
         private TextBox valueEditor;
+        private TextBox thresholdEditor;
         private OptionComboBox selectionList;
         private Button applyControl;
 
@@ -19,6 +20,8 @@ namespace Velbebex.GarraRio
             titleLabel = new Label();
             valueLabel = new Label();
             valueEditor = new TextBox();
+            thresholdEditor = new TextBox();
+            thresholdEditor.TextChanged += delegate { smartView.SetThreshold(thresholdEditor.Text); };
             selectionList = new OptionComboBox();
             applyControl = new Button();
             autoDetectCheckBox = new VisualCheckBox();
@@ -34,7 +37,7 @@ namespace Velbebex.GarraRio
             serialCheckBox.AddCheckedChangedHandler(OnSerialCheckedChanged);
             FlowLayoutPanel layout = new FlowLayoutPanel();
             layout.Dock = DockStyle.Fill;
-            layout.Controls.AddRange(new Control[] { titleLabel, valueEditor, selectionList, autoDetectCheckBox, serialCheckBox, applyControl, valueLabel });
+            layout.Controls.AddRange(new Control[] { titleLabel, new Label { Text = "Bit rate", AutoSize = true }, valueEditor, selectionList, new Label { Text = "Threshold (V)", AutoSize = true }, thresholdEditor, autoDetectCheckBox, serialCheckBox, applyControl, valueLabel });
             Controls.Add(layout);
             AutoSize = true;
         }
@@ -42,6 +45,11 @@ namespace Velbebex.GarraRio
         /// <summary>
         /// Lists the bit rates and selects the current one.
         /// </summary>
+        private void UpdateThreshold()
+        {
+            thresholdEditor.Text = smartView.GetThreshold().ToString();
+        }
+
         private void UpdateSelection()
         {
             selectionList.SetItems(smartView.GetBitRates());

@@ -33,6 +33,7 @@ namespace Velbebex.GarraRio
             UpdateTitle();
             UpdateValue();
             UpdateSelection();
+            UpdateThreshold();
             UpdateCheckBoxes();
             valueEditor.KeyPress += OnValueKeyPress;
             valueEditor.TextChanged += OnValueTextChanged;

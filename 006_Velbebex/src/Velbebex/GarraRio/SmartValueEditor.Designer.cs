@@ -41,7 +41,7 @@ namespace Velbebex.GarraRio
             AttachValueHandlers();
             FlowLayoutPanel layout = new FlowLayoutPanel();
             layout.Dock = DockStyle.Fill;
-            layout.Controls.AddRange(new Control[] { titleLabel, firstValueTextBox, secondValueTextBox, autoDetectCheckBox, serialCheckBox, inputControl, helpButton, valueLabel });
+            layout.Controls.AddRange(new Control[] { titleLabel, new Label { Text = "Clock", AutoSize = true }, firstValueTextBox, new Label { Text = "Data", AutoSize = true }, secondValueTextBox, autoDetectCheckBox, serialCheckBox, inputControl, helpButton, valueLabel });
             Controls.Add(layout);
             AutoSize = true;
         }
