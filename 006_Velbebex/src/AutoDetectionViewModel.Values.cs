@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Windows.Forms;
 using Velbebex.GarraRio.SerialDecoding;
 
@@ -46,13 +45,13 @@ internal partial class AutoDetectionViewModel {
 
     public void SetBitRate(string text) {
         float value;
-        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value) && value > 0)
+        if (DecoderSetting.TryParse(text, out value) && value > 0)
             bitRate = value;
     }
 
     public void SetThreshold(string text) {
         float value;
-        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+        if (DecoderSetting.TryParse(text, out value))
             threshold = value;
     }
 

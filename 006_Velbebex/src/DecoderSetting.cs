@@ -19,4 +19,10 @@ internal class DecoderSetting
     {
         this.value = value;
     }
+
+    /// <summary>Reads a value typed in a settings screen, in the user's culture.</summary>
+    public static bool TryParse(string text, out float value)
+    {
+        return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out value);
+    }
 }

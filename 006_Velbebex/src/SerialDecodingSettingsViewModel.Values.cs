@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 
 /// <summary>
 /// The CAN settings held by the view model, and what the settings and the editor ask of it.
@@ -41,7 +40,7 @@ internal partial class SerialDecodingSettingsViewModel
     public void SetValue(string text)
     {
         float value;
-        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value) && value > 0)
+        if (DecoderSetting.TryParse(text, out value) && value > 0)
             rate = value;
     }
 
@@ -54,7 +53,7 @@ internal partial class SerialDecodingSettingsViewModel
     public void SetThreshold(string text)
     {
         float value;
-        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+        if (DecoderSetting.TryParse(text, out value))
             threshold = value;
     }
 

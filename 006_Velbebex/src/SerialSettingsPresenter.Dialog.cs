@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Windows.Forms;
 
 /// <summary>
@@ -39,7 +38,7 @@ internal partial class SerialSettingsPresenter
   public void SetBaudRate(object value)
   {
     float rate;
-    if (value != null && float.TryParse(value.ToString(), NumberStyles.Float, CultureInfo.CurrentCulture, out rate) && rate > 0)
+    if (value != null && DecoderSetting.TryParse(value.ToString(), out rate) && rate > 0)
       _baudRate = rate;
   }
 
@@ -47,7 +46,7 @@ internal partial class SerialSettingsPresenter
   public void SetThreshold(string text)
   {
     float volts;
-    if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out volts))
+    if (DecoderSetting.TryParse(text, out volts))
       _threshold = volts;
   }
 
