@@ -213,18 +213,22 @@ internal partial class AlarmRegistry : IDisposable
     public AlarmSource GetOrCreateSource(AlarmSourceType type)
     {
         // Returns the first source of that type, so at most one source per type is created through
-        // this method.
-        foreach (AlarmSource ai in m_alarmInfo)
+        // this method. Capture threads ask at once: the lock keeps two of them from adding into one
+        // slot of the list (which left a null entry there).
+        lock (m_lock)
         {
-            if (ai.AlarmSourceType == type)
+            foreach (AlarmSource ai in m_alarmInfo)
             {
-                return ai;
+                if (ai.AlarmSourceType == type)
+                {
+                    return ai;
+                }
             }
-        }
 
-        AlarmSource result = new AlarmSource(type);
-        m_alarmInfo.Add(result);
-        return result;
+            AlarmSource result = new AlarmSource(type);
+            m_alarmInfo.Add(result);
+            return result;
+        }
     }
 
     public void Dispose()

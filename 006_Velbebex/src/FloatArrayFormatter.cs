@@ -35,23 +35,30 @@ internal static class FloatArrayFormatter
             {
                 return null;
             }
-            System.Collections.Generic.List<float> points = new System.Collections.Generic.List<float>();
-            foreach (string item in System.IO.File.ReadAllText(dialog.FileName).Split(new[] { '\r', '\n', ',', ' ', '\t', ';' }, System.StringSplitOptions.RemoveEmptyEntries))
-            {
-                float value;
-                if (float.TryParse(item, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
-                {
-                    points.Add(value);
-                }
-            }
-            if (points.Count == 0)
-            {
-                return null;
-            }
-            float[] samples = WaveformMath.Normalize(points.ToArray(), false);
-            host.SetArbitraryWaveform(samples);
-            return samples;
+            return importArbWavePoints(dialog.FileName, host);
         }
+    }
+
+    /// <summary>Reads the chosen waveform file and sends its values to the generator.</summary>
+    /// <returns>the values, or null when the file held no number</returns>
+    internal static float[] importArbWavePoints(string fileName, IParentHost host)
+    {
+        System.Collections.Generic.List<float> points = new System.Collections.Generic.List<float>();
+        foreach (string item in System.IO.File.ReadAllText(fileName).Split(new[] { '\r', '\n', ',', ' ', '\t', ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            float value;
+            if (float.TryParse(item, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+            {
+                points.Add(value);
+            }
+        }
+        if (points.Count == 0)
+        {
+            return null;
+        }
+        float[] samples = WaveformMath.Normalize(points.ToArray(), false);
+        host.SetArbitraryWaveform(samples);
+        return samples;
     }
 
     /// <summary>Asks for a file and writes the waveform's samples to it, one value per line.</summary>

@@ -18,7 +18,7 @@ internal partial class MenuController
 		this.ewo.b.Click += new EventHandler(this.OnNextClicked);
 		this.ewo.c.Click += delegate { this.bufferNavigator.SeekTo(BufferPosition.First); };
 		this.ewo.ewt.Click += delegate { this.bufferNavigator.SeekTo(BufferPosition.Last); };
-		this.ewp.Items.AddRange(new ToolStripItem[] { this.ewo.c, this.ewo.a, new ToolStripControlHost(this.bufferNumber), this.elementCount, this.ewo.b, this.ewo.ewt });
+		this.ewp.Items.AddRange(new ToolStripItem[] { this.ewo.c, this.ewo.a, new ControlHostItem(this.bufferNumber), this.elementCount, this.ewo.b, this.ewo.ewt });
 		this.bufferNavigator = new BufferNavigatorPresenter(this, interfaceManager);
 		this.bufferNumber.DataBindings.Add("Value", this.bufferNavigator, "CurrentBuffer", false, DataSourceUpdateMode.OnPropertyChanged);
 		// Mono's binding does not listen to INotifyPropertyChanged, so the number is read back here

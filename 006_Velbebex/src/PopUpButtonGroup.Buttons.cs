@@ -23,7 +23,7 @@ partial class PopUpButtonGroup
     {
         ToolStripDropDown dropDown = new ToolStripDropDown();
         dropDown.Padding = Padding.Empty;
-        dropDown.Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = control.Size });
+        dropDown.Items.Add(new ControlHostItem(control) { AutoSize = false, Size = control.Size });
         return dropDown;
     }
 

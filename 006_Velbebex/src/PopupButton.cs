@@ -12,7 +12,7 @@ internal class PopupButton : ToolStripDropDownButton
         if (popup is ContainerControl container)
             container.AutoScaleMode = AutoScaleMode.None;
         ToolStripDropDown dropDown = new ToolStripDropDown();
-        dropDown.Items.Add(new ToolStripControlHost(popup) { AutoSize = false, Size = popup.AutoSize ? popup.PreferredSize : popup.Size });
+        dropDown.Items.Add(new ControlHostItem(popup) { AutoSize = false, Size = popup.AutoSize ? popup.PreferredSize : popup.Size });
         DropDown = dropDown;
     }
 

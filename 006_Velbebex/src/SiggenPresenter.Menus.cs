@@ -118,16 +118,38 @@ partial class SiggenPresenter
     /// </summary>
     private bool createArbitraryWave()
     {
-        if (mWaveformEditor == null)
+        using (AwgEditorForm form = new AwgEditorForm(WaveformEditor))
         {
-            DropHostForm host = (mOwner ?? Form.ActiveForm) as DropHostForm;
-            mWaveformEditor = new WaveformEditor(mSigGenSmartView, 0, host == null ? null : host.InterfaceManager);
-        }
-        using (AwgEditorForm form = new AwgEditorForm(mWaveformEditor))
-        {
-            if (form.ShowDialog(mOwner) != DialogResult.OK || mWaveformEditor.Waveform.DataPoints.Voltages.Length == 0)
+            if (form.ShowDialog(mOwner) != DialogResult.OK)
                 return false;
         }
+        return sendArbitraryWave();
+    }
+
+    /// <summary>
+    /// The waveform editor on the generator, made when it is first opened.
+    /// </summary>
+    internal WaveformEditor WaveformEditor
+    {
+        get
+        {
+            if (mWaveformEditor == null)
+            {
+                DropHostForm host = (mOwner ?? Form.ActiveForm) as DropHostForm;
+                mWaveformEditor = new WaveformEditor(mSigGenSmartView, 0, host == null ? null : host.InterfaceManager);
+            }
+            return mWaveformEditor;
+        }
+    }
+
+    /// <summary>
+    /// Sends the editor's waveform to the generator once the editor closed with OK; false when it
+    /// holds no samples.
+    /// </summary>
+    internal bool sendArbitraryWave()
+    {
+        if (mWaveformEditor.Waveform.DataPoints.Voltages.Length == 0)
+            return false;
         mSigGenSmartView.SetArbitraryWaveform(mWaveformEditor.Waveform.DataPoints.Voltages);
         return true;
     }

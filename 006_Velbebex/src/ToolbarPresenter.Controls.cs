@@ -74,7 +74,7 @@ partial class ToolbarPresenter
                 }
                 SpectrumSettingsPanel panel = new SpectrumSettingsPanel(interfaceManager);
                 // Mono sizes the host before the panel has laid out its rows
-                _spectrumOptionsButton.DropDownItems.Add(new ToolStripControlHost(panel) { AutoSize = false, Size = panel.PreferredSize });
+                _spectrumOptionsButton.DropDownItems.Add(new ControlHostItem(panel) { AutoSize = false, Size = panel.PreferredSize });
             };
         }
 

@@ -47,8 +47,8 @@ internal partial class TriggerController2
 			this.Advanced.DropDown = this.d;
 			this.Items = new ToolStripItem[]
 			{
-				this.Mode, this.Source, this.Direction, new ToolStripControlHost(this.Threshold), new ToolStripControlHost(this.PreTrigger),
-				this.DelaySwitch, new ToolStripControlHost(this.Delay), new ToolStripControlHost(this.Rapid), this.Advanced
+				this.Mode, this.Source, this.Direction, new ControlHostItem(this.Threshold), new ControlHostItem(this.PreTrigger),
+				this.DelaySwitch, new ControlHostItem(this.Delay), new ControlHostItem(this.Rapid), this.Advanced
 			};
 		}
 	}

@@ -37,7 +37,7 @@ internal partial class TriggerDialog
 		this.iov = host;
 		if (host != null)
 		{
-			host.Items.Add(new ToolStripControlHost(this) { AutoSize = false, Size = this.Size });
+			host.Items.Add(new ControlHostItem(this) { AutoSize = false, Size = this.Size });
 		}
 	}
 
