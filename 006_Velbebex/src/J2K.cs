@@ -850,25 +850,25 @@ internal class MeasurementRegistry
 	static MeasurementRegistry()
 	{
 		measurements = new System.Collections.ArrayList();
-		AddByName("AcRmsMeasurement");
-		AddByName("CycleTimeMeasurement");
-		AddByName("DcAverageMeasurement");
-		AddByName("DutyCycleMeasurement");
-		AddByName("FallingRateMeasurement");
-		AddByName("FallTimeMeasurement");
-		AddByName("FrequencyMeasurement");
-		AddByName("HighPulseWidthMeasurement");
-		AddByName("LowPulseWidthMeasurement");
+		measurements.Add(new AcRmsMeasurement());
+		measurements.Add(new CycleTimeMeasurement());
+		measurements.Add(new DcAverageMeasurement());
+		measurements.Add(new DutyCycleMeasurement());
+		measurements.Add(new FallingRateMeasurement());
+		measurements.Add(new FallTimeMeasurement());
+		measurements.Add(new FrequencyMeasurement());
+		measurements.Add(new HighPulseWidthMeasurement());
+		measurements.Add(new LowPulseWidthMeasurement());
 		measurements.Add(new MaximumMeasurement());
-		AddByName("MinimumMeasurement");
-		AddByName("PeakToPeakMeasurement");
-		AddByName("RiseTimeMeasurement");
-		AddByName("RisingRateMeasurement");
+		measurements.Add(new MinimumMeasurement());
+		measurements.Add(new PeakToPeakMeasurement());
+		measurements.Add(new RiseTimeMeasurement());
+		measurements.Add(new RisingRateMeasurement());
 		measurements.Add(new TrueAcVoltageMeasurement());
 		measurements.Add(new SpectrumFrequencyMeasurement());
 		measurements.Add(new SpectrumAmplitudeMeasurement());
-		AddByName("AverageAmplitudeMeasurement");
-		AddByName("TotalPowerMeasurement");
+		measurements.Add(new AverageAmplitudeMeasurement());
+		measurements.Add(new TotalPowerMeasurement());
 		measurements.Add(new ThdPercentMeasurement());
 		measurements.Add(new ThdMeasurement());
 		measurements.Add(new ThdnMeasurement());
@@ -876,18 +876,7 @@ internal class MeasurementRegistry
 		measurements.Add(new SinadMeasurement());
 		measurements.Add(new SnrMeasurement());
 		measurements.Add(new ImdMeasurement());
-		AddByName("EdgeCountMeasurement");
-	}
-
-	/// <summary>
-	/// Adds a measurement type by its name; a type this build doesn't hold is left out.
-	/// </summary>
-	private static void AddByName(string typeName)
-	{
-		var measurement = System.Reflection.Assembly.GetExecutingAssembly().CreateInstance(typeName);
-		if (measurement != null) {
-			measurements.Add(measurement);
-		}
+		measurements.Add(new EdgeCountMeasurement());
 	}
 
 	public static MeasurementBase[] GetMeasurements()

@@ -140,7 +140,7 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 		if (spectral == null)
 		{
 			MeasurementCalculator.GetSpan(scope, samples.Length, ToIndex(ruler1, trigger, interval), ToIndex(ruler2, trigger, interval), trigger, out int first, out int last);
-			return MeasurementCalculator.Calculate(strategy, samples, first, last, interval);
+			return MeasurementCalculator.Calculate(strategy, samples, first, last, interval, settings.GetMeasurementThreshold());
 		}
 		int size = 1;
 		while (size * 2 <= samples.Length)
@@ -195,10 +195,24 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 		switch (strategy.GetMeasurementName)
 		{
 			case "MeasurementBurnTime":
+			case "MeasurementCycleTime":
+			case "MeasurementHighPulseWidth":
+			case "MeasurementLowPulseWidth":
+			case "MeasurementRiseTime":
+			case "MeasurementFallTime":
 				return new UnitValue(value, EngineeringUnit.Seconds).ToString();
 			case "MeasurementSpectrumFrequency":
+			case "MeasurementFrequency":
 				return new UnitValue(value, EngineeringUnit.Hertz).ToString();
+			case "MeasurementRisingRate":
+			case "MeasurementFallingRate":
+				return new UnitValue(value, EngineeringUnit.Volts).ToString() + "/s";
+			case "MeasurementEdgeCount":
+				return value.ToString("0");
+			case "MeasurementTotalPower":
+				return value.ToString("0.000") + " V²";
 			case "MeasurementTHDPercent":
+			case "MeasurementDutyCycle":
 			case "MeasurementOvershoot":
 				return new UnitValue(value, EngineeringUnit.Percent).ToString();
 			case "MeasurementTHD":

@@ -53,11 +53,24 @@ internal abstract class SpectrumMeasurementCommon : MeasurementBase
 	/// <summary>
 	/// The value of this measurement on a spectrum. Bins below harmonicArea are taken as DC and
 	/// left out; each tone's power is summed over harmonicArea bins either side of its peak.
-	/// Marker bins are -1 when there is no marker. Ratios are in dB, THD% in percent.
+	/// Marker bins are -1 when there is no marker. Ratios are in dB, THD% in percent, the total
+	/// power in V² (the sum of the squared RMS bins).
 	/// </summary>
 	public double Calculate(MeasurementScope scope, float[] spectrum, double binWidth, int harmonicLevel, int harmonicArea, int marker1Bin, int marker2Bin)
 	{
 		int first = Math.Max(1, harmonicArea);
+		if (GetMeasurementName == "MeasurementAverageAmplitude" || GetMeasurementName == "MeasurementTotalPower")
+		{
+			MeasurementCalculator.GetSpan(scope, spectrum.Length, marker1Bin, marker2Bin, -1, out int from, out int to);
+			from = Math.Max(from, first);
+			double sum = 0, power = 0;
+			for (int i = from; i <= to; i++)
+			{
+				sum += spectrum[i];
+				power += (double)spectrum[i] * spectrum[i];
+			}
+			return GetMeasurementName == "MeasurementTotalPower" ? power : sum / (to - from + 1);
+		}
 		int fundamental = Peak(spectrum, first, -1, 0);
 		if (scope == MeasurementScope.PeakNearestMarker1 && marker1Bin >= 0)
 			fundamental = Climb(spectrum, marker1Bin);

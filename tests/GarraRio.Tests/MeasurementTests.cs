@@ -1,5 +1,9 @@
 using System;
+using System.Drawing;
+using System.Threading;
 using Velbebex.Common;
+using Velbebex.Common.Dal;
+using Velbebex.Common.DalDefinitions;
 using Velbebex.GarraRio.ProcessingBlocks.Measurements;
 using Xunit;
 
@@ -12,7 +16,7 @@ namespace GarraRio.Tests
 		static double Measure(MeasurementBase measurement, MeasurementScope scope, float[] samples, int marker1 = -1, int marker2 = -1)
 		{
 			MeasurementCalculator.GetSpan(scope, samples.Length, marker1, marker2, -1, out int first, out int last);
-			return MeasurementCalculator.Calculate(measurement, samples, first, last, Interval);
+			return MeasurementCalculator.Calculate(measurement, samples, first, last, Interval, 20);
 		}
 
 		static float[] Wave(int count, Func<int, double> value)
@@ -104,6 +108,83 @@ namespace GarraRio.Tests
 			float[] spectrum = Spectrum(64, 1.0, 300, 0.5);
 			double amplitude = new SpectrumAmplitudeMeasurement().Calculate(MeasurementScope.PeakNearestMarker2, spectrum, 1, 8, 5, -1, 297);
 			Assert.Equal(0.5 / Math.Sqrt(2), amplitude, 4);
+		}
+
+		[Fact]
+		public void TheRegistrysKindsMeasureTheDemoSineAndTheGeneratorsSquare()
+		{
+			DeviceSelectionManager devices = new DeviceSelectionManager();
+			devices.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+			IDevice device = devices.SelectDevice(null, false, false, null).Open();
+			IDeviceModel model = device.CreateModel(false);
+			SignalGenerator generator = (SignalGenerator)device.SiggenController(0);
+			generator.Enabled = true;
+			generator.WaveType = WaveType.Square;
+			generator.Frequency = 1000f;
+			generator.AmplitudeVolts = 1f;
+			model.ChannelConfig(0).Enabled = model.ChannelConfig(1).Enabled = true;
+			// Four whole cycles of 1 kHz at the unit's interval
+			double unitInterval = model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6;
+			model.SamplingConfig.ConfigureNumSamples((int)Math.Round(4e-3 / unitInterval) + 1);
+			model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+			DataBuffer data = null;
+			ManualResetEvent done = new ManualResetEvent(false);
+			DataRequest request = new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block);
+			model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, request, 0);
+			Assert.True(done.WaitOne(5000));
+			CaptureData captured = CaptureData.FromBuffer(data, request);
+			CaptureSignature capture = new CaptureSignature(captured, null, null, null, captured.CaptureTime);
+			ChannelRepository channels = new ChannelRepository(model, new[] { Color.Blue, Color.Red });
+			float[] square = ((ChannelResult)channels.a(0).a(capture)).GetValues();
+			float[] sine = ((ChannelResult)channels.a(1).a(capture)).GetValues();
+			Func<string, float[], double> measure = (name, samples) =>
+				MeasurementCalculator.Calculate(MeasurementRegistry.FindByMeasurementName(name), samples, 0, samples.Length - 1, captured.SampleSeconds, 20);
+
+			// channel B: the 1 kHz sine of 1 V
+			Assert.InRange(measure("MeasurementFrequency", sine), 999, 1001);
+			Assert.InRange(measure("MeasurementCycleTime", sine), 0.999e-3, 1.001e-3);
+			Assert.InRange(measure("MeasurementPeakToPeak", sine), 1.995, 2.005);
+			Assert.InRange(measure("MeasurementMinimum", sine), -1.0025, -0.9975);
+			Assert.InRange(measure("MeasurementDCAverage", sine), -0.002, 0.002);
+			Assert.InRange(measure("MeasurementACRMS", sine), 0.705, 0.709);
+			// channel A: the generator's square of 1 kHz, its edges within a sample
+			Assert.InRange(measure("MeasurementDutyCycle", square), 49.8, 50.2);
+			Assert.InRange(measure("MeasurementRiseTime", square), 0, captured.SampleSeconds);
+			Assert.Equal(8, measure("MeasurementEdgeCount", square));
+		}
+
+		[Fact]
+		public void PulseKindsTimeTheEdgesBetweenThresholdsAndTheLevelsMidpoint()
+		{
+			// 100-sample cycles: a 10-sample rise from 0 V to 1 V, 20 samples high, a 10-sample fall, 60 low
+			float[] samples = Wave(400, i =>
+			{
+				int t = i % 100;
+				return t < 10 ? (t + 0.5) / 10 : t < 30 ? 1 : t < 40 ? (39.5 - t) / 10 : 0;
+			});
+			Func<string, double> measure = name => Measure(MeasurementRegistry.FindByMeasurementName(name), MeasurementScope.WholeTrace, samples);
+			// Mid level to mid level: 30 samples high in each 100
+			Assert.Equal(30 * Interval, measure("MeasurementHighPulseWidth"), 9);
+			Assert.Equal(70 * Interval, measure("MeasurementLowPulseWidth"), 9);
+			Assert.Equal(30, measure("MeasurementDutyCycle"), 6);
+			Assert.Equal(1 / (100 * Interval), measure("MeasurementFrequency"), 3);
+			// 20 % to 80 % of the pulse's height: 6 samples each way
+			Assert.Equal(6 * Interval, measure("MeasurementRiseTime"), 9);
+			Assert.Equal(6 * Interval, measure("MeasurementFallTime"), 9);
+			Assert.Equal(0.6 / (6 * Interval), measure("MeasurementRisingRate"), 0);
+			Assert.Equal(-0.6 / (6 * Interval), measure("MeasurementFallingRate"), 0);
+			Assert.Equal(8, measure("MeasurementEdgeCount"));
+		}
+
+		[Fact]
+		public void AverageAmplitudeAndTotalPowerSumTheSpectrumsBins()
+		{
+			float[] spectrum = Spectrum(64, 1.0, 128, 0.1, 192, 0.05, 500, 0.01);
+			double power = new TotalPowerMeasurement().Calculate(MeasurementScope.WholeTrace, spectrum, 1, 8, 5, -1, -1);
+			Assert.Equal((1 + 0.01 + 0.0025 + 0.0001) / 2, power, 4);
+			// bins 60 to 70 hold the fundamental alone
+			double average = new AverageAmplitudeMeasurement().Calculate(MeasurementScope.BetweenMarkers, spectrum, 1, 8, 5, 70, 60);
+			Assert.Equal(Math.Sqrt(0.5) / 11, average, 5);
 		}
 
 		[Fact]
