@@ -79,6 +79,18 @@ internal partial class ConnectDeviceDialog
         return series == DeviceSeries.Demo || Array.IndexOf(DeviceManager.GetSupportedSeries(), series) >= 0;
     }
 
+    /// <summary>
+    /// After OK, the unit picked becomes the search's current unit, the one that SelectDevice opens.
+    /// </summary>
+    public DialogResult ApplySelection(SeriesManager finder)
+    {
+        if (DialogResult == DialogResult.OK)
+        {
+            finder.Apply(userRecord.GetSelectedDevice().Identity);
+        }
+        return DialogResult;
+    }
+
     private void CheckBoxDontConnectOnStart_CheckedChanged(object sender, EventArgs e)
     {
         userRecord.SetShowSerialNumberPromptEnabled(checkBoxDontConnectOnStart.Checked);
@@ -102,10 +114,13 @@ internal partial class ConnectDeviceDialog
         velbebexButtonConnect.Location = new Point(8, 40);
         velbebexButtonConnect.Name = "velbebexButtonConnect";
         velbebexButtonConnect.Size = new Size(72, 24);
+        velbebexButtonConnect.Text = "Connect";
+        checkBoxDontConnectOnStart.Text = "Don't connect on start";
         mainPanel.Controls.Add(velbebexComboBoxSerialNumber);
         mainPanel.Controls.Add(velbebexButtonConnect);
         mainPanel.Controls.Add(checkBoxDontConnectOnStart);
         Name = "ConnectDeviceDialog";
+        Text = "Connect Device";
         ResumeLayout(false);
     }
 }

@@ -6,7 +6,7 @@ using Velbebex.GarraRio.Properties;
 /// <summary>
 /// The main window: the menu, the document area that holds the capture windows, and the status bar.
 /// </summary>
-internal partial class DropHostForm : Form
+internal partial class DropHostForm : Form, IApplicationWindow
 {
     private readonly MenuStrip menu;
     private readonly ToolStripMenuItem exitItem;
@@ -20,7 +20,10 @@ internal partial class DropHostForm : Form
     private readonly System.Windows.Forms.Timer autoUpdateTimer;
     /// <summary> Counts BlockReconnect down, one tick a second </summary>
     private readonly System.Windows.Forms.Timer reconnectTimer;
+    /// <summary> Shows whether the active window captures, which a single trigger also ends </summary>
+    private readonly System.Windows.Forms.Timer startedTimer;
     private bool reconnectPending;
+    private NotifyIcon trayIcon;
 
     public DropHostForm()
     {
@@ -57,6 +60,7 @@ internal partial class DropHostForm : Form
 
         Controls.Add(documentArea);
         Controls.Add(statusBar);
+        Controls.Add(CreateCaptureBar());
         Controls.Add(menu);
         MainMenuStrip = menu;
         Icon = Resources.VelbebexIcon;
@@ -70,6 +74,10 @@ internal partial class DropHostForm : Form
         reconnectTimer = new System.Windows.Forms.Timer();
         reconnectTimer.Interval = 1000;
         reconnectTimer.Tick += OnReconnectTick;
+        startedTimer = new System.Windows.Forms.Timer();
+        startedTimer.Interval = 250;
+        startedTimer.Tick += delegate { ShowStarted(!InterfaceManager.a().IsNull && InterfaceManager.a().Started); };
+        Disposed += delegate { startedTimer.Dispose(); };
 
         fileDropHandler = new FileDropHandler(OpenFile, this);
         AllowDrop = true;
@@ -82,6 +90,8 @@ internal partial class DropHostForm : Form
         interactor.AddAction(preferencesItem.Name, preferencesItem.PerformClick);
         interactor.AddAction(updatesItem.Name, updatesItem.PerformClick);
         interactor.AddAction(aboutItem.Name, aboutItem.PerformClick);
+        interactor.AddAction(connectDeviceButton.Name, connectDeviceButton.PerformClick);
+        interactor.AddAction(startStopButton.Name, startStopButton.PerformClick);
         interactor.AddInput("Title", SetTitle);
         interactor.AddOutput("Title", () => Text);
     }
@@ -172,6 +182,42 @@ internal partial class DropHostForm : Form
         Text = string.IsNullOrEmpty(title) ? brand : brand + " - " + title;
     }
 
+    public DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+    {
+        return CustomMessageBox.Show(this, text, caption, buttons, icon);
+    }
+
+    /// <summary> The program's icon in the notification area </summary>
+    public bool ShowInSystemTray
+    {
+        get { return trayIcon != null && trayIcon.Visible; }
+        set
+        {
+            if (trayIcon == null)
+            {
+                trayIcon = new NotifyIcon();
+                trayIcon.Icon = Icon;
+                trayIcon.Text = AppInfo2.GetApplicationBrandName();
+            }
+            trayIcon.Visible = value;
+        }
+    }
+
+    public void SetCustomPosition(Rectangle bounds)
+    {
+        StartPosition = FormStartPosition.Manual;
+        Bounds = bounds;
+    }
+
+    /// <summary> Closes the dialogs this window owns </summary>
+    public void CloseAllDialogs()
+    {
+        foreach (Form dialog in OwnedForms)
+        {
+            dialog.Close();
+        }
+    }
+
     /// <summary>
     /// Registers the window's actionable controls with the automation, its own and those of the
     /// views in it.
@@ -183,6 +229,7 @@ internal partial class DropHostForm : Form
         RegisterInteractions(this);
         autoUpdateTimer.Start();
         reconnectTimer.Start();
+        startedTimer.Start();
     }
 
     protected override void OnFormClosed(FormClosedEventArgs e)
@@ -190,6 +237,10 @@ internal partial class DropHostForm : Form
         InteractionRegistry.Instance.RemoveByPrefix(interactor.Id);
         autoUpdateTimer.Dispose();
         reconnectTimer.Dispose();
+        if (trayIcon != null)
+        {
+            trayIcon.Dispose();
+        }
         base.OnFormClosed(e);
     }
 

@@ -54,6 +54,13 @@ internal partial class InterfaceManager
         }
     }
 
+    /// <summary> Forgets a window that closes </summary>
+    public void Remove(IDocumentWindow window)
+    {
+        windows.Remove(window);
+        window.CaptureReconnect -= OnCaptureReconnect;
+    }
+
     /// <summary> Switches the active window to another mode </summary>
     public void SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType windowType)
     {
@@ -114,7 +121,7 @@ internal partial class InterfaceManager
                 Log.Write(TraceLevel.Warning, "Could not load " + fileName, e);
                 if (mainWindow != null)
                 {
-                    CustomMessageBox.Show(mainWindow, e.Message, mainWindow.Text);
+                    mainWindow.ShowDialog(e.Message, mainWindow.Text, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.None);
                 }
             }
         }

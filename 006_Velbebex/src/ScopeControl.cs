@@ -157,12 +157,19 @@ internal partial class ScopeControl : UserControl, IGraphWindow, IDisposable
     return m_graphicObjectSelectable.Cursor;
   }
 
+  /// <summary>
+  /// Renders and copies under one hold of the draw lock: a resize on another thread in between
+  /// would dispose the picture before it is copied.
+  /// </summary>
   public void DrawBackBuffer()
   {
-    if (m_scopeGraph.GetDrawingFactory() != null)
-      m_scopeGraph.GetDrawingFactory().a(m_graphicObjectSelectable);
+    lock (PlotControl.DrawLock)
+    {
+      if (m_scopeGraph.GetDrawingFactory() != null)
+        m_scopeGraph.GetDrawingFactory().a(m_graphicObjectSelectable);
 
-    m_graphicObjectSelectable.a(m_scopeGraph.GetDrawingFactory().d());
+      m_graphicObjectSelectable.a(m_scopeGraph.GetDrawingFactory().d());
+    }
   }
 
   /// <summary>

@@ -7,27 +7,89 @@ using Xunit;
 
 public class CaptureTests
 {
+    /// <summary>
+    /// The connect-device button's path: the dialog's own search finds the stand-in unit and the demo,
+    /// and the unit picked (not the search's first) is the one SelectDevice opens.
+    /// </summary>
     [Fact]
-    public void ConnectDialogListsTheDemoUnitAndRecordsThePickBySerial()
+    public void ThePickersChoiceAmongTheStandInAndTheDemoIsTheUnitThatOpens()
     {
-        DeviceSelectionRecord record = new DeviceSelectionRecord();
-        using (ConnectDeviceDialog dialog = new ConnectDeviceDialog(record))
+        Environment.SetEnvironmentVariable("GARRARIO_SCOPE", "PS4000/PS4224");
+        try
         {
-            ((System.Windows.Forms.CheckBox)Field(dialog, "checkBoxDontConnectOnStart")).Checked = true;
-            Invoke(dialog, "DetectDevices");
-            System.Windows.Forms.ComboBox serials = (System.Windows.Forms.ComboBox)Field(dialog, "velbebexComboBoxSerialNumber");
-            DeviceHandle2 demo = null;
-            foreach (DeviceHandle2 device in DeviceManager.Instance.Finder.Devices)
+            Picker picker = new Picker();
+            DeviceConnection connection = DeviceManager.Instance.SelectDevice(picker, true, false, null);
+            Assert.Equal(new[] { DeviceSeries.PS4000, DeviceSeries.Demo }, picker.Offered.ToArray());
+            Assert.Equal(DeviceSeries.Demo, connection.DeviceId.Series);
+            Assert.Same(picker.Picked, connection.Handle);
+            DeviceManager.Instance.Disconnect();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
+        }
+    }
+
+    /// <summary> Drives the connect dialog as a user would: Connect, pick the demo, OK </summary>
+    private sealed class Picker : IDeviceEnumerationDialog
+    {
+        public readonly System.Collections.Generic.List<DeviceSeries> Offered = new System.Collections.Generic.List<DeviceSeries>();
+        public DeviceHandle2 Picked;
+
+        public System.Windows.Forms.DialogResult ShowDeviceEnumerationDialog(SeriesManager finder)
+        {
+            using (ConnectDeviceDialog dialog = new ConnectDeviceDialog(new DeviceSelectionRecord()))
             {
-                if (device.Identity.Series == DeviceSeries.Demo)
+                ((System.Windows.Forms.CheckBox)Field(dialog, "checkBoxDontConnectOnStart")).Checked = true;
+                Invoke(dialog, "DetectDevices");
+                System.Windows.Forms.ComboBox serials = (System.Windows.Forms.ComboBox)Field(dialog, "velbebexComboBoxSerialNumber");
+                foreach (DeviceHandle2 device in finder.Devices)
                 {
-                    demo = device;
+                    Offered.Add(device.Identity.Series);
+                    if (device.Identity.Series == DeviceSeries.Demo)
+                        Picked = device;
                 }
+                Assert.Equal(Offered.Count, serials.Items.Count);
+                serials.SelectedItem = Picked.Identity.SerialNumber;
+                Invoke(dialog, "OkButtonClick");
+                return dialog.ApplySelection(finder);
             }
-            Assert.NotNull(demo);
-            serials.SelectedItem = demo.Identity.SerialNumber;
-            Invoke(dialog, "OkButtonClick");
-            Assert.Same(demo, record.GetSelectedDevice());
+        }
+    }
+
+    [Fact]
+    public void StopThenStartOnTheMainWindowGivesNewBuffersAndLoadDefaultsComesBack()
+    {
+        using (DropHostForm form = new DropHostForm())
+        {
+            form.Show();
+            form.StopAutoUpdateTimer();
+            UiInvoker.SyncInvoker = form;
+            IDocumentWindow window = form.InterfaceManager.ActiveWindow;
+            System.Windows.Forms.ToolStripButton startStop = (System.Windows.Forms.ToolStripButton)Field(form, "startStopButton");
+            System.Windows.Forms.ToolStripItem loadDefaults = ((ToolbarPresenter.ControlSet)Field(Field(form, "toolbarPresenter"), "controls"))._loadDefaultButton;
+            Assert.True(FileTests.WaitFor(() => window.CircularBuffer.NumElements > 0));
+            Assert.Equal("Stop", startStop.Text);
+
+            loadDefaults.PerformClick();
+            Assert.False(window.Started);
+            Assert.False(loadDefaults.Enabled);
+            Assert.True(FileTests.WaitFor(() => startStop.Text == "Start"));
+            Thread.Sleep(300);
+            uint last = window.CircularBuffer.CurrentElement.GetId();
+            Thread.Sleep(300);
+            Assert.Equal(last, window.CircularBuffer.CurrentElement.GetId());
+
+            startStop.PerformClick();
+            Assert.True(window.Started);
+            Assert.Equal("Stop", startStop.Text);
+            Assert.True(loadDefaults.Enabled);
+            Assert.True(FileTests.WaitFor(() => window.CircularBuffer.CurrentElement.GetId() != last));
+
+            startStop.PerformClick();
+            Assert.False(window.Started);
+            Assert.Equal("Start", startStop.Text);
+            form.Close();
         }
     }
 

@@ -311,13 +311,14 @@ public class FileTests
         }
     }
 
-    private static void WaitFor(Func<bool> done)
+    internal static bool WaitFor(Func<bool> done)
     {
         for (int i = 0; i < 200 && !done(); i++)
         {
             Application.DoEvents();
             System.Threading.Thread.Sleep(50);
         }
+        return done();
     }
 
     private static List<CaptureData> Load(string file)
