@@ -23,6 +23,14 @@ internal partial class CaptureWindow
     }
   }
 
+  /// <summary>
+  /// The window was written to a file: it is no longer dirty.
+  /// </summary>
+  internal void OnSaved()
+  {
+    this.RaiseWindowDirtyChanged(false);
+  }
+
   public void Stop()
   {
     this.deviceMonitor.Stop();

@@ -225,5 +225,6 @@ internal partial class DropHostForm : IDeviceEnumerationDialog
         toolbarUpdater.ApplyViewportState(window);
         window.ViewportChildChanged += toolbarUpdater.ApplyViewportState;
         EnableCapture(window.HasDevice);
+        window.Saved += OnWindowSaved;
     }
 }

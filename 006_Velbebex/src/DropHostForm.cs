@@ -33,9 +33,11 @@ internal partial class DropHostForm : Form, IApplicationWindow
         exitItem.Name = "Exit";
         ToolStripMenuItem preferencesItem = new ToolStripMenuItem("&Preferences...", null, delegate { new PreferencesDialog().ShowDialog(this); });
         preferencesItem.Name = "Preferences";
+        AddFileCommands(fileMenu);
         fileMenu.DropDownItems.Add(preferencesItem);
         fileMenu.DropDownItems.Add(exitItem);
         menu.Items.Add(fileMenu);
+        menu.Items.Add(CreateViewMenu());
         ToolStripMenuItem helpMenu = new ToolStripMenuItem("&Help");
         ToolStripMenuItem updatesItem = new ToolStripMenuItem("Check for &updates", null, delegate { ReleaseNotesForm.CheckForUpdates(this, false); });
         updatesItem.Name = "CheckForUpdates";
@@ -92,6 +94,10 @@ internal partial class DropHostForm : Form, IApplicationWindow
         interactor.AddAction(aboutItem.Name, aboutItem.PerformClick);
         interactor.AddAction(connectDeviceButton.Name, connectDeviceButton.PerformClick);
         interactor.AddAction(startStopButton.Name, startStopButton.PerformClick);
+        foreach (ToolStripMenuItem item in commandItems)
+        {
+            interactor.AddAction(item.Name, item.PerformClick);
+        }
         interactor.AddInput("Title", SetTitle);
         interactor.AddOutput("Title", () => Text);
     }

@@ -212,6 +212,21 @@ internal class FileDialogService
     openFileDialog.ShowReadOnly = false;
   }
 
+  /// <summary>
+  /// Each dialog's file types; the data dialog's CSV entry leads with the CsvSaveOption text that
+  /// MatchesSelectedFilter looks for.
+  /// </summary>
+  static FileDialogService()
+  {
+    _settingsOpenFilter = "Settings files (*.pssettings;*.pss)|*.pssettings;*.pss|All files (*.*)|*.*";
+    _captureOpenFilter = "Data files (*.psdata;*.psd)|*.psdata;*.psd|All files (*.*)|*.*";
+    _settingsSaveFilter = "Settings files (*.pssettings)|*.pssettings";
+    _scopeSaveFilter = "Data files (*.psdata)|*.psdata";
+    _dataSaveFilter = Velbebex.GarraRio.Properties.Resources.CsvSaveOption + " files (*.csv)|*.csv|Text files (*.txt)|*.txt|MATLAB files (*.mat)|*.mat";
+    _traceSaveFilter = "Trace files (*.xml)|*.xml";
+    _imageSaveFilter = "PNG images (*.png)|*.png|GIF images (*.gif)|*.gif|Bitmap images (*.bmp)|*.bmp";
+  }
+
   private static readonly string _settingsOpenFilter;
   private static readonly string _captureOpenFilter;
   private static readonly string _settingsSaveFilter;

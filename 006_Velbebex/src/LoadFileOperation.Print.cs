@@ -5,6 +5,14 @@ partial class LoadFileOperation
 {
     partial void Print(InterfaceManager interfaceManager, ref bool printed)
     {
+        printed = PrintActiveWindow(interfaceManager);
+    }
+
+    /// <summary>
+    /// Prints to the default printer; false when the window has no view to print.
+    /// </summary>
+    internal static bool PrintActiveWindow(InterfaceManager interfaceManager)
+    {
         ReportBuilder report = new ReportBuilder(new AutomotiveDetails());
         if (interfaceManager.ActiveWindow.Print(report))
         {
@@ -12,7 +20,8 @@ partial class LoadFileOperation
             {
                 document.Print();
             }
-            printed = true;
+            return true;
         }
+        return false;
     }
 }

@@ -60,11 +60,8 @@ public class CaptureTests
     [Fact]
     public void StopThenStartOnTheMainWindowGivesNewBuffersAndLoadDefaultsComesBack()
     {
-        using (DropHostForm form = new DropHostForm())
+        using (DropHostForm form = FileTests.ShowMainWindow())
         {
-            form.Show();
-            form.StopAutoUpdateTimer();
-            UiInvoker.SyncInvoker = form;
             IDocumentWindow window = form.InterfaceManager.ActiveWindow;
             System.Windows.Forms.ToolStripButton startStop = (System.Windows.Forms.ToolStripButton)Field(form, "startStopButton");
             System.Windows.Forms.ToolStripItem loadDefaults = ((ToolbarPresenter.ControlSet)Field(Field(form, "toolbarPresenter"), "controls"))._loadDefaultButton;
@@ -182,6 +179,25 @@ public class CaptureTests
         // The window asks for 1 µs; the demo unit samples at 1.28 µs.
         Assert.Equal(1.28e-6, captured.SampleSeconds, 12);
         Assert.Equal(captured.SampleSeconds, window.a().SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6, 12);
+    }
+
+    [Fact]
+    public void ZoomFullFromTheViewMenuGivesTheFullSpanBackAfterAZoom()
+    {
+        using (DropHostForm form = FileTests.ShowMainWindow())
+        {
+            GraphView graph = ((GraphView2)form.InterfaceManager.ActiveWindow.CurrentViewportChild).GetData();
+            ZoomController zoom = graph.CreateZoomController();
+            zoom.SetXZoom(4);
+            zoom.SetYZoom(2);
+
+            Assert.True(((Interactor)Field(form, "interactor")).Do("ZoomFull"));
+
+            Assert.Equal(1, graph.GetXTransform().Zoom(), 6);
+            Assert.Equal(1, graph.GetYTransform().Zoom(), 6);
+            form.InterfaceManager.q(false);
+            form.Close();
+        }
     }
 
     private static CaptureWindow2 DemoWindow()

@@ -311,6 +311,17 @@ public class FileTests
         }
     }
 
+    /// <summary> The main window, shown with the demo unit's window open and capturing </summary>
+    internal static DropHostForm ShowMainWindow()
+    {
+        DropHostForm form = new DropHostForm();
+        form.Show();
+        // Disposing does not close the form, so its update check would still fire in a later test.
+        form.StopAutoUpdateTimer();
+        UiInvoker.SyncInvoker = form;
+        return form;
+    }
+
     internal static bool WaitFor(Func<bool> done)
     {
         for (int i = 0; i < 200 && !done(); i++)
@@ -356,6 +367,41 @@ public class FileTests
         AssertSame(Load(file)[0], Load(again)[0]);
         File.Delete(file);
         File.Delete(again);
+    }
+
+    /// <summary>
+    /// File, Save As: every buffer of the stopped demo window goes into the file, oldest first, and
+    /// the window reports itself saved.
+    /// </summary>
+    [Fact]
+    public void TheFileMenusSaveWritesEveryBufferAndItReadsBackWithTheSameSamples()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
+        using (DropHostForm form = ShowMainWindow())
+        {
+            CaptureWindow live = (CaptureWindow)form.InterfaceManager.ActiveWindow;
+            WaitFor(() => live.CircularBuffer.NumElements >= 3);
+            live.Stop();
+            System.Threading.Thread.Sleep(300);
+            bool saved = false;
+            live.Saved += delegate(IDocumentWindow window, bool dirty) { saved = !dirty; };
+
+            Assert.True(form.Save(file, SavePreference.AllBuffers));
+
+            Assert.True(saved);
+            List<CaptureData> back = Load(file);
+            Assert.Equal(live.CircularBuffer.NumElements, back.Count);
+            for (int i = 0; i < back.Count; i++)
+            {
+                CaptureData shown = null;
+                BufferElement element = live.CircularBuffer[i];
+                element.a(new SampleRequest((uint)element.GetSize()), delegate(CaptureSignature result) { shown = (CaptureData)result.a(); }, false);
+                Assert.True(WaitFor(() => shown != null));
+                AssertSame(shown, back[i]);
+            }
+            form.Close();
+        }
+        File.Delete(file);
     }
 
     private static string WindowsPath(string path)
