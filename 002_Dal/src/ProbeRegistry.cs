@@ -84,6 +84,11 @@ public class ProbeRegistry
             e.SetAttribute("autoManageRanges", probe.AutoManageRanges.ToString());
             e.SetAttribute("autoRanging", probe.AutoRanging.ToString());
             e.SetAttribute("factor", probe.Factor.ToString("R", CultureInfo.InvariantCulture));
+            if (probe.CustomUnit != null)
+            {
+                e.SetAttribute("unit", probe.CustomUnit);
+                e.SetAttribute("timeUnit", probe.CustomTimeUnit);
+            }
             ScalingTable table = probe.ScalingForCurrentLegacySetting as ScalingTable;
             if (table != null)
             {
@@ -127,6 +132,11 @@ public class ProbeRegistry
             probe.Category = (ProbeSetting.ProbeCategories)Enum.Parse(typeof(ProbeSetting.ProbeCategories), e.GetAttribute("category"));
             probe.AutoManageRanges = bool.Parse(e.GetAttribute("autoManageRanges"));
             probe.AutoRanging = bool.Parse(e.GetAttribute("autoRanging"));
+            if (e.HasAttribute("unit"))
+            {
+                probe.CustomUnit = e.GetAttribute("unit");
+                probe.CustomTimeUnit = e.GetAttribute("timeUnit");
+            }
             foreach (XmlElement t in e.GetElementsByTagName("table"))
             {
                 XmlNodeList points = t.GetElementsByTagName("point");

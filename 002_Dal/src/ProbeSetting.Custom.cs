@@ -12,4 +12,14 @@ public partial class ProbeSetting
   /// The probe lets the channel auto-range between its ranges.
   /// </summary>
   public bool AutoRanging { get; set; }
+
+  /// <summary>
+  /// The units of the probe's readings typed on the wizard's units page; null for standard units.
+  /// </summary>
+  public string CustomUnit { get; set; }
+
+  /// <summary>
+  /// The time units typed beside them; null for standard units.
+  /// </summary>
+  public string CustomTimeUnit { get; set; }
 }

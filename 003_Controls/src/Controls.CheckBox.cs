@@ -107,6 +107,10 @@ public class VisualCheckBox : CheckBox, INotifyPropertyChanged, IInteraction
             backgroundSheet.Width
         );
 
+        // The plain check box under the skin's cell shows the state where the skin's picture is a
+        // blank placeholder; a drawn skin covers it.
+        ControlPaint.DrawCheckBox(pevent.Graphics, destination, (Checked ? ButtonState.Checked : ButtonState.Normal) | (Enabled ? ButtonState.Normal : ButtonState.Inactive));
+
         pevent.Graphics.DrawImage
         (   backgroundSheet,
             destination,

@@ -80,9 +80,10 @@ public class Polyline : IEnumerable<PointF> {
     /// Reads in a polygon.
     /// </summary>
     public void LoadFrom(IDataNode node) {
-        // Clear raises a change before the load, and each Add below raises another; the bounds are
-        // not rescanned here.
+        // Clear raises a change before the load, and each Add below raises another; the bounds
+        // start empty and grow with each point.
         this.points.Clear();
+        this.RecalculateBounds();
         IDataCollection collection = node.GetCollection("points");
         // A missing or empty collection leaves the polyline empty rather than keeping the old
         // points.
@@ -94,7 +95,7 @@ public class Polyline : IEnumerable<PointF> {
             // Absent coordinates read as 0.
             float x = child.GetFloat("x", 0);
             float y = child.GetFloat("y", 0);
-            this.points.Add(new PointF(x, y));
+            this.AddPoint(new PointF(x, y));
         }
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Media;
 using System.Threading;
 using System.Windows.Forms;
@@ -128,7 +129,8 @@ internal partial class AlarmRegistry
 
     /// <summary>
     /// Writes the save actions of the sources triggered by one capture: the file name's tokens are
-    /// replaced, so each capture can go to its own file.
+    /// replaced, so each capture can go to its own file. With "New file" chosen (DigitalMode false)
+    /// a file already there is kept and the capture goes to "name (2)", "name (3)" ...
     /// </summary>
     private void Save(List<AlarmSource> sources)
     {
@@ -142,6 +144,12 @@ internal partial class AlarmRegistry
                     continue;
                 }
                 string file = SmartReplace(action.FilePath, source, true);
+                string extension = Path.GetExtension(file);
+                string stem = file.Substring(0, file.Length - extension.Length);
+                for (int n = 2; !action.DigitalMode && File.Exists(file); n++)
+                {
+                    file = string.Format("{0} ({1}){2}", stem, n, extension);
+                }
                 SavePreference preference = action.Action == AlarmAction.SaveAll ? SavePreference.AllBuffers : SavePreference.CurrentBuffer;
                 new FileSaver(null, m_interfaceManager, null, null).Save(file, FileTypeDetector.DetectFileType(file), preference, document.CircularBuffer.DisplayIndex);
             }

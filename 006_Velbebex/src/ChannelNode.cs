@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Velbebex.Common.Dal;
@@ -39,6 +40,17 @@ internal class ChannelNode : ChannelSource
     public void SetEnabled(bool value)
     {
         enabled = value;
+    }
+
+    /// <summary>
+    /// Reads the formula over the window's channels: one the formula engine can't read throws.
+    /// </summary>
+    public void Parse()
+    {
+        if (Variables(null).GetVariable(formula) == null)
+        {
+            throw new FormatException(string.Format("The formula {0} can't be read.", formula.Formula));
+        }
     }
 
     /// <summary>

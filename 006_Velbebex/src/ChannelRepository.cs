@@ -59,7 +59,7 @@ internal class ChannelRepository
 
     /// <summary>
     /// Adds a maths channel computing the formula over this window's channels, under a session
-    /// number of its own.
+    /// number of its own; a formula the formula engine can't read throws and adds none.
     /// </summary>
     public ChannelNode Add(MathsFormula formula)
     {
@@ -69,6 +69,7 @@ internal class ChannelRepository
             session = Math.Max(session, source.a() + 1);
         }
         ChannelNode node = new ChannelNode(session, formula, this, model);
+        node.Parse();
         sources.Add(node);
         OnChanged();
         return node;

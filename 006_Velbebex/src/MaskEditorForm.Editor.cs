@@ -13,6 +13,7 @@ internal partial class MaskEditorForm
 	private readonly ToolStripButton removeButton;
 	private readonly Panel previewControl;
 	private readonly DataGridView grid;
+	private readonly ComboBox masks;
 
 	/// <summary> Raised when points are inserted or deleted </summary>
 	public event Action pointsChanged;
@@ -23,7 +24,7 @@ internal partial class MaskEditorForm
 		masksBindingSource = new BindingSource();
 		contentPanel = new Panel { Size = new Size(220, 260) };
 
-		ComboBox masks = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Top, DataSource = masksBindingSource, FormattingEnabled = true };
+		masks = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Top, DataSource = masksBindingSource, FormattingEnabled = true };
 		masks.Format += delegate(object sender, ListControlConvertEventArgs e) { e.Value = "Polygon " + (masksBindingSource.IndexOf(e.ListItem) + 1); };
 
 		navigator = new BindingNavigator(false) { BindingSource = pointsBindingSource, Dock = DockStyle.Top };
@@ -37,7 +38,7 @@ internal partial class MaskEditorForm
 		grid.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "X", DataPropertyName = "X", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
 		grid.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Y", DataPropertyName = "Y", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
 		grid.DataError += OnGridDataError;
-		grid.CellParsing += OnCellParsing;
+		grid.CellValidating += OnCellValidating;
 
 		previewControl = new Panel { Dock = DockStyle.Fill, BackColor = Color.White };
 		previewControl.Paint += OnPreviewPaint;
@@ -60,6 +61,9 @@ internal partial class MaskEditorForm
 	{
 		maskSet = mask;
 		masksBindingSource.DataSource = mask.Polygons;
+		// Mono fills a bound combo box only when its binding context changes, which putting this
+		// panel on a window does not raise: the panel's own is handed to it.
+		masks.BindingContext = BindingContext;
 		BindSelectedMask();
 	}
 
@@ -86,19 +90,24 @@ internal partial class MaskEditorForm
 	}
 
 	/// <summary>
-	/// The points are values, so an edited coordinate is written back to the polygon here.
+	/// The points are values, so an edited coordinate is written back to the polygon, once the grid
+	/// has ended the edit (the grid's rows are rebuilt by the write). Mono's grid raises no
+	/// CellParsing; both grids raise CellValidating with the text typed.
 	/// </summary>
-	private void OnCellParsing(object sender, DataGridViewCellParsingEventArgs e)
+	private void OnCellValidating(object sender, DataGridViewCellValidatingEventArgs e)
 	{
 		Polyline polygon = CurrentPolygon;
-		if (polygon == null || !float.TryParse(Convert.ToString(e.Value), NumberStyles.Float, CultureInfo.CurrentCulture, out float value))
+		if (polygon == null || !grid.IsCurrentCellInEditMode || !float.TryParse(Convert.ToString(e.FormattedValue), NumberStyles.Float, CultureInfo.CurrentCulture, out float value))
 		{
 			return;
 		}
-		PointF point = polygon[e.RowIndex];
-		polygon.SetPoint(e.RowIndex, e.ColumnIndex == 0 ? new PointF(value, point.Y) : new PointF(point.X, value));
-		e.Value = value;
-		e.ParsingApplied = true;
+		int row = e.RowIndex;
+		bool x = e.ColumnIndex == 0;
+		grid.BeginInvoke((MethodInvoker)delegate
+		{
+			PointF point = polygon[row];
+			polygon.SetPoint(row, x ? new PointF(value, point.Y) : new PointF(point.X, value));
+		});
 	}
 
 	/// <summary>

@@ -7,7 +7,8 @@ using Velbebex.GarraRio.Graphing;
 /// <summary>
 /// MathChannelsDialog's controls: the tree of maths channels, those of the active window (checked
 /// while shown in it) and those made here, and the formula and name a new channel is made from.
-/// A checked node's channel is in the window's ChannelRepository, an unchecked one is not.
+/// A checked node's channel is shown in the window; an unchecked one is out of the window's
+/// ChannelRepository, or hidden from the menu.
 /// </summary>
 internal partial class MathChannelsDialog
 {
@@ -117,11 +118,22 @@ internal partial class MathChannelsDialog
         tn.Tag = new MathsFormula(_formulaBox.Text.Trim(), colours[_repository.lsr().Count % colours.Length], name, null, null);
         _customMathsNode.Nodes.Add(tn);
         _tree.ExpandAll();
-        tn.Checked = true;
+        try
+        {
+            tn.Checked = true;
+        }
+        catch (FormatException ex)
+        {
+            // The formula engine can't read it: no channel is made, and the user is told why.
+            _customMathsNode.Nodes.Remove(tn);
+            _treeNodeDict.Remove(name);
+            CustomMessageBox.Show(this, ex.Message, Text);
+        }
     }
 
     /// <summary>
-    /// Adds the node's channel to the window when checked, takes it out when not.
+    /// Adds the node's channel to the window (or shows it, if hidden from the menu) when checked,
+    /// takes it out when not.
     /// </summary>
     private void _tree_AfterCheck(object sender, TreeViewEventArgs e)
     {
@@ -131,9 +143,11 @@ internal partial class MathChannelsDialog
             return;
         }
         ChannelNode channel = FindChannel(formula.Name);
-        if (e.Node.Checked && channel == null)
+        if (e.Node.Checked && (channel == null || !channel.IsEnabled))
         {
-            AppHost.Current.ViewportGrid.AddChannelToViewportChild(_repository.Add(formula).a());
+            channel = channel ?? _repository.Add(formula);
+            channel.SetEnabled(true);
+            AppHost.Current.ViewportGrid.AddChannelToViewportChild(channel.a());
         }
         else if (!e.Node.Checked && channel != null)
         {

@@ -58,8 +58,8 @@ internal partial class MathChannelsDialog : DialogBase
                     this._tree.ExpandAll();
                 }
 
-                // Runs for new and existing nodes alike, so every listed channel ends up checked.
-                _treeNodeDict[mc.GetId()].Checked = true;
+                // Runs for new and existing nodes alike: a channel hidden from the menu is unchecked.
+                _treeNodeDict[mc.GetId()].Checked = mc.IsEnabled;
                 this._tree.Invalidate();
             }
         }

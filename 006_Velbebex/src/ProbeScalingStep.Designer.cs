@@ -78,9 +78,18 @@ internal partial class ProbeScalingStep
 		this.ResumeLayout(false);
 	}
 
-	private static bool TryParseValue(TextBox box, out decimal value)
+	/// <summary>
+	/// The box's number; text that is no number leaves the value as it was.
+	/// </summary>
+	private static bool TryParseValue(TextBox box, ref decimal value)
 	{
-		return decimal.TryParse(box.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out value);
+		decimal parsed;
+		if (!decimal.TryParse(box.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out parsed))
+		{
+			return false;
+		}
+		value = parsed;
+		return true;
 	}
 
 	/// <summary>

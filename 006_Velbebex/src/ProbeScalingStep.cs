@@ -200,7 +200,7 @@ internal partial class ProbeScalingStep : BaseInteriorStep
 	{
 		// Validation shares one _isValidated flag, so it reflects only whichever of gradient or
 		// offset was validated last.
-		_isValidated = TryParseValue(_gradientTextBox, out _gradient);
+		_isValidated = TryParseValue(_gradientTextBox, ref _gradient);
 		if (!_isValidated)
 		{
 			// Cancel is left false, so focus may still leave the box; the stored value keeps its
@@ -220,7 +220,7 @@ internal partial class ProbeScalingStep : BaseInteriorStep
 	/// <param name="e">Event arguments.</param>
 	private void OnOffsetTextBoxValidate(object sender, CancelEventArgs e)
 	{
-		_isValidated = TryParseValue(_offsetTextBox, out _offset);
+		_isValidated = TryParseValue(_offsetTextBox, ref _offset);
 		if (!_isValidated)
 		{
 			e.Cancel = false;

@@ -1,12 +1,31 @@
+using System.ComponentModel;
 using System.Windows.Forms;
 
 internal partial class ProbeUnitsStep
 {
 	private Panel _standardUnitsPanel;
+	private readonly ProbeSetting _probe;
 
 	public ProbeUnitsStep(WizardSequencer sequencer)
 	{
+		_probe = sequencer.a();
 		InitializeComponent();
+		// A probe being edited shows the custom units it has.
+		_customUnitsRadioBtn.Checked = _probe.CustomUnit != null;
+		_unitChannelTxt.Text = _probe.CustomUnit;
+		_unitTimebaseTxt.Text = _probe.CustomTimeUnit;
+	}
+
+	/// <summary>
+	/// Gives the probe the custom units typed, or none when standard units are chosen.
+	/// </summary>
+	protected override void OnValidateStep(CancelEventArgs e)
+	{
+		base.OnValidateStep(e);
+		bool custom = _customUnitsRadioBtn.Checked;
+		_probe.CustomUnit = custom ? _unitChannelTxt.Text.Trim() : null;
+		_probe.CustomTimeUnit = custom ? _unitTimebaseTxt.Text.Trim() : null;
+		UiLog.Write("Probe units step: Step validated.");
 	}
 
 	private void InitializeComponent()

@@ -51,8 +51,9 @@ public class AlarmTests
         Assert.False(registry.IsEnabled());
     }
 
+    /// <summary>The action's last choice false is "Low / New file": a second capture goes to "name (2)".</summary>
     [Fact]
-    public void ACaptureAlarmSavesTheCurrentBufferWithItsSamples()
+    public void ACaptureAlarmSavesTheCurrentBufferWithItsSamplesAndTheNextCaptureToANewFile()
     {
         DeviceSelectionManager manager = new DeviceSelectionManager();
         manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
@@ -63,11 +64,13 @@ public class AlarmTests
         FieldInfo mainHub = typeof(AppHost).GetField("hub", BindingFlags.NonPublic | BindingFlags.Static);
         object previous = mainHub.GetValue(null);
         mainHub.SetValue(null, hub);
-        string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+        string name = Path.GetRandomFileName();
+        string file = Path.Combine(Path.GetTempPath(), name + ".csv");
+        string second = Path.Combine(Path.GetTempPath(), name + " (2).csv");
         window.AlarmController.Devices[AlarmSourceType.Capture].PopulateAlarms(new List<AlarmSettings.ActionItem> { new AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.SaveCurrent, file, 0, false) });
 
         window.Start();
-        for (int i = 0; i < 100 && !File.Exists(file); i++)
+        for (int i = 0; i < 100 && !File.Exists(second); i++)
         {
             Thread.Sleep(100);
         }
@@ -75,9 +78,13 @@ public class AlarmTests
         Thread.Sleep(1000);
         Assert.StartsWith("Time", File.ReadAllLines(file)[0]);
         Assert.True(File.ReadAllLines(file).Length > 10);
+        Assert.StartsWith("Time", File.ReadAllLines(second)[0]);
         window.Dispose();
         mainHub.SetValue(null, previous);
-        File.Delete(file);
+        foreach (string saved in Directory.GetFiles(Path.GetTempPath(), name + "*"))
+        {
+            File.Delete(saved);
+        }
     }
 
     [Fact]

@@ -62,7 +62,7 @@ Number of Vertex = 3
     }
 
     [Fact]
-    public void SavesXmlThatLoadsBack()
+    public void SavesXmlThatLoadsBackWithItsPolygonsBounds()
     {
         var mask = Mask.LoadFromFile(Write(MfSample, ".mf"));
         var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
@@ -72,6 +72,8 @@ Number of Vertex = 3
 
         Assert.StartsWith("<Mask", File.ReadAllText(path));
         Assert.True(mask.IsEqualTo(loaded));
+        Polyline box = loaded.GetPolygon(0);
+        Assert.Equal(new[] { 0.125f, 0.25f, 0.375f, 0.75f }, new[] { box.MinX, box.MinY, box.MaxX, box.MaxY });
     }
 
     [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 public class ToolsTests
 {
     [Fact]
-    public void MathsChannelAddedToTheWindowComputesItsFormulaOverItsChannels()
+    public void MathsChannelAddedToTheWindowComputesItsFormulaOverItsChannelsAndOneTheEngineCannotReadIsRefused()
     {
         DeviceSelectionManager manager = new DeviceSelectionManager();
         manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
@@ -38,6 +38,8 @@ public class ToolsTests
 
         repository.Remove(maths);
         Assert.DoesNotContain(maths, repository.lsr());
+        FormatException error = Assert.Throws<FormatException>(() => repository.Add(new MathsFormula("A+B", Color.Green, "Sum", null, null)));
+        Assert.Contains("A+B", error.Message);
         Assert.Equal(2, changes);
     }
 
@@ -64,6 +66,41 @@ public class ToolsTests
     private static System.Collections.Generic.IEnumerable<Control> All(Control control)
     {
         return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    [Fact]
+    public void CustomUnitsTypedInTheProbeWizardStayWithTheProbeThroughTheLibraryFile()
+    {
+        string path = System.IO.Path.GetTempFileName();
+        using (CustomProbesWizard wizard = new CustomProbesWizard())
+        {
+            WizardSequencer sequencer = new WizardSequencer(wizard, null, DeviceVariant.Demo);
+            wizard.Show();
+            Button next = (Button)All(wizard).First(c => c.Name == "next");
+            for (int i = 0; i < 2 && !All(wizard).OfType<ProbeUnitsStep>().Any(); i++)
+            {
+                next.PerformClick();
+            }
+            ProbeUnitsStep step = All(wizard).OfType<ProbeUnitsStep>().Single();
+            All(step).OfType<RadioButton>().First(r => r.Text == "Custom units").Checked = true;
+            TextBox[] boxes = All(step).OfType<TextBox>().ToArray();
+            boxes[0].Text = "A";
+            boxes[1].Text = "ms";
+            next.PerformClick();
+            try
+            {
+                ProbeRegistry.Instance.LibraryProbes.Add(sequencer.a());
+                ProbeRegistry.Instance.SaveLibrary(path);
+                ProbeSetting loaded = ProbeRegistry.LoadProbes(path)[0];
+                Assert.Equal("A", loaded.CustomUnit);
+                Assert.Equal("ms", loaded.CustomTimeUnit);
+            }
+            finally
+            {
+                ProbeRegistry.Instance.LibraryProbes.Clear();
+                System.IO.File.Delete(path);
+            }
+        }
     }
 
     [Fact]
