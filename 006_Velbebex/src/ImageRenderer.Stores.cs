@@ -26,17 +26,25 @@ partial class ImageRenderer
         return DrawView(m_secondaryStore ?? m_store, width, height);
     }
 
+    /// <summary> The view is drawn whole at its own size, then scaled to the size asked for </summary>
     private static Bitmap DrawView(Control view, int width, int height)
     {
         Bitmap bitmap = new Bitmap(width, height);
-        using (Graphics graphics = Graphics.FromImage(bitmap))
+        using (Bitmap whole = new Bitmap(Math.Max(1, view.Width), Math.Max(1, view.Height)))
         {
-            graphics.Clear(view.BackColor);
-        }
-        view.DrawToBitmap(bitmap, new Rectangle(0, 0, Math.Min(width, view.Width), Math.Min(height, view.Height)));
-        using (Graphics graphics = Graphics.FromImage(bitmap))
-        {
-            DrawChildren(view, graphics, Point.Empty);
+            using (Graphics graphics = Graphics.FromImage(whole))
+            {
+                graphics.Clear(view.BackColor);
+            }
+            view.DrawToBitmap(whole, new Rectangle(Point.Empty, whole.Size));
+            using (Graphics graphics = Graphics.FromImage(whole))
+            {
+                DrawChildren(view, graphics, Point.Empty);
+            }
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.DrawImage(whole, new Rectangle(0, 0, width, height));
+            }
         }
         return bitmap;
     }
