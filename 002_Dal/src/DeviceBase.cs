@@ -280,7 +280,10 @@ public abstract partial class DeviceBase : DriverBase
     protected override void RunCapture(IDeviceModel deviceModel)
     {
         int numSamples = deviceModel.SamplingConfig.CurrentNumSamples;
-        int preTrigger = (int)(numSamples * deviceModel.TriggerConfig.CurrentPreTrigger / 100f);
+        // The unit's delay counts forward only: a negative delay takes that many more samples
+        // before the trigger event, which then falls that much after the trigger point.
+        float delay = deviceModel.TriggerConfig.CurrentTimeDelayEnabled ? ((TriggerConfiguration)deviceModel.TriggerConfig).TriggerDelay : 0f;
+        int preTrigger = Math.Min(numSamples, (int)(numSamples * deviceModel.TriggerConfig.CurrentPreTrigger / 100f) + (int)Math.Max(0f, -delay));
         lock (driver.SyncRoot)
         {
             int timeIndisposedMs;

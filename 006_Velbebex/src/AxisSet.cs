@@ -60,6 +60,7 @@ internal class AxisSet : IDisposable {
 	public void AddAxis(Series series) {
 		if (!presenters.ContainsKey(series)) {
 			presenters.Add(series, new AxisPresenter(series, factoriser, numberFormatter, bounds, pointScale, labelFactory, units, appearance, graph));
+			presenters[series].AxisView.SetVerticalTransform(graph.GetYTransform());
 			order.Add(series);
 		}
 	}

@@ -40,6 +40,45 @@ internal partial class AxisView
 		Offset = transform.Offset();
 	}
 
+	private GraphTransform verticalTransform;
+
+	/// <summary>
+	/// A series' view takes the graph's vertical zoom and offset (percent of the plot, from its
+	/// centre) over its own.
+	/// </summary>
+	public void SetVerticalTransform(GraphTransform transform)
+	{
+		verticalTransform = transform;
+	}
+
+	/// <summary>
+	/// A point of the plot (up from its bottom) as the series' own transform sees it.
+	/// </summary>
+	private double FromGraph(double points)
+	{
+		if (verticalTransform == null)
+		{
+			return points;
+		}
+		double centre = -Step / 2d;
+		return centre + (points - centre) / verticalTransform.Zoom() - verticalTransform.Offset() * Step / 100d;
+	}
+
+	private double ToGraph(double points)
+	{
+		if (verticalTransform == null)
+		{
+			return points;
+		}
+		double centre = -Step / 2d;
+		return centre + (points - centre + verticalTransform.Offset() * Step / 100d) * verticalTransform.Zoom();
+	}
+
+	private double GraphZoom
+	{
+		get { return verticalTransform == null ? 1d : verticalTransform.Zoom(); }
+	}
+
 	private double labelScale = 1;
 
 	/// <summary>

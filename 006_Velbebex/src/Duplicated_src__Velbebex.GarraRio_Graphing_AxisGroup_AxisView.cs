@@ -27,7 +27,7 @@ internal partial class AxisView : System.IDisposable
 	/// </summary>
 	public double ValueToPosition(double value)
 	{
-		double points = pointScale.ToAxisUnits(value);
+		double points = FromGraph(pointScale.ToAxisUnits(value));
 		double result = axisTransform.ToValue(points) + Bounds.Scale.Base;
 		return result;
 	}
@@ -38,7 +38,7 @@ internal partial class AxisView : System.IDisposable
 	/// </summary>
 	public double ValueToSize(double value)
 	{
-		double points = pointScale.ToAxisUnits(value);
+		double points = pointScale.ToAxisUnits(value) / GraphZoom;
 		double result = axisTransform.ToValue(points);
 		return result / Bounds.Scale.Multiplier;
 	}
@@ -47,7 +47,7 @@ internal partial class AxisView : System.IDisposable
 	{
 		// The origin is removed before the inverse transform, reversing the steps of
 		// ValueToPosition.
-		double pixels = axisTransform.ToPixels(position - Bounds.Scale.Base);
+		double pixels = ToGraph(axisTransform.ToPixels(position - Bounds.Scale.Base));
 		double result = pointScale.FromAxisUnits(pixels);
 		return result;
 	}
@@ -55,7 +55,7 @@ internal partial class AxisView : System.IDisposable
 	public double SizeToValue(double size)
 	{
 		double scaled = size * Bounds.Scale.Multiplier;
-		double pixels = axisTransform.ToPixels(scaled);
+		double pixels = axisTransform.ToPixels(scaled) * GraphZoom;
 		double result = pointScale.FromAxisUnits(pixels);
 		return result;
 	}

@@ -346,6 +346,11 @@ internal class AxisDataRegistry
 				{
 					registry.graph.GetAxisSet().TimeAxisView().LabelScale = registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
 				}
+				else if (registry.graph.Spectrum != null)
+				{
+					// A spectrum's bins span its band: the axis reads hertz.
+					registry.graph.GetAxisSet().TimeAxisView().LabelScale = registry.graph.Spectrum.GetMaxFrequency() / (samples.Indices.Maximum + 1.0);
+				}
 				// A persistence view's series keeps one renderer that takes every capture at full scale ±1.
 				if (registry.graph.GetLiveDisplayEnabled() && series.Range() > 0f)
 				{

@@ -57,6 +57,19 @@ internal partial class GraphView
 	}
 
 	/// <summary>
+	/// Draws the trigger's threshold handles that are shown.
+	/// </summary>
+	private void DrawHandles(Graphics target) {
+		System.Collections.Generic.List<IGraphicSelectable> handles = surface.GetTypes(typeof(TriggerThresholdHandle));
+		if (handles == null) {
+			return;
+		}
+		foreach (TriggerThresholdHandle handle in handles) {
+			handle.Draw(target, GetStyle().Marker);
+		}
+	}
+
+	/// <summary>
 	/// Labels the axis over the plot's size and places its labels from the origin; returns the label positions.
 	/// </summary>
 	private static float[] PlaceLabels(AxisPresenter presenter, SizeF size, PointF origin) {

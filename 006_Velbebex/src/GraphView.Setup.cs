@@ -73,6 +73,11 @@ internal partial class GraphView
 	/// </summary>
 	public PersistanceConfig Persistance { get; set; }
 
+	/// <summary>
+	/// A spectrum view's settings, whose band its frequency axis spans.
+	/// </summary>
+	public SpectrumSettings Spectrum { get; set; }
+
 	public GraphSurface Surface
 	{
 		get { return surface; }

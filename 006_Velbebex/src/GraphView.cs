@@ -90,7 +90,7 @@ internal partial class GraphView : IDisposable {
 		Redraw();
 	}
 	/// <summary>
-	/// Draws the background, the axes, every series' trace and the rulers on the given graphics (the back buffer).
+	/// Draws the background, the axes, every series' trace, the rulers and the trigger's handles on the given graphics (the back buffer).
 	/// </summary>
 	internal void Render(System.Drawing.Graphics target) {
 		renderTarget = target;
@@ -99,6 +99,7 @@ internal partial class GraphView : IDisposable {
 			DrawAxes(target);
 			seriesRegistry.DrawAll(this);
 			DrawRulers(target);
+			DrawHandles(target);
 		} finally {
 			renderTarget = null;
 		}

@@ -29,10 +29,12 @@ internal partial class ThresholdDragger
     }
 
     /// <summary>
-    /// Shows the handle while its strategy is active and moves it to the line.
+    /// Shows the handle while its strategy is active (as the trigger stands now) and moves it to
+    /// the line.
     /// </summary>
     public void Update()
     {
+        _strategyActive = _markTrigStrategy.IsActive();
         _graphController.SetVisible(_strategyActive);
         if (_strategyActive && !IsDragInProgress())
         {

@@ -15,12 +15,12 @@ internal partial class ThresholdStrategy
     }
 
     /// <summary>
-    /// Whether the handle is shown: a threshold needs a trigger source, the lower one a window
-    /// trigger, a hysteresis handle an edge in its direction.
+    /// Whether the handle is shown: none while the trigger is off; a threshold needs a trigger
+    /// source, the lower one a window trigger, a hysteresis handle an edge in its direction.
     /// </summary>
     public bool IsActive()
     {
-        if (_settingsAdapter == null)
+        if (_settingsAdapter == null || _settingsAdapter.GetDeviceModelAdapters().GetTriggerController().TriggerConfig.CurrentMode == Velbebex.Common.Dal.TriggerMode.None)
         {
             return false;
         }
@@ -54,7 +54,7 @@ internal partial class ThresholdStrategy
 
     /// <summary>
     /// Sets the dropped level: a threshold directly, a hysteresis as its distance from the
-    /// threshold.
+    /// threshold; the toolbar is told.
     /// </summary>
     public void ApplyLevel(float level)
     {
@@ -70,5 +70,6 @@ internal partial class ThresholdStrategy
                 _settingsAdapter.GetDeviceModelAdapters().GetTriggerController().TriggerConfig.GetTriggerProperties(Adapter.MainSource).Hysteresis = System.Math.Abs(level - _settingsAdapter.GetV0().Level);
                 break;
         }
+        _settingsAdapter.GetDeviceModelAdapters().GetTriggerController().OnLevelsChanged();
     }
 }

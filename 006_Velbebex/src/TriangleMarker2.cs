@@ -9,6 +9,17 @@ class TriangleMarker2
     private TriangleMarker2(ColourConfig coloursConfig)
     {
         ColoursConfig = coloursConfig;
+        Scale = 1f;
+    }
+
+    /// <summary>
+    /// Draws the marker's diamond in the trigger colours, centred on the point.
+    /// </summary>
+    internal void Draw(System.Drawing.Graphics graphics, System.Drawing.PointF point)
+    {
+        System.Drawing.Drawing2D.GraphicsState state = graphics.Save();
+        DrawSignalCursor(graphics, System.Drawing.Point.Round(point + szImageOffset), null);
+        graphics.Restore(state);
     }
 
     public static TriangleMarker2 CreateDefault(ColourConfig coloursConfig)

@@ -34,11 +34,24 @@ internal partial class TriggerControl : IModelPresenter
     }
 
     /// <summary>
-    /// The capture window whose trigger is shown; anything else clears it.
+    /// The capture window whose trigger is shown (and whose levels set on the graph it follows);
+    /// anything else clears it.
     /// </summary>
     public void SetModel(object model)
     {
+        if (this.m_TriggerFacade != null)
+            this.m_TriggerFacade.GetTriggerController().LevelsChanged -= this.OnLevelsChanged;
         this.m_TriggerFacade = model as CaptureWindow2;
+        if (this.m_TriggerFacade != null)
+            this.m_TriggerFacade.GetTriggerController().LevelsChanged += this.OnLevelsChanged;
+        this.UpdateView();
+    }
+
+    /// <summary>
+    /// A level set on the graph shows in the toolbar.
+    /// </summary>
+    private void OnLevelsChanged(object sender, System.EventArgs e)
+    {
         this.UpdateView();
     }
 

@@ -25,6 +25,17 @@ internal partial class TriggerController {
 		return clone;
 	}
 
+	/// <summary>
+	/// Raised when a level is set on the graph (a threshold handle dropped), for the toolbar to show it.
+	/// </summary>
+	public event System.EventHandler LevelsChanged;
+
+	public void OnLevelsChanged() {
+		if (this.LevelsChanged != null) {
+			this.LevelsChanged(this, System.EventArgs.Empty);
+		}
+	}
+
 	public TriggerConfiguration TriggerConfig {
 		get {
 			return (TriggerConfiguration)this.deviceModel.TriggerConfig;

@@ -35,4 +35,15 @@ internal sealed partial class TriggerThresholdHandle
     {
         myIsVisible = value;
     }
+
+    /// <summary>
+    /// Draws the handle, while it is shown, as the graph style's marker.
+    /// </summary>
+    public void Draw(Graphics graphics, TriangleMarker2 marker)
+    {
+        if (myIsVisible)
+        {
+            marker.Draw(graphics, myDisplayLocation);
+        }
+    }
 }

@@ -187,6 +187,7 @@ internal partial class ViewportFactory : IViewportChildFactory
         // Spectrum views use a linear axis and hash-pattern labels, unlike the log axis and
         // fixed-digit labels of the generic views, and are never treated as time domain.
         GraphView2 graph = SetViewType(modelAdapter, out adornmentControl, out measurementStore, false, new LinearAxisFactoriser(), new HashPatternFormatter(), _spectrumViewDataTransformFactory, ViewType.SpectrumView, spectrumFeaturesListBox, addDeviceChannels, viewport);
+        graph.GetData().Spectrum = _spectrumFeatures;
         return graph;
     }
 
