@@ -160,7 +160,15 @@ internal partial class GraphView : IDisposable {
       renderedHandlers();
 		}
 		axisLayout.CompleteLayout();
+		// The sides take their widths from the slots assigned last: a plot area they moved is laid
+		// out once more, so that a graph drawn only once (a file's) draws on the area it shows.
+		if (!relayout && axisLayout.PlotArea() != plotArea.Bounds()) {
+			relayout = true;
+			UpdateLayout();
+			relayout = false;
+		}
 	}
+	private bool relayout;
   internal delegate void RenderedHandler();
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
