@@ -16,7 +16,8 @@ internal class PropertiesGui : Panel
   {
     this.closeButton.Text = "x";
     this.closeButton.FlatStyle = FlatStyle.Flat;
-    this.closeButton.Size = new Size(18, 18);
+    // Sized to its text: at a fixed 18 pixels Mono's flat button had no room to draw the "x".
+    this.closeButton.AutoSize = true;
     this.closeButton.Dock = DockStyle.Top;
     this.boxes.FlowDirection = FlowDirection.TopDown;
     this.boxes.WrapContents = false;
