@@ -144,12 +144,14 @@ internal partial class InterfaceManager
 
     /// <summary>
     /// A scope window (not started) that shows a data file's captures; the file holds samples only,
-    /// so the window takes a demo unit's settings.
+    /// so the window takes a demo unit's settings. Only the demo series is searched: a search of
+    /// every series found an attached unit too, and the choice between them asked for a dialog
+    /// there is none of.
     /// </summary>
     private void OpenFileWindow(IList<CaptureData> captures)
     {
         DeviceSelectionManager manager = new DeviceSelectionManager();
-        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        manager.Finder.BeginSearch(null, DeviceSeries.Demo, new List<DeviceSeries> { DeviceSeries.Demo });
         IDeviceModel model = manager.SelectDevice(null, false, true, null).Open().CreateModel(false);
         CaptureWindowGui gui = mainWindow != null ? null : new CaptureWindowGui();
         PropertiesPanelHost panel = gui == null ? mainWindow.PropertiesPanel : gui.Presenter;
