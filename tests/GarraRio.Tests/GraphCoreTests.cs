@@ -120,4 +120,55 @@ public class GraphScalingTests
         Assert.InRange(time.ToPixel(0), area.Left - 1, area.Left + 1);
         Assert.InRange(time.ToPixel(models.CurrentModel.a().SamplingConfig.CurrentNumSamples), area.Right - 1, area.Right + 1);
     }
+
+    private sealed class NoBand : IXorDrawer
+    {
+        public void DrawXorRectangle(Point location, Size size) { }
+    }
+
+    /// <summary>
+    /// A graph with the demo's channel A on it, laid out once at 400 x 300.
+    /// </summary>
+    private static GraphView GraphWithSeries(out Series series)
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
+        AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(400, 300)), null, appearance, models,
+            null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
+        series = new Series(models, new Channel2(new ChannelSource(0, 0, models.CurrentModel.a(), Color.Red), null, null, null, null), appearance);
+        graph.CreateSeriesPainter(null).AxisData.Add(series.Id(), series);
+        graph.SetGraphSize(new Size(400, 300));
+        graph.ResizeGraph();
+        return graph;
+    }
+
+    [Fact]
+    public void AGraphLaidOutOnceHasItsPlotBesideTheAxesItsSeriesGave()
+    {
+        Series series;
+        GraphView graph = GraphWithSeries(out series);
+        RectangleF first = graph.PlotBounds;
+        graph.ResizeGraph();
+        Assert.Equal(graph.PlotBounds, first);
+    }
+
+    [Fact]
+    public void AMarqueeBoxsHeightZoomsTheValuesOntoThePlot()
+    {
+        Series series;
+        GraphView graph = GraphWithSeries(out series);
+        graph.SetTransformOptions(new NoBand());
+        RectangleF area = graph.PlotBounds;
+        AxisTransform2 vertical = graph.Host.GetPointTransformFor(series);
+        Point from = new Point((int)area.Left + 40, (int)area.Top + 50);
+        double top = vertical.ToAxisValue(from.Y), bottom = vertical.ToAxisValue(from.Y + 60);
+        MarqueeZoom marquee = graph.CreateDrawer();
+        marquee.Begin(from);
+        marquee.Track(new Size(100, 60));
+        marquee.Finish();
+        Assert.InRange(vertical.ToPixel(top), area.Top - 2, area.Top + 2);
+        Assert.InRange(vertical.ToPixel(bottom), area.Bottom - 2, area.Bottom + 2);
+    }
 }

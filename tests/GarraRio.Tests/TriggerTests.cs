@@ -135,6 +135,31 @@ public class TriggerTests
     }
 
     /// <summary>
+    /// The unit's delay counts forward only: a delay of minus 100 samples takes 100 more samples
+    /// before the event, so the demo's rising zero crossing of channel B lies 100 samples after
+    /// the trigger point (the capture's middle), and there the sine is still far below zero.
+    /// </summary>
+    [Fact]
+    public void ANegativeDelayPutsTheCrossingThatFarAfterTheTriggerPoint()
+    {
+        IDeviceModel model = OpenDemo();
+        TriggerController controller = AttachedController(model);
+        TriggerAdapterBase adapter = controller.GetTriggerAdapter();
+        adapter.SetSources(new[] { 1 });
+        adapter.DirectionAdapter.SetDirection(TriggerThresholdDirection.Rising);
+        adapter.SourceSyncAdapters[0].SetUpperThreshold(0f);
+        controller.TriggerConfig.PreTrigger = 50f;
+        controller.TriggerConfig.TimeDelayEnabled = true;
+        controller.TriggerConfig.Mode = TriggerMode.Repeat;
+        controller.GetPreTriggerCalculator().TimeDelay = -100 * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds();
+        float[] volts = CaptureVolts(model, 1);
+        int trigger = volts.Length / 2;
+        Assert.InRange(volts[trigger + 100], -0.05f, 0.05f);
+        Assert.True(volts[trigger + 105] > volts[trigger + 100]);
+        Assert.True(volts[trigger] < -0.5f, "at the trigger point: " + volts[trigger]);
+    }
+
+    /// <summary>
     /// The demo's channel B crosses zero every 500 µs: a 200 µs dropout fires well between two
     /// crossings, not at the next one.
     /// </summary>

@@ -86,6 +86,45 @@ public class ViewportTests
         Assert.Equal(scopeCount, window.a().SamplingConfig.CurrentNumSamples);
     }
 
+    /// <summary>
+    /// The demo's channel B carries 1 kHz: in a spectrum of the 10 kHz band its peak bin reads
+    /// 1 kHz on the spectrum view's axis.
+    /// </summary>
+    [Fact]
+    public void TheSpectrumAxisReadsTheDemosPeakAtItsFrequency()
+    {
+        CaptureWindow2 window = DemoWindow();
+        SpectrumSettings settings = new SpectrumSettings();
+        settings.SetFrequencyBand(3);
+        window.SetSpectrumSettings(settings);
+        window.AttachComponents();
+        window.SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType.Spectrum);
+        IDeviceModel model = window.a();
+        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+        DataBuffer data = null;
+        System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false);
+        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block), 0);
+        Assert.True(done.WaitOne(5000));
+        float[] volts = new float[data.NumSamples];
+        VoltageConverterFactory.CreateConverter(model.ChannelConfig(1), false).ToVolts(data.Channel(1), volts, volts.Length);
+        ChannelResult spectrum = new FftProcessor(settings, null, null, false).ProcessSpectrum(new ChannelResult(new NonEquidistantArray(volts, EngineeringUnit.Volts), new IndexRange(0, (uint)volts.Length - 1), 0),
+            model.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9);
+
+        DeviceModelSelector models = new DeviceModelSelector(window);
+        AppearanceProxy appearance = new AppearanceProxy(ViewType.SpectrumView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(System.Drawing.Graphics.FromImage(new System.Drawing.Bitmap(400, 300)), null, appearance, models,
+            null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new HashPatternFormatter(), 100f, false, false);
+        graph.Spectrum = settings;
+        Channel2 channel = new Channel2(new ChannelSource(1, 0, model, System.Drawing.Color.Red), null, null, null, null);
+        Series series = new Series(models, channel, appearance);
+        AxisDataRegistry registry = graph.CreateSeriesPainter(null);
+        registry.AxisData.Add(series.Id(), series);
+        AxisDataRegistry.AddChannelResult(registry, new AcquisitionResult(spectrum, null), channel);
+        float[] bins = spectrum.GetValues();
+        int peak = System.Array.IndexOf(bins, System.Linq.Enumerable.Max(bins));
+        Assert.InRange(peak * graph.GetAxisSet().TimeAxisView().LabelScale, 980, 1020);
+    }
+
     [Fact]
     public void AddSpectrumViewSplitsTheActiveWindowsGridAndSelectsTheNewView()
     {
