@@ -143,6 +143,53 @@ public class TriggerUiTests
         return trigger;
     }
 
+    /// <summary>
+    /// The window's first view is built while the trigger is off; once the toolbar turns it on,
+    /// the view's threshold handle is drawn at the level, and dragging it up sets a higher level
+    /// that the toolbar's box shows.
+    /// </summary>
+    [Fact]
+    public void AThresholdHandleDraggedInTheFirstViewSetsTheLevelAndTheToolbarsBox()
+    {
+        IDeviceModel model = Open(DeviceSeries.None);
+        InterfaceManager documents = new InterfaceManager(null);
+        using (CaptureWindowGui gui = new CaptureWindowGui())
+        {
+            CaptureWindow document = new CaptureWindow(model, CaptureWindowType.Scope, gui.Presenter, documents, null, new CaptureTests.NoProgress());
+            documents.Add(document);
+            document.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
+            document.DeviceModelAdapters.AttachComponents();
+            try
+            {
+                TriggerController2.TriggerData trigger = Toolbar(document.DeviceModelAdapters, documents);
+                trigger.Mode.SelectedIndex = trigger.Mode.Items.IndexOf(TriggerMode.Repeat);
+                trigger.Source.SelectedIndex = 1;
+                GraphView graph = ((GraphView2)document.ViewportGrid.SelectedViewport.GetSelectedViewportChild()).GetData();
+                graph.SetGraphSize(new System.Drawing.Size(400, 300));
+                graph.ResizeGraph();
+                TriggerThresholdHandle handle = (TriggerThresholdHandle)graph.GetSurface().GetTypes(typeof(TriggerThresholdHandle))[0];
+                System.Drawing.Rectangle plot = graph.Host.InnerArea;
+                Assert.True(handle.SelectableAtPoint(new System.Drawing.Point(plot.Right, plot.Top + plot.Height / 2)));
+                using (PlotControl surface = new PlotControl { Size = new System.Drawing.Size(400, 300) })
+                {
+                    graph.GetDrawingFactory().a(surface);
+                    Assert.Equal(graph.GetStyle().ColoursConfig.ThumbnailFillColour.ToArgb(), graph.GetDrawingFactory().d().GetPixel(plot.Right, plot.Top + plot.Height / 2).ToArgb());
+                }
+                handle.StartDrag(System.Drawing.Point.Empty);
+                handle.MoveBy(new System.Drawing.SizeF(0, -30));
+                handle.EndDrag();
+                TriggerController controller = document.DeviceModelAdapters.GetTriggerController();
+                float level = controller.TriggerConfig.GetTriggerProperties(controller.GetTriggerAdapter().MainSource).LevelVolts;
+                Assert.True(level > 0.1f, "level: " + level);
+                Assert.Equal(level, (float)trigger.Threshold.Value, 2);
+            }
+            finally
+            {
+                document.Dispose();
+            }
+        }
+    }
+
     [Fact]
     public void ASourcePickedOnTheToolbarOfAStartedCaptureWindowReachesTheDevice()
     {
