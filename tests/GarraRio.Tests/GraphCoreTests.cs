@@ -99,26 +99,18 @@ public class GraphScalingTests
     [Fact]
     public void SeriesAxisSpansItsChannelRangeAndTimeAxisTheCapture()
     {
-        DeviceSelectionManager manager = new DeviceSelectionManager();
-        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
-        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
-        AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
-        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(400, 300)), null, appearance, models,
-            null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
-        Channel2 channel = new Channel2(new ChannelSource(0, 0, models.CurrentModel.a(), Color.Red), null, null, null, null);
-        Series series = new Series(models, channel, appearance);
-        AxisDataRegistry registry = graph.CreateSeriesPainter(null);
-        registry.AxisData.Add(series.Id(), series);
-        graph.SetGraphSize(new Size(400, 300));
-        graph.ResizeGraph();
-        AxisDataRegistry.AddChannelResult(registry, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[10], EngineeringUnit.Volts), new IndexRange(0, 9), 0), null), channel);
+        Series series;
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
+        AxisDataRegistry.AddChannelResult(graph.CreateSeriesPainter(null), new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[10], EngineeringUnit.Volts), new IndexRange(0, 9), 0), null), channel);
         RectangleF area = graph.PlotBounds;
         AxisTransform2 vertical = graph.Host.GetPointTransformFor(series);
         AxisTransform2 time = graph.Host.GetHorizontalTransform();
         Assert.InRange(vertical.ToPixel(series.Range()), area.Top - 1, area.Top + 1);
         Assert.InRange(vertical.ToPixel(-series.Range()), area.Bottom - 1, area.Bottom + 1);
         Assert.InRange(time.ToPixel(0), area.Left - 1, area.Left + 1);
-        Assert.InRange(time.ToPixel(models.CurrentModel.a().SamplingConfig.CurrentNumSamples), area.Right - 1, area.Right + 1);
+        Assert.InRange(time.ToPixel(model.SamplingConfig.CurrentNumSamples), area.Right - 1, area.Right + 1);
     }
 
     private sealed class NoBand : IXorDrawer
@@ -129,15 +121,17 @@ public class GraphScalingTests
     /// <summary>
     /// A graph with the demo's channel A on it, laid out once at 400 x 300.
     /// </summary>
-    private static GraphView GraphWithSeries(out Series series)
+    private static GraphView GraphWithSeries(out Series series, out Channel2 channel, out IDeviceModel model)
     {
         DeviceSelectionManager manager = new DeviceSelectionManager();
         manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
-        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
+        model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
         AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
         GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(400, 300)), null, appearance, models,
             null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
-        series = new Series(models, new Channel2(new ChannelSource(0, 0, models.CurrentModel.a(), Color.Red), null, null, null, null), appearance);
+        channel = new Channel2(new ChannelSource(0, 0, model, Color.Red), null, null, null, null);
+        series = new Series(models, channel, appearance);
         graph.CreateSeriesPainter(null).AxisData.Add(series.Id(), series);
         graph.SetGraphSize(new Size(400, 300));
         graph.ResizeGraph();
@@ -148,7 +142,9 @@ public class GraphScalingTests
     public void AGraphLaidOutOnceHasItsPlotBesideTheAxesItsSeriesGave()
     {
         Series series;
-        GraphView graph = GraphWithSeries(out series);
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
         RectangleF first = graph.PlotBounds;
         graph.ResizeGraph();
         Assert.Equal(graph.PlotBounds, first);
@@ -158,7 +154,9 @@ public class GraphScalingTests
     public void AMarqueeBoxsHeightZoomsTheValuesOntoThePlot()
     {
         Series series;
-        GraphView graph = GraphWithSeries(out series);
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
         graph.SetTransformOptions(new NoBand());
         RectangleF area = graph.PlotBounds;
         AxisTransform2 vertical = graph.Host.GetPointTransformFor(series);
