@@ -90,7 +90,7 @@ internal partial class GraphView : IDisposable {
 		Redraw();
 	}
 	/// <summary>
-	/// Draws the background, the axes, every series' trace and the rulers on the given graphics (the back buffer).
+	/// Draws the background, the axes, every series' trace, the rulers and the trigger's handles on the given graphics (the back buffer).
 	/// </summary>
 	internal void Render(System.Drawing.Graphics target) {
 		renderTarget = target;
@@ -99,6 +99,7 @@ internal partial class GraphView : IDisposable {
 			DrawAxes(target);
 			seriesRegistry.DrawAll(this);
 			DrawRulers(target);
+			DrawHandles(target);
 		} finally {
 			renderTarget = null;
 		}
@@ -159,7 +160,15 @@ internal partial class GraphView : IDisposable {
       renderedHandlers();
 		}
 		axisLayout.CompleteLayout();
+		// The sides take their widths from the slots assigned last: a plot area they moved is laid
+		// out once more, so that a graph drawn only once (a file's) draws on the area it shows.
+		if (!relayout && axisLayout.PlotArea() != plotArea.Bounds()) {
+			relayout = true;
+			UpdateLayout();
+			relayout = false;
+		}
 	}
+	private bool relayout;
   internal delegate void RenderedHandler();
 
 	[MethodImpl(MethodImplOptions.Synchronized)]

@@ -99,25 +99,74 @@ public class GraphScalingTests
     [Fact]
     public void SeriesAxisSpansItsChannelRangeAndTimeAxisTheCapture()
     {
-        DeviceSelectionManager manager = new DeviceSelectionManager();
-        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
-        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(manager.SelectDevice(null, false, false, null).Open().CreateModel(false), Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
-        AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
-        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(400, 300)), null, appearance, models,
-            null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
-        Channel2 channel = new Channel2(new ChannelSource(0, 0, models.CurrentModel.a(), Color.Red), null, null, null, null);
-        Series series = new Series(models, channel, appearance);
-        AxisDataRegistry registry = graph.CreateSeriesPainter(null);
-        registry.AxisData.Add(series.Id(), series);
-        graph.SetGraphSize(new Size(400, 300));
-        graph.ResizeGraph();
-        AxisDataRegistry.AddChannelResult(registry, new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[10], EngineeringUnit.Volts), new IndexRange(0, 9), 0), null), channel);
+        Series series;
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
+        AxisDataRegistry.AddChannelResult(graph.CreateSeriesPainter(null), new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[10], EngineeringUnit.Volts), new IndexRange(0, 9), 0), null), channel);
         RectangleF area = graph.PlotBounds;
         AxisTransform2 vertical = graph.Host.GetPointTransformFor(series);
         AxisTransform2 time = graph.Host.GetHorizontalTransform();
         Assert.InRange(vertical.ToPixel(series.Range()), area.Top - 1, area.Top + 1);
         Assert.InRange(vertical.ToPixel(-series.Range()), area.Bottom - 1, area.Bottom + 1);
         Assert.InRange(time.ToPixel(0), area.Left - 1, area.Left + 1);
-        Assert.InRange(time.ToPixel(models.CurrentModel.a().SamplingConfig.CurrentNumSamples), area.Right - 1, area.Right + 1);
+        Assert.InRange(time.ToPixel(model.SamplingConfig.CurrentNumSamples), area.Right - 1, area.Right + 1);
+    }
+
+    private sealed class NoBand : IXorDrawer
+    {
+        public void DrawXorRectangle(Point location, Size size) { }
+    }
+
+    /// <summary>
+    /// A graph with the demo's channel A on it, laid out once at 400 x 300.
+    /// </summary>
+    private static GraphView GraphWithSeries(out Series series, out Channel2 channel, out IDeviceModel model)
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        model = manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        DeviceModelSelector models = new DeviceModelSelector(new CaptureWindow2(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope));
+        AppearanceProxy appearance = new AppearanceProxy(Velbebex.GarraRio.ViewType.ScopeView, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
+        GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(400, 300)), null, appearance, models,
+            null, new ViewBounds(new LinearAxisFactoriser(), 0, 1, 1, 0), new FixedDigitFormatter(), 100f, true, false);
+        channel = new Channel2(new ChannelSource(0, 0, model, Color.Red), null, null, null, null);
+        series = new Series(models, channel, appearance);
+        graph.CreateSeriesPainter(null).AxisData.Add(series.Id(), series);
+        graph.SetGraphSize(new Size(400, 300));
+        graph.ResizeGraph();
+        return graph;
+    }
+
+    [Fact]
+    public void AGraphLaidOutOnceHasItsPlotBesideTheAxesItsSeriesGave()
+    {
+        Series series;
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
+        RectangleF first = graph.PlotBounds;
+        graph.ResizeGraph();
+        Assert.Equal(graph.PlotBounds, first);
+    }
+
+    [Fact]
+    public void AMarqueeBoxsHeightZoomsTheValuesOntoThePlot()
+    {
+        Series series;
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
+        graph.SetTransformOptions(new NoBand());
+        RectangleF area = graph.PlotBounds;
+        AxisTransform2 vertical = graph.Host.GetPointTransformFor(series);
+        Point from = new Point((int)area.Left + 40, (int)area.Top + 50);
+        double top = vertical.ToAxisValue(from.Y), bottom = vertical.ToAxisValue(from.Y + 60);
+        MarqueeZoom marquee = graph.CreateDrawer();
+        marquee.Begin(from);
+        marquee.Track(new Size(100, 60));
+        marquee.Finish();
+        Assert.InRange(vertical.ToPixel(top), area.Top - 2, area.Top + 2);
+        Assert.InRange(vertical.ToPixel(bottom), area.Bottom - 2, area.Bottom + 2);
     }
 }
