@@ -1,13 +1,15 @@
 using System;
 
 /// <summary>
-/// Samples of a capture by channel, in ADC counts, from StartIndex.
+/// Samples of a capture by channel, in ADC counts, from StartIndex; and by logic analyser port, one
+/// value a sample whose bit n is the port's input n.
 /// </summary>
 public class DataBuffer
 {
     private readonly IDeviceModel deviceModel;
     private readonly uint startIndex;
     private readonly short[][] values;
+    private readonly short[][] ports;
     private uint numSamples;
 
     public DataBuffer(IDeviceModel deviceModel, uint startIndex, uint count)
@@ -18,6 +20,11 @@ public class DataBuffer
         for (int i = 0; i < values.Length; i++)
         {
             values[i] = new short[count];
+        }
+        ports = new short[deviceModel.NumLogicAnalysers][];
+        for (int i = 0; i < ports.Length; i++)
+        {
+            ports[i] = new short[count];
         }
     }
 
@@ -50,6 +57,11 @@ public class DataBuffer
     public short[] Channel(int channel)
     {
         return values[channel];
+    }
+
+    public short[] Port(int port)
+    {
+        return ports[port];
     }
 }
 

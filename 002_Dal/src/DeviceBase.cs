@@ -62,6 +62,19 @@ public abstract partial class DeviceBase : DriverBase
         featureRegistry.Register<TriggerSource>(21, 0, QueryTriggerSources, new DefaultValueRule<TriggerSource>(new TriggerSourceFeature()));
         featureRegistry.Register<TriggerMode>(25, 0, delegate { return new List<TriggerMode> { TriggerMode.None, TriggerMode.Auto, TriggerMode.Repeat, TriggerMode.Single }; }, new DefaultValueRule<TriggerMode>(new TriggerModeFeature()));
         featureRegistry.Register<float>(26, 0, delegate { return new ValueRange<float>(0f, 100f); }, new ComparableValueRule<float>(new PreTriggerFeature()));
+        // The logic analyser: each port's enable, the trigger's enable and each input's direction.
+        for (int port = 0; port < definition.NumLogicPorts; port++)
+        {
+            featureRegistry.Register<bool>(LogicAnalyserPort.EnabledFeature, port, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new PortEnabledFeature(), true));
+        }
+        if (definition.NumLogicPorts > 0)
+        {
+            featureRegistry.Register<bool>(81, 0, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new LogicTriggerEnabledFeature()));
+        }
+        for (int input = 0; input < definition.NumLogicPorts * 8; input++)
+        {
+            featureRegistry.Register<LogicAnalyserTriggerDirection>(82, input, delegate { return new List<LogicAnalyserTriggerDirection>((LogicAnalyserTriggerDirection[])Enum.GetValues(typeof(LogicAnalyserTriggerDirection))); }, new DefaultValueRule<LogicAnalyserTriggerDirection>(new LogicTriggerDirectionFeature()));
+        }
         if (driver.HasProbeLight)
         {
             featureRegistry.Register<bool>(63, 0, delegate { return new List<bool> { false, true }; }, new DefaultValueRule<bool>(new ProbeLightFeature()));
@@ -173,6 +186,11 @@ public abstract partial class DeviceBase : DriverBase
                     Check(driver.SetSimpleTrigger(true, (NativeDriver.Channel)source, (short)converter.ToAdcCounts(properties.LevelVolts), direction, 0, autoTriggerMs));
                 }
             }
+            TriggerCondition logic = trigger.CurrentMode == TriggerMode.None || !driver.HasAdvancedTrigger ? null : ToLogicCondition(deviceModel);
+            if (logic != null)
+            {
+                Check(driver.SetAdvancedTrigger(logic));
+            }
             if (driver.HasProbeLight)
             {
                 Check(driver.SetProbeLight(deviceModel.InteractionConfig.ProbeLightEnabled));
@@ -202,6 +220,64 @@ public abstract partial class DeviceBase : DriverBase
         }
         condition.AutoTriggerMs = autoTriggerMs;
         return condition;
+    }
+
+    /// <summary>
+    /// The trigger of the logic analyser or of several sources (a source expression): one condition
+    /// per analog source and, where the logic analyser takes part, its pattern, all or any of them
+    /// as the expression joins them ('&amp;' or '|'); null for a single analog source. With the
+    /// logic analyser trigger on and a source that does not name it (the Digital type claims no
+    /// source), the pattern alone triggers.
+    /// </summary>
+    private TriggerCondition ToLogicCondition(IDeviceModel deviceModel)
+    {
+        TriggerConfiguration trigger = (TriggerConfiguration)deviceModel.TriggerConfig;
+        TriggerSource source = trigger.CurrentSource;
+        int logicAnalyser = trigger.GetLogicAnalyserSourceIndex();
+        List<int> sources = new List<int>();
+        foreach (TriggerChannel channel in SourceResolver.a(source, deviceModel))
+        {
+            sources.Add(channel.Index);
+        }
+        if (trigger.NumLogicAnalyserSources > 0 && trigger.CurrentLATriggerEnabled && !sources.Contains(logicAnalyser))
+        {
+            sources = new List<int> { logicAnalyser };
+        }
+        if (source.IsSingleChannel && !sources.Contains(logicAnalyser))
+        {
+            return null;
+        }
+        short autoTriggerMs = (short)(trigger.CurrentMode == TriggerMode.Auto ? 100 : 0);
+        List<TriggerCondition> terms = new List<TriggerCondition>();
+        foreach (int index in sources)
+        {
+            if (index == logicAnalyser)
+            {
+                TriggerCondition pattern = new TriggerCondition();
+                pattern.Channel = TriggerCondition.DigitalPort0;
+                pattern.Pattern = new LogicAnalyserTriggerDirection[trigger.NumLogicAnalyserSources];
+                for (int input = 0; input < pattern.Pattern.Length; input++)
+                {
+                    pattern.Pattern[input] = trigger.GetLogicAnalyserTriggerProperties(input).Direction;
+                }
+                pattern.AutoTriggerMs = autoTriggerMs;
+                terms.Add(pattern);
+            }
+            else if (index >= 0 && index < NumChannels)
+            {
+                TriggerCondition term = ToCondition(trigger, index, VoltageConverterFactory.CreateConverter(deviceModel.ChannelConfig(index), false), autoTriggerMs);
+                term.PulseEnabled = false;
+                terms.Add(term);
+            }
+        }
+        if (terms.Count == 0)
+        {
+            return null;
+        }
+        TriggerCondition first = terms[0];
+        first.Others = terms.GetRange(1, terms.Count - 1).ToArray();
+        first.All = source.Expression != null && source.Expression.Contains("&");
+        return first;
     }
 
     public override void SiggenConfigure()
@@ -320,6 +396,11 @@ public abstract partial class DeviceBase : DriverBase
             {
                 short[] buffer = deviceModel.ChannelConfig(ch).Enabled ? data.Channel(ch) : null;
                 Check(driver.SetDataBuffer((NativeDriver.Channel)ch, buffer, buffer == null ? 0 : buffer.Length, segmentIndex));
+            }
+            for (int port = 0; port < deviceModel.NumLogicAnalysers; port++)
+            {
+                short[] buffer = deviceModel.LogicAnalyser(port).Enabled ? data.Port(port) : null;
+                Check(driver.SetDataBuffer((NativeDriver.Channel)(TriggerCondition.DigitalPort0 + port), buffer, buffer == null ? 0 : buffer.Length, segmentIndex));
             }
             uint numSamples = count;
             short overflow;

@@ -30,6 +30,7 @@ public class DeviceDefaults : IFeatureBag<object>
         SetValue(35, TriggerThresholdMode.Level);
         SetValue(38, 0f);
         SetValue(40, TriggerThresholdDirection.Rising);
+        SetValue(80, true);
         SetValue(82, LogicAnalyserTriggerDirection.DontCare);
     }
 

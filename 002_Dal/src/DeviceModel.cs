@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Velbebex.Common.Dal;
 
 /// <summary>
@@ -19,6 +20,7 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
     private IMemoryConfig memoryConfig;
     private IInteractionConfig interactionConfig;
     private ReadOnlyCollection<IDigitalIo> digitalIoConfigs = new List<IDigitalIo>().AsReadOnly();
+    private ReadOnlyCollection<ILogicAnalyserPort> logicAnalysers = new List<ILogicAnalyserPort>().AsReadOnly();
     private global::LedConfig ledConfig;
     private int suspendCount;
     private ChangeCategories pendingChanges;
@@ -42,6 +44,7 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
             {
                 channels[i] = copyFrom.channels[i].Clone(this);
             }
+            logicAnalysers = copyFrom.logicAnalysers.Select(port => port.Clone(this)).ToList().AsReadOnly();
             samplingConfig = copyFrom.samplingConfig.Clone(this);
             triggerConfig = copyFrom.triggerConfig.Clone(this);
             memoryConfig = copyFrom.memoryConfig.Clone(this);
@@ -74,6 +77,14 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
                 {
                     channels[i] = new AnalogChannel(this, i);
                 }
+                // A logic analyser port for each port the device offers an enable for; the trigger
+                // configuration counts their inputs, so they come first.
+                List<ILogicAnalyserPort> ports = new List<ILogicAnalyserPort>();
+                while (device.Features.a(FeatureId.a(LogicAnalyserPort.EnabledFeature, ports.Count)))
+                {
+                    ports.Add(new LogicAnalyserPort(this, ports.Count));
+                }
+                logicAnalysers = ports.AsReadOnly();
                 samplingConfig = new SamplingConfig(this);
                 triggerConfig = new TriggerConfiguration(this);
                 memoryConfig = new MemoryConfig(this);
@@ -149,7 +160,7 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
 
     public ILogicAnalyserPort LogicAnalyser(int port)
     {
-        return null;
+        return port >= 0 && port < logicAnalysers.Count ? logicAnalysers[port] : null;
     }
 
     public ITriggerConfig TriggerConfig
@@ -321,7 +332,7 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
 
     public int NumLogicAnalysers
     {
-        get { return 0; }
+        get { return logicAnalysers.Count; }
     }
 
     /// <summary>

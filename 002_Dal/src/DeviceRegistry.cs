@@ -27,6 +27,7 @@ public static class DeviceRegistry
         Add(new Definition(DeviceVariant.PS2205_03, DeviceSeries.PS2000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16000, 1, 'S'));
         Add(new Definition(DeviceVariant.DrDaq, DeviceSeries.DrDaq, 4, IFeatureValue.InputRange.Range1V, IFeatureValue.InputRange.Range1V, 16000, 0, 'S', 4, 2));
         Add(new Definition(DeviceVariant.PS4224, DeviceSeries.PS4000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 0, 'S'));
+        Add(new Definition(DeviceVariant.PS4224MSO, DeviceSeries.PS4000, 2, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 0, 'S', numLogicPorts: 2));
         Add(new Definition(DeviceVariant.PS5204, DeviceSeries.PS5000, 2, IFeatureValue.InputRange.Range100mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'B'));
         Add(new Definition(DeviceVariant.PS6402, DeviceSeries.PS6000, 4, IFeatureValue.InputRange.Range50mV, IFeatureValue.InputRange.Range20V, 16 << 20, 1, 'A'));
         factory = new Factory(new List<DeviceSeries> { DeviceSeries.PS2000, DeviceSeries.PS4000, DeviceSeries.PS5000, DeviceSeries.PS6000, DeviceSeries.DrDaq, DeviceSeries.Demo });
@@ -79,9 +80,11 @@ public static class DeviceRegistry
         private readonly int maxSamples;
         private readonly int numSiggens;
         private readonly char modelGroup;
+        private readonly int numLogicPorts;
 
-        public Definition(DeviceVariant variant, DeviceSeries series, int numChannels, IFeatureValue.InputRange lowest, IFeatureValue.InputRange highest, int maxSamples, int numSiggens, char modelGroup, int numDigitalIo = 0, int numPwm = 0)
+        public Definition(DeviceVariant variant, DeviceSeries series, int numChannels, IFeatureValue.InputRange lowest, IFeatureValue.InputRange highest, int maxSamples, int numSiggens, char modelGroup, int numDigitalIo = 0, int numPwm = 0, int numLogicPorts = 0)
         {
+            this.numLogicPorts = numLogicPorts;
             this.modelGroup = modelGroup;
             this.variant = variant;
             this.series = series;
@@ -139,6 +142,14 @@ public static class DeviceRegistry
         public int NumSiggens
         {
             get { return numSiggens; }
+        }
+
+        /// <summary>
+        /// The 8-bit digital (logic analyser) ports beside the analog channels.
+        /// </summary>
+        public int NumLogicPorts
+        {
+            get { return numLogicPorts; }
         }
 
         /// <summary>

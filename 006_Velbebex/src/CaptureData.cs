@@ -3,11 +3,12 @@ using Velbebex.Common.Dal;
 
 /// <summary>
 /// The samples of one capture, in volts, for each channel that was on; a channel that was off has
-/// no samples.
+/// no samples. A logic analyser port that was on keeps its values (bit n its input n).
 /// </summary>
 internal class CaptureData : IDecimationSettings, IDisposable
 {
     private float[][] channels;
+    private short[][] ports = new short[0][];
     private readonly uint sampleCount;
     private readonly DataRequestType type;
     private readonly IIndexBuffer<uint> indices;
@@ -41,6 +42,15 @@ internal class CaptureData : IDecimationSettings, IDisposable
             }
         }
         CaptureData capture = new CaptureData(volts, data.NumSamples, request.Type, new IndexRange(data.StartIndex, data.StartIndex + data.NumSamples), request.DownSampleRatio, data.CaptureTime);
+        capture.ports = new short[model.NumLogicAnalysers][];
+        for (int port = 0; port < capture.ports.Length; port++)
+        {
+            if (model.LogicAnalyser(port).Enabled)
+            {
+                capture.ports[port] = new short[data.NumSamples];
+                Array.Copy(data.Port(port), capture.ports[port], data.NumSamples);
+            }
+        }
         capture.SampleSeconds = model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1e-6;
         return capture;
     }
@@ -88,6 +98,19 @@ internal class CaptureData : IDecimationSettings, IDisposable
         return channels != null && channel < channels.Length ? channels[channel] : null;
     }
 
+    public int NumPorts
+    {
+        get { return ports == null ? 0 : ports.Length; }
+    }
+
+    /// <summary>
+    /// The port's values, or null when the port was off.
+    /// </summary>
+    public short[] GetPort(int port)
+    {
+        return ports != null && port < ports.Length ? ports[port] : null;
+    }
+
     /// <summary>
     /// Whether this data answers a request of the same type, sample range and down-sampling.
     /// </summary>
@@ -99,5 +122,6 @@ internal class CaptureData : IDecimationSettings, IDisposable
     public void Dispose()
     {
         channels = null;
+        ports = null;
     }
 }

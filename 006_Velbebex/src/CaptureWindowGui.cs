@@ -56,6 +56,14 @@ internal sealed class CaptureWindowGui : UserControl
     }
   }
 
+  public MsoPropertiesBox PortsBox
+  {
+    get
+    {
+      return _viewPropertiesGui.PortsBox;
+    }
+  }
+
   public PropertiesPanelHost Presenter
   {
     get

@@ -110,6 +110,7 @@ internal partial class DropHostForm
         toolbarUpdater = new ViewportToolbarUpdater(toolbarSet);
         scopeProperties = new ScopePropertiesController(InterfaceManager);
         scopeProperties.SetView(captureWindowGui.ScopeBox);
+        scopeProperties.SetPortView(captureWindowGui.PortsBox);
     }
 
     /// <summary> Shows a document window in the document area </summary>

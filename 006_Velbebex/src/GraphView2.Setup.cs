@@ -91,6 +91,11 @@ internal partial class GraphView2
         }
     }
 
+    public ScopeControl GetScopeControl()
+    {
+        return this.scopeControl;
+    }
+
     private void CreateCaptureControl()
     {
         this.captureControl = new CaptureControl(this.dataSource);

@@ -11,6 +11,7 @@ internal class PropertiesGui : Panel
   private readonly FlowLayoutPanel boxes = new FlowLayoutPanel();
   private readonly ScopePropertiesBox scopeBox = new ScopePropertiesBox();
   private readonly CollectionInfoPropertiesBox collectionInfoBox = new CollectionInfoPropertiesBox();
+  private readonly MsoPropertiesBox portsBox = new MsoPropertiesBox();
 
   public PropertiesGui()
   {
@@ -24,6 +25,7 @@ internal class PropertiesGui : Panel
     this.boxes.Dock = DockStyle.Top;
     this.boxes.Controls.Add(this.scopeBox);
     this.boxes.Controls.Add(this.collectionInfoBox);
+    this.boxes.Controls.Add(this.portsBox);
     this.Controls.Add(this.boxes);
     this.Controls.Add(this.closeButton);
   }
@@ -37,6 +39,11 @@ internal class PropertiesGui : Panel
   public ScopePropertiesBox ScopeBox
   {
     get { return this.scopeBox; }
+  }
+
+  public MsoPropertiesBox PortsBox
+  {
+    get { return this.portsBox; }
   }
 
   /// <summary> Shows the boxes for a real window only, with its alarms state </summary>

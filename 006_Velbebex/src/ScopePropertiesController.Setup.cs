@@ -3,7 +3,8 @@ using System.Globalization;
 
 /// <summary>
 /// ScopePropertiesController's other half: it follows the active document's buffer and shows the
-/// sampling of the capture on display (interval, rate, sample count).
+/// sampling of the capture on display (interval, rate, sample count) and, for a unit with logic
+/// analyser ports, the ports.
 /// </summary>
 internal partial class ScopePropertiesController
 {
@@ -12,10 +13,16 @@ internal partial class ScopePropertiesController
     private CaptureWindow2 currentSettings;
     private CaptureWindow2 cachedSettings;
     private string[] cachedResult;
+    private IPortStatsView portView;
 
     public ScopePropertiesController(InterfaceManager documentProvider)
     {
         this.documentProvider = documentProvider;
+    }
+
+    public void SetPortView(IPortStatsView portView)
+    {
+        this.portView = portView;
     }
 
     /// <summary> The active document may have changed: the view follows it </summary>
@@ -65,6 +72,46 @@ internal partial class ScopePropertiesController
         view.SetSampleRate(cachedResult[1]);
         view.SetNumSamples(cachedResult[2]);
         view.HideResEnhance();
+        ShowPorts(settings.a());
+    }
+
+    /// <summary>
+    /// Each port's inputs that are on (D0-D7 on port 0, D8-D15 on port 1) and its threshold; the box
+    /// shows for a unit with ports only.
+    /// </summary>
+    private void ShowPorts(IDeviceModel model)
+    {
+        if (portView == null)
+        {
+            return;
+        }
+        portView.Visible = model != null && model.NumLogicAnalysers > 0;
+        for (int port = 0; portView.Visible && port < Math.Min(model.NumLogicAnalysers, 2); port++)
+        {
+            ILogicAnalyserPort settings = model.LogicAnalyser(port);
+            string inputs = "Port " + port + ": ";
+            if (!settings.Enabled)
+            {
+                inputs += "off";
+            }
+            else if (settings.EnabledBits.Count == settings.NumChannelsInPort)
+            {
+                inputs += "D" + port * settings.NumChannelsInPort + "-D" + ((port + 1) * settings.NumChannelsInPort - 1);
+            }
+            else
+            {
+                inputs += string.Join(" ", settings.EnabledBits.ConvertAll(bit => "D" + (port * settings.NumChannelsInPort + bit)).ToArray());
+            }
+            string threshold = settings.IsCustomThresholdSetting ? "custom threshold" : "standard threshold";
+            if (port == 0)
+            {
+                portView.SetPort0Stats(inputs, threshold);
+            }
+            else
+            {
+                portView.SetPort1Stats(inputs, threshold);
+            }
+        }
     }
 
     private static string Engineering(double value, string unit)

@@ -93,6 +93,7 @@ internal partial class ScopePropertiesController : IDisposable
         view.SetNumSamples("");
         // SetResEnhance with an empty string also makes the row visible.
         view.SetResEnhance("");
+        ShowPorts(null);
     }
 
     private void InvokeUpdateProperties()

@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
 using Velbebex.GarraRio;
 
 /// <summary>
@@ -19,6 +21,9 @@ internal partial class ViewportFactory
         ViewBounds bounds = new ViewBounds(scale, 0, 1, 1, 0);
         AppearanceProxy appearance = new AppearanceProxy(viewType, new GraphStyle("screen", new ColourConfig(), false, false, false), false);
         GraphView graph = new GraphView(Graphics.FromImage(new Bitmap(1, 1)), null, appearance, modelAdapter, channels, bounds, formatter, MaxZoom, isTimeDomain, false);
+        // The device's logic analyser ports are the view's digital channels, in its MSO store.
+        MsoStore msoStore = viewType == ViewType.SpectrumView || channels.GetDeviceChannels().Count == 0 ? null : new MsoStore(channels.GetDeviceChannels().Select(port => (IChannelSource)channels.GetChannelScope(port)));
+        graph.SetViewSettings(msoStore);
         MarkerGroup markers = new MarkerGroup(graph);
         markers.Activate();
         MeasurementManager manager = new MeasurementManager(markers, _synchroniser, _measurementStore, _histogramCollection, modelAdapter, channels, _testRun, false);
@@ -29,7 +34,7 @@ internal partial class ViewportFactory
             measurementView.GetLayout().SetViewType(ViewType.SpectrumView);
         }
         ChannelStore serialDecoding = new ChannelStore(channels);
-        adornmentControl = new ViewportState(markers, channels, manager, serialDecoding, null, graph);
+        adornmentControl = new ViewportState(markers, channels, manager, serialDecoding, msoStore, graph);
         measurementStore = manager;
         ScopeControl scopeControl = new ScopeControl(graph, graph.GetDrawingFactory(), SharedMouseController, _graphContextMenuStrip);
         graph.AttachLayers((PlotSurfaceBase)scopeControl.GraphicObjectSelectable, true);
@@ -41,6 +46,23 @@ internal partial class ViewportFactory
         packetTables.AddControl(scopeControl, false);
         _captureDataHandler.AddReceiver(new DecodingFrameHandler(view, _synchroniser));
         return view;
+    }
+
+    /// <summary>
+    /// Shows the digital graph in the main graph's MSO section: a pane under the analog traces (a
+    /// SectionController over the MSO store) that holds the digital graph as its item.
+    /// </summary>
+    private static void AddDigitalSection(GraphView2 view, GraphView2 digital)
+    {
+        SectionController section = new SectionController(view.MSOStore);
+        section.ShowContent(view.GetScopeControl(), true);
+        section.AttachTo(view);
+        ItemPanel item = new ItemPanel();
+        item.Height = 200;
+        digital.Dock = DockStyle.Fill;
+        item.Controls.Add(digital);
+        ((UpperSection)section.View).AddItem(item);
+        view.Disposed += delegate { section.Dispose(); };
     }
 
     /// <summary>

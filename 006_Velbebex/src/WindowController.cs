@@ -162,6 +162,7 @@ internal partial class ViewportFactory : IViewportChildFactory
             // flag, so axis changes on either graph reach the other.
             genericView.GetMarkers().GetAxisLink().AddBinding(genericView.GetData().GetLiveDisplayEnabled(), spectrumGraph.GetMarkers().GetAxisLink());
             spectrumGraph.GetMarkers().GetAxisLink().AddBinding(spectrumGraph.GetData().GetLiveDisplayEnabled(), genericView.GetMarkers().GetAxisLink());
+            AddDigitalSection(genericView, spectrumGraph);
         }
 
         SetupEventHandlers(genericFeaturesListBox, modelAdapter, _modelAdapterFactory, genericView);

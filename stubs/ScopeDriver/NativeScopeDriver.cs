@@ -2,7 +2,9 @@
 // the USB units behind them). The environment variable GARRARIO_SCOPE names the one simulated
 // unit as "series/variant" (e.g. "PS4000/PS4224"); without it no unit is found. The unit's
 // channels carry a 1 kHz, 1 V sine, each a quarter period after the one before; channel A carries
-// the unit's signal generator instead while that is on. Its probe light keeps what it was last set
+// the unit's signal generator instead while that is on. Its two digital ports (channels 0x80 and
+// 0x81, read by a mixed-signal variant such as PS4224MSO) carry the low and high byte of a 16-bit
+// binary counter counting at 100 kHz, so input n is a square wave of 50 kHz / 2^n. Its probe light keeps what it was last set
 // to (ProbeLight tells it). Calls return 0 for success.
 using System;
 using System.Collections.Generic;
@@ -20,6 +22,9 @@ namespace ScopeDriver
         private const short MaxCounts = 32512;
         private const int NumChannels = 4;
         private const int MemorySamples = 1 << 24;
+        private const int DigitalPort0 = 0x80;
+        private const int NumPorts = 2;
+        private const double CounterHz = 100000;
 
         private static readonly Dictionary<short, Unit> units = new Dictionary<short, Unit>();
         private static short nextHandle = 1;
@@ -118,9 +123,9 @@ namespace ScopeDriver
 
         /// <summary>
         /// An advanced trigger: find gives the first sample (from 1) at which the condition fires
-        /// on the given counts of the channel, or -1.
+        /// on the given counts (by channel and sample), or -1.
         /// </summary>
-        public static int SetConditionTrigger(short handle, int channel, Func<Func<int, short>, int, int> find)
+        public static int SetConditionTrigger(short handle, int channel, Func<Func<int, int, short>, int, int> find)
         {
             Unit unit = Get(handle);
             if (unit == null) return InvalidHandle;
@@ -149,7 +154,7 @@ namespace ScopeDriver
         {
             Unit unit = Get(handle);
             if (unit == null) return InvalidHandle;
-            unit.Buffers[channel] = buffer;
+            unit.Buffers[channel >= DigitalPort0 ? NumChannels + channel - DigitalPort0 : channel] = buffer;
             return Ok;
         }
 
@@ -218,7 +223,7 @@ namespace ScopeDriver
             if (unit.TriggerEnabled && unit.Condition != null)
             {
                 double from = start;
-                int i = unit.Condition(delegate(int n) { return unit.Counts(unit.TriggerChannel, from + n * unit.Interval); }, 100000);
+                int i = unit.Condition(delegate(int channel, int n) { return unit.Counts(channel, from + n * unit.Interval); }, 100000);
                 if (i > 0)
                 {
                     start += (i + unit.TriggerDelay) * unit.Interval;
@@ -251,7 +256,8 @@ namespace ScopeDriver
 
         /// <summary>
         /// Fills the buffers with one value per ratio samples from start; average mode averages
-        /// each group, the others take its first sample.
+        /// each group, the others take its first sample. A port's buffer takes the first sample of
+        /// each group.
         /// </summary>
         public static int GetValues(short handle, uint start, ref uint samples, uint ratio, bool average, out short overflow)
         {
@@ -275,6 +281,16 @@ namespace ScopeDriver
                     }
                     buffer[i] = (short)(sum / (int)taken);
                     if (Math.Abs(buffer[i]) == MaxCounts) overflow |= (short)(1 << ch);
+                }
+            }
+            for (int port = 0; port < NumPorts; port++)
+            {
+                short[] buffer = unit.Buffers[NumChannels + port];
+                if (buffer == null) continue;
+                count = Math.Min(count, (uint)buffer.Length);
+                for (uint i = 0; i < count; i++)
+                {
+                    buffer[i] = unit.Counts(DigitalPort0 + port, unit.BlockStart + (start + i * ratio) * unit.Interval);
                 }
             }
             samples = count;
@@ -372,9 +388,9 @@ namespace ScopeDriver
             public readonly bool[] Enabled = new bool[NumChannels];
             public readonly bool[] AcCoupled = new bool[NumChannels];
             public readonly float[] RangeVolts = { 5f, 5f, 5f, 5f };
-            public readonly short[][] Buffers = new short[NumChannels][];
+            public readonly short[][] Buffers = new short[NumChannels + NumPorts][];
             public bool TriggerEnabled, Rising, Ready, Streaming, SiggenOn;
-            public Func<Func<int, short>, int, int> Condition;
+            public Func<Func<int, int, short>, int, int> Condition;
             public int TriggerChannel, SiggenWave;
             public short Threshold;
             public uint TriggerDelay, Segments = 1, Captures = 1, StreamTotal, StreamDelivered;
@@ -412,8 +428,15 @@ namespace ScopeDriver
                 return SiggenAmplitude * shape + (AcCoupled[0] ? 0 : SiggenOffset);
             }
 
+            /// <summary>
+            /// A channel's ADC counts at t; a port's byte of the counter at t.
+            /// </summary>
             public short Counts(int channel, double t)
             {
+                if (channel >= DigitalPort0)
+                {
+                    return (short)((long)Math.Floor(t * CounterHz) >> 8 * (channel - DigitalPort0) & 0xFF);
+                }
                 double counts = Math.Round(Volts(channel, t) / RangeVolts[channel] * MaxCounts);
                 return (short)Math.Max(-MaxCounts, Math.Min(MaxCounts, counts));
             }

@@ -17,6 +17,7 @@ namespace Velbebex.Common.Dal
         PS5204,
         PS6402,
         VelbebexLog1012,
-        DrDaq
+        DrDaq,
+        PS4224MSO
     }
 }

@@ -31,7 +31,13 @@ namespace Velbebex.Common.Dal {
             {
                 am_Props[i] = new ChannelTrigger(m_parent, i, false);
             }
-            am_LogicAnalyserProps = new LogicAnalyserTrigger[m_parent.NumLogicAnalysers];
+            // One logic analyser source for each digital input of every port.
+            int numInputs = 0;
+            for (int port = 0; port < m_parent.NumLogicAnalysers; port++)
+            {
+                numInputs += m_parent.LogicAnalyser(port).NumChannelsInPort;
+            }
+            am_LogicAnalyserProps = new LogicAnalyserTrigger[numInputs];
             for (int i = 0; i < am_LogicAnalyserProps.Length; i++)
             {
                 am_LogicAnalyserProps[i] = new LogicAnalyserTrigger(m_parent, i, false);
