@@ -378,6 +378,12 @@ internal class AxisDataRegistry
 	public static void BroadcastDataBlock(AxisDataRegistry registry, IDrawable data)
 	{
 		Guid guid;
+		// A time axis spans the capture as the analog graph's does, so the two line up.
+		if (registry.graph.IsTimeAxisInstance())
+		{
+			registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentNumSamples);
+			registry.graph.GetAxisSet().TimeAxisView().LabelScale = registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
+		}
 		foreach (Series series in registry.AxisData.Values)
 		{
 			guid = series.Id();

@@ -108,10 +108,17 @@ internal class TriggerPresenter : IController
         }
     }
 
+    /// <summary>
+    /// Only the Logic type keeps the pattern and its format; the Digital type has no logic adapter
+    /// (the constructor reads them the same way).
+    /// </summary>
     public void SetSimplePattern(string value)
     {
         LogicTriggerAdapter adapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
-        adapter.SetLabel(value);
+        if (adapter != null)
+        {
+            adapter.SetLabel(value);
+        }
     }
 
     /// <summary>
@@ -162,7 +169,10 @@ internal class TriggerPresenter : IController
     public void SetSimpleMode(int value)
     {
         LogicTriggerAdapter adapter = modelProvider.DeviceModelAdapters.GetTriggerController().GetTriggerAdapter().SimpleLogicAdapter;
-        adapter.SetChannelIndex(value);
+        if (adapter != null)
+        {
+            adapter.SetChannelIndex(value);
+        }
     }
 
     /// <summary>

@@ -58,10 +58,16 @@ internal partial class ViewportFactory
         section.ShowContent(view.GetScopeControl(), true);
         section.AttachTo(view);
         ItemPanel item = new ItemPanel();
-        item.Height = 200;
+        item.AskedHeight = 240;
         digital.Dock = DockStyle.Fill;
         item.Controls.Add(digital);
-        ((UpperSection)section.View).AddItem(item);
+        UpperSection upper = (UpperSection)section.View;
+        upper.AddItem(item);
+        // Docked from the back: the other panes at the bottom, then the MSO pane and its splitter,
+        // and the analog traces fill what is left.
+        upper.Pane.BringToFront();
+        view.Controls["MSOSplitter"].BringToFront();
+        view.GetScopeControl().BringToFront();
         view.Disposed += delegate { section.Dispose(); };
     }
 

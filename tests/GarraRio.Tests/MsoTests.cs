@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Velbebex.GarraRio.DeviceConfiguration.Adapters.TriggerAdapters;
 using Velbebex.GarraRio.Gui;
@@ -70,8 +71,8 @@ public class MsoTests
     }
 
     /// <summary>
-    /// Input 9 (port 1, bit 1) rises every 10.24 ms; set Rising on the Digital type's pattern grid,
-    /// its rise falls at the trigger point, here half way into the capture.
+    /// Input 9 (port 1, bit 1) rises every 10.24 ms; typed as R in the Digital type's pattern (D15
+    /// first), its rise falls at the trigger point, here half way into the capture.
     /// </summary>
     [Fact]
     public void ADigitalTriggerOnOneInputsRisingEdgePutsThatEdgeAtTheTriggerPoint()
@@ -85,7 +86,13 @@ public class MsoTests
         Assert.Equal(AdvancedTriggerType.Digital, controller.GetAdvancedType());
         using (DigitalTriggerView view = new DigitalTriggerView(new Provider { DeviceModelAdapters = window }, new ColourConfig()))
         {
-            view.Panel.Presenter.SetChannelDirection('R', 9);
+            foreach (Control control in view.Panel.Controls)
+            {
+                if (control is DecoratedTextBox)
+                {
+                    control.Text = "XXXXXXRXXXXXXXXX";
+                }
+            }
         }
         Assert.Equal(LogicAnalyserTriggerDirection.Rising, model.TriggerConfig.GetLogicAnalyserTriggerProperties(9).Direction);
         DataBuffer data = Capture(model);
