@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 
 /// <summary>
 /// DigitalTraceRenderer's drawing: each digital channel of the group as a high/low line in a row
-/// of its own, over the graph's time transform.
+/// of its own, over the graph's time transform, named D and its input number.
 /// </summary>
 internal partial class DigitalTraceRenderer
 {
@@ -17,11 +17,13 @@ internal partial class DigitalTraceRenderer
 		_graph = graph;
 		_transform = graph.Host.GetHorizontalTransform();
 		List<BitArray> rows = new List<BitArray>();
-		foreach (BitArray bits in _bitArrayValues)
+		List<string> names = new List<string>();
+		for (int input = 0; input < _bitArrayValues.Length; input++)
 		{
-			if (bits != null)
+			if (_bitArrayValues[input] != null)
 			{
-				rows.Add(bits);
+				rows.Add(_bitArrayValues[input]);
+				names.Add("D" + input);
 			}
 		}
 		int last = Math.Min(_visibleRange.Maximum, _maxXPixelsReached - 1);
@@ -35,6 +37,7 @@ internal partial class DigitalTraceRenderer
 		GraphicsState state = graphics.Save();
 		graphics.SetClip(area);
 		using (Pen pen = new Pen(axisData.Colour()))
+		using (Brush brush = new SolidBrush(axisData.Colour()))
 		{
 			for (int row = 0; row < rows.Count; row++)
 			{
@@ -56,6 +59,7 @@ internal partial class DigitalTraceRenderer
 					points.Add(new PointF(x, values[i] ? high : low));
 				}
 				graphics.DrawLines(pen, points.ToArray());
+				graphics.DrawString(names[row], _font, brush, area.Left + 2, area.Top + row * rowHeight);
 			}
 		}
 		graphics.Restore(state);
