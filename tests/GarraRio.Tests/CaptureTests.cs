@@ -5,6 +5,7 @@ using System.Threading;
 using Velbebex.Common.Dal;
 using Xunit;
 
+[Collection("GARRARIO_SCOPE")]
 public class CaptureTests
 {
     /// <summary>
