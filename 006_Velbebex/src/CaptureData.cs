@@ -2,8 +2,8 @@ using System;
 using Velbebex.Common.Dal;
 
 /// <summary>
-/// The samples of one capture, in volts, for each channel that was on; a channel that was off has
-/// no samples.
+/// The samples of one capture, in volts scaled by each channel's probe, for each channel that was
+/// on; a channel that was off has no samples.
 /// </summary>
 internal class CaptureData : IDecimationSettings, IDisposable
 {
@@ -25,7 +25,8 @@ internal class CaptureData : IDecimationSettings, IDisposable
     }
 
     /// <summary>
-    /// Converts the counts of the channels that are on in the capturing model to volts.
+    /// Converts the counts of the channels that are on in the capturing model to volts, scaled by
+    /// each channel's probe into its units.
     /// </summary>
     public static CaptureData FromBuffer(DataBuffer data, DataRequest request)
     {
@@ -38,6 +39,7 @@ internal class CaptureData : IDecimationSettings, IDisposable
             {
                 volts[channel] = new float[data.NumSamples];
                 VoltageConverterFactory.CreateConverter(config, false).ToVolts(data.Channel(channel), volts[channel], (int)data.NumSamples);
+                config.Probe.ScalingForCurrentLegacySetting.Scale(volts[channel]);
             }
         }
         CaptureData capture = new CaptureData(volts, data.NumSamples, request.Type, new IndexRange(data.StartIndex, data.StartIndex + data.NumSamples), request.DownSampleRatio, data.CaptureTime);

@@ -79,7 +79,7 @@ internal partial class DropHostForm
     }
 
     /// <summary>
-    /// The toolbar over the capture window: the mode buttons, the trigger, the buffer navigator and the zoom tools,
+    /// The toolbar over the capture window: the mode buttons, the capture and channel settings, the trigger, the buffer navigator and the zoom tools,
     /// whose tools follow the active window through the toolbar set.
     /// </summary>
     private void AddToolbar()
@@ -99,6 +99,10 @@ internal partial class DropHostForm
                 host.Control.MinimumSize = new System.Drawing.Size(host.Control.Width, 0);
         }
         triggerBar.Items.AddRange(trigger.Items);
+        // The capture's samples and timebase, and each channel's settings.
+        ToolStrip setupBar = new ToolStrip();
+        toolbarSet.a(new CaptureSetupTools(setupBar));
+        toolbarSet.a(new ChannelTools(setupBar));
         ToolStrip modeBar = new ToolStrip();
         modeBar.Items.AddRange(modes.Items);
         ZoomTools zoomTools = new ZoomTools(ViewportFactory.SharedMouseController);
@@ -106,6 +110,7 @@ internal partial class DropHostForm
         documentArea.Controls.Add(zoomTools.Host.Strip);
         documentArea.Controls.Add(buffers.Strip);
         documentArea.Controls.Add(triggerBar);
+        documentArea.Controls.Add(setupBar);
         documentArea.Controls.Add(modeBar);
         toolbarUpdater = new ViewportToolbarUpdater(toolbarSet);
         scopeProperties = new ScopePropertiesController(InterfaceManager);

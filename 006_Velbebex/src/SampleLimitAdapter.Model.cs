@@ -8,7 +8,12 @@ internal partial class SampleLimitAdapter
     public event Action SettingsChanged;
 
     /// <summary>
-    /// The scope window's sample count over the device model, starting from the device's count.
+    /// The scope's sampling interval, kept while another mode's adapter sets the device's.
+    /// </summary>
+    private TimeInterval samplingInterval;
+
+    /// <summary>
+    /// The scope window's sample count and interval over the device model, starting from the device's.
     /// </summary>
     public SampleLimitAdapter(IDeviceModel deviceSettings)
     {
@@ -16,6 +21,7 @@ internal partial class SampleLimitAdapter
         this.ownerState = new WeakOwnerState();
         this.stateNotifier = StateNotifier.Default;
         this.maxNumSamples = deviceSettings.SamplingConfig.CurrentNumSamples;
+        this.samplingInterval = deviceSettings.SamplingConfig.CurrentSamplingInterval;
         this.sampleCountFactory = new SampleCountFactory(this.maxNumSamples);
     }
 
@@ -23,21 +29,31 @@ internal partial class SampleLimitAdapter
     {
         SampleLimitAdapter copy = new SampleLimitAdapter(model);
         copy.maxNumSamples = maxNumSamples;
+        copy.samplingInterval = samplingInterval;
         copy.extraSamples = extraSamples;
         copy.persistanceConfig = persistanceConfig;
         copy.ownerState.SetEnabled(ownerState.IsEnabled());
         return copy;
     }
 
+    /// <summary>
+    /// The device samples at the scope's own interval again.
+    /// </summary>
     void DeviceComponent.AttachToDeviceModel()
     {
         isAttached = true;
+        SamplingConfig sampling = deviceSettings.SamplingConfig as SamplingConfig;
+        if (sampling != null)
+        {
+            sampling.ConfigureSamplingInterval(samplingInterval);
+        }
         stateNotifier.AddChanged(OnDeviceSettingsChanged);
         Configure(CurrentMaxNumSamples, true);
     }
 
     void DeviceComponent.DetachFromDeviceModel()
     {
+        samplingInterval = deviceSettings.SamplingConfig.CurrentSamplingInterval;
         stateNotifier.RemoveChanged(OnDeviceSettingsChanged);
         isAttached = false;
     }

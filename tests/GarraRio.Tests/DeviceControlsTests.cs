@@ -200,4 +200,78 @@ public class DeviceControlsTests
             Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
         }
     }
+
+    private static IDeviceModel OpenDemo()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        return manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+    }
+
+    /// <summary>
+    /// A block captured at the model's settings, as the capture window keeps it.
+    /// </summary>
+    private static CaptureData Capture(IDeviceModel model)
+    {
+        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+        DataBuffer data = null;
+        ManualResetEvent done = new ManualResetEvent(false);
+        DataRequest request = new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block);
+        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, request, 0);
+        Assert.True(done.WaitOne(5000));
+        return CaptureData.FromBuffer(data, request);
+    }
+
+    /// <summary>
+    /// The demo's channel B carries 1 V: at ±2 V on the unit and through a x10 probe it reads 10.
+    /// </summary>
+    [Fact]
+    public void ARangeAndAProbePickedOnTheChannelToolbarReachTheUnitAndScaleTheChannel()
+    {
+        CaptureWindow2 window = new CaptureWindow2(OpenDemo(), Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
+        using (ToolStrip strip = new ToolStrip())
+        {
+            new ChannelTools(strip).SetModel(window);
+            // B's on/off, range, coupling and probe follow A's four (the demo offers no bandwidth limit).
+            ToolStripComboBox range = (ToolStripComboBox)strip.Items[5], probe = (ToolStripComboBox)strip.Items[7];
+            range.SelectedIndex = range.Items.IndexOf("±2 V");
+            probe.SelectedIndex = probe.Items.IndexOf("x10");
+        }
+        Assert.Equal(20f, window.a().ChannelConfig(1).ProbeRange.ScaledRange.Max.Value);
+        Assert.InRange(Capture(window.a()).GetChannel(1).Max(), 9.9f, 10.1f);
+    }
+
+    /// <summary>
+    /// The count picked after the timebase keeps the timebase; the demo's 1 kHz crosses zero twice a millisecond.
+    /// </summary>
+    [Fact]
+    public void ATimebasePickedOnTheToolbarGivesACaptureOfThatLength()
+    {
+        IDeviceModel model = OpenDemo();
+        CaptureWindow document = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, null, new InterfaceManager(null), null, new CaptureTests.NoProgress());
+        try
+        {
+            using (ToolStrip strip = new ToolStrip())
+            {
+                CaptureSetupTools tools = new CaptureSetupTools(strip);
+                tools.SetModel(document);
+                tools.Timebase.SelectedIndex = tools.Timebase.Items.IndexOf("20 ms");
+                tools.Samples.SelectedIndex = tools.Samples.Items.IndexOf("2000");
+            }
+            float[] b = Capture(model).GetChannel(1);
+            Assert.Equal(2000, b.Length);
+            Assert.InRange(model.SamplingConfig.CalculateCollectionTime().Value, 0.02f, 0.021f);
+            int crossings = 0;
+            for (int i = 1; i < b.Length; i++)
+            {
+                if ((b[i - 1] < 0) != (b[i] < 0))
+                    crossings++;
+            }
+            Assert.InRange(crossings, 39, 42);
+        }
+        finally
+        {
+            document.Dispose();
+        }
+    }
 }

@@ -72,10 +72,11 @@ public class ViewportTests
     }
 
     [Fact]
-    public void SpectrumModeSamplesAtTheBandsRateAndScopeGetsItsCountBack()
+    public void SpectrumModeSamplesAtTheBandsRateAndScopeGetsItsCountAndIntervalBack()
     {
         CaptureWindow2 window = DemoWindow();
         int scopeCount = window.a().SamplingConfig.CurrentNumSamples;
+        TimeInterval scopeInterval = window.a().SamplingConfig.CurrentSamplingInterval;
         SpectrumSettings settings = new SpectrumSettings();
         settings.SetFrequencyBand(0);
         window.SetSpectrumSettings(settings);
@@ -84,6 +85,7 @@ public class ViewportTests
         Assert.Equal(500000f, window.a().SamplingConfig.CurrentSamplingInterval.ToNanoseconds());
         window.SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
         Assert.Equal(scopeCount, window.a().SamplingConfig.CurrentNumSamples);
+        Assert.Equal(scopeInterval, window.a().SamplingConfig.CurrentSamplingInterval);
     }
 
     [Fact]

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Velbebex.Common.Dal.Settings;
+using Velbebex.Common.DalDefinitions;
+using Velbebex.GarraRio.Properties;
+
+/// <summary>
+/// The unit's channels on the toolbar, each from its own choices: on/off, range (with Auto where
+/// the channel can auto-range), coupling, bandwidth limit where the unit offers one, and the probe
+/// from the built-in, library and loaded probes. A change goes to the capture window's device
+/// model, which sends it to the unit.
+/// </summary>
+internal class ChannelTools : ViewportNotifier, IModelPresenter
+{
+	private readonly ToolStrip strip;
+	private readonly List<ToolStripItem> items = new List<ToolStripItem>();
+	private readonly List<Action> fills = new List<Action>();
+	private bool shown = true;
+	private CaptureWindow2 window;
+	private bool filling;
+
+	public ChannelTools(ToolStrip strip)
+	{
+		this.strip = strip;
+	}
+
+	/// <summary>
+	/// The capture window whose channels are shown; anything else leaves no channel controls.
+	/// </summary>
+	public void SetModel(object model)
+	{
+		window = model as CaptureWindow2;
+		Rebuild();
+	}
+
+	/// <summary>
+	/// Fills every control from its channel's current settings and choices.
+	/// </summary>
+	public void UpdateView()
+	{
+		filling = true;
+		foreach (Action fill in fills)
+			fill();
+		filling = false;
+	}
+
+	/// <summary>
+	/// Hidden tools take their controls off the strip (Mono leaves a hidden hosted control drawn).
+	/// </summary>
+	protected override void DoSetVisibility(bool visibility)
+	{
+		shown = visibility;
+		Rebuild();
+	}
+
+	protected override bool Visible
+	{
+		get { return shown; }
+	}
+
+	private void Rebuild()
+	{
+		foreach (ToolStripItem item in items)
+		{
+			strip.Items.Remove(item);
+			item.Dispose();
+		}
+		items.Clear();
+		fills.Clear();
+		for (int channel = 0; shown && window != null && channel < window.a().NumChannels; channel++)
+			AddChannel(window.a(), channel);
+		UpdateView();
+	}
+
+	private void AddChannel(IDeviceModel model, int index)
+	{
+		Func<IChannelConfig> channel = () => model.ChannelConfig(index);
+		ToolStripButton on = new ToolStripButton(((char)('A' + index)).ToString()) { CheckOnClick = true, ToolTipText = Resources.Channel };
+		on.CheckedChanged += delegate
+		{
+			if (!filling)
+				Apply(() => channel().Enabled = on.Checked);
+		};
+		Add(on);
+		fills.Add(() =>
+		{
+			on.Checked = channel().Enabled;
+			on.Enabled = channel().EnabledChoices.Count > 1;
+		});
+		// The range's null stands for Auto.
+		AddCombo<ProbeRangeInfo>(80, true, () =>
+		{
+			List<ProbeRangeInfo> ranges = new List<ProbeRangeInfo>(channel().ProbeRangeChoices);
+			if (channel().CanAutoRange)
+				ranges.Insert(0, null);
+			return ranges;
+		}, range => range == null ? "Auto" : range.ToString(), () => channel().AutoRangeEnabled ? null : channel().ProbeRange, range =>
+		{
+			channel().AutoRangeEnabled = range == null;
+			if (range != null)
+				channel().ProbeRange = range;
+		});
+		AddCombo<Coupling>(50, false, () => channel().CouplingModeChoices, CouplingName, () => channel().CouplingMode, coupling => channel().CouplingMode = coupling);
+		AddCombo<BandwidthLimit>(50, false, () => channel().BandwidthLimitChoices, limit => limit.ToString(), () => channel().BandwidthLimit, limit => channel().BandwidthLimit = limit);
+		ToolStripComboBox probe = AddCombo<ProbeSetting>(100, true, () =>
+		{
+			List<ProbeSetting> probes = new List<ProbeSetting>(channel().BuiltInProbeChoices);
+			probes.AddRange(channel().LibraryProbeChoices);
+			probes.AddRange(channel().LoadedProbeChoices);
+			return probes;
+		}, p => p.ToString(), () => channel().Probe, p => channel().Probe = p);
+		// Probes made in Tools → Probes since the last fill are offered too.
+		probe.DropDown += delegate { UpdateView(); };
+	}
+
+	/// <summary>
+	/// A drop-down list of a channel setting: filled from choices, showing current, and handing the
+	/// picked value to set; unless always, none when there is nothing to choose between.
+	/// </summary>
+	private ToolStripComboBox AddCombo<T>(int width, bool always, Func<IList<T>> choices, Func<T, string> label, Func<T> current, Action<T> set)
+	{
+		if (!always && choices().Count < 2)
+			return null;
+		ToolStripComboBox combo = new ToolStripComboBox { DropDownStyle = ComboBoxStyle.DropDownList, AutoSize = false, Width = width };
+		IList<T> values = new T[0];
+		combo.SelectedIndexChanged += delegate
+		{
+			if (!filling && combo.SelectedIndex >= 0)
+				Apply(() => set(values[combo.SelectedIndex]));
+		};
+		Add(combo);
+		fills.Add(() =>
+		{
+			values = choices();
+			combo.Items.Clear();
+			foreach (T value in values)
+				combo.Items.Add(label(value));
+			combo.SelectedIndex = IndexOf(values, current());
+		});
+		return combo;
+	}
+
+	/// <summary>
+	/// Probes are found by their id, which a probe read again from the library keeps.
+	/// </summary>
+	private static int IndexOf<T>(IList<T> values, T value)
+	{
+		ProbeSetting probe = value as ProbeSetting;
+		for (int i = 0; i < values.Count; i++)
+		{
+			if (probe != null ? ((ProbeSetting)(object)values[i]).Guid == probe.Guid : Equals(values[i], value))
+				return i;
+		}
+		return -1;
+	}
+
+	private static string CouplingName(Coupling coupling)
+	{
+		if (coupling == Coupling.Low)
+			return Resources.ACCapitalised;
+		return coupling == Coupling.DC || coupling == Coupling.Dc1MOhm ? Resources.DCCapitalised : coupling.ToString();
+	}
+
+	private void Add(ToolStripItem item)
+	{
+		items.Add(item);
+		strip.Items.Add(item);
+	}
+
+	/// <summary>
+	/// A change can alter the others' choices (a probe its ranges and couplings), so all are filled again.
+	/// </summary>
+	private void Apply(Action change)
+	{
+		change();
+		UpdateView();
+	}
+}
