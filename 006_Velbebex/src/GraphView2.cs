@@ -325,13 +325,16 @@ internal partial class GraphView2 : ScopeViewBase
         AxisDataRegistry trace = this.currentTrace;
 
         // Only the first call builds a trace; later calls reuse it and just bring its series in
-        // line with the active channels.
+        // line with the active channels, over the window's own settings as ReloadSeries reapplies
+        // them: a view made after captures would otherwise keep the first one's copy, and its axes
+        // would no longer follow the settings.
         if (trace == null)
         {
             trace = this.CreateTrace(state);
         }
         else
         {
+            this.traceSettings.ReapplyInitial();
             this.SynchronizeSeries(trace);
         }
         return trace;
