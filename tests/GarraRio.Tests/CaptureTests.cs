@@ -151,7 +151,7 @@ public class CaptureTests
         return new CaptureSignature(capture, null, null, null, capture.CaptureTime);
     }
 
-    private static CaptureData CaptureDataOf(IDeviceModel model)
+    internal static CaptureData CaptureDataOf(IDeviceModel model)
     {
         model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
         DataBuffer data = null;

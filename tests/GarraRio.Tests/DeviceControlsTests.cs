@@ -209,20 +209,6 @@ public class DeviceControlsTests
     }
 
     /// <summary>
-    /// A block captured at the model's settings, as the capture window keeps it.
-    /// </summary>
-    private static CaptureData Capture(IDeviceModel model)
-    {
-        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
-        DataBuffer data = null;
-        ManualResetEvent done = new ManualResetEvent(false);
-        DataRequest request = new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block);
-        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, request, 0);
-        Assert.True(done.WaitOne(5000));
-        return CaptureData.FromBuffer(data, request);
-    }
-
-    /// <summary>
     /// The demo's channel B carries 1 V: at ±2 V on the unit and through a x10 probe it reads 10.
     /// </summary>
     [Fact]
@@ -238,7 +224,7 @@ public class DeviceControlsTests
             probe.SelectedIndex = probe.Items.IndexOf("x10");
         }
         Assert.Equal(20f, window.a().ChannelConfig(1).ProbeRange.ScaledRange.Max.Value);
-        Assert.InRange(Capture(window.a()).GetChannel(1).Max(), 9.9f, 10.1f);
+        Assert.InRange(CaptureTests.CaptureDataOf(window.a()).GetChannel(1).Max(), 9.9f, 10.1f);
     }
 
     /// <summary>
@@ -258,7 +244,7 @@ public class DeviceControlsTests
                 tools.Timebase.SelectedIndex = tools.Timebase.Items.IndexOf("20 ms");
                 tools.Samples.SelectedIndex = tools.Samples.Items.IndexOf("2000");
             }
-            float[] b = Capture(model).GetChannel(1);
+            float[] b = CaptureTests.CaptureDataOf(model).GetChannel(1);
             Assert.Equal(2000, b.Length);
             Assert.InRange(model.SamplingConfig.CalculateCollectionTime().Value, 0.02f, 0.021f);
             int crossings = 0;
