@@ -8,16 +8,16 @@ using Velbebex.GarraRio.Properties;
 /// <summary>
 /// The unit's channels on the toolbar, each from its own choices: on/off, range (with Auto where
 /// the channel can auto-range), coupling, bandwidth limit where the unit offers one, and the probe
-/// from the built-in, library and loaded probes. A change goes to the capture window's device
+/// from the built-in, library and loaded probes. A change goes to the document window's device
 /// model, which sends it to the unit.
 /// </summary>
-internal class ChannelTools : ViewportNotifier, IModelPresenter
+internal class ChannelTools : ScopeContextProvider, IModelPresenter
 {
 	private readonly ToolStrip strip;
 	private readonly List<ToolStripItem> items = new List<ToolStripItem>();
 	private readonly List<Action> fills = new List<Action>();
 	private bool shown = true;
-	private CaptureWindow2 window;
+	private IDocumentWindow document;
 	private bool filling;
 
 	public ChannelTools(ToolStrip strip)
@@ -26,11 +26,12 @@ internal class ChannelTools : ViewportNotifier, IModelPresenter
 	}
 
 	/// <summary>
-	/// The capture window whose channels are shown; anything else leaves no channel controls.
+	/// The document window whose unit's channels are shown; with none, or its unit gone, there are
+	/// no channel controls.
 	/// </summary>
 	public void SetModel(object model)
 	{
-		window = model as CaptureWindow2;
+		document = model as IDocumentWindow;
 		Rebuild();
 	}
 
@@ -68,8 +69,9 @@ internal class ChannelTools : ViewportNotifier, IModelPresenter
 		}
 		items.Clear();
 		fills.Clear();
-		for (int channel = 0; shown && window != null && channel < window.a().NumChannels; channel++)
-			AddChannel(window.a(), channel);
+		IDeviceModel model = document == null || document.DeviceModelAdapters == null ? null : document.DeviceModelAdapters.a();
+		for (int channel = 0; shown && model != null && model.IsConnected && channel < model.NumChannels; channel++)
+			AddChannel(model, channel);
 		UpdateView();
 	}
 
@@ -80,7 +82,12 @@ internal class ChannelTools : ViewportNotifier, IModelPresenter
 		on.CheckedChanged += delegate
 		{
 			if (!filling)
-				Apply(() => channel().Enabled = on.Checked);
+				Apply(() =>
+				{
+					channel().Enabled = on.Checked;
+					if (on.Checked)
+						ShowInView(index);
+				});
 		};
 		Add(on);
 		fills.Add(() =>
@@ -95,7 +102,7 @@ internal class ChannelTools : ViewportNotifier, IModelPresenter
 			if (channel().CanAutoRange)
 				ranges.Insert(0, null);
 			return ranges;
-		}, range => range == null ? "Auto" : range.ToString(), () => channel().AutoRangeEnabled ? null : channel().ProbeRange, range =>
+		}, range => range == null ? "Auto" : "±" + new UnitValue(range.ScaledRange.Max.Value, EngineeringUnit.Volts), () => channel().AutoRangeEnabled ? null : channel().ProbeRange, range =>
 		{
 			channel().AutoRangeEnabled = range == null;
 			if (range != null)
@@ -153,6 +160,19 @@ internal class ChannelTools : ViewportNotifier, IModelPresenter
 				return i;
 		}
 		return -1;
+	}
+
+	/// <summary>
+	/// A channel turned on joins a view, as a maths channel does: a view made while it was off has
+	/// no place for it yet.
+	/// </summary>
+	private void ShowInView(int index)
+	{
+		foreach (ChannelSource source in document.ChannelRepository.lsr())
+		{
+			if (source.IsDevice && source.Channel == index)
+				document.ViewportGrid.AddChannelToViewportChild(source.a());
+		}
 	}
 
 	private static string CouplingName(Coupling coupling)

@@ -99,7 +99,7 @@ internal partial class DropHostForm
                 host.Control.MinimumSize = new System.Drawing.Size(host.Control.Width, 0);
         }
         triggerBar.Items.AddRange(trigger.Items);
-        // The capture's samples and timebase, and each channel's settings.
+        // The capture's samples and timebase, and each channel's settings, over the document window.
         ToolStrip setupBar = new ToolStrip();
         toolbarSet.a(new CaptureSetupTools(setupBar));
         toolbarSet.a(new ChannelTools(setupBar));

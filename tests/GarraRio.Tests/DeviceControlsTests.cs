@@ -214,17 +214,25 @@ public class DeviceControlsTests
     [Fact]
     public void ARangeAndAProbePickedOnTheChannelToolbarReachTheUnitAndScaleTheChannel()
     {
-        CaptureWindow2 window = new CaptureWindow2(OpenDemo(), Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
-        using (ToolStrip strip = new ToolStrip())
+        IDeviceModel model = OpenDemo();
+        CaptureWindow document = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, null, new InterfaceManager(null), null, new CaptureTests.NoProgress());
+        try
         {
-            new ChannelTools(strip).SetModel(window);
-            // B's on/off, range, coupling and probe follow A's four (the demo offers no bandwidth limit).
-            ToolStripComboBox range = (ToolStripComboBox)strip.Items[5], probe = (ToolStripComboBox)strip.Items[7];
-            range.SelectedIndex = range.Items.IndexOf("±2 V");
-            probe.SelectedIndex = probe.Items.IndexOf("x10");
+            using (ToolStrip strip = new ToolStrip())
+            {
+                new ChannelTools(strip).SetModel(document);
+                // B's on/off, range, coupling and probe follow A's four (the demo offers no bandwidth limit).
+                ToolStripComboBox range = (ToolStripComboBox)strip.Items[5], probe = (ToolStripComboBox)strip.Items[7];
+                range.SelectedIndex = range.Items.IndexOf("±2 V");
+                probe.SelectedIndex = probe.Items.IndexOf("x10");
+            }
+            Assert.Equal(20f, model.ChannelConfig(1).ProbeRange.ScaledRange.Max.Value);
+            Assert.InRange(CaptureTests.CaptureDataOf(model).GetChannel(1).Max(), 9.9f, 10.1f);
         }
-        Assert.Equal(20f, window.a().ChannelConfig(1).ProbeRange.ScaledRange.Max.Value);
-        Assert.InRange(CaptureTests.CaptureDataOf(window.a()).GetChannel(1).Max(), 9.9f, 10.1f);
+        finally
+        {
+            document.Dispose();
+        }
     }
 
     /// <summary>
