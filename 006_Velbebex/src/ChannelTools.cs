@@ -102,7 +102,7 @@ internal class ChannelTools : ScopeContextProvider, IModelPresenter
 			if (channel().CanAutoRange)
 				ranges.Insert(0, null);
 			return ranges;
-		}, range => range == null ? "Auto" : "±" + new UnitValue(range.ScaledRange.Max.Value, EngineeringUnit.Volts), () => channel().AutoRangeEnabled ? null : channel().ProbeRange, range =>
+		}, range => RangeName(range, channel().Probe), () => channel().AutoRangeEnabled ? null : channel().ProbeRange, range =>
 		{
 			channel().AutoRangeEnabled = range == null;
 			if (range != null)
@@ -173,6 +173,17 @@ internal class ChannelTools : ScopeContextProvider, IModelPresenter
 			if (source.IsDevice && source.Channel == index)
 				document.ViewportGrid.AddChannelToViewportChild(source.a());
 		}
+	}
+
+	/// <summary>
+	/// A range in its probe's units: volts in engineering form, or the custom units the probe was made with.
+	/// </summary>
+	private static string RangeName(ProbeRangeInfo range, ProbeSetting probe)
+	{
+		if (range == null)
+			return "Auto";
+		float max = range.ScaledRange.Max.Value;
+		return "±" + (probe.CustomUnit == null ? new UnitValue(max, EngineeringUnit.Volts).ToString() : max.ToString("0.###") + " " + probe.CustomUnit);
 	}
 
 	private static string CouplingName(Coupling coupling)
