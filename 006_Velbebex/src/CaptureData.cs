@@ -2,8 +2,9 @@ using System;
 using Velbebex.Common.Dal;
 
 /// <summary>
-/// The samples of one capture, in volts, for each channel that was on; a channel that was off has
-/// no samples. A logic analyser port that was on keeps its values (bit n its input n).
+/// The samples of one capture, in volts scaled by each channel's probe, for each channel that was
+/// on; a channel that was off has no samples. A logic analyser port that was on keeps its values
+/// (bit n its input n).
 /// </summary>
 internal class CaptureData : IDecimationSettings, IDisposable
 {
@@ -26,7 +27,8 @@ internal class CaptureData : IDecimationSettings, IDisposable
     }
 
     /// <summary>
-    /// Converts the counts of the channels that are on in the capturing model to volts.
+    /// Converts the counts of the channels that are on in the capturing model to volts, scaled by
+    /// each channel's probe into its units.
     /// </summary>
     public static CaptureData FromBuffer(DataBuffer data, DataRequest request)
     {
@@ -39,6 +41,7 @@ internal class CaptureData : IDecimationSettings, IDisposable
             {
                 volts[channel] = new float[data.NumSamples];
                 VoltageConverterFactory.CreateConverter(config, false).ToVolts(data.Channel(channel), volts[channel], (int)data.NumSamples);
+                config.Probe.ScalingForCurrentLegacySetting.Scale(volts[channel]);
             }
         }
         CaptureData capture = new CaptureData(volts, data.NumSamples, request.Type, new IndexRange(data.StartIndex, data.StartIndex + data.NumSamples), request.DownSampleRatio, data.CaptureTime);

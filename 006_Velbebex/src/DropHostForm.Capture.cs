@@ -183,7 +183,7 @@ internal partial class DropHostForm : IDeviceEnumerationDialog
     }
 
     /// <summary>
-    /// The toolbar over the capture window: the mode buttons, the trigger, the buffer navigator and the zoom tools,
+    /// The toolbar over the capture window: the mode buttons, the capture and channel settings, the trigger, the buffer navigator and the zoom tools,
     /// whose tools follow the active window through the toolbar set.
     /// </summary>
     private void AddToolbar()
@@ -204,6 +204,10 @@ internal partial class DropHostForm : IDeviceEnumerationDialog
                 host.Control.MinimumSize = new System.Drawing.Size(host.Control.Width, 0);
         }
         triggerBar.Items.AddRange(trigger.Items);
+        // The capture's samples and timebase, and each channel's settings, over the document window.
+        ToolStrip setupBar = new ToolStrip();
+        toolbarSet.a(new CaptureSetupTools(setupBar));
+        toolbarSet.a(new ChannelTools(setupBar));
         ToolStrip modeBar = new ToolStrip();
         modeBar.Items.AddRange(modes.Items);
         ZoomTools zoomTools = new ZoomTools(ViewportFactory.SharedMouseController);
@@ -211,6 +215,7 @@ internal partial class DropHostForm : IDeviceEnumerationDialog
         documentArea.Controls.Add(zoomTools.Host.Strip);
         documentArea.Controls.Add(buffers.Strip);
         documentArea.Controls.Add(triggerBar);
+        documentArea.Controls.Add(setupBar);
         documentArea.Controls.Add(modeBar);
         toolbarUpdater = new ViewportToolbarUpdater(toolbarSet);
         scopeProperties = new ScopePropertiesController(InterfaceManager);
