@@ -11,12 +11,14 @@ internal class PropertiesGui : Panel
   private readonly FlowLayoutPanel boxes = new FlowLayoutPanel();
   private readonly ScopePropertiesBox scopeBox = new ScopePropertiesBox();
   private readonly CollectionInfoPropertiesBox collectionInfoBox = new CollectionInfoPropertiesBox();
+  private readonly MsoPropertiesBox portsBox = new MsoPropertiesBox();
 
   public PropertiesGui()
   {
     this.closeButton.Text = "x";
     this.closeButton.FlatStyle = FlatStyle.Flat;
-    this.closeButton.Size = new Size(18, 18);
+    // Sized to its text: at a fixed 18 pixels Mono's flat button had no room to draw the "x".
+    this.closeButton.AutoSize = true;
     this.closeButton.Dock = DockStyle.Top;
     this.boxes.FlowDirection = FlowDirection.TopDown;
     this.boxes.WrapContents = false;
@@ -24,6 +26,7 @@ internal class PropertiesGui : Panel
     this.boxes.Dock = DockStyle.Top;
     this.boxes.Controls.Add(this.scopeBox);
     this.boxes.Controls.Add(this.collectionInfoBox);
+    this.boxes.Controls.Add(this.portsBox);
     this.Controls.Add(this.boxes);
     this.Controls.Add(this.closeButton);
   }
@@ -37,6 +40,11 @@ internal class PropertiesGui : Panel
   public ScopePropertiesBox ScopeBox
   {
     get { return this.scopeBox; }
+  }
+
+  public MsoPropertiesBox PortsBox
+  {
+    get { return this.portsBox; }
   }
 
   /// <summary> Shows the boxes for a real window only, with its alarms state </summary>

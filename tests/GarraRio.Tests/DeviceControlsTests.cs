@@ -200,4 +200,72 @@ public class DeviceControlsTests
             Environment.SetEnvironmentVariable("GARRARIO_SCOPE", null);
         }
     }
+
+    private static IDeviceModel OpenDemo()
+    {
+        DeviceSelectionManager manager = new DeviceSelectionManager();
+        manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
+        return manager.SelectDevice(null, false, false, null).Open().CreateModel(false);
+    }
+
+    /// <summary>
+    /// The demo's channel B carries 1 V: at ±2 V on the unit and through a x10 probe it reads 10.
+    /// </summary>
+    [Fact]
+    public void ARangeAndAProbePickedOnTheChannelToolbarReachTheUnitAndScaleTheChannel()
+    {
+        IDeviceModel model = OpenDemo();
+        CaptureWindow document = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, null, new InterfaceManager(null), null, new CaptureTests.NoProgress());
+        try
+        {
+            using (ToolStrip strip = new ToolStrip())
+            {
+                new ChannelTools(strip).SetModel(document);
+                // B's on/off, range, coupling and probe follow A's four (the demo offers no bandwidth limit).
+                ToolStripComboBox range = (ToolStripComboBox)strip.Items[5], probe = (ToolStripComboBox)strip.Items[7];
+                range.SelectedIndex = range.Items.IndexOf("±2 V");
+                probe.SelectedIndex = probe.Items.IndexOf("x10");
+            }
+            Assert.Equal(20f, model.ChannelConfig(1).ProbeRange.ScaledRange.Max.Value);
+            Assert.InRange(CaptureTests.CaptureDataOf(model).GetChannel(1).Max(), 9.9f, 10.1f);
+        }
+        finally
+        {
+            document.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The count picked after the timebase keeps the timebase; the demo's 1 kHz crosses zero twice a millisecond.
+    /// </summary>
+    [Fact]
+    public void ATimebasePickedOnTheToolbarGivesACaptureOfThatLength()
+    {
+        IDeviceModel model = OpenDemo();
+        CaptureWindow document = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, null, new InterfaceManager(null), null, new CaptureTests.NoProgress());
+        try
+        {
+            using (ToolStrip strip = new ToolStrip())
+            {
+                CaptureSetupTools tools = new CaptureSetupTools(strip);
+                tools.SetModel(document);
+                tools.Timebase.SelectedIndex = tools.Timebase.Items.IndexOf("20 ms");
+                tools.Samples.SelectedIndex = tools.Samples.Items.IndexOf("2000");
+            }
+            float[] b = CaptureTests.CaptureDataOf(model).GetChannel(1);
+            Assert.Equal(2000, b.Length);
+            Assert.InRange(model.SamplingConfig.CalculateCollectionTime().Value, 0.02f, 0.021f);
+            int crossings = 0;
+            for (int i = 1; i < b.Length; i++)
+            {
+                if ((b[i - 1] < 0) != (b[i] < 0))
+                    crossings++;
+            }
+            Assert.InRange(crossings, 39, 42);
+        }
+        finally
+        {
+            document.Dispose();
+        }
+    }
 }
