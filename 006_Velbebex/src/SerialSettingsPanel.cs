@@ -159,6 +159,8 @@ internal partial class SerialSettingsPanel : UserControl
   {
     _parameterWizardDialog.RefreshPages();
     _parameterWizardDialog.ShowDialog(this);
+    // The panel shows the values the dialog left.
+    RefreshAll();
   }
 
   /// <summary>
