@@ -119,12 +119,25 @@ internal partial class MaskEditorForm
 		{
 			return;
 		}
-		RectangleF bounds = RectangleF.Empty;
+		// A region unbounded on a side (Min/Max, infinite) reaches the preview's edge there.
+		float left = float.MaxValue, top = float.MaxValue, right = float.MinValue, bottom = float.MinValue;
 		foreach (Polyline polygon in maskSet.Polygons)
 		{
-			RectangleF box = RectangleF.FromLTRB(polygon.MinX, polygon.MinY, polygon.MaxX, polygon.MaxY);
-			bounds = bounds.IsEmpty ? box : RectangleF.Union(bounds, box);
+			for (int i = 0; i < polygon.Count; i++)
+			{
+				if (!float.IsInfinity(polygon[i].X))
+				{
+					left = Math.Min(left, polygon[i].X);
+					right = Math.Max(right, polygon[i].X);
+				}
+				if (!float.IsInfinity(polygon[i].Y))
+				{
+					top = Math.Min(top, polygon[i].Y);
+					bottom = Math.Max(bottom, polygon[i].Y);
+				}
+			}
 		}
+		RectangleF bounds = RectangleF.FromLTRB(left, top, Math.Max(left, right), Math.Max(top, bottom));
 		float sx = (previewControl.Width - 8) / Math.Max(bounds.Width, float.Epsilon);
 		float sy = (previewControl.Height - 8) / Math.Max(bounds.Height, float.Epsilon);
 		foreach (Polyline polygon in maskSet.Polygons)
@@ -136,7 +149,8 @@ internal partial class MaskEditorForm
 			PointF[] points = new PointF[polygon.Count];
 			for (int i = 0; i < points.Length; i++)
 			{
-				points[i] = new PointF(4 + (polygon[i].X - bounds.Left) * sx, previewControl.Height - 4 - (polygon[i].Y - bounds.Top) * sy);
+				float px = Math.Max(bounds.Left, Math.Min(bounds.Right, polygon[i].X)), py = Math.Max(bounds.Top, Math.Min(bounds.Bottom, polygon[i].Y));
+				points[i] = new PointF(4 + (px - bounds.Left) * sx, previewControl.Height - 4 - (py - bounds.Top) * sy);
 			}
 			bool current = ReferenceEquals(polygon, CurrentPolygon);
 			using (Brush brush = new SolidBrush(Color.FromArgb(96, current ? Color.Red : Color.Gray)))
