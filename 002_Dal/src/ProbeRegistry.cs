@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Xml;
 using Velbebex.Common.DalDefinitions;
@@ -112,9 +113,23 @@ public class ProbeRegistry
     }
 
     /// <summary>
-    /// Reads the probes of a probe file.
+    /// Reads the probes of a probe file; a file that is not one gives none, as its callers handle
+    /// no error.
     /// </summary>
     public static List<ProbeSetting> LoadProbes(string path)
+    {
+        try
+        {
+            return ReadProbes(path);
+        }
+        catch (Exception e) when (e is XmlException || e is FormatException || e is ArgumentException || e is OverflowException)
+        {
+            Log2.WriteException(TraceLevel.Warning, "Probe file " + path + " not read", e);
+            return new List<ProbeSetting>();
+        }
+    }
+
+    private static List<ProbeSetting> ReadProbes(string path)
     {
         List<ProbeSetting> probes = new List<ProbeSetting>();
         XmlDocument doc = new XmlDocument();

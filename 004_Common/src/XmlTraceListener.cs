@@ -69,6 +69,8 @@ public class XmlTraceListener : TraceListener
 					// at the new position.
 					xmlWriter.Flush();
 					xmlWriter.BaseStream.Position = seekPosition;
+					// A shorter event would leave the placeholder's tail behind it.
+					xmlWriter.BaseStream.SetLength(seekPosition);
 				}
 				seekPosition = -1;
 			}

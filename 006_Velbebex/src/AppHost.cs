@@ -32,27 +32,45 @@ internal static partial class AppHost
 
         if (args != null && args.Length > 0)
         {
-            CommandRouter router = new CommandRouter();
-            SwitchCommand command = router.Dispatch(args);
-            if (command == null)
-            {
-                // An unknown switch prints the usage, as /? does.
-                router.Dispatch(new[] { "/?" });
-            }
-            else
-            {
-                command.Execute();
-                if (ConsoleProgress.messageQueue.Count > 0)
-                {
-                    // The queued file operations run one after another without a main window.
-                    (hub = new InterfaceManager(null)).r(false);
-                }
-            }
+            RunCommand(args);
         }
 
         if (startGui)
         {
             RunGui();
+        }
+    }
+
+    /// <summary>
+    /// Runs the command of a first start's command line, or of a later start's in the main window.
+    /// </summary>
+    private static void RunCommand(string[] args)
+    {
+        CommandRouter router = new CommandRouter();
+        SwitchCommand command = router.Dispatch(args);
+        if (command == null)
+        {
+            // An unknown switch prints the usage, as /? does.
+            router.Dispatch(new[] { "/?" });
+            return;
+        }
+        command.Execute();
+        if (ConsoleProgress.messageQueue.Count > 0)
+        {
+            // The queued file operations run one after another without a main window, as on the
+            // command line, then the main window's hub is back.
+            InterfaceManager mainHub = hub;
+            bool gui = guiMode;
+            guiMode = false;
+            try
+            {
+                (hub = new InterfaceManager(null)).r(false);
+            }
+            finally
+            {
+                hub = mainHub;
+                guiMode = gui;
+            }
         }
     }
 
@@ -94,7 +112,7 @@ internal static partial class AppHost
                 fileName = null;
                 if (args != null && args.Length > 0)
                 {
-                    new CommandRouter().Dispatch(args);
+                    RunCommand(args);
                 }
                 if (fileName != null)
                 {
@@ -139,13 +157,22 @@ internal static partial class AppHost
         {
             return;
         }
+        FileStream stream = null;
         try
         {
-            Log2.Open(new FileStream(Path.Combine(AppPaths.WritableDataFolder, "GarraRioTrace.xml"), FileMode.Create, FileAccess.Write, FileShare.Read));
+            stream = new FileStream(Path.Combine(AppPaths.WritableDataFolder, "GarraRioTrace.xml"), FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read);
+            // The share mode keeps other processes out on Windows only; the lock does so under Mono.
+            stream.Lock(0, long.MaxValue);
+            stream.SetLength(0);
+            Log2.Open(stream);
         }
         catch (IOException)
         {
             // Another instance holds the trace file; this one runs without a trace.
+            if (stream != null)
+            {
+                stream.Dispose();
+            }
         }
     }
 }

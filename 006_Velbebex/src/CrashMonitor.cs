@@ -51,7 +51,7 @@ internal class CrashMonitor
   /// <summary>
   /// Only the first exception is reported.
   /// </summary>
-  private bool Catch(Exception exception)
+  internal bool Catch(Exception exception)
   {
     if (Interlocked.Increment(ref caught) > 1)
     {

@@ -135,8 +135,11 @@ internal partial class DataCache : IDisposable
         // On the UI thread, where the shown table loaded its lists.
         if (table != null && table.CanDecode && table.View().IsHandleCreated)
             table.View().BeginInvoke(new Action<List<SerialPacket>>(table.EnqueuePackets), decoded);
+        // The annotations that hear of the packets redraw their graph: on the UI thread.
         Action<DataCache, List<SerialPacket>> handler = PacketsUpdated;
-        if (handler != null)
+        if (handler != null && UiInvoker.IsInvokeRequired())
+            UiInvoker.BeginOnUiThread(handler, new object[] { this, decoded });
+        else if (handler != null)
             handler(this, decoded);
         return decoded;
     }

@@ -19,8 +19,16 @@ class NotesCommand : SwitchCommand
         Console.WriteLine();
     }
 
+    /// <summary>
+    /// A later start's notes go to the main window's open window; a first start's wait for theirs.
+    /// </summary>
     internal override void Execute()
     {
+        DropHostForm form = UiInvoker.SyncInvoker as DropHostForm;
+        if (Notes != null && form != null && form.InterfaceManager.ActiveWindow != null)
+        {
+            form.InterfaceManager.ActiveWindow.ShowNotes(Notes);
+        }
     }
 
     internal override void AcceptSwitch(string[] args)

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 
 internal sealed partial class ViewUpdater
 {
     private Dictionary<GraphView2, AxisDataRegistry> _graphRegistries;
+    /// <summary> With no UI thread (the command line's windows) the graphs are built and drawn under this lock </summary>
+    private readonly object _graphsLock = new object();
 
     public ViewUpdater(BufferSynchroniser synchroniser, CaptureWindow2 deviceModelAdapters, DataSource dataSource)
     {
@@ -31,9 +34,24 @@ internal sealed partial class ViewUpdater
 
     /// <summary>
     /// Requests the current buffer element's data of every channel the graphs show, under a node of
-    /// the publication; once all is in, the newest such node draws them (UpdateGraphs).
+    /// the publication; once all is in, the newest such node draws them (UpdateGraphs). The graphs'
+    /// traces are their controls' state, so they are built on the UI thread, as they are drawn.
     /// </summary>
     private void RefreshGraphs(AcquisitionState info, List<ScopeViewBase> viewports, bool clearMaxima, BufferSynchroniser.SyncNode transform)
+    {
+        if (UiInvoker.IsInvokeRequired())
+        {
+            MethodInvoker method = () => RefreshGraphs(info, viewports, clearMaxima, transform);
+            UiInvoker.InvokeOnUiThread(method, null);
+            return;
+        }
+        lock (_graphsLock)
+        {
+            BuildGraphs(info, viewports, clearMaxima, transform);
+        }
+    }
+
+    private void BuildGraphs(AcquisitionState info, List<ScopeViewBase> viewports, bool clearMaxima, BufferSynchroniser.SyncNode transform)
     {
         _acquisitionInfo = info;
         _clearMaxima |= clearMaxima;

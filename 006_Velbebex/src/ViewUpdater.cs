@@ -163,11 +163,14 @@ internal sealed partial class ViewUpdater : IDisposable
             _transform = null;
         }
 
-        UpdateGraphs();
-
-        foreach (GraphView2 viewport in _viewports.ToArray())
+        lock (_graphsLock)
         {
-            viewport.RefreshTrace();
+            UpdateGraphs();
+
+            foreach (GraphView2 viewport in _viewports.ToArray())
+            {
+                viewport.RefreshTrace();
+            }
         }
     }
 

@@ -82,7 +82,7 @@ namespace GarraRio.Tests
         public void AutomationRoutesToTheLongestRegisteredPrefixAndHearsTheTraceLine()
         {
             var heard = new List<string>();
-            new InteractionTraceListener((interaction, time) => heard.Add(interaction));
+            new InteractionTraceListener((interaction, time) => heard.Add(interaction.Trim())); // a replay trims it
             int toggles = 0;
             var channel = new Interactor("Tests.Channel");
             channel.AddAction("Toggle", () => toggles++);

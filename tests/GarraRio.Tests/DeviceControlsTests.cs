@@ -127,6 +127,21 @@ public class DeviceControlsTests
         }
     }
 
+    [Fact]
+    public void AProbeFileCutShortImportsNoProbes()
+    {
+        string path = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllText(path, "<probes><probe name=\"Clamp\" factor=\"1");
+        try
+        {
+            Assert.Empty(ProbeRegistry.LoadProbes(path));
+        }
+        finally
+        {
+            System.IO.File.Delete(path);
+        }
+    }
+
     private static int Crossings(IDeviceModel model)
     {
         model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
@@ -22,26 +24,89 @@ namespace GarraRio.Tests
     public class StartTests
     {
         [Fact]
-        public void ThrownExceptionGivesReportZipWithItsEntries()
+        public void ThrownExceptionGivesReportZipWithTheTraceThatHoldsIt()
         {
             string dir = Path.Combine(Path.GetTempPath(), "garrario-report-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string trace = Path.Combine(dir, "trace.xml");
-            File.WriteAllText(trace, "<trace/>");
+            AppHost.AppMain(new[] { "/?" }, false); // a start opens the trace, as the program's does
+            Assert.NotNull(Log2.TraceFileName);
             var writer = new ReportGenerator(dir);
             var monitor = new CrashMonitor(writer);
 
-            Application.OnThreadException(new InvalidOperationException("thrown"));
+            Application.OnThreadException(new InvalidOperationException("thrown at the user"));
             Application.DoEvents(); // takes the monitor's quit message, which would end the next test's dialog
             Assert.True(monitor.ExceptionCaught());
-            writer.Generate(trace);
+            // What the program's shutdown does with a caught exception
+            Log.GetInstance().Close();
+            writer.Generate(Log2.TraceFileName);
 
             using (var zip = new ZipFile(Directory.GetFiles(dir, "Report_*.zip").Single()))
             {
-                var names = zip.Cast<ZipEntry>().Select(e => e.Name).ToList();
-                Assert.Contains("trace.xml", names);
-                Assert.Contains("readme.txt", names);
+                Assert.Contains("readme.txt", zip.Cast<ZipEntry>().Select(e => e.Name));
+                string trace = new StreamReader(zip.GetInputStream(zip.GetEntry("GarraRioTrace.xml"))).ReadToEnd();
+                Assert.Contains("System.InvalidOperationException: thrown at the user", trace);
+                Assert.EndsWith("</document>", trace.TrimEnd());
             }
+        }
+
+        [Fact]
+        public void ALiveCaptureInvalidatesTheGraphOnlyOnTheUiThread()
+        {
+            int ui = Thread.CurrentThread.ManagedThreadId, invalidated = 0, elsewhere = 0;
+            using (var form = MainWindow())
+            {
+                foreach (PlotControl plot in All(form).OfType<PlotControl>())
+                    plot.Invalidated += delegate
+                    {
+                        Interlocked.Increment(ref invalidated);
+                        if (Thread.CurrentThread.ManagedThreadId != ui)
+                            Interlocked.Increment(ref elsewhere);
+                    };
+                Pump(() => invalidated >= 20);
+                ((CaptureWindow)form.InterfaceManager.ActiveWindow).Stop();
+                form.Close();
+            }
+            Assert.True(invalidated >= 20);
+            Assert.Equal(0, elsewhere);
+        }
+
+        [Fact]
+        public void ASecondStartsNotesShowInTheOpenWindow()
+        {
+            using (var form = MainWindow())
+            {
+                NotesControl notes = All(form).OfType<NotesControl>().Single();
+                AppHost.OnSecondInstance(new[] { "/n", "from", "the", "second", "start" });
+                Pump(() => notes.Notes == "from the second start");
+                ((CaptureWindow)form.InterfaceManager.ActiveWindow).Stop();
+                form.Close();
+                Assert.Equal("from the second start", notes.Notes);
+            }
+        }
+
+        /// <summary> The main window, shown with the demo unit's window capturing </summary>
+        private static DropHostForm MainWindow()
+        {
+            var form = new DropHostForm();
+            form.Show();
+            form.StopAutoUpdateTimer();
+            UiInvoker.SyncInvoker = form;
+            Pump(() => form.InterfaceManager.ActiveWindow != null && All(form).OfType<PlotControl>().Any());
+            return form;
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        private static IEnumerable<Control> All(Control root)
+        {
+            return new[] { root }.Concat(root.Controls.Cast<Control>().SelectMany(All));
         }
 
         [Fact]

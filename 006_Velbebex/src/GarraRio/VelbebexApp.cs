@@ -72,6 +72,13 @@ namespace GarraRio
             {
                 AppHost.AppMain(args, consoleMode);
             }
+            catch (Exception e) when (_applicationConduit != null)
+            {
+                // Mono runs the finally before the unhandled-exception event: the monitor takes the
+                // exception first, so the log that the finally closes and reports holds it.
+                _applicationConduit.Catch(e);
+                throw;
+            }
             finally
             {
                 // Runs even when the host throws, so the log is closed and any caught exception is
