@@ -178,6 +178,8 @@ internal partial class PacketTableModel
       if (workerThread == null || workerThread.ThreadState == ThreadState.Aborted || workerThread.ThreadState == ThreadState.Stopped || workerThread.ThreadState == ThreadState.Suspended || workerThread.ThreadState == ThreadState.Unstarted)
          {
          workerThread = new Thread(new ParameterizedThreadStart(ProcessQueue));
+         // Nothing ends the worker when the program closes, so it must not hold the program open.
+         workerThread.IsBackground = true;
          workerThread.Start();
          }
       // Adding the batch and pulsing under the lock wakes a worker that is waiting for an empty

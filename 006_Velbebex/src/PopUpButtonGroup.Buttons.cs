@@ -27,11 +27,29 @@ partial class PopUpButtonGroup
         return dropDown;
     }
 
+    /// <summary>
+    /// The drop-down made here goes with its button: Mono disposes no drop-down that it was given,
+    /// and its finalizer then touches the display off the UI thread as the program ends.
+    /// </summary>
+    private static void DisposeDropDown(ToolStripDropDownItem button, bool disposing)
+    {
+        if (disposing && button.HasDropDownItems)
+        {
+            button.DropDown.Dispose();
+        }
+    }
+
     private class PopUpMenuItem : ToolStripMenuItem
     {
         public void SetPopUpControl(Control control)
         {
             DropDown = CreateDropDown(control);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            DisposeDropDown(this, disposing);
+            base.Dispose(disposing);
         }
     }
 
@@ -40,6 +58,12 @@ partial class PopUpButtonGroup
         public void SetPopUpControl(Control control)
         {
             DropDown = CreateDropDown(control);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            DisposeDropDown(this, disposing);
+            base.Dispose(disposing);
         }
     }
 }
