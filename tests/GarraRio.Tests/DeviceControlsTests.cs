@@ -84,7 +84,8 @@ public class DeviceControlsTests
             Assert.False(NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber));
             lights.SetMainsLight(onMains);
             lights.SetBatteryLight(!onMains);
-            Assert.True(NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber));
+            // the unit's session sends the change on its own thread
+            Assert.True(FileTests.WaitFor(() => NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber)));
         }
         finally
         {
