@@ -161,8 +161,10 @@ internal class FilterPresenter
         grid.SetProtocolName((string)items.ProtocolBox.SelectedItem);
         if (cache.Decoder != null)
         {
-            cache.EditSettings(panel.FindForm());
+            // The lists are the new protocol's before its settings show: captures decoded while
+            // they are open reach the table.
             Model.ReloadPackets();
+            cache.EditSettings(panel.FindForm());
             Model.RebuildFromCache();
         }
     }

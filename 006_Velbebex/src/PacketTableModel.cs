@@ -23,6 +23,11 @@ internal partial class PacketTableModel
    /// </summary>
    private readonly Object queueLock = new Object();
    /// <summary>
+   /// Counts the times ReloadPackets made new lists, so a batch taken before cannot reach them.
+   /// Guarded by queueLock.
+   /// </summary>
+   private int listsVersion;
+   /// <summary>
    /// The list bound to the grid; it only changes on the UI thread, through AppendToView and
    /// ClearLists.
    /// </summary>
@@ -133,9 +138,16 @@ internal partial class PacketTableModel
       filterConditions = new Dictionary<string, DictionaryEntry>();
       // Each list is requested separately so the view, the full list and the filtered list are
       // three distinct lists.
-      viewPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
-      allPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
-      filteredPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
+      // The lists are replaced under the lock the worker fills them under; the batches decoded
+      // before are of the protocol whose lists these replace, and go (a stop marker stays).
+      lock (queueLock)
+         {
+         pendingBatches.RemoveAll(queued => queued != null);
+         listsVersion++;
+         viewPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
+         allPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
+         filteredPackets = cache.Decoder.GetPacketDefinitions(cache.Settings.Protocol);
+         }
       hiddenColumnCount = 0;
       if (panel != null && panel.Grid != null)
          ((DataGridView)panel.Grid).DataSource = viewPackets;
@@ -703,6 +715,7 @@ internal partial class PacketTableModel
          {
          List<SerialPacket> batch;
          List<string> frameTypes;
+         int version;
          lock (queueLock) //The lock(...) {...} statement uses Monitor.Enter(...) and Monitor.Exit(...) pair under the hood 
             {
             // The status text shows whether more batches are waiting; it is set before the worker
@@ -725,6 +738,7 @@ internal partial class PacketTableModel
 
             batch = pendingBatches[0];
             pendingBatches.RemoveAt(0);
+            version = listsVersion;
 
             }
          // The stop marker is handled outside the main lock, with the status text set once more
@@ -751,6 +765,10 @@ internal partial class PacketTableModel
 
          lock (queueLock)
             {
+            if (version != listsVersion)
+               {
+               continue;
+               }
             // Without numbering each batch replaces the previous one, so the lists and the trigger
             // state are cleared first.
             if (numberingEnabled == false)
