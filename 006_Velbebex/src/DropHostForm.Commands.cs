@@ -39,7 +39,8 @@ internal partial class DropHostForm
             }
         });
         fileMenu.DropDownItems.Add(saveTraceItem);
-        fileMenu.DropDownItems.Add(Command("Print", "&Print", true, delegate { PrintActiveWindow(); }));
+        // The default printer, as the command line's /p prints.
+        fileMenu.DropDownItems.Add(Command("Print", "&Print", true, delegate { LoadFileOperation.PrintActiveWindow(InterfaceManager); }));
         fileMenu.DropDownItems.Add(new ToolStripSeparator());
         fileMenu.DropDownOpening += delegate { EnableDocumentItems(); };
     }
@@ -148,12 +149,6 @@ internal partial class DropHostForm
         {
             trace.CopyTo(copy);
         }
-    }
-
-    /// <summary> Prints the active window to the default printer, as the command line's /p does </summary>
-    private void PrintActiveWindow()
-    {
-        LoadFileOperation.PrintActiveWindow(InterfaceManager);
     }
 
     /// <summary> The title names the file that the window was saved to </summary>
