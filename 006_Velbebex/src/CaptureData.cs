@@ -61,7 +61,7 @@ internal class CaptureData : IDecimationSettings, IDisposable
     /// <summary>
     /// The interval the unit took the samples at, in seconds (0 when not known).
     /// </summary>
-    public double SampleSeconds { get; private set; }
+    public double SampleSeconds { get; set; }
 
     public DataRequestType Type
     {

@@ -56,14 +56,18 @@ internal class CaptureSetupTools : ScopeContextProvider, IModelPresenter
 	}
 
 	/// <summary>
-	/// The interval that gives the collection time over the unit's sample count.
+	/// The interval that gives the collection time over the unit's sample count; the unit, configured
+	/// with it, leaves in the model the interval it samples at (the nearest it has, not below it).
 	/// </summary>
 	private void SetCollectionTime(double seconds)
 	{
 		ISamplingConfig sampling = window.a().SamplingConfig;
 		SamplingConfig config = sampling as SamplingConfig;
 		if (config != null)
+		{
 			config.ConfigureSamplingInterval(TimeInterval.FromNanoseconds((ulong)Math.Max(1.0, Math.Round(seconds * 1e9 / sampling.CurrentNumSamples))));
+			window.a().Device.ReconnectDirectConfigure(window.a());
+		}
 	}
 
 	/// <summary>

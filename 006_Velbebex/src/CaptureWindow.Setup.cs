@@ -80,11 +80,21 @@ internal partial class CaptureWindow
     this.RaiseViewportChildChanged();
   }
 
-  /// <summary> Shows the captures of a data file: the buffer holds them in the file's order, the last one shown </summary>
+  /// <summary>
+  /// Shows the captures of a data file: the buffer holds them in the file's order, the last one
+  /// shown; each is shown with its own sample count and interval (where the file keeps it).
+  /// </summary>
   public void Load(System.Collections.Generic.IList<CaptureData> captures)
   {
     foreach (CaptureData data in captures)
+    {
+      this.deviceModelAdapters.GetActiveSampleSettings().ConfigureMaxNumSamples((int)data.GetSampleCount());
+      if (data.SampleSeconds > 0)
+        ((SamplingConfig)this.deviceModelAdapters.a().SamplingConfig).ConfigureSamplingInterval(TimeInterval.FromNanoseconds((ulong)System.Math.Round(data.SampleSeconds * 1e9)));
       this.circularBuffer.AddElement(new DataCacheAdapter(this.deviceModelAdapters.CloneReadOnly(), this.dataPool, this.filterManager, data));
+    }
     this.Update(true);
+    // The toolbar, shown with the window before its captures came, takes their count and timebase.
+    this.RaiseViewportChildChanged();
   }
 }

@@ -115,6 +115,7 @@ internal sealed class FileStreamHandler
                 frame.Write(bytes);
             }
         }
+        frame.Write(capture.SampleSeconds);
     }
 
     private static CaptureData ReadFrame(BinaryReader frame)
@@ -139,6 +140,9 @@ internal sealed class FileStreamHandler
                 Buffer.BlockCopy(bytes, 0, channels[channel], 0, bytes.Length);
             }
         }
-        return new CaptureData(channels, sampleCount, type, indices, downSampleRatio, captureTime);
+        CaptureData capture = new CaptureData(channels, sampleCount, type, indices, downSampleRatio, captureTime);
+        // A frame saved before the interval was kept ends here: its interval is not known.
+        capture.SampleSeconds = frame.BaseStream.Position < frame.BaseStream.Length ? frame.ReadDouble() : 0;
+        return capture;
     }
 }

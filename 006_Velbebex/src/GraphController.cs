@@ -136,6 +136,9 @@ internal partial class GraphController : IDisposable{
         invoking = true;
 
         if (invokeEnabled && redrawInvoker != null){
+            // Laid out again as a capture's update does, so that a stopped view's time axis and
+            // traces follow its zoom, pan and size too.
+            RefreshGraph();
             redrawInvoker();
         }
         invoking = false;

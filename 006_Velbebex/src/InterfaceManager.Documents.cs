@@ -150,10 +150,10 @@ internal partial class InterfaceManager
     }
 
     /// <summary>
-    /// A scope window (not started) that shows a data file's captures; the file holds samples only,
-    /// so the window takes a demo unit's settings. Only the demo series is searched: a search of
-    /// every series found an attached unit too, and the choice between them asked for a dialog
-    /// there is none of.
+    /// A scope window (not started) that shows a data file's captures; the file holds samples and
+    /// their intervals only, so the window takes a demo unit's other settings. Only the demo series
+    /// is searched: a search of every series found an attached unit too, and the choice between
+    /// them asked for a dialog there is none of.
     /// </summary>
     private void OpenFileWindow(IList<CaptureData> captures)
     {

@@ -29,12 +29,12 @@ internal partial class ScopePropertiesController : IDisposable
 
     /// <summary>
     /// Reference comparison means only switching to a different document object clears the caches
-    /// and reattaches.
+    /// and reattaches: the active window itself, as the proxy a() stays one object for every window.
     /// </summary>
     private void CheckDocumentChanged()
     {
         ShowView();
-        IDocumentWindow document = documentProvider.a();
+        IDocumentWindow document = documentProvider.ActiveWindow;
         if (!ReferenceEquals(currentDocument, document))
         {
             cachedSettings = null;

@@ -470,6 +470,31 @@ public class FileTests
         Directory.Delete(folder, true);
     }
 
+    /// <summary>
+    /// A capture taken 10.24 µs apart (the demo at a 10 ms timebase) converts with its own time: sample 99 at 1.01376 ms.
+    /// </summary>
+    [Fact]
+    public void AReopenedCaptureKeepsItsSampleInterval()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(folder);
+        CaptureData capture = new CaptureData(new[] { new float[100] }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, DateTime.Now);
+        capture.SampleSeconds = 10.24e-6;
+        using (FileStream stream = File.Create(Path.Combine(folder, "x.psdata")))
+        {
+            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
+            handler.WriteCapture(capture);
+            handler.Close();
+        }
+
+        AppHost.AppMain(new[] { "/c", WindowsPath(Path.Combine(folder, "x.psdata")), "/f", "csv", "/d", WindowsPath(folder) }, true);
+
+        string[] lines = File.ReadAllLines(Path.Combine(folder, "x.csv"));
+        Assert.StartsWith("Time (ms),", lines[0]);
+        Assert.StartsWith("1.01376,", lines[100]);
+        Directory.Delete(folder, true);
+    }
+
     [Fact]
     public void PrintCommandPrintsTheOpenedFileOnTheDefaultPrinter()
     {

@@ -169,4 +169,32 @@ public class GraphScalingTests
         Assert.InRange(vertical.ToPixel(top), area.Top - 2, area.Top + 2);
         Assert.InRange(vertical.ToPixel(bottom), area.Bottom - 2, area.Bottom + 2);
     }
+
+    /// <summary>
+    /// 2 ms on the toolbar asks the demo for 2 µs over 1000 samples; its timebases are 10·2ⁿ ns, so it samples at 2.56 µs.
+    /// </summary>
+    [Fact]
+    public void AfterATimebaseIsPickedTheTimeAxisReadsTheIntervalTheUnitSamplesAt()
+    {
+        Series series;
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
+        CaptureWindow document = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, null, new InterfaceManager(null), null, new CaptureTests.NoProgress());
+        try
+        {
+            using (System.Windows.Forms.ToolStrip strip = new System.Windows.Forms.ToolStrip())
+            {
+                CaptureSetupTools tools = new CaptureSetupTools(strip);
+                tools.SetModel(document);
+                tools.Timebase.SelectedIndex = tools.Timebase.Items.IndexOf("2 ms");
+            }
+            AxisDataRegistry.AddChannelResult(graph.CreateSeriesPainter(null), new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[1000], EngineeringUnit.Volts), new IndexRange(0, 999), 0), null), channel);
+            Assert.Equal(2.56e-6, graph.GetAxisSet().TimeAxisView().LabelScale, 12);
+        }
+        finally
+        {
+            document.Dispose();
+        }
+    }
 }

@@ -257,4 +257,28 @@ public class ViewTests
             Assert.True(box.GetPreferredSize(Size.Empty).Height > 40);
         }
     }
+
+    /// <summary>
+    /// Connect Device's path: a window opened in place of the last one is the one the properties show.
+    /// </summary>
+    [Fact]
+    public void ThePropertiesShowTheSettingsOfTheWindowOpenedLast()
+    {
+        DeviceSelectionManager devices = new DeviceSelectionManager();
+        devices.EnumerateDevices(Velbebex.Common.Dal.DeviceSeries.None, null, new Velbebex.Common.Dal.DeviceSeries[0], true);
+        IDeviceModel model = devices.SelectDevice(null, false, false, null).Open().CreateModel(false);
+        InterfaceManager manager = new InterfaceManager(null);
+        ScopePropertiesController properties = new ScopePropertiesController(manager);
+        using (ScopePropertiesBox box = new ScopePropertiesBox())
+        {
+            properties.SetView(box);
+            foreach (int count in new[] { 1000, 2000 })
+            {
+                model.SamplingConfig.ConfigureNumSamples(count);
+                manager.Add(new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, null, manager, null, new CaptureTests.NoProgress()));
+                properties.DocumentChanged();
+            }
+            Assert.Equal("2000", ((System.Windows.Forms.Label)typeof(ScopePropertiesBox).GetField("numSamplesLbl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box)).Text);
+        }
+    }
 }
