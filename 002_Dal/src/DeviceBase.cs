@@ -88,6 +88,11 @@ public abstract partial class DeviceBase : DriverBase
         {
             sources.Add(new TriggerSource(ch));
         }
+        // The logic analyser is a source too: the Logic type's pattern without analog sources.
+        if (deviceModel.TriggerConfig.NumLogicAnalyserSources > 0)
+        {
+            sources.Add(new TriggerSource(deviceModel.TriggerConfig.GetLogicAnalyserSourceIndex()));
+        }
         return sources;
     }
 

@@ -2,8 +2,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Puts the series' axes into the slots of a slot layout: one axis per slot, the left slots first,
-/// then the right ones; with a shared axis every series goes into the first left slot. When the
-/// sibling graph's setting is on, its channels take the first slots.
+/// then the right ones; with a shared axis every series goes into the first slots, as many as the
+/// sibling graph's axes fill, so both plots start at one x. When the sibling graph's setting is on,
+/// its channels take the first slots.
 /// </summary>
 internal class AxisSlotLayout
 {
@@ -31,7 +32,10 @@ internal class AxisSlotLayout
 		{
 			if (sharedAxis)
 			{
-				all[0].AxisIds().Add(item.Id());
+				for (int slot = 0; slot < System.Math.Max(1, siblingChannelCount) && slot < all.Length; slot++)
+				{
+					all[slot].AxisIds().Add(item.Id());
+				}
 			}
 			else if (index < all.Length)
 			{

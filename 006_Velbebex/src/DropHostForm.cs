@@ -27,6 +27,11 @@ internal partial class DropHostForm : Form, IApplicationWindow
 
     public DropHostForm()
     {
+        // The probe library's probes are offered in the channels' probe boxes from the start.
+        if (System.IO.File.Exists(CustomProbesDialog.LibraryPath))
+        {
+            ProbeRegistry.Instance.LoadLibrary(CustomProbesDialog.LibraryPath);
+        }
         menu = new MenuStrip();
         ToolStripMenuItem fileMenu = new ToolStripMenuItem("&File");
         exitItem = new ToolStripMenuItem("E&xit", null, delegate { Close(); });

@@ -145,8 +145,8 @@ internal partial class GraphView : IDisposable {
 		int siblingChannelCount = 0;
 		// The sibling's channel count stays 0 unless every link in the chain is present, so slot
 		// assignment still works for a graph with no sibling.
-		if (this.HasSharedAxis() && owner != null && owner.GetSiblingGraph() != null && owner.GetSiblingGraph().GetData() != null && owner.GetSiblingGraph().GetData().GetChannelOrder() != null) {
-			siblingChannelCount = owner.GetSiblingGraph().GetData().GetChannelOrder().Count;
+		if (this.HasSharedAxis() && owner != null && owner.GetSiblingGraph() != null && owner.GetSiblingGraph().GetData() != null) {
+			siblingChannelCount = owner.GetSiblingGraph().GetData().seriesById.Count;
 		}
 		bool siblingSettingEnabled = false;
 		if (owner != null && owner.GetSiblingGraph() != null && owner.GetSiblingGraph().GetData().HasSharedAxis() && viewSettings != null) {

@@ -37,9 +37,9 @@ internal partial class ThresholdDragger : IDisposable
     {
         int channel = TriggerDirectionNames.GetMainSource(_markTrigHandler.GetDeviceModelAdapters());
         PointF bounds = _adornmentGeometry.Bounds;
-        // The final bounds are clamped, converted from pixels to an axis value, and applied before
-        // the snapshot ends and the strategy is unlocked.
-        ApplyThreshold((float)_adornmentControl.GetPointTransformFor(_axisDataLookup.FindAxisById(channel)).ToAxisValue(_markTrigStrategy.ClampTo(bounds.Y, _adornmentControl, _axisDataLookup)));
+        // The final bounds are clamped, converted from pixels to an axis value (probe units) and to
+        // input volts, and applied before the snapshot ends and the strategy is unlocked.
+        ApplyThreshold(_markTrigHandler.GetDeviceModelAdapters().GeometricScale.Unscale((float)_adornmentControl.GetPointTransformFor(_axisDataLookup.FindAxisById(channel)).ToAxisValue(_markTrigStrategy.ClampTo(bounds.Y, _adornmentControl, _axisDataLookup))));
         _thresholdLine.EndSnapshot();
         _markTrigStrategy.Unlock();
         _adornmentGeometry = null;

@@ -50,7 +50,7 @@ internal partial class TriggerController2 : ITriggerView
 			ThresholdTriggerAdapter[] adapters = this.IsLive ? this.Trigger.GetTriggerAdapter().SourceSyncAdapters : null;
 			if (adapters != null && adapters.Length > 0)
 			{
-				adapters[0].SetUpperThreshold((float)data.Threshold.Value);
+				adapters[0].SetUpperThreshold(this.presenter.TriggerFacade.GeometricScale.Unscale((float)data.Threshold.Value));
 				this.presenter.RequestViewportUpdate();
 			}
 		};
@@ -218,7 +218,8 @@ internal partial class TriggerController2 : ITriggerView
 	}
 
 	/// <summary>
-	/// Shows the threshold, pre-trigger and delay the trigger holds now.
+	/// Shows the threshold (in the source's probe units, as its axis reads), pre-trigger and delay
+	/// the trigger holds now.
 	/// </summary>
 	public void UpdateControls()
 	{
@@ -229,7 +230,7 @@ internal partial class TriggerController2 : ITriggerView
 		ThresholdTriggerAdapter[] adapters = this.Trigger.GetTriggerAdapter().SourceSyncAdapters;
 		if (adapters != null && adapters.Length > 0)
 		{
-			this.Show(this.data.Threshold, adapters[0].GetUpperThreshold());
+			this.Show(this.data.Threshold, this.presenter.TriggerFacade.GeometricScale.Scale(adapters[0].GetUpperThreshold()));
 		}
 		this.Show(this.data.PreTrigger, this.Trigger.TriggerConfig.CurrentPreTrigger);
 		this.Show(this.data.Delay, this.Trigger.GetPreTriggerCalculator().TimeDelay);

@@ -100,4 +100,54 @@ public class MsoTests
         Assert.Equal(0, Word(data, at - 1) >> 9 & 1);
         Assert.Equal(1, Word(data, at) >> 9 & 1);
     }
+
+    /// <summary>
+    /// The digital pane's plot starts at the x of the analog one (beside A's and B's axes), so the
+    /// two panes' times line up.
+    /// </summary>
+    [Fact]
+    public void TheDigitalPanesPlotStartsWhereTheAnalogPanesDoes()
+    {
+        IDeviceModel model = OpenWindow().a();
+        InterfaceManager documents = new InterfaceManager(null);
+        using (CaptureWindowGui gui = new CaptureWindowGui())
+        {
+            CaptureWindow document = new CaptureWindow(model, CaptureWindowType.Scope, gui.Presenter, documents, null, new CaptureTests.NoProgress());
+            documents.Add(document);
+            document.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
+            GraphView2 view = (GraphView2)document.ViewportGrid.SelectedViewport.GetSelectedViewportChild();
+            GraphView analog = view.GetData(), digital = view.GetSiblingGraph().GetData();
+            foreach (GraphView graph in new[] { analog, digital })
+            {
+                graph.SetGraphSize(new System.Drawing.Size(400, 300));
+                graph.ResizeGraph();
+            }
+            Assert.Equal(analog.PlotBounds.Left, digital.PlotBounds.Left);
+            document.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The Logic type with A out and the digital inputs in: D5 falling with D7 high falls at the
+    /// trigger point.
+    /// </summary>
+    [Fact]
+    public void ALogicConditionOnTheDigitalInputsAloneFiresAtItsEdge()
+    {
+        CaptureWindow2 window = OpenWindow();
+        IDeviceModel model = window.a();
+        TriggerController controller = window.GetTriggerController();
+        controller.TriggerConfig.Mode = TriggerMode.Repeat;
+        controller.TriggerConfig.PreTrigger = 50f;
+        controller.SetAdvancedType(AdvancedTriggerType.Logic);
+        controller.GetTriggerAdapter().SimpleLogicAdapter.SetState(model.TriggerConfig.GetLogicAnalyserSourceIndex(), true);
+        controller.GetTriggerAdapter().SimpleLogicAdapter.SetState(0, false);
+        model.TriggerConfig.GetLogicAnalyserTriggerProperties(5).ApplyDirection(LogicAnalyserTriggerDirection.Falling);
+        model.TriggerConfig.GetLogicAnalyserTriggerProperties(7).ApplyDirection(LogicAnalyserTriggerDirection.High);
+        DataBuffer data = Capture(model);
+        int at = (int)data.NumSamples / 2;
+        Assert.Equal(1, Word(data, at - 1) >> 5 & 1);
+        Assert.Equal(0, Word(data, at) >> 5 & 1);
+        Assert.Equal(1, Word(data, at) >> 7 & 1);
+    }
 }

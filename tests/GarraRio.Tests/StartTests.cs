@@ -84,6 +84,35 @@ namespace GarraRio.Tests
             }
         }
 
+        [Fact]
+        public void TheProbeLibrarysProbesAreOfferedInTheChannelsProbeBoxFromTheStart()
+        {
+            string library = CustomProbesDialog.LibraryPath;
+            byte[] kept = File.Exists(library) ? File.ReadAllBytes(library) : null;
+            Directory.CreateDirectory(Path.GetDirectoryName(library));
+            ProbeRegistry.Instance.LibraryProbes.Add(new ProbeSetting(Guid.NewGuid(), "Clamp", 100f, ProbeRegistry.InputRangeVolts, false));
+            ProbeRegistry.Instance.SaveLibrary(library);
+            ProbeRegistry.Instance.LibraryProbes.Clear();
+            try
+            {
+                using (var form = MainWindow())
+                {
+                    bool offered = All(form).OfType<ComboBox>().Any(box => box.Items.Contains("Clamp"));
+                    ((CaptureWindow)form.InterfaceManager.ActiveWindow).Stop();
+                    form.Close();
+                    Assert.True(offered);
+                }
+            }
+            finally
+            {
+                ProbeRegistry.Instance.LibraryProbes.Clear();
+                if (kept != null)
+                    File.WriteAllBytes(library, kept);
+                else
+                    File.Delete(library);
+            }
+        }
+
         /// <summary> The main window, shown with the demo unit's window capturing </summary>
         private static DropHostForm MainWindow()
         {

@@ -190,6 +190,55 @@ public class TriggerUiTests
         }
     }
 
+    /// <summary>
+    /// Under B's x10 probe the toolbar reads the level as B's axis does (probe volts), and B
+    /// crosses the level dropped on its handle at the trigger point.
+    /// </summary>
+    [Fact]
+    public void AThresholdDroppedUnderATimesTenProbeTriggersAtTheLevelTheToolbarShows()
+    {
+        IDeviceModel model = Open(DeviceSeries.None);
+        IChannelConfig b = model.ChannelConfig(1);
+        b.Probe = ProbeRegistry.Instance.BuiltInProbes[1];
+        b.ProbeRange = Array.Find(b.ProbeRangeChoices, r => r.InputRange.Max.Value == 1f);
+        InterfaceManager documents = new InterfaceManager(null);
+        using (CaptureWindowGui gui = new CaptureWindowGui())
+        {
+            CaptureWindow document = new CaptureWindow(model, CaptureWindowType.Scope, gui.Presenter, documents, null, new CaptureTests.NoProgress());
+            documents.Add(document);
+            document.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
+            document.DeviceModelAdapters.AttachComponents();
+            try
+            {
+                TriggerController2.TriggerData trigger = Toolbar(document.DeviceModelAdapters, documents);
+                trigger.Mode.SelectedIndex = trigger.Mode.Items.IndexOf(TriggerMode.Repeat);
+                trigger.Source.SelectedIndex = 1;
+                GraphView graph = ((GraphView2)document.ViewportGrid.SelectedViewport.GetSelectedViewportChild()).GetData();
+                graph.SetGraphSize(new System.Drawing.Size(400, 300));
+                graph.ResizeGraph();
+                TriggerThresholdHandle handle = (TriggerThresholdHandle)graph.GetSurface().GetTypes(typeof(TriggerThresholdHandle))[0];
+                handle.StartDrag(System.Drawing.Point.Empty);
+                handle.MoveBy(new System.Drawing.SizeF(0, -30));
+                handle.EndDrag();
+                document.DeviceModelAdapters.GetTriggerController().TriggerConfig.PreTrigger = 50f;
+                model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
+                DataBuffer data = null;
+                ManualResetEvent done = new ManualResetEvent(false);
+                model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block), 0);
+                Assert.True(done.WaitOne(5000));
+                float[] volts = new float[data.NumSamples];
+                VoltageConverterFactory.CreateConverter(b, false).ToVolts(data.Channel(1), volts, volts.Length);
+                float shown = (float)trigger.Threshold.Value;
+                Assert.InRange(shown, 1f, 9f);
+                Assert.InRange(10f * volts[volts.Length / 2], shown - 0.2f, shown + 0.2f);
+            }
+            finally
+            {
+                document.Dispose();
+            }
+        }
+    }
+
     [Fact]
     public void ASourcePickedOnTheToolbarOfAStartedCaptureWindowReachesTheDevice()
     {
