@@ -91,12 +91,23 @@ internal class AxisSet : IDisposable {
 	}
 	/// <summary>
 	/// Gives every series axis the plot height and its channel's span (negative: values grow upward),
-	/// then measures and arranges it against the plot area.
+	/// then measures and arranges it against the plot area. A spectrum view's axes span its values
+	/// in the view's unit: ±180 degrees (phase), 0 V to the channel's range (linear), or 160 dB down
+	/// from the range's level in dB of the log unit's reference (logarithmic).
 	/// </summary>
 	public void Arrange() {
 		foreach (Series series in order) {
 			presenters[series].AxisView.Step = (float)pointScale.ToAxisUnits(size.Height);
-			presenters[series].AxisView.Transform.SetSpan(-2 * series.Range());
+			SpectrumSettings spectrum = graph.Spectrum;
+			if (spectrum == null) {
+				presenters[series].AxisView.Transform.SetSpan(-2 * series.Range());
+			} else if (spectrum.GetDisplayMode() == FftProcessor.FFTMode.Phase) {
+				presenters[series].AxisView.Transform.SetSpan(-360);
+			} else if (spectrum.GetScaleType() == 0) {
+				presenters[series].AxisView.Transform.SetSpan(-160, 20 * Math.Log10(series.Range() / spectrum.GetLogReference()) - 80);
+			} else {
+				presenters[series].AxisView.Transform.SetSpan(-series.Range(), series.Range() / 2);
+			}
 			presenters[series].Measure(size, 0f);
 			presenters[series].Arrange(plotArea.Location, size);
 		}

@@ -26,6 +26,12 @@ internal partial class AxisTransform : INotifyPropertyChanged
     private double parentLength;
 
     /// <summary>
+    /// The shift of every value of the span: a series axis (negative span) spans half its span
+    /// either side of it, the time axis from it.
+    /// </summary>
+    private double shift;
+
+    /// <summary>
     /// The gradient of the mapping.
     /// </summary>
     private double gradient;
@@ -165,11 +171,11 @@ internal partial class AxisTransform : INotifyPropertyChanged
     {
         double pixel = newPoint;
         // Inverts the mapping: pixels are divided by pixels per unit and by the zoom, then the
-        // offset is removed and the value recentred on half the span.
+        // offset is removed and the value recentred on half the span and its shift.
         double point = pixel / this.GetAxisLengthInPixels();
         double oldSpaceLocation = point / this.zoom;
         double realLocation = oldSpaceLocation - this.axisOffset * this.parentLength;
-        double newSpaceOffset = realLocation + (this.parentLength / 2);
+        double newSpaceOffset = realLocation + (this.parentLength / 2) + this.shift;
         return newSpaceOffset;
     }
 
@@ -242,11 +248,15 @@ internal partial class AxisTransform : INotifyPropertyChanged
     /// <param name="newParentLength">
     /// The new parent length.
     /// </param>
-    public void SetSpan(double newParentLength)
+    /// <param name="newShift">
+    /// The shift of every value of the span.
+    /// </param>
+    public void SetSpan(double newParentLength, double newShift = 0)
     {
-        if (this.parentLength != newParentLength)
+        if (this.parentLength != newParentLength || this.shift != newShift)
         {
             this.parentLength = newParentLength;
+            this.shift = newShift;
 
             this.EmitPropertyChanged();
         }
@@ -282,7 +292,7 @@ internal partial class AxisTransform : INotifyPropertyChanged
     private void BuildMapper()
     {
         this.mapper = this.CreateMapper(
-            (this.axisOffset * this.parentLength) - (this.parentLength / 2), 
+            (this.axisOffset * this.parentLength) - (this.parentLength / 2) - this.shift, 
             this.GetAxisLengthInPixels() * this.zoom);
 
         this.gradient = this.mapper.GetGradient();

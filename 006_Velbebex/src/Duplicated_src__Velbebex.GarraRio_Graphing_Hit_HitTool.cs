@@ -328,7 +328,8 @@ internal class AxisDataRegistry
 
 	/// <summary>
 	/// The channel's samples become the drawing of the series showing it; a block of a progressive
-	/// acquisition is drawn over the data already shown.
+	/// acquisition is drawn over the data already shown. An XY view draws them against its selected
+	/// channel's samples, which it does not draw itself.
 	/// </summary>
 	public static void AddChannelResult(AxisDataRegistry registry, AcquisitionResult result, Channel2 channel)
 	{
@@ -341,6 +342,11 @@ internal class AxisDataRegistry
 		{
 			if (series.IsSourceOf(channel))
 			{
+				Channel2 xChannel = registry.graph.LabelStyles.GetViewType() == Velbebex.GarraRio.ViewType.XY ? registry.viewChannelStore.GetSelectedChannel() : null;
+				if (series.IsSourceOf(xChannel))
+				{
+					return;
+				}
 				registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(registry.graph.IsTimeAxisInstance() ? registry.deviceModelProxy.CurrentModel.a().SamplingConfig.CurrentNumSamples : samples.Indices.Maximum + 1);
 				if (registry.graph.IsTimeAxisInstance())
 				{
@@ -350,6 +356,14 @@ internal class AxisDataRegistry
 				{
 					// A spectrum's bins span its band: the axis reads hertz.
 					registry.graph.GetAxisSet().TimeAxisView().LabelScale = registry.graph.Spectrum.GetMaxFrequency() / (samples.Indices.Maximum + 1.0);
+				}
+				ChannelResult xSamples = xChannel == null ? null : xChannel.GetData(result.Header) as ChannelResult;
+				if (xSamples != null)
+				{
+					// The horizontal axis spans the selected channel's range (±volts, probe-scaled).
+					float range = registry.deviceModelProxy.CurrentModel.a().ChannelConfig(xChannel.SourceIndex).ProbeRange.ScaledRange.Max.GetValueOrDefault();
+					registry.graph.GetAxisSet().TimeAxisView().Transform.SetSpan(2 * range, -range);
+					registry.graph.GetAxisSet().TimeAxisView().LabelScale = 1;
 				}
 				// A persistence view's series keeps one renderer that takes every capture at full scale ±1.
 				if (registry.graph.GetLiveDisplayEnabled() && series.Range() > 0f)
@@ -369,7 +383,7 @@ internal class AxisDataRegistry
 					registry.SetData(series.Id(), renderer);
 					return;
 				}
-				IDrawable drawable = new ResultDrawable(samples);
+				IDrawable drawable = new ResultDrawable(samples, xSamples == null ? null : xSamples.GetValues());
 				if (registry.acquisitionState != null && registry.acquisitionState.IsProgressive)
 				{
 					drawable = new ProgressiveDataBlock(drawable);

@@ -23,6 +23,9 @@ internal partial class MarkerGroup : IToolTipLocatable{
     public MarkerGroup CreateLinked(GraphView view){
         return new MarkerGroup(this, view);
     }
+    public GraphView GetGraphView(){
+        return graphView;
+    }
     /// <summary>
     /// Mode 0 updates the first title from Line1 and mode 1 the second title from Line2; any other
     /// mode does nothing.

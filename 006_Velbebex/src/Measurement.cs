@@ -104,19 +104,31 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 
 	/// <summary>
 	/// Measures the channel in a capture: its samples over the scope's span (spectrum
-	/// measurements: their spectrum), the rulers and the trigger read from the view and device.
+	/// measurements: the spectrum its view draws), the rulers and the trigger read from the view
+	/// and device.
 	/// </summary>
 	public void Process(CaptureSignature capture)
 	{
-		// The channel's own samples: a spectrum view's data (Channel2.GetData) is its spectrum, in dB on the log scale.
-		ChannelResult data = channel.DataSource.a(capture) as ChannelResult;
+		// A spectrum kind reads its view's spectrum as drawn (its series' drawing: the band's bins,
+		// in dB of the log unit's reference on the log scale), a scope kind the channel's samples.
+		GraphView graph = markers == null ? null : markers.GetGraphView();
+		Series series = graph == null || graph.Spectrum == null ? null : graph.GetAxisSet().FindSeries(channel);
+		IDrawable state = series == null ? null : series.RenderState();
+		ResultDrawable drawn = (state is ProgressiveDataBlock ? ((ProgressiveDataBlock)state).Block : state) as ResultDrawable;
+		ChannelResult data = (strategy is SpectrumMeasurementCommon ? drawn == null ? null : drawn.Result : channel.DataSource.a(capture)) as ChannelResult;
 		float[] samples = data == null ? null : data.GetValues();
 		if (samples == null || samples.Length == 0)
 			return;
 		IDeviceModel device = model.a();
-		// The interval the capture was taken at, where it tells; else the device's.
+		// The interval the capture was taken at, where it tells; else the device's. A spectrum's:
+		// its bins' width, their values in volts.
 		CaptureData captured = capture.a() as CaptureData;
 		double interval = captured != null && captured.SampleSeconds > 0 ? captured.SampleSeconds : device.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
+		if (strategy is SpectrumMeasurementCommon)
+		{
+			interval = graph.Spectrum.GetMaxFrequency() / (data.Indices.Maximum + 1.0);
+			samples = data.Samples.Unit != EngineeringUnit.Decibel ? samples : Array.ConvertAll(samples, bin => graph.Spectrum.GetLogReference() * (float)Math.Pow(10, bin / 20));
+		}
 		int trigger = (int)(samples.Length * device.TriggerConfig.CurrentPreTrigger / 100f);
 		MarkerPair rulers = markers == null ? null : markers.PrimaryPair;
 		double ruler1 = RulerPosition(rulers == null ? null : rulers.Line1());
@@ -131,8 +143,9 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 	}
 
 	/// <summary>
-	/// The value on one capture. Ruler positions are in the view's axis units (seconds from the
-	/// trigger; spectrum views: hertz), NaN when not placed.
+	/// The value on one capture (spectrum measurements: on a spectrum, the interval its bins'
+	/// width). Ruler positions are in the view's axis units (seconds from the trigger; spectrum
+	/// views: hertz), NaN when not placed.
 	/// </summary>
 	public double Calculate(float[] samples, double interval, int trigger, double ruler1, double ruler2)
 	{
@@ -142,16 +155,7 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 			MeasurementCalculator.GetSpan(scope, samples.Length, ToIndex(ruler1, trigger, interval), ToIndex(ruler2, trigger, interval), trigger, out int first, out int last);
 			return MeasurementCalculator.Calculate(strategy, samples, first, last, interval, settings.GetMeasurementThreshold());
 		}
-		int size = 1;
-		while (size * 2 <= samples.Length)
-			size *= 2;
-		var range = new Range<UnitValue>(new UnitValue(float.MinValue, EngineeringUnit.Volts), new UnitValue(float.MaxValue, EngineeringUnit.Volts));
-		var wave = new NonEquidistantArray(samples, EngineeringUnit.Volts);
-		NumberArray spectrum;
-		using (var fft = new FastFourierTransform(FastFourierTransform.FFTWindow.BlackmanHarris, size))
-			fft.ComputeSpectrum(wave, wave, new Range<int>(0, size - 1), size, out NumberArray _, out spectrum, false, new UnitValue(interval, EngineeringUnit.Seconds), range);
-		double binWidth = 1 / (size * interval);
-		return spectral.Calculate(scope, spectrum.GetValues, binWidth, settings.GetHarmonicLevel(), settings.GetHarmonicArea(), ToBin(ruler1, binWidth), ToBin(ruler2, binWidth));
+		return spectral.Calculate(scope, samples, interval, settings.GetHarmonicLevel(), settings.GetHarmonicArea(), ToBin(ruler1, interval), ToBin(ruler2, interval));
 	}
 
 	/// <summary>

@@ -10,6 +10,11 @@ internal class ProgressiveDataBlock : IDrawable
         this.block = block;
     }
 
+    public IDrawable Block
+    {
+        get { return block; }
+    }
+
     public void SetCancel(FlagLatch jobInterruptFlag)
     {
         block.SetCancel(jobInterruptFlag);

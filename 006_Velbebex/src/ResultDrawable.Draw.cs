@@ -5,6 +5,8 @@ internal partial class ResultDrawable
 {
     private readonly float[] values;
 
+    private readonly float[] xValues;
+
     public float MinimumTime
     {
         set { }
@@ -12,6 +14,6 @@ internal partial class ResultDrawable
 
     public void Draw(GraphView graph, Series axisData)
     {
-        new SeriesRenderer(graph, axisData).Plot(graph.GetAxisLayout(), axisData.Colour(), indices.Minimum, values);
+        new SeriesRenderer(graph, axisData).Plot(graph.GetAxisLayout(), axisData.Colour(), indices.Minimum, values, xValues);
     }
 }

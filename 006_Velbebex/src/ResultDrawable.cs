@@ -5,13 +5,15 @@ internal partial class ResultDrawable : IDrawable
     private readonly ChannelResult result;
 
     /// <summary>
-    /// Indices and values are captured once at construction.
+    /// Indices and values are captured once at construction; x values (an XY view's) take the
+    /// indices' place on the horizontal axis.
     /// </summary>
-    public ResultDrawable(ChannelResult data)
+    public ResultDrawable(ChannelResult data, float[] xValues = null)
     {
         result = data;
         indices = result.Indices;
         values = result.GetValues();
+        this.xValues = xValues;
     }
 
     /// <summary>
@@ -19,6 +21,14 @@ internal partial class ResultDrawable : IDrawable
     /// </summary>
     public void SetCancel(FlagLatch jobInterruptFlag)
     {
+    }
+
+    public ChannelResult Result
+    {
+        get
+        {
+            return result;
+        }
     }
 
     public uint Buffer

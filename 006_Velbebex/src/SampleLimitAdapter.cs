@@ -205,13 +205,13 @@ internal partial class SampleLimitAdapter : ISampleSettings, IConfigurationSourc
     }
 
     /// <summary>
-    /// The new settings are stored even when disconnected; the device is configured only when
-    /// connected.
+    /// The new settings are stored even when disconnected or detached; the device is configured
+    /// only when connected and attached (the spectrum mode's adapter sets its sampling).
     /// </summary>
     public void SetSamplingSettings(PersistanceConfig config)
     {
         persistanceConfig = config;
-        if (deviceSettings.IsConnected)
+        if (deviceSettings.IsConnected && isAttached)
         {
             if (PersistanceConfig.AreNotEqual(GetSamplingSettings(), null))
             {

@@ -6,9 +6,10 @@ using System.Drawing;
 internal sealed partial class SeriesRenderer
 {
     /// <summary>
-    /// Draws the values as a line clipped to the plot, then marks it when the style uses barbs.
+    /// Draws the values as a line clipped to the plot, then marks it when the style uses barbs;
+    /// with x values (an XY view's), value i lies at x value i on the horizontal axis.
     /// </summary>
-    internal void Plot(AxisLayout axisLayout, Color colour, int first, float[] values)
+    internal void Plot(AxisLayout axisLayout, Color colour, int first, float[] values, float[] xValues = null)
     {
         if (values == null || values.Length < 2 || verticalTransform == null)
         {
@@ -17,7 +18,7 @@ internal sealed partial class SeriesRenderer
         PointF[] points = new PointF[values.Length];
         for (int i = 0; i < values.Length; i++)
         {
-            points[i] = new PointF(horizontalTransform.ToPixel(first + i), verticalTransform.ToPixel(values[i]));
+            points[i] = new PointF(horizontalTransform.ToPixel(xValues == null ? first + i : xValues[i]), verticalTransform.ToPixel(values[i]));
         }
         ApplyClip(axisLayout);
         using (Pen pen = new Pen(colour))

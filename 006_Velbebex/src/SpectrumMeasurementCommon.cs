@@ -51,14 +51,17 @@ internal abstract class SpectrumMeasurementCommon : MeasurementBase
 	}
 
 	/// <summary>
-	/// The value of this measurement on a spectrum. Bins below harmonicArea are taken as DC and
-	/// left out; each tone's power is summed over harmonicArea bins either side of its peak.
+	/// The value of this measurement on a spectrum. The bins falling from bin 0 are taken as DC and
+	/// left out; each tone's power is summed over harmonicArea bins either side of its peak, and a
+	/// harmonic whose bins would meet the fundamental's is not told from it and left out.
 	/// Marker bins are -1 when there is no marker. Ratios are in dB, THD% in percent, the total
 	/// power in V² (the sum of the squared RMS bins).
 	/// </summary>
 	public double Calculate(MeasurementScope scope, float[] spectrum, double binWidth, int harmonicLevel, int harmonicArea, int marker1Bin, int marker2Bin)
 	{
-		int first = Math.Max(1, harmonicArea);
+		int first = 0;
+		while (first + 1 < spectrum.Length && spectrum[first + 1] < spectrum[first])
+			first++;
 		if (GetMeasurementName == "MeasurementAverageAmplitude" || GetMeasurementName == "MeasurementTotalPower")
 		{
 			MeasurementCalculator.GetSpan(scope, spectrum.Length, marker1Bin, marker2Bin, -1, out int from, out int to);
@@ -80,7 +83,7 @@ internal abstract class SpectrumMeasurementCommon : MeasurementBase
 		switch (GetMeasurementName)
 		{
 			case "MeasurementSpectrumFrequency":
-				return fundamental * binWidth;
+				return Centre(spectrum, fundamental, harmonicArea) * binWidth;
 			case "MeasurementSpectrumAmplitude":
 				return spectrum[fundamental];
 			case "MeasurementSFDR":
@@ -103,7 +106,11 @@ internal abstract class SpectrumMeasurementCommon : MeasurementBase
 		double signal = Power(spectrum, fundamental, harmonicArea);
 		double harmonics = 0;
 		for (int n = 2; n <= harmonicLevel && n * fundamental < spectrum.Length; n++)
-			harmonics += Power(spectrum, Climb(spectrum, n * fundamental, harmonicArea), harmonicArea);
+		{
+			int harmonic = Climb(spectrum, n * fundamental, harmonicArea);
+			if (Math.Abs(harmonic - fundamental) > 2 * harmonicArea)
+				harmonics += Power(spectrum, harmonic, harmonicArea);
+		}
 		double noise = -signal - harmonics;
 		for (int i = first; i < spectrum.Length; i++)
 			noise += (double)spectrum[i] * spectrum[i];
@@ -153,6 +160,20 @@ internal abstract class SpectrumMeasurementCommon : MeasurementBase
 				break;
 		}
 		return bin;
+	}
+
+	/// <summary>
+	/// The bin, between bins, at the centre of the power within area of a peak.
+	/// </summary>
+	private static double Centre(float[] spectrum, int peak, int area)
+	{
+		double power = 0, moment = 0;
+		for (int i = Math.Max(peak - area, 0); i <= Math.Min(peak + area, spectrum.Length - 1); i++)
+		{
+			power += (double)spectrum[i] * spectrum[i];
+			moment += i * (double)spectrum[i] * spectrum[i];
+		}
+		return moment / power;
 	}
 
 	/// <summary>

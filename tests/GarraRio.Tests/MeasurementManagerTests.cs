@@ -77,32 +77,6 @@ namespace GarraRio.Tests
 			Assert.Equal(9, row.Calculate(samples, 1e-3, 2, double.NaN, double.NaN));
 		}
 
-		/// <summary>A channel whose every capture is 100 cycles of a 1 V sine over 2048 samples, with a 0.1 V second harmonic.</summary>
-		class ToneSource : ChannelSource
-		{
-			public ToneSource() : base(0, 1, null, Color.Red) { }
-
-			public override IBufferIndexSet a(CaptureSignature signature)
-			{
-				float[] volts = new float[2048];
-				for (int i = 0; i < volts.Length; i++)
-					volts[i] = (float)(Math.Sin(2 * Math.PI * 100 * i / 2048) + 0.1 * Math.Sin(2 * Math.PI * 200 * i / 2048));
-				return new ChannelResult(new NonEquidistantArray(volts, EngineeringUnit.Volts), new IndexRange(0, 2047), 0);
-			}
-		}
-
-		[Fact]
-		public void ASpectrumRowMeasuresItsChannelsSamplesWhateverScaleItsViewShows()
-		{
-			MeasurementManager manager = Manager();
-			SpectrumSettings settings = new SpectrumSettings();
-			settings.SetScaleType(0);
-			Channel2 channel = new Channel2(new ToneSource(), new TransformRegistry(source => new FftProcessor(settings, null, source, false)), null, null, null);
-			manager.CreateAndAdd(channel, new ThdMeasurement(), MeasurementScope.WholeTrace, null, false);
-			manager.ProcessCapture(Capture);
-			Assert.Equal("-20.00 dB", manager.GetMeasurements()[0].Result);
-		}
-
 		[Fact]
 		public void EditingARowRemeasuresTheLatestCaptureAfreshAndRemovingForAChannelLeavesTheOthers()
 		{
