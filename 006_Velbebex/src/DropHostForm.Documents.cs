@@ -10,8 +10,14 @@ internal partial class DropHostForm
         get { return interfaceManager ?? (interfaceManager = new InterfaceManager(this)); }
     }
 
+    /// <summary> A settings file (File, Open Settings, or dropped) replaces the settings in use; a data file opens in a window </summary>
     partial void OpenDocument(string fileName)
     {
+        if (FileTypeDetector.DetectFileType(fileName) == FileType.Settings)
+        {
+            SettingsStore.Open(fileName);
+            return;
+        }
         InterfaceManager.lmy(fileName);
     }
 }

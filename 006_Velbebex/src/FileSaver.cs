@@ -321,7 +321,7 @@ internal partial class FileSaver
                 {
                     this.owner.frameIndex++;
                 }
-                while (this.owner.frameIndex <= this.owner.lastFrameIndex && this.owner.interfaceManager.ActiveWindow.CircularBuffer.GetElement((uint)this.owner.frameIndex) == null);
+                while (this.owner.frameIndex <= this.owner.lastFrameIndex && this.owner.interfaceManager.ActiveWindow.CircularBuffer.GetElement(this.owner.interfaceManager.ActiveWindow.CircularBuffer[this.owner.frameIndex].GetId()) == null);
 
                 // Progress is reported once per frame reached, even when empty slots were skipped
                 // on the way.

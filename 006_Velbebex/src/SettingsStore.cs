@@ -35,6 +35,17 @@ internal class SettingsStore : ISettingsStore
 		}
 	}
 
+	/// <summary>
+	/// Reads a settings file in place of the settings in use, as the start reads the user's file.
+	/// </summary>
+	public static void Open(string source)
+	{
+		lock (instanceLock)
+		{
+			instance = new SettingsStore(source, SettingsPaths.PrimarySettingsPath);
+		}
+	}
+
 	public static string GetFilePath()
 	{
 		return SettingsPaths.PrimarySettingsPath;

@@ -404,6 +404,72 @@ public class FileTests
         File.Delete(file);
     }
 
+    /// <summary>
+    /// The launcher's /c with /b all: each buffer of the file goes to its own numbered file with its
+    /// own samples, the last ones too.
+    /// </summary>
+    [Fact]
+    public void ConvertingEveryBufferWritesEachBuffersOwnSamples()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(folder);
+        string source = Path.Combine(folder, "x.psdata");
+        using (FileStream stream = File.Create(source))
+        {
+            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
+            for (int i = 1; i <= 3; i++)
+            {
+                handler.WriteCapture(new CaptureData(new[] { new float[] { i, i }, new float[] { 0f, 0f } }, 2, DataRequestType.Block, new IndexRange(0, 2), 1, DateTime.Now));
+            }
+            handler.Close();
+        }
+
+        AppHost.AppMain(new[] { "/c", WindowsPath(source), "/f", "csv", "/b", "all", "/d", WindowsPath(folder) }, true);
+
+        for (int i = 1; i <= 3; i++)
+        {
+            Assert.Equal(i.ToString(), File.ReadAllLines(Path.Combine(folder, "x_" + i + ".csv"))[1].Split(',')[1]);
+        }
+        Directory.Delete(folder, true);
+    }
+
+    /// <summary>
+    /// File, Save Settings; a value changed after it comes back when the saved file is dropped on the
+    /// window (as File, Open Settings opens it).
+    /// </summary>
+    [Fact]
+    public void ASavedSettingsFileOpenedAgainRestoresAChangedValue()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pssettings");
+        int before = GuiItemSettings.Instance.MeasurementsFontSizeIndex;
+        using (DropHostForm form = ShowMainWindow())
+        {
+            GuiItemSettings.Instance.MeasurementsFontSizeIndex = 2;
+            Assert.True(form.Save(file, SavePreference.CurrentBuffer));
+            GuiItemSettings.Instance.MeasurementsFontSizeIndex = 0;
+
+            // A file the window can't read is reported in a box, closed here so the test goes on.
+            Timer boxes = new Timer { Interval = 200 };
+            boxes.Tick += delegate
+            {
+                CustomMessageBox box = Application.OpenForms[Application.OpenForms.Count - 1] as CustomMessageBox;
+                if (box != null)
+                {
+                    box.DialogResult = DialogResult.OK;
+                }
+            };
+            boxes.Start();
+            DataObject data = new DataObject(DataFormats.FileDrop, new[] { file });
+            form.GetFileDragDropHandler().HandleDragDrop(new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.None));
+            boxes.Dispose();
+
+            Assert.Equal(2, GuiItemSettings.Instance.MeasurementsFontSizeIndex);
+            GuiItemSettings.Instance.MeasurementsFontSizeIndex = before;
+            form.Close();
+        }
+        File.Delete(file);
+    }
+
     private static string WindowsPath(string path)
     {
         return path.Replace('/', '\\');
