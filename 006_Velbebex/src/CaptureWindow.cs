@@ -295,6 +295,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
 
     if (this.CurrentViewportChild != null)
     {
+      this.viewportGrid.DrawNow();
       this.CurrentViewportChild.Print(printer);
       return true;
     }
@@ -312,6 +313,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
     if (this.CurrentViewportChild == null)
       return;
 
+    this.viewportGrid.DrawNow();
     this.CurrentViewportChild.Export(image);
   }
 

@@ -1343,6 +1343,12 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 		}
 	}
 
+	/// <summary> Draws the views of the current buffer before returning, for a picture or print </summary>
+	public void DrawNow()
+	{
+		cDataResultsList.DrawNow();
+	}
+
 	/// <summary>
 	/// Sets the context.
 	/// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Forms;
 
 internal sealed partial class ViewUpdater
@@ -87,5 +88,33 @@ internal sealed partial class ViewUpdater
             });
         }
         frame.Dispose();
+    }
+
+    /// <summary>
+    /// Draws the current buffer element on the UI thread (this one when there is none) before it
+    /// returns, for a picture or print made at once: a frame is drawn when its data is in, on the UI
+    /// thread, which may be the one asking (a second start's command), and a picture made before
+    /// then has no graph or an older one.
+    /// </summary>
+    internal void DrawNow()
+    {
+        if (UiInvoker.IsInvokeRequired())
+        {
+            UiInvoker.InvokeOnUiThread(new MethodInvoker(DrawNow), null);
+            return;
+        }
+        ManualResetEvent done = new ManualResetEvent(false);
+        lock (_graphsLock)
+        {
+            BufferSynchroniser.SyncNode parent = new BufferSynchroniser.SyncNode(_scope, delegate(BufferSynchroniser.SyncNode finished) { done.Set(); });
+            BuildGraphs(_acquisitionInfo, _viewports, false, parent);
+            BufferSynchroniser.SyncNode frame = _transform;
+            parent.Dispose();
+            done.WaitOne();
+            if (frame != null)
+            {
+                UpdateGraphs(frame);
+            }
+        }
     }
 }

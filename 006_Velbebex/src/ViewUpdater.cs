@@ -143,28 +143,29 @@ internal sealed partial class ViewUpdater : IDisposable
 
     private void UpdateGraphs(BufferSynchroniser.SyncNode frame)
     {
-        // Updates are marshalled to the UI thread first; the calling thread waits for the
-        // marshalled call to return.
+        // Updates are marshalled to the UI thread first; the calling pool thread does not wait for
+        // the marshalled call (waiting, while the UI thread runs a command, left the pool no thread).
         if (UiInvoker.IsInvokeRequired())
         {
             MethodInvoker method = () => UpdateGraphs(frame);
-            UiInvoker.InvokeOnUiThread(method, null);
+            UiInvoker.BeginOnUiThread(method, null);
             return;
         }
 
-        lock (_transformSetLock)
-        {
-            // Only the most recently set frame is drawn. A stale frame returns without drawing,
-            // and clearing _transform makes repeat calls with the same frame do nothing.
-            if (!ReferenceEquals(frame, _transform))
-            {
-                return;
-            }
-            _transform = null;
-        }
-
+        // The frame is taken under the graphs' lock, so a DrawNow that holds it draws the frame itself.
         lock (_graphsLock)
         {
+            lock (_transformSetLock)
+            {
+                // Only the most recently set frame is drawn. A stale frame returns without drawing,
+                // and clearing _transform makes repeat calls with the same frame do nothing.
+                if (!ReferenceEquals(frame, _transform))
+                {
+                    return;
+                }
+                _transform = null;
+            }
+
             UpdateGraphs();
 
             foreach (GraphView2 viewport in _viewports.ToArray())

@@ -70,6 +70,12 @@ internal partial class ViewportPanel : IClientSized
         viewportChild.Focus();
     }
 
+    /// <summary> Draws the views of the current buffer before returning, for a picture or print </summary>
+    public void DrawNow()
+    {
+        this.cViewportManager.DrawNow();
+    }
+
     public void SetMinimumSize(Size size)
     {
         this.MinimumSize = size;

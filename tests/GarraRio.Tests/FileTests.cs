@@ -499,4 +499,47 @@ public class FileTests
         }
         Assert.DoesNotContain("not printed", messages.ToString());
     }
+
+    /// <summary>
+    /// A second start's /c runs in the main window, on its UI thread: its picture holds the graph of
+    /// the buffer asked for (the same samples make the same picture, others another).
+    /// </summary>
+    [Fact]
+    public void ASecondStartsPictureHoldsTheGraphOfTheBufferAskedFor()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(folder);
+        string file = Path.Combine(folder, "x.psdata");
+        using (FileStream stream = File.Create(file))
+        {
+            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
+            foreach (float level in new[] { 1f, 5f, 1f })
+            {
+                float[] a = new float[100];
+                for (int i = 0; i < 100; i++)
+                {
+                    a[i] = level * (float)Math.Sin(i / 10.0);
+                }
+                handler.WriteCapture(new CaptureData(new[] { a }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, new DateTime(2026, 1, 2)));
+            }
+            handler.Close();
+        }
+        List<byte[]> pictures = new List<byte[]>();
+        using (DropHostForm form = ShowMainWindow())
+        {
+            foreach (string buffer in new[] { "1", "2", "3" })
+            {
+                string picture = Path.Combine(folder, buffer, "x.png");
+                Directory.CreateDirectory(Path.GetDirectoryName(picture));
+                AppHost.OnSecondInstance(new[] { "/c", WindowsPath(file), "/f", "png", "/b", buffer, "/d", WindowsPath(Path.GetDirectoryName(picture)) });
+                Assert.True(WaitFor(() => File.Exists(picture)));
+                pictures.Add(File.ReadAllBytes(picture));
+            }
+            form.Close();
+        }
+        Directory.Delete(folder, true);
+
+        Assert.Equal(pictures[0], pictures[2]);
+        Assert.NotEqual(pictures[0], pictures[1]);
+    }
 }

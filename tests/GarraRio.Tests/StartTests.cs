@@ -203,6 +203,35 @@ namespace GarraRio.Tests
             Assert.True(got.WaitOne(5000));
             Assert.Equal(new[] { "/n", "forwarded" }, received);
         }
+
+        [Fact]
+        public void ASecondStartsAutomationSetsTheRunningWindowAndPrintsItsAnswer()
+        {
+            AutomationServer.StartIpcServer();
+            var before = ChannelServices.RegisteredChannels;
+            var first = new SingleInstanceManager();
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(AppHost).Assembly.Location), "GarraRio.exe");
+            try
+            {
+                using (var form = MainWindow())
+                using (var second = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" /a \"MainWindow.Title=checker one\" MainWindow.Title?") { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    Task<string> output = second.StandardOutput.ReadToEndAsync();
+                    while (!second.HasExited)
+                        Application.DoEvents();
+                    ((CaptureWindow)form.InterfaceManager.ActiveWindow).Stop();
+                    form.Close();
+                    Assert.EndsWith(" - checker one", form.Text);
+                    Assert.Contains(form.Text, output.Result);
+                }
+            }
+            finally
+            {
+                RemotingServices.Disconnect(first);
+                foreach (var channel in ChannelServices.RegisteredChannels.Except(before))
+                    ChannelServices.UnregisterChannel(channel);
+            }
+        }
     
         [Fact]
         public void LinAutoDetectionShowsItsMessageOnTheStatusLine()

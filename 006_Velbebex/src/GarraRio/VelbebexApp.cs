@@ -20,10 +20,17 @@ namespace GarraRio
 
         /// <summary>
         /// The first start runs the program; a later start hands its arguments to the first and ends.
+        /// An automation command (/a) is not handed over: it drives the running program from this
+        /// start, which prints the answers, as the launcher does.
         /// </summary>
         [STAThread]
         private static void Main(string[] args)
         {
+            if (args.Length > 0 && args[0].ToLower().StartsWith("/a"))
+            {
+                AppMain(args, false);
+                return;
+            }
             SingleInstanceManager instance = new SingleInstanceManager();
             instance.AddSecondInstanceHandler(OnInstanceStarted);
             instance.ForwardArguments(args);
