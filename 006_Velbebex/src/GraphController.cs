@@ -236,8 +236,11 @@ internal partial class GraphController : IDisposable{
     }
 
     internal void RefreshGraph() {
-        graphView.MarkDirty();
-        graphView.ApplyState();
+        // A capture's update and a redraw (without a UI thread, on two threads) lay out one at a time.
+        lock (graphView) {
+            graphView.MarkDirty();
+            graphView.ApplyState();
+        }
     }
 
     internal delegate void InputHandler(MouseEventDetails input);

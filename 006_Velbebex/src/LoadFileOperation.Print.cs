@@ -5,6 +5,9 @@ partial class LoadFileOperation
 {
     partial void Print(InterfaceManager interfaceManager, ref bool printed)
     {
+        // /b: the buffer asked for is shown and printed.
+        if (bufferRange != null)
+            interfaceManager.ActiveWindow.CircularBuffer.Goto(bufferRange.Minimum);
         printed = PrintActiveWindow(interfaceManager);
     }
 
