@@ -93,6 +93,25 @@ public abstract partial class DeviceBase : DriverBase
         {
             sources.Add(new TriggerSource(deviceModel.TriggerConfig.GetLogicAnalyserSourceIndex()));
         }
+        // The Logic type's sources: each set of two or more, in ascending order, joined by "&" (all)
+        // or "|" (any).
+        int count = sources.Count;
+        for (int set = 1; set < 1 << count; set++)
+        {
+            List<string> parts = new List<string>();
+            for (int i = 0; i < count; i++)
+            {
+                if ((set & 1 << i) != 0)
+                {
+                    parts.Add(sources[i].Channel.ToString());
+                }
+            }
+            if (parts.Count > 1)
+            {
+                sources.Add(new TriggerSource(string.Join("&", parts.ToArray())));
+                sources.Add(new TriggerSource(string.Join("|", parts.ToArray())));
+            }
+        }
         return sources;
     }
 

@@ -81,9 +81,11 @@ internal sealed partial class ViewUpdater
             Guid id = source.Guid;
             frame.Request(source, element.GetId(), delegate(AcquisitionResult result)
             {
+                // A frame set aside by a newer one (drawn never) leaves its results out of the newer one's.
                 lock (_globalResLock)
                 {
-                    _channelResults[id] = result;
+                    if (ReferenceEquals(frame, _transform))
+                        _channelResults[id] = result;
                 }
             });
         }

@@ -128,11 +128,13 @@ public class MsoTests
     }
 
     /// <summary>
-    /// The Logic type with A out and the digital inputs in: D5 falling with D7 high falls at the
-    /// trigger point.
+    /// The Logic type with the digital inputs in, alone or with A (a set of sources): D5 falling
+    /// with D7 high falls at the trigger point.
     /// </summary>
-    [Fact]
-    public void ALogicConditionOnTheDigitalInputsAloneFiresAtItsEdge()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ALogicConditionOnTheDigitalInputsFiresAtItsEdge(bool withA)
     {
         CaptureWindow2 window = OpenWindow();
         IDeviceModel model = window.a();
@@ -141,7 +143,7 @@ public class MsoTests
         controller.TriggerConfig.PreTrigger = 50f;
         controller.SetAdvancedType(AdvancedTriggerType.Logic);
         controller.GetTriggerAdapter().SimpleLogicAdapter.SetState(model.TriggerConfig.GetLogicAnalyserSourceIndex(), true);
-        controller.GetTriggerAdapter().SimpleLogicAdapter.SetState(0, false);
+        controller.GetTriggerAdapter().SimpleLogicAdapter.SetState(0, withA);
         model.TriggerConfig.GetLogicAnalyserTriggerProperties(5).ApplyDirection(LogicAnalyserTriggerDirection.Falling);
         model.TriggerConfig.GetLogicAnalyserTriggerProperties(7).ApplyDirection(LogicAnalyserTriggerDirection.High);
         DataBuffer data = Capture(model);
