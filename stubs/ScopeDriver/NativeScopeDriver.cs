@@ -364,20 +364,12 @@ namespace ScopeDriver
         }
 
         /// <summary>
-        /// The probe light of the unit last opened with that serial number.
+        /// The probe light of an open unit.
         /// </summary>
-        public static bool ProbeLight(string serial)
+        public static bool ProbeLight(short handle)
         {
-            bool on = false;
-            lock (units)
-            {
-                // The newest unit opened with that serial (handles only grow).
-                foreach (short unit in new SortedSet<short>(units.Keys))
-                {
-                    if (units[unit].Serial == serial) on = units[unit].ProbeLight;
-                }
-            }
-            return on;
+            Unit unit = Get(handle);
+            return unit != null && unit.ProbeLight;
         }
 
         private sealed class Unit

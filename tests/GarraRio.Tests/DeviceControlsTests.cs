@@ -81,11 +81,11 @@ public class DeviceControlsTests
             lights.SetMainsLight(!onMains);
             lights.SetBatteryLight(onMains);
             lights.Add(model.InteractionConfig);
-            Assert.False(NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber));
+            Assert.False(NativeScopeDriver.ProbeLight(((DeviceHandle)connection.Handle).Id));
             lights.SetMainsLight(onMains);
             lights.SetBatteryLight(!onMains);
-            // the unit's session sends the change on its own thread
-            Assert.True(FileTests.WaitFor(() => NativeScopeDriver.ProbeLight(connection.DeviceId.SerialNumber)));
+            // the unit's session sends the change on its own thread; other tests' searches open units of that serial too
+            Assert.True(FileTests.WaitFor(() => NativeScopeDriver.ProbeLight(((DeviceHandle)connection.Handle).Id)));
         }
         finally
         {
