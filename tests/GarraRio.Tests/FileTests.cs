@@ -315,10 +315,10 @@ public class FileTests
     internal static DropHostForm ShowMainWindow()
     {
         DropHostForm form = new DropHostForm();
+        UiInvoker.SyncInvoker = form;
         form.Show();
         // Disposing does not close the form, so its update check would still fire in a later test.
         form.StopAutoUpdateTimer();
-        UiInvoker.SyncInvoker = form;
         return form;
     }
 
@@ -348,9 +348,9 @@ public class FileTests
         string again = Path.ChangeExtension(file, ".again.psdata");
         using (DropHostForm form = new DropHostForm())
         {
+            UiInvoker.SyncInvoker = form;
             form.Show();
             form.StopAutoUpdateTimer();
-            UiInvoker.SyncInvoker = form;
             CaptureWindow live = (CaptureWindow)form.InterfaceManager.ActiveWindow;
             live.AlarmController.Devices[Velbebex.GarraRio.Alarms.AlarmSourceType.Capture].PopulateAlarms(new List<Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem> { new Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.SaveCurrent, file, 0, false) });
             WaitFor(() => File.Exists(file) && new FileInfo(file).Length > 0);

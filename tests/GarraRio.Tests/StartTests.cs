@@ -117,9 +117,9 @@ namespace GarraRio.Tests
         private static DropHostForm MainWindow()
         {
             var form = new DropHostForm();
+            UiInvoker.SyncInvoker = form;
             form.Show();
             form.StopAutoUpdateTimer();
-            UiInvoker.SyncInvoker = form;
             Pump(() => form.InterfaceManager.ActiveWindow != null && All(form).OfType<PlotControl>().Any());
             return form;
         }
@@ -146,10 +146,10 @@ namespace GarraRio.Tests
                 ChannelServices.RegisterChannel(new IpcClientChannel(), false);
             using (var form = new DropHostForm())
             {
+                UiInvoker.SyncInvoker = form;
                 form.Show();
                 // Disposing does not close the form, so its update check would still fire in a later test.
                 form.StopAutoUpdateTimer();
-                UiInvoker.SyncInvoker = form;
                 var client = Task.Run(() =>
                 {
                     var automation = (IAutomation)RemotingServices.Connect(typeof(IAutomation), AutomationUrls.GetLocal());
