@@ -109,13 +109,23 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 	/// </summary>
 	public void Process(CaptureSignature capture)
 	{
-		// A spectrum kind reads its view's spectrum as drawn (its series' drawing: the band's bins,
-		// in dB of the log unit's reference on the log scale), a scope kind the channel's samples.
+		bool spectral = strategy is SpectrumMeasurementCommon;
 		GraphView graph = markers == null ? null : markers.GetGraphView();
-		Series series = graph == null || graph.Spectrum == null ? null : graph.GetAxisSet().FindSeries(channel);
-		IDrawable state = series == null ? null : series.RenderState();
-		ResultDrawable drawn = (state is ProgressiveDataBlock ? ((ProgressiveDataBlock)state).Block : state) as ResultDrawable;
-		ChannelResult data = (strategy is SpectrumMeasurementCommon ? drawn == null ? null : drawn.Result : channel.DataSource.a(capture)) as ChannelResult;
+		ChannelResult data;
+		if (spectral)
+		{
+			// A spectrum kind reads its view's spectrum as drawn (its series' drawing: the band's bins,
+			// in dB of the log unit's reference on the log scale).
+			Series series = graph == null || graph.Spectrum == null ? null : graph.GetAxisSet().FindSeries(channel);
+			IDrawable state = series == null ? null : series.RenderState();
+			ResultDrawable drawn = (state is ProgressiveDataBlock ? ((ProgressiveDataBlock)state).Block : state) as ResultDrawable;
+			data = drawn == null ? null : drawn.Result;
+		}
+		else
+		{
+			// A scope kind reads the channel's samples.
+			data = channel.DataSource.a(capture) as ChannelResult;
+		}
 		float[] samples = data == null ? null : data.GetValues();
 		if (samples == null || samples.Length == 0)
 			return;
@@ -124,7 +134,7 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 		// its bins' width, their values in volts.
 		CaptureData captured = capture.a() as CaptureData;
 		double interval = captured != null && captured.SampleSeconds > 0 ? captured.SampleSeconds : device.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
-		if (strategy is SpectrumMeasurementCommon)
+		if (spectral)
 		{
 			interval = graph.Spectrum.GetMaxFrequency() / (data.Indices.Maximum + 1.0);
 			samples = data.Samples.Unit != EngineeringUnit.Decibel ? samples : Array.ConvertAll(samples, bin => graph.Spectrum.GetLogReference() * (float)Math.Pow(10, bin / 20));
@@ -134,7 +144,7 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 		double ruler1 = RulerPosition(rulers == null ? null : rulers.Line1());
 		double ruler2 = RulerPosition(rulers == null ? null : rulers.Line2());
 		// A time ruler reads in samples from the capture's start (the time axis' units); Calculate takes seconds from the trigger.
-		if (!(strategy is SpectrumMeasurementCommon))
+		if (!spectral)
 		{
 			ruler1 = (ruler1 - trigger) * interval;
 			ruler2 = (ruler2 - trigger) * interval;

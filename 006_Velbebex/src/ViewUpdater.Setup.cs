@@ -105,7 +105,7 @@ internal sealed partial class ViewUpdater
             UiInvoker.InvokeOnUiThread(new MethodInvoker(DrawNow), null);
             return;
         }
-        ManualResetEvent done = new ManualResetEvent(false);
+        using (ManualResetEvent done = new ManualResetEvent(false))
         lock (_graphsLock)
         {
             BufferSynchroniser.SyncNode parent = new BufferSynchroniser.SyncNode(_scope, delegate(BufferSynchroniser.SyncNode finished) { done.Set(); });
