@@ -365,10 +365,10 @@ internal partial class TabViewportHost : UserControl, IViewportContainer
         ChildProvider childProvider = new ChildProvider( GetViewportChildFromVisibleArea );
 
         // The tab control is read on its own UI thread; calls from other threads are marshalled
-        // there through Invoke.
+        // there (none once the window has closed).
         if ( _panel.InvokeRequired )
         {
-            return (ScopeViewBase)_panel.Invoke( childProvider );
+            return (ScopeViewBase)UiInvoker.InvokeOnUiThread( childProvider, null );
         }
 
         return GetViewportChildFromVisibleArea();
