@@ -116,10 +116,7 @@ namespace GarraRio.Tests
         /// <summary> The main window, shown with the demo unit's window capturing </summary>
         private static DropHostForm MainWindow()
         {
-            var form = new DropHostForm();
-            UiInvoker.SyncInvoker = form;
-            form.Show();
-            form.StopAutoUpdateTimer();
+            var form = FileTests.ShowMainWindow();
             Pump(() => form.InterfaceManager.ActiveWindow != null && All(form).OfType<PlotControl>().Any());
             return form;
         }

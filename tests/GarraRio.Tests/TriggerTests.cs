@@ -24,7 +24,7 @@ public class TriggerTests
         return controller;
     }
 
-    private static float[] CaptureVolts(IDeviceModel model, int channel)
+    internal static float[] CaptureVolts(IDeviceModel model, int channel)
     {
         model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
         DataBuffer data = null;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Velbebex.GarraRio.DeviceConfiguration.Adapters.TriggerAdapters;
@@ -77,13 +76,7 @@ public class TriggerUiTests
             controller.GetTriggerAdapter().SetSources(new[] { 1 });
             controller.TriggerConfig.PulseType = PulseWidthQualifierType.GreaterThan;
             controller.GetPreTriggerCalculator().SetLowerTime(450f);
-            model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
-            DataBuffer data = null;
-            ManualResetEvent done = new ManualResetEvent(false);
-            model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block), 0);
-            Assert.True(done.WaitOne(5000));
-            float[] volts = new float[data.NumSamples];
-            VoltageConverterFactory.CreateConverter(model.ChannelConfig(1), false).ToVolts(data.Channel(1), volts, volts.Length);
+            float[] volts = TriggerTests.CaptureVolts(model, 1);
             Assert.InRange(volts[0], -0.05f, 0.05f);
             Assert.True(volts[5] < volts[0]);
         }
@@ -109,13 +102,7 @@ public class TriggerUiTests
         controller.GetTriggerAdapter().DirectionAdapter.SetDirection(TriggerThresholdDirection.Rising);
         controller.GetTriggerAdapter().SourceSyncAdapters[0].SetUpperThreshold(0.5f);
         controller.TriggerConfig.PreTrigger = 25f;
-        model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
-        DataBuffer data = null;
-        ManualResetEvent done = new ManualResetEvent(false);
-        model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block), 0);
-        Assert.True(done.WaitOne(5000));
-        float[] volts = new float[data.NumSamples];
-        VoltageConverterFactory.CreateConverter(model.ChannelConfig(0), false).ToVolts(data.Channel(0), volts, volts.Length);
+        float[] volts = TriggerTests.CaptureVolts(model, 0);
         int at = volts.Length / 4;
         Assert.InRange(volts[at], 0.45f, 0.55f);
         Assert.True(volts[at + 5] > volts[at] && volts[at - 5] < volts[at]);
@@ -148,10 +135,12 @@ public class TriggerUiTests
     /// the view's threshold handle is drawn at the level, and dragging it up sets a higher level
     /// that the toolbar's box shows.
     /// </summary>
-    [Fact]
-    public void AThresholdHandleDraggedInTheFirstViewSetsTheLevelAndTheToolbarsBox()
+    /// <summary>
+    /// Runs body on the model's window with its first view at 400 by 300, the toolbar's trigger in
+    /// Repeat on B, and the view's threshold handle.
+    /// </summary>
+    private static void WithTheThresholdHandle(IDeviceModel model, Action<CaptureWindow, TriggerController2.TriggerData, GraphView, TriggerThresholdHandle> body)
     {
-        IDeviceModel model = Open(DeviceSeries.None);
         InterfaceManager documents = new InterfaceManager(null);
         using (CaptureWindowGui gui = new CaptureWindowGui())
         {
@@ -167,27 +156,40 @@ public class TriggerUiTests
                 GraphView graph = ((GraphView2)document.ViewportGrid.SelectedViewport.GetSelectedViewportChild()).GetData();
                 graph.SetGraphSize(new System.Drawing.Size(400, 300));
                 graph.ResizeGraph();
-                TriggerThresholdHandle handle = (TriggerThresholdHandle)graph.GetSurface().GetTypes(typeof(TriggerThresholdHandle))[0];
-                System.Drawing.Rectangle plot = graph.Host.InnerArea;
-                Assert.True(handle.SelectableAtPoint(new System.Drawing.Point(plot.Right, plot.Top + plot.Height / 2)));
-                using (PlotControl surface = new PlotControl { Size = new System.Drawing.Size(400, 300) })
-                {
-                    graph.GetDrawingFactory().a(surface);
-                    Assert.Equal(graph.GetStyle().ColoursConfig.ThumbnailFillColour.ToArgb(), graph.GetDrawingFactory().d().GetPixel(plot.Right, plot.Top + plot.Height / 2).ToArgb());
-                }
-                handle.StartDrag(System.Drawing.Point.Empty);
-                handle.MoveBy(new System.Drawing.SizeF(0, -30));
-                handle.EndDrag();
-                TriggerController controller = document.DeviceModelAdapters.GetTriggerController();
-                float level = controller.TriggerConfig.GetTriggerProperties(controller.GetTriggerAdapter().MainSource).LevelVolts;
-                Assert.True(level > 0.1f, "level: " + level);
-                Assert.Equal(level, (float)trigger.Threshold.Value, 2);
+                body(document, trigger, graph, (TriggerThresholdHandle)graph.GetSurface().GetTypes(typeof(TriggerThresholdHandle))[0]);
             }
             finally
             {
                 document.Dispose();
             }
         }
+    }
+
+    private static void DragUp(TriggerThresholdHandle handle)
+    {
+        handle.StartDrag(System.Drawing.Point.Empty);
+        handle.MoveBy(new System.Drawing.SizeF(0, -30));
+        handle.EndDrag();
+    }
+
+    [Fact]
+    public void AThresholdHandleDraggedInTheFirstViewSetsTheLevelAndTheToolbarsBox()
+    {
+        WithTheThresholdHandle(Open(DeviceSeries.None), (document, trigger, graph, handle) =>
+        {
+            System.Drawing.Rectangle plot = graph.Host.InnerArea;
+            Assert.True(handle.SelectableAtPoint(new System.Drawing.Point(plot.Right, plot.Top + plot.Height / 2)));
+            using (PlotControl surface = new PlotControl { Size = new System.Drawing.Size(400, 300) })
+            {
+                graph.GetDrawingFactory().a(surface);
+                Assert.Equal(graph.GetStyle().ColoursConfig.ThumbnailFillColour.ToArgb(), graph.GetDrawingFactory().d().GetPixel(plot.Right, plot.Top + plot.Height / 2).ToArgb());
+            }
+            DragUp(handle);
+            TriggerController controller = document.DeviceModelAdapters.GetTriggerController();
+            float level = controller.TriggerConfig.GetTriggerProperties(controller.GetTriggerAdapter().MainSource).LevelVolts;
+            Assert.True(level > 0.1f, "level: " + level);
+            Assert.Equal(level, (float)trigger.Threshold.Value, 2);
+        });
     }
 
     /// <summary>
@@ -201,42 +203,15 @@ public class TriggerUiTests
         IChannelConfig b = model.ChannelConfig(1);
         b.Probe = ProbeRegistry.Instance.BuiltInProbes[1];
         b.ProbeRange = Array.Find(b.ProbeRangeChoices, r => r.InputRange.Max.Value == 1f);
-        InterfaceManager documents = new InterfaceManager(null);
-        using (CaptureWindowGui gui = new CaptureWindowGui())
+        WithTheThresholdHandle(model, (document, trigger, graph, handle) =>
         {
-            CaptureWindow document = new CaptureWindow(model, CaptureWindowType.Scope, gui.Presenter, documents, null, new CaptureTests.NoProgress());
-            documents.Add(document);
-            document.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
-            document.DeviceModelAdapters.AttachComponents();
-            try
-            {
-                TriggerController2.TriggerData trigger = Toolbar(document.DeviceModelAdapters, documents);
-                trigger.Mode.SelectedIndex = trigger.Mode.Items.IndexOf(TriggerMode.Repeat);
-                trigger.Source.SelectedIndex = 1;
-                GraphView graph = ((GraphView2)document.ViewportGrid.SelectedViewport.GetSelectedViewportChild()).GetData();
-                graph.SetGraphSize(new System.Drawing.Size(400, 300));
-                graph.ResizeGraph();
-                TriggerThresholdHandle handle = (TriggerThresholdHandle)graph.GetSurface().GetTypes(typeof(TriggerThresholdHandle))[0];
-                handle.StartDrag(System.Drawing.Point.Empty);
-                handle.MoveBy(new System.Drawing.SizeF(0, -30));
-                handle.EndDrag();
-                document.DeviceModelAdapters.GetTriggerController().TriggerConfig.PreTrigger = 50f;
-                model.BeginCapture(null).AsyncWaitHandle.WaitOne(5000);
-                DataBuffer data = null;
-                ManualResetEvent done = new ManualResetEvent(false);
-                model.Device.RequestData(new ObservableFlag(), model, delegate(DataBuffer d) { data = d; done.Set(); }, new DataRequest(0, (uint)model.SamplingConfig.CurrentNumSamples, 1, DataRequestType.Block), 0);
-                Assert.True(done.WaitOne(5000));
-                float[] volts = new float[data.NumSamples];
-                VoltageConverterFactory.CreateConverter(b, false).ToVolts(data.Channel(1), volts, volts.Length);
-                float shown = (float)trigger.Threshold.Value;
-                Assert.InRange(shown, 1f, 9f);
-                Assert.InRange(10f * volts[volts.Length / 2], shown - 0.2f, shown + 0.2f);
-            }
-            finally
-            {
-                document.Dispose();
-            }
-        }
+            DragUp(handle);
+            document.DeviceModelAdapters.GetTriggerController().TriggerConfig.PreTrigger = 50f;
+            float[] volts = TriggerTests.CaptureVolts(model, 1);
+            float shown = (float)trigger.Threshold.Value;
+            Assert.InRange(shown, 1f, 9f);
+            Assert.InRange(10f * volts[volts.Length / 2], shown - 0.2f, shown + 0.2f);
+        });
     }
 
     [Fact]
