@@ -116,7 +116,11 @@ internal class ChannelTools : ScopeContextProvider, IModelPresenter
 			probes.AddRange(channel().LibraryProbeChoices);
 			probes.AddRange(channel().LoadedProbeChoices);
 			return probes;
-		}, p => p.ToString(), () => channel().Probe, p => channel().Probe = p);
+		}, p => p.ToString(), () => channel().Probe, p =>
+		{
+			channel().Probe = p;
+			document.DeviceModelAdapters.GetTriggerController().OnLevelsChanged();
+		});
 		// Probes made in Tools → Probes since the last fill are offered too.
 		probe.DropDown += delegate { UpdateView(); };
 	}

@@ -86,6 +86,15 @@ internal partial class PreTriggerCalculator {
 	}
 
 	/// <summary>
+	/// The pre-trigger asked for, a percentage of the timebase span, which sample and timebase
+	/// changes keep.
+	/// </summary>
+	public void SetPreTrigger(float value) {
+		this.triggerTime = value;
+		this.Recalculate();
+	}
+
+	/// <summary>
 	/// The pre-trigger asked for is the device's when attaching; it is then kept in step with the
 	/// timebase source.
 	/// </summary>

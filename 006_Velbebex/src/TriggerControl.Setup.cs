@@ -48,7 +48,7 @@ internal partial class TriggerControl : IModelPresenter
     }
 
     /// <summary>
-    /// A level set on the graph shows in the toolbar.
+    /// A level set on the graph, or read under a new probe, shows in the toolbar.
     /// </summary>
     private void OnLevelsChanged(object sender, System.EventArgs e)
     {

@@ -26,7 +26,8 @@ internal partial class TriggerController {
 	}
 
 	/// <summary>
-	/// Raised when a level is set on the graph (a threshold handle dropped), for the toolbar to show it.
+	/// Raised when a level is set on the graph (a threshold handle dropped) or read under a new probe,
+	/// for the toolbar to show it.
 	/// </summary>
 	public event System.EventHandler LevelsChanged;
 

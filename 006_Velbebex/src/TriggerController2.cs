@@ -58,7 +58,7 @@ internal partial class TriggerController2 : ITriggerView
 		{
 			if (this.IsLive)
 			{
-				this.Trigger.TriggerConfig.PreTrigger = (float)data.PreTrigger.Value;
+				this.Trigger.GetPreTriggerCalculator().SetPreTrigger((float)data.PreTrigger.Value);
 				this.UpdateControls();
 			}
 		};

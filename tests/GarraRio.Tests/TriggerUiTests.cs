@@ -214,6 +214,43 @@ public class TriggerUiTests
         });
     }
 
+    /// <summary>
+    /// 2 V under B's x10 probe is 0.2 V at the input, which B reads as 0.2 V once its probe is x1.
+    /// </summary>
+    [Fact]
+    public void TheToolbarShowsTheLevelInTheNewProbesUnitsWhenTheSourcesProbeChanges()
+    {
+        IDeviceModel model = Open(DeviceSeries.None);
+        model.ChannelConfig(1).Probe = ProbeRegistry.Instance.BuiltInProbes[1];
+        WithTheThresholdHandle(model, (document, trigger, graph, handle) =>
+        {
+            trigger.Threshold.Value = 2m;
+            using (ToolStrip strip = new ToolStrip())
+            {
+                new ChannelTools(strip).SetModel(document);
+                ToolStripComboBox probe = (ToolStripComboBox)strip.Items[7];
+                probe.SelectedIndex = probe.Items.IndexOf("x1");
+            }
+            Assert.Equal(0.2m, trigger.Threshold.Value);
+        });
+    }
+
+    [Fact]
+    public void APreTriggerSetOnTheToolbarStaysOverASampleCountChange()
+    {
+        WithTheThresholdHandle(Open(DeviceSeries.None), (document, trigger, graph, handle) =>
+        {
+            trigger.PreTrigger.Value = 50m;
+            using (ToolStrip strip = new ToolStrip())
+            {
+                CaptureSetupTools tools = new CaptureSetupTools(strip);
+                tools.SetModel(document);
+                tools.Samples.SelectedIndex = tools.Samples.Items.IndexOf("2000");
+            }
+            Assert.Equal(50f, document.DeviceModelAdapters.a().TriggerConfig.CurrentPreTrigger, 1);
+        });
+    }
+
     [Fact]
     public void ASourcePickedOnTheToolbarOfAStartedCaptureWindowReachesTheDevice()
     {
