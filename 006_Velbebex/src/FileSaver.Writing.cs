@@ -30,12 +30,12 @@ internal partial class FileSaver
     /// </summary>
     public bool Animated { get; set; }
 
-    private void SaveFile(string fileName, FileType fileType, int captureIndex)
+    private void SaveFile(string fileName, FileType fileType, int captureIndex, int numFiles)
     {
         AcquisitionContext buffer = this.interfaceManager.ActiveWindow.CircularBuffer;
         bool allBuffers = this.savePreference == SavePreference.AllBuffers;
         this.frameIndex = allBuffers ? 0 : captureIndex;
-        this.lastFrameIndex = allBuffers ? buffer.NumElements - 1 : captureIndex;
+        this.lastFrameIndex = allBuffers ? buffer.NumElements - 1 : captureIndex + numFiles - 1;
         this.progressTracker = new ProgressTracker(this.lastFrameIndex - this.frameIndex + 1);
         bool isImage = fileType == FileType.Png || fileType == FileType.Gif || fileType == FileType.Bmp;
         bool animated = this.Animated && fileType == FileType.Gif;

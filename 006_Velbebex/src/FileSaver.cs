@@ -101,7 +101,8 @@ internal partial class FileSaver
     /// <param name="fileType">Type of the file.</param>
     /// <param name="preference">The save preference.</param>
     /// <param name="captureIndex">The capture index.</param>
-    public void Save(string fileName, FileType fileType, SavePreference preference, int captureIndex)
+    /// <param name="numFiles">The number of buffers saved from the capture index.</param>
+    public void Save(string fileName, FileType fileType, SavePreference preference, int captureIndex, int numFiles = 1)
     {
         lock (this.objectLock)
         {
@@ -116,7 +117,7 @@ internal partial class FileSaver
                 this.isSaved = false;
                 // isSaved stays false if SaveFile throws, so IsSaved reports only a save that ran
                 // to completion.
-                this.SaveFile(fileName, fileType, captureIndex);
+                this.SaveFile(fileName, fileType, captureIndex, numFiles);
                 this.isSaved = true;
             }
             catch (IOException exception)

@@ -8,7 +8,7 @@ partial class ImageExportOperation
         FileSaver saver = new FileSaver(null, interfaceManager, null, null);
         saver.Animated = isAnimatedImageType;
         int captureIndex = bufferRange != null ? bufferRange.Minimum : interfaceManager.ActiveWindow.CircularBuffer.DisplayIndex;
-        saver.Save(destinationFile, FileTypeDetector.DetectFileType(destinationFile), savePreference, captureIndex);
+        saver.Save(destinationFile, FileTypeDetector.DetectFileType(destinationFile), savePreference, captureIndex, numFiles);
         exported = saver.IsSaved;
     }
 }

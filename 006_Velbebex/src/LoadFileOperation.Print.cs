@@ -5,10 +5,13 @@ partial class LoadFileOperation
 {
     partial void Print(InterfaceManager interfaceManager, ref bool printed)
     {
-        // /b: the buffer asked for is shown and printed.
-        if (bufferRange != null)
-            interfaceManager.ActiveWindow.CircularBuffer.Goto(bufferRange.Minimum);
-        printed = PrintActiveWindow(interfaceManager);
+        // /b: the buffers asked for are shown and printed, a page each.
+        for (int i = 0; i < numFiles; i++)
+        {
+            if (bufferRange != null)
+                interfaceManager.ActiveWindow.CircularBuffer.Goto(bufferRange.Minimum + i);
+            printed = PrintActiveWindow(interfaceManager);
+        }
     }
 
     /// <summary>

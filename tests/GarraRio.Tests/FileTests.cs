@@ -405,11 +405,13 @@ public class FileTests
     }
 
     /// <summary>
-    /// The launcher's /c with /b all: each buffer of the file goes to its own numbered file with its
-    /// own samples, the last ones too.
+    /// The launcher's /c with /b all or /b n:m: each buffer asked for goes to its own numbered file
+    /// with its own samples, the last ones too.
     /// </summary>
-    [Fact]
-    public void ConvertingEveryBufferWritesEachBuffersOwnSamples()
+    [Theory]
+    [InlineData("all", 1, 4)]
+    [InlineData("2:3", 2, 3)]
+    public void ConvertingSeveralBuffersWritesEachBuffersOwnSamples(string buffers, int first, int last)
     {
         string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(folder);
@@ -417,19 +419,20 @@ public class FileTests
         using (FileStream stream = File.Create(source))
         {
             FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= 4; i++)
             {
                 handler.WriteCapture(new CaptureData(new[] { new float[] { i, i }, new float[] { 0f, 0f } }, 2, DataRequestType.Block, new IndexRange(0, 2), 1, DateTime.Now));
             }
             handler.Close();
         }
 
-        AppHost.AppMain(new[] { "/c", WindowsPath(source), "/f", "csv", "/b", "all", "/d", WindowsPath(folder) }, true);
+        AppHost.AppMain(new[] { "/c", WindowsPath(source), "/f", "csv", "/b", buffers, "/d", WindowsPath(folder) }, true);
 
-        for (int i = 1; i <= 3; i++)
+        for (int i = first; i <= last; i++)
         {
-            Assert.Equal(i.ToString(), File.ReadAllLines(Path.Combine(folder, "x_" + i + ".csv"))[1].Split(',')[1]);
+            Assert.Equal(i.ToString(), File.ReadAllLines(Path.Combine(folder, "x_" + (i - first + 1) + ".csv"))[1].Split(',')[1]);
         }
+        Assert.Equal(last - first + 1, Directory.GetFiles(folder, "x_*.csv").Length);
         Directory.Delete(folder, true);
     }
 
