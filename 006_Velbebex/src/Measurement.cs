@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using Velbebex.Common;
 using Velbebex.Common.Dal;
 using Velbebex.GarraRio.ProcessingBlocks.Measurements;
@@ -134,10 +135,15 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 		// its bins' width, their values in volts.
 		CaptureData captured = capture.a() as CaptureData;
 		double interval = captured != null && captured.SampleSeconds > 0 ? captured.SampleSeconds : device.SamplingConfig.CurrentSamplingInterval.ToNanoseconds() * 1e-9;
+		double noiseBandwidth = 1;
 		if (spectral)
 		{
 			interval = graph.Spectrum.GetMaxFrequency() / (data.Indices.Maximum + 1.0);
 			samples = data.Samples.Unit != EngineeringUnit.Decibel ? samples : Array.ConvertAll(samples, bin => graph.Spectrum.GetLogReference() * (float)Math.Pow(10, bin / 20));
+			// The window the spectrum was taken through (over its 2·bins samples) spreads a tone's
+			// power over its noise bandwidth, in bins: N·Σw²/(Σw)².
+			float[] window = WindowFunctions.CreateWindow(2 * graph.Spectrum.GetNumBins(), graph.Spectrum.GetWindowType());
+			noiseBandwidth = window.Length * window.Sum(w => w * w) / Math.Pow(window.Sum(), 2);
 		}
 		int trigger = (int)(samples.Length * device.TriggerConfig.CurrentPreTrigger / 100f);
 		MarkerPair rulers = markers == null ? null : markers.PrimaryPair;
@@ -149,15 +155,15 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 			ruler1 = (ruler1 - trigger) * interval;
 			ruler2 = (ruler2 - trigger) * interval;
 		}
-		Add(Calculate(samples, interval, trigger, ruler1, ruler2));
+		Add(Calculate(samples, interval, trigger, ruler1, ruler2, noiseBandwidth));
 	}
 
 	/// <summary>
 	/// The value on one capture (spectrum measurements: on a spectrum, the interval its bins'
 	/// width). Ruler positions are in the view's axis units (seconds from the trigger; spectrum
-	/// views: hertz), NaN when not placed.
+	/// views: hertz), NaN when not placed; noiseBandwidth: the spectrum window's, in bins.
 	/// </summary>
-	public double Calculate(float[] samples, double interval, int trigger, double ruler1, double ruler2)
+	public double Calculate(float[] samples, double interval, int trigger, double ruler1, double ruler2, double noiseBandwidth = 1)
 	{
 		SpectrumMeasurementCommon spectral = strategy as SpectrumMeasurementCommon;
 		if (spectral == null)
@@ -165,7 +171,7 @@ internal class Measurement : ExistingMeasurement, INotifyPropertyChanged
 			MeasurementCalculator.GetSpan(scope, samples.Length, ToIndex(ruler1, trigger, interval), ToIndex(ruler2, trigger, interval), trigger, out int first, out int last);
 			return MeasurementCalculator.Calculate(strategy, samples, first, last, interval, settings.GetMeasurementThreshold());
 		}
-		return spectral.Calculate(scope, samples, interval, settings.GetHarmonicLevel(), settings.GetHarmonicArea(), ToBin(ruler1, interval), ToBin(ruler2, interval));
+		return spectral.Calculate(scope, samples, interval, settings.GetHarmonicLevel(), settings.GetHarmonicArea(), ToBin(ruler1, interval), ToBin(ruler2, interval), noiseBandwidth);
 	}
 
 	/// <summary>

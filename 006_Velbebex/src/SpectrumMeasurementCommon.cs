@@ -55,9 +55,9 @@ internal abstract class SpectrumMeasurementCommon : MeasurementBase
 	/// left out; each tone's power is summed over harmonicArea bins either side of its peak, and a
 	/// harmonic whose bins would meet the fundamental's is not told from it and left out.
 	/// Marker bins are -1 when there is no marker. Ratios are in dB, THD% in percent, the total
-	/// power in V² (the sum of the squared RMS bins).
+	/// power in V² (the sum of the squared RMS bins over the window's noise bandwidth in bins).
 	/// </summary>
-	public double Calculate(MeasurementScope scope, float[] spectrum, double binWidth, int harmonicLevel, int harmonicArea, int marker1Bin, int marker2Bin)
+	public double Calculate(MeasurementScope scope, float[] spectrum, double binWidth, int harmonicLevel, int harmonicArea, int marker1Bin, int marker2Bin, double noiseBandwidth = 1)
 	{
 		int first = 0;
 		while (first + 1 < spectrum.Length && spectrum[first + 1] < spectrum[first])
@@ -72,7 +72,7 @@ internal abstract class SpectrumMeasurementCommon : MeasurementBase
 				sum += spectrum[i];
 				power += (double)spectrum[i] * spectrum[i];
 			}
-			return GetMeasurementName == "MeasurementTotalPower" ? power : sum / (to - from + 1);
+			return GetMeasurementName == "MeasurementTotalPower" ? power / noiseBandwidth : sum / (to - from + 1);
 		}
 		int fundamental = Peak(spectrum, first, -1, 0);
 		if (scope == MeasurementScope.PeakNearestMarker1 && marker1Bin >= 0)

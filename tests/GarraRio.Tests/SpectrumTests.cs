@@ -1,5 +1,7 @@
 using System;
 using System.Threading;
+using Velbebex.Common;
+using Velbebex.GarraRio.ProcessingBlocks.Measurements;
 using Xunit;
 
 namespace GarraRio.Tests
@@ -48,6 +50,24 @@ namespace GarraRio.Tests
 			// half the amplitude times the Hamming window's mean, 0.54
 			Assert.InRange(peak.RelativeMagnitude, 2650, 2750);
 			Assert.Empty(results.GetChannelPeaks(1));
+		}
+
+		[Fact]
+		public void TotalPowerOfTheDemosSineIsItsPowerUnderEachWindow()
+		{
+			// The demo's B, a 1 V-peak sine: 0.5 V², though the window spreads it over 2 bins (Blackman-Harris) or 1.5 (Hann)
+			foreach (var window in new[] { FastFourierTransform.FFTWindow.BlackmanHarris, FastFourierTransform.FFTWindow.Hann })
+			{
+				var settings = new SpectrumSettings();
+				settings.SetWindowType(window);
+				GraphView graph = ViewportTests.DemoSpectrumView(settings, out Channel2 channel, out CaptureSignature capture);
+				CaptureWindow2 demo = ViewportTests.DemoWindow();
+				var store = new MeasurementStore(demo, 20);
+				var manager = new MeasurementManager(new MarkerGroup(graph), null, store, new HistogramCollection(100, store), new DeviceModelSelector(demo), null, null, false);
+				manager.CreateAndAdd(channel, new TotalPowerMeasurement(), MeasurementScope.WholeTrace, null, false);
+				manager.ProcessCapture(capture);
+				Assert.InRange(double.Parse(manager.GetMeasurements()[0].Result.Split(' ')[0]), 0.49, 0.51);
+			}
 		}
 	}
 }

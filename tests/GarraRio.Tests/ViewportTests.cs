@@ -25,7 +25,7 @@ public class ViewportTests
         return panel;
     }
 
-    private static CaptureWindow2 DemoWindow()
+    internal static CaptureWindow2 DemoWindow()
     {
         DeviceSelectionManager manager = new DeviceSelectionManager();
         manager.EnumerateDevices(DeviceSeries.None, null, new DeviceSeries[0], true);
@@ -123,7 +123,7 @@ public class ViewportTests
     /// A spectrum view of the settings' band, laid out at 400 x 300, drawing the spectrum of a
     /// capture of the demo's channel B (a 1 kHz sine of 1 V) as its series.
     /// </summary>
-    private static GraphView DemoSpectrumView(SpectrumSettings settings, out Channel2 channel, out CaptureSignature capture)
+    internal static GraphView DemoSpectrumView(SpectrumSettings settings, out Channel2 channel, out CaptureSignature capture)
     {
         CaptureWindow2 window = DemoWindow();
         window.SetSpectrumSettings(settings);
