@@ -99,7 +99,7 @@ internal partial class InterfaceManager
         }
     }
 
-    /// <summary> Loads a data file into new windows; loaded tells whether it worked </summary>
+    /// <summary> Loads a data file into new windows, named in the main window's title as a saved one is; loaded tells whether it worked </summary>
     partial void LoadFile(string fileName, ref bool loaded)
     {
         using (FileLoader loader = new FileLoader())
@@ -114,6 +114,10 @@ internal partial class InterfaceManager
                 if (loaded && loader.ChannelValues.Count == 0)
                 {
                     OpenFileWindow(loader.Captures);
+                }
+                if (loaded && mainWindow != null)
+                {
+                    mainWindow.SetTitle(Path.GetFileName(fileName));
                 }
             }
             catch (IOException e)

@@ -5,7 +5,8 @@ using System.Xml.Serialization;
 
 /// <summary>
 /// The user's settings, one item per category in the settings file (default.PSSETTINGS). A file
-/// of a newer breaking version or an unreadable one is refused and the defaults apply.
+/// of a newer breaking version or an unreadable one is refused: at the start the defaults apply,
+/// when opened (Open) the settings in use stay.
 /// </summary>
 internal class SettingsStore : ISettingsStore
 {
@@ -15,6 +16,7 @@ internal class SettingsStore : ISettingsStore
 
 	private readonly SettingsFile file;
 	private readonly string path;
+	private readonly AppException refusal;
 
 	/// <summary>
 	/// The settings file last read or written.
@@ -36,13 +38,19 @@ internal class SettingsStore : ISettingsStore
 	}
 
 	/// <summary>
-	/// Reads a settings file in place of the settings in use, as the start reads the user's file.
+	/// Reads a settings file in place of the settings in use, as the start reads the user's file; a
+	/// refused file leaves the settings in use and its refusal is thrown.
 	/// </summary>
 	public static void Open(string source)
 	{
+		SettingsStore store = new SettingsStore(source, SettingsPaths.PrimarySettingsPath);
+		if (store.refusal != null)
+		{
+			throw store.refusal;
+		}
 		lock (instanceLock)
 		{
-			instance = new SettingsStore(source, SettingsPaths.PrimarySettingsPath);
+			instance = store;
 		}
 	}
 
@@ -75,6 +83,7 @@ internal class SettingsStore : ISettingsStore
 			catch (AppException e)
 			{
 				Log.Write(TraceLevel.Warning, "Settings file refused: " + source, e);
+				refusal = e;
 			}
 		}
 		if (file == null)

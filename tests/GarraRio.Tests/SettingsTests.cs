@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using Xunit;
 
 // The program keeps its settings, device registry and demo unit in process-wide singletons, so
@@ -68,6 +70,63 @@ namespace GarraRio.Tests
             file.CreateItem("a/b");
             Assert.Throws<DuplicateItemException>(() => file.CreateItem("a/b"));
             Assert.NotNull(file.CreateItemAlways("a/b"));
+        }
+
+        /// <summary> A settings file opened (here dropped) that is refused is told of in a box and leaves the settings in use </summary>
+        [Fact]
+        public void ARefusedSettingsFileLeavesAChangedValueInUse()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pssettings");
+            File.WriteAllText(file, "not xml");
+            int before = GuiItemSettings.Instance.MeasurementsFontSizeIndex;
+            bool told = false;
+            using (DropHostForm form = FileTests.ShowMainWindow())
+            using (Timer boxes = new Timer { Interval = 200 })
+            {
+                GuiItemSettings.Instance.MeasurementsFontSizeIndex = 2;
+                boxes.Tick += delegate
+                {
+                    CustomMessageBox box = Application.OpenForms.OfType<CustomMessageBox>().FirstOrDefault();
+                    if (box != null)
+                    {
+                        told = true;
+                        box.DialogResult = DialogResult.OK;
+                    }
+                };
+                boxes.Start();
+                DataObject data = new DataObject(DataFormats.FileDrop, new[] { file });
+                form.GetFileDragDropHandler().HandleDragDrop(new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.None));
+
+                Assert.Equal(2, GuiItemSettings.Instance.MeasurementsFontSizeIndex);
+                Assert.True(told);
+                GuiItemSettings.Instance.MeasurementsFontSizeIndex = before;
+                form.Close();
+            }
+            File.Delete(file);
+        }
+
+        /// <summary> A data file opened (here dropped) is named in the main window's title, as a saved one is </summary>
+        [Fact]
+        public void TheTitleNamesTheFileOpenedAfterAnotherSaved()
+        {
+            string opened = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
+            string saved = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
+            using (DropHostForm form = FileTests.ShowMainWindow())
+            {
+                CaptureWindow live = (CaptureWindow)form.InterfaceManager.ActiveWindow;
+                FileTests.WaitFor(() => live.CircularBuffer.NumElements >= 1);
+                live.Stop();
+                Assert.True(form.Save(opened, SavePreference.AllBuffers));
+                Assert.True(form.Save(saved, SavePreference.AllBuffers));
+
+                DataObject data = new DataObject(DataFormats.FileDrop, new[] { opened });
+                form.GetFileDragDropHandler().HandleDragDrop(new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.None));
+
+                Assert.EndsWith(" - " + Path.GetFileName(opened), form.Text);
+                form.Close();
+            }
+            File.Delete(opened);
+            File.Delete(saved);
         }
     }
 }
