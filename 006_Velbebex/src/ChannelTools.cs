@@ -107,6 +107,9 @@ internal class ChannelTools : ScopeContextProvider, IModelPresenter
 			channel().AutoRangeEnabled = range == null;
 			if (range != null)
 				channel().ProbeRange = range;
+			// A live window's next capture is drawn at the new range; a stopped one (an opened file's) has none to come.
+			if (!document.Started)
+				document.Update(false);
 		});
 		AddCombo<Coupling>(50, false, () => channel().CouplingModeChoices, CouplingName, () => channel().CouplingMode, coupling => channel().CouplingMode = coupling);
 		AddCombo<BandwidthLimit>(50, false, () => channel().BandwidthLimitChoices, limit => limit.ToString(), () => channel().BandwidthLimit, limit => channel().BandwidthLimit = limit);

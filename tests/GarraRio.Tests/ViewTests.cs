@@ -281,4 +281,37 @@ public class ViewTests
             Assert.Equal("2000", ((System.Windows.Forms.Label)typeof(ScopePropertiesBox).GetField("numSamplesLbl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box)).Text);
         }
     }
+
+    /// <summary>
+    /// File, Open: the file's window is stopped, so no capture comes to draw a range picked on the toolbar; the pick itself redraws A's axis at ±2 V.
+    /// </summary>
+    [Fact]
+    public void ARangePickedInAnOpenedFilesWindowRescalesThatChannelsAxis()
+    {
+        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".psdata");
+        using (System.IO.FileStream stream = System.IO.File.Create(file))
+        {
+            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
+            handler.WriteCapture(new CaptureData(new[] { new float[] { 1f, -1f }, new float[] { 0f, 0f } }, 2, DataRequestType.Block, new IndexRange(0, 2), 1, System.DateTime.Now));
+            handler.Close();
+        }
+        using (DropHostForm form = FileTests.ShowMainWindow())
+        {
+            form.InterfaceManager.lmy(file);
+            IDocumentWindow window = form.InterfaceManager.ActiveWindow;
+            AxisSet axes = ((GraphView2)window.CurrentViewportChild).GetData().GetAxisSet();
+            // The view takes its series when the capture is drawn.
+            System.Func<double> spanOfA = () => System.Linq.Enumerable.Sum(axes.AllSeries(), series => series.SourceIndex() == 0 ? axes.ViewFor(series).Transform.Span : 0);
+            Assert.True(FileTests.WaitFor(() => spanOfA() == -40));
+            using (System.Windows.Forms.ToolStrip strip = new System.Windows.Forms.ToolStrip())
+            {
+                new ChannelTools(strip).SetModel(window);
+                System.Windows.Forms.ToolStripComboBox range = (System.Windows.Forms.ToolStripComboBox)strip.Items[1];
+                range.SelectedIndex = range.Items.IndexOf("±2 V");
+            }
+            Assert.True(FileTests.WaitFor(() => spanOfA() == -4));
+            form.Close();
+        }
+        System.IO.File.Delete(file);
+    }
 }
