@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 
 internal partial class Axis
 {
@@ -19,8 +20,9 @@ internal partial class Axis
     }
 
     /// <summary>
-    /// Labels the axis at round values (1, 2 or 5 times a power of ten) about every 50 pixels;
-    /// returns the labels' positions along the axis.
+    /// Labels the axis at round values (1, 2 or 5 times a power of ten) about every 50 pixels, or
+    /// further apart where the widest label and a gap need it; returns the labels' positions along
+    /// the axis.
     /// </summary>
     public float[] CalculateLayout(AxisView view, SizeF size, int decimalPrecision)
     {
@@ -44,25 +46,34 @@ internal partial class Axis
             return new float[0];
         }
 
+        // Round steps about every 50 pixels, then the next round step (2.5 times this one, rounded
+        // down) while the widest label and a gap don't fit in one step.
         double rough = range / Math.Max(1d, Math.Floor(length / 50f));
-        double step = Math.Pow(10d, Math.Floor(Math.Log10(rough)));
-        if (step * 5 <= rough)
+        float[] result;
+        do
         {
-            step *= 5;
-        }
-        else if (step * 2 <= rough)
-        {
-            step *= 2;
-        }
+            double step = Math.Pow(10d, Math.Floor(Math.Log10(rough)));
+            if (step * 5 <= rough)
+            {
+                step *= 5;
+            }
+            else if (step * 2 <= rough)
+            {
+                step *= 2;
+            }
 
-        var positions = new System.Collections.Generic.List<float>();
-        for (double value = Math.Ceiling(low / step) * step; value <= high; value += step)
-        {
-            positions.Add((float)view.PositionToValue(value / view.LabelScale));
-        }
+            var positions = new System.Collections.Generic.List<float>();
+            for (double value = Math.Ceiling(low / step) * step; value <= high; value += step)
+            {
+                positions.Add((float)view.PositionToValue(value / view.LabelScale));
+            }
 
-        float[] result = positions.ToArray();
-        this.Update(result, view, size, decimalPrecision);
+            result = positions.ToArray();
+            this.Update(result, view, size, decimalPrecision);
+            rough = step * 2.5;
+        }
+        while (result.Length > 1 && Math.Abs(result[1] - result[0]) < this.Labels.Cast<AxisLabel>().Max(label => label.Length) + 6f);
+
         return result;
     }
 

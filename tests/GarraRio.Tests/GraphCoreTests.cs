@@ -138,6 +138,30 @@ public class GraphScalingTests
         return graph;
     }
 
+    /// <summary>
+    /// 100000 demo samples over an 800 px graph: round steps about every 50 px fell 29 px apart under 40 px labels.
+    /// </summary>
+    [Fact]
+    public void TheTimeAxisLabelsOfAWideGraphDoNotOverlap()
+    {
+        Series series;
+        Channel2 channel;
+        IDeviceModel model;
+        GraphView graph = GraphWithSeries(out series, out channel, out model);
+        graph.SetGraphSize(new Size(800, 300));
+        graph.ResizeGraph();
+        model.SamplingConfig.ConfigureNumSamples(100000);
+        AxisDataRegistry.AddChannelResult(graph.CreateSeriesPainter(null), new AcquisitionResult(new ChannelResult(new NonEquidistantArray(new float[1000], EngineeringUnit.Volts), new IndexRange(0, 999), 0), null), channel);
+        graph.Render(Graphics.FromImage(new Bitmap(800, 300)));
+        System.Collections.IList labels = graph.GetAxisSet().TimeAxis().Axis.Labels;
+        Assert.True(labels.Count > 5);
+        for (int i = 1; i < labels.Count; i++)
+        {
+            AxisLabel left = (AxisLabel)labels[i - 1], right = (AxisLabel)labels[i];
+            Assert.True(right.Location - left.Location >= (left.Length + right.Length) / 2, left.Text + " runs into " + right.Text);
+        }
+    }
+
     [Fact]
     public void AGraphLaidOutOnceHasItsPlotBesideTheAxesItsSeriesGave()
     {
