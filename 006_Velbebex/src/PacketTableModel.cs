@@ -184,6 +184,9 @@ internal partial class PacketTableModel
    /// <param name="packetList">The packets to add.</param>
    public void EnqueuePackets(List<SerialPacket> packetList)
       {
+      // A batch decoded before the protocol changed is of the old decoder, not of these lists.
+      if (packetList.Count > 0 && packetList[0].Packetizer != cache.Decoder)
+         return;
       panel.ApplyForeColor();
       // A new worker is started only when there is none or the previous one can no longer run; a
       // running or waiting worker keeps being used.

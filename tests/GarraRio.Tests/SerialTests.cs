@@ -262,4 +262,26 @@ public class SerialTests
         Assert.Equal(string.Empty, table.GetCellValue(1, "DATA"));
         table.Shutdown();
     }
+
+    [Fact]
+    public void RowsDecodedBeforeTheProtocolChangedDoNotReachTheNewProtocolsTable()
+    {
+        DataCache cache = new ChannelStore().GetDataCache(Channel(), true);
+        cache.SetProtocol("CAN Low");
+        cache.Settings.GetType().GetProperty("BitRate").SetValue(cache.Settings, 1f / (Spb * Interval), null);
+        cache.SampleInterval = Interval;
+        cache.Hysteresis = 0.2f;
+        List<SerialPacket> can = cache.Decode(new[] { Wave(new string('1', 12) + CanFrame(0x123, new byte[] { 0x11 }) + "111") }, 0);
+        PacketTableModel table = cache.ScopeView();
+        // The switch makes the UART lists; the CAN rows posted before it come in after.
+        cache.SetProtocol("RS232/UART");
+        ((UartDecoderSettings)cache.Settings).BitRate = 1f / (Spb * Interval);
+        table.ReloadPackets();
+        table.EnqueuePackets(can);
+        cache.Decode(new[] { Wave("11" + Uart(0x5A, false) + "11") }, 0);
+        table.RebuildFromCache();
+        WaitForTable(table, 1);
+        Assert.Equal("5A", table.GetCellValue(0, "DATA"));
+        table.Shutdown();
+    }
 }

@@ -22,6 +22,7 @@ namespace Velbebex.GarraRio.SerialDecoding
             Validity = SerialPacketValidity.Invalid;
         }
 
+        public PacketDecoderBase Packetizer { get { return _packetizer; } }
         public int PacketNumber { get; protected set; }
         public int StartIndex { get; protected set; }
         public int EndIndex { get; protected set; }
