@@ -131,11 +131,6 @@ public class TriggerUiTests
     }
 
     /// <summary>
-    /// The window's first view is built while the trigger is off; once the toolbar turns it on,
-    /// the view's threshold handle is drawn at the level, and dragging it up sets a higher level
-    /// that the toolbar's box shows.
-    /// </summary>
-    /// <summary>
     /// Runs body on the model's window with its first view at 400 by 300, the toolbar's trigger in
     /// Repeat on B, and the view's threshold handle.
     /// </summary>
@@ -172,6 +167,11 @@ public class TriggerUiTests
         handle.EndDrag();
     }
 
+    /// <summary>
+    /// The window's first view is built while the trigger is off; once the toolbar turns it on,
+    /// the view's threshold handle is drawn at the level, and dragging it up sets a higher level
+    /// that the toolbar's box shows.
+    /// </summary>
     [Fact]
     public void AThresholdHandleDraggedInTheFirstViewSetsTheLevelAndTheToolbarsBox()
     {
