@@ -35,9 +35,16 @@ internal static class TimersStoppedAtUnload
             {
                 all = timers.ToArray();
             }
+            // Stopped, not disposed: a capture still finishing may set its timer going again.
             foreach (Timer timer in all)
             {
-                timer.Dispose();
+                try
+                {
+                    timer.Change(Timeout.Infinite, Timeout.Infinite);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
             // The thread drops stopped timers on its next pass (after one more sort): it is woken
             // for it, and the unload goes on once the list is empty.
