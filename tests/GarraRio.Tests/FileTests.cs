@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Velbebex.Common.Dal;
 using Xunit;
@@ -322,6 +323,20 @@ public class FileTests
         return form;
     }
 
+    /// <summary> Writes a data file (.psdata) holding the captures </summary>
+    internal static void WriteDataFile(string file, params CaptureData[] captures)
+    {
+        using (FileStream stream = File.Create(file))
+        {
+            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
+            foreach (CaptureData capture in captures)
+            {
+                handler.WriteCapture(capture);
+            }
+            handler.Close();
+        }
+    }
+
     internal static bool WaitFor(Func<bool> done)
     {
         for (int i = 0; i < 200 && !done(); i++)
@@ -346,11 +361,8 @@ public class FileTests
     {
         string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
         string again = Path.ChangeExtension(file, ".again.psdata");
-        using (DropHostForm form = new DropHostForm())
+        using (DropHostForm form = ShowMainWindow())
         {
-            UiInvoker.SyncInvoker = form;
-            form.Show();
-            form.StopAutoUpdateTimer();
             CaptureWindow live = (CaptureWindow)form.InterfaceManager.ActiveWindow;
             live.AlarmController.Devices[Velbebex.GarraRio.Alarms.AlarmSourceType.Capture].PopulateAlarms(new List<Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem> { new Velbebex.Common.Dal.Settings.AlarmSettings.ActionItem(AlarmRegistry.AlarmAction.SaveCurrent, file, 0, false) });
             WaitFor(() => File.Exists(file) && new FileInfo(file).Length > 0);
@@ -416,15 +428,7 @@ public class FileTests
         string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(folder);
         string source = Path.Combine(folder, "x.psdata");
-        using (FileStream stream = File.Create(source))
-        {
-            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
-            for (int i = 1; i <= 4; i++)
-            {
-                handler.WriteCapture(new CaptureData(new[] { new float[] { i, i }, new float[] { 0f, 0f } }, 2, DataRequestType.Block, new IndexRange(0, 2), 1, DateTime.Now));
-            }
-            handler.Close();
-        }
+        WriteDataFile(source, Enumerable.Range(1, 4).Select(i => new CaptureData(new[] { new float[] { i, i }, new float[] { 0f, 0f } }, 2, DataRequestType.Block, new IndexRange(0, 2), 1, DateTime.Now)).ToArray());
 
         AppHost.AppMain(new[] { "/c", WindowsPath(source), "/f", "csv", "/b", buffers, "/d", WindowsPath(folder) }, true);
 
@@ -501,12 +505,7 @@ public class FileTests
         }
         foreach (string name in new[] { "one", "two" })
         {
-            using (FileStream stream = File.Create(Path.Combine(folder, name + ".psdata")))
-            {
-                FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
-                handler.WriteCapture(new CaptureData(new[] { a, b }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, DateTime.Now));
-                handler.Close();
-            }
+            WriteDataFile(Path.Combine(folder, name + ".psdata"), new CaptureData(new[] { a, b }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, DateTime.Now));
         }
 
         AppHost.AppMain(new[] { "/c", WindowsPath(Path.Combine(folder, "*.psdata")), "/f", format, "/d", WindowsPath(output) }, true);
@@ -549,12 +548,7 @@ public class FileTests
         Directory.CreateDirectory(folder);
         CaptureData capture = new CaptureData(new[] { new float[100] }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, DateTime.Now);
         capture.SampleSeconds = 10.24e-6;
-        using (FileStream stream = File.Create(Path.Combine(folder, "x.psdata")))
-        {
-            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
-            handler.WriteCapture(capture);
-            handler.Close();
-        }
+        WriteDataFile(Path.Combine(folder, "x.psdata"), capture);
 
         AppHost.AppMain(new[] { "/c", WindowsPath(Path.Combine(folder, "x.psdata")), "/f", "csv", "/d", WindowsPath(folder) }, true);
 
@@ -573,12 +567,7 @@ public class FileTests
             return;
         }
         string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
-        using (FileStream stream = File.Create(file))
-        {
-            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
-            handler.WriteCapture(Capture(1f));
-            handler.Close();
-        }
+        WriteDataFile(file, Capture(1f));
         TextWriter error = Console.Error;
         StringWriter messages = new StringWriter();
         Console.SetError(messages);
@@ -604,20 +593,17 @@ public class FileTests
         string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(folder);
         string file = Path.Combine(folder, "x.psdata");
-        using (FileStream stream = File.Create(file))
+        List<CaptureData> captures = new List<CaptureData>();
+        foreach (float level in new[] { 1f, 5f, 1f })
         {
-            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
-            foreach (float level in new[] { 1f, 5f, 1f })
+            float[] a = new float[100];
+            for (int i = 0; i < 100; i++)
             {
-                float[] a = new float[100];
-                for (int i = 0; i < 100; i++)
-                {
-                    a[i] = level * (float)Math.Sin(i / 10.0);
-                }
-                handler.WriteCapture(new CaptureData(new[] { a }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, new DateTime(2026, 1, 2)));
+                a[i] = level * (float)Math.Sin(i / 10.0);
             }
-            handler.Close();
+            captures.Add(new CaptureData(new[] { a }, 100, DataRequestType.Block, new IndexRange(0, 100), 1, new DateTime(2026, 1, 2)));
         }
+        WriteDataFile(file, captures.ToArray());
         List<byte[]> pictures = new List<byte[]>();
         using (DropHostForm form = ShowMainWindow())
         {

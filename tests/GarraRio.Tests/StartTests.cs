@@ -141,12 +141,8 @@ namespace GarraRio.Tests
             AutomationServer.StartIpcServer();
             if (ChannelServices.GetChannel("ipc client") == null)
                 ChannelServices.RegisterChannel(new IpcClientChannel(), false);
-            using (var form = new DropHostForm())
+            using (var form = FileTests.ShowMainWindow())
             {
-                UiInvoker.SyncInvoker = form;
-                form.Show();
-                // Disposing does not close the form, so its update check would still fire in a later test.
-                form.StopAutoUpdateTimer();
                 var client = Task.Run(() =>
                 {
                     var automation = (IAutomation)RemotingServices.Connect(typeof(IAutomation), AutomationUrls.GetLocal());

@@ -289,12 +289,7 @@ public class ViewTests
     public void ARangePickedInAnOpenedFilesWindowRescalesThatChannelsAxis()
     {
         string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".psdata");
-        using (System.IO.FileStream stream = System.IO.File.Create(file))
-        {
-            FileStreamHandler handler = new FileStreamHandler(stream, FileType.Extended, true);
-            handler.WriteCapture(new CaptureData(new[] { new float[] { 1f, -1f }, new float[] { 0f, 0f } }, 2, DataRequestType.Block, new IndexRange(0, 2), 1, System.DateTime.Now));
-            handler.Close();
-        }
+        FileTests.WriteDataFile(file, new CaptureData(new[] { new float[] { 1f, -1f }, new float[] { 0f, 0f } }, 2, DataRequestType.Block, new IndexRange(0, 2), 1, System.DateTime.Now));
         using (DropHostForm form = FileTests.ShowMainWindow())
         {
             form.InterfaceManager.lmy(file);
