@@ -10,6 +10,8 @@ internal partial class PreTriggerCalculator {
 
 	private float upperTime;
 
+	private bool hasTriggerTime;
+
 	public PreTriggerCalculator(IDeviceModel deviceModel, IConfigurationSource timebaseSource, ISampleSettings sampleSource) {
 		this.deviceModel = deviceModel;
 		this.timebaseSource = timebaseSource;
@@ -95,11 +97,15 @@ internal partial class PreTriggerCalculator {
 	}
 
 	/// <summary>
-	/// The pre-trigger asked for is the device's when attaching; it is then kept in step with the
-	/// timebase source.
+	/// The pre-trigger asked for is the device's when first attaching (a re-attach keeps it: the
+	/// device's then holds the delay's offset); it is then kept in step with the timebase source.
 	/// </summary>
 	public void AttachToDeviceModel() {
-		this.triggerTime = this.deviceModel.TriggerConfig.CurrentPreTrigger;
+		if (!this.hasTriggerTime) {
+			this.triggerTime = this.deviceModel.TriggerConfig.CurrentPreTrigger;
+			this.hasTriggerTime = true;
+		}
+
 		if (this.timebaseSource != null) {
 			this.timebaseSource.SettingsChanged += this.Recalculate;
 		}

@@ -135,6 +135,36 @@ public class TriggerTests
     }
 
     /// <summary>
+    /// The unit applies the delay only while it is on, and the pre-trigger asked for counts it only
+    /// then; a mode switch re-attaches the calculator, which keeps what was asked for.
+    /// </summary>
+    [Fact]
+    public void ThePreTriggerAskedForCountsTheDelayOnlyWhileItIsOnAndStaysOverModeSwitches()
+    {
+        IDeviceModel model = OpenDemo();
+        CaptureWindow2 window = new CaptureWindow2(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
+        window.AttachComponents();
+        TriggerController controller = window.GetTriggerController();
+        PreTriggerCalculator calculator = controller.GetPreTriggerCalculator();
+        controller.TriggerConfig.Mode = TriggerMode.Repeat;
+        controller.TriggerConfig.TimeDelayEnabled = true;
+        calculator.SetPreTrigger(50f);
+        calculator.TimeDelay = -195 * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds();
+        calculator.SetPreTrigger(50f);
+        float delayed = model.TriggerConfig.CurrentPreTrigger;
+        Assert.InRange(delayed, 39f, 41f);
+        for (int i = 0; i < 2; i++)
+        {
+            window.SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType.Spectrum);
+            window.SetWindowType(Velbebex.GarraRio.Gui.CaptureWindowType.Scope);
+        }
+        Assert.Equal(delayed, model.TriggerConfig.CurrentPreTrigger, 3);
+        controller.TriggerConfig.TimeDelayEnabled = false;
+        calculator.SetPreTrigger(50f);
+        Assert.Equal(50f, model.TriggerConfig.CurrentPreTrigger, 3);
+    }
+
+    /// <summary>
     /// The unit's delay counts forward only: a delay of minus 100 samples takes 100 more samples
     /// before the event, so the demo's rising zero crossing of channel B lies 100 samples after
     /// the trigger point (the capture's middle), and there the sine is still far below zero.

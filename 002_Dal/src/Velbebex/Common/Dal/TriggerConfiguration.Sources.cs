@@ -217,12 +217,12 @@ namespace Velbebex.Common.Dal {
 
         /// <summary>
         /// Microseconds from the start of a collection to its first sample, which comes the trigger
-        /// delay later.
+        /// delay later while the delay is on.
         /// </summary>
         public long CalculateAdjustedCollectionStartTime()
         {
             TimeInterval interval = m_parent.SamplingConfig.CurrentSamplingInterval;
-            return (long)Math.Round(aqx * interval.TimeUnitsToMicroseconds());
+            return CurrentTimeDelayEnabled ? (long)Math.Round(aqx * interval.TimeUnitsToMicroseconds()) : 0;
         }
 
         public partial class ChannelTrigger
