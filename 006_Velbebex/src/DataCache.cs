@@ -24,6 +24,9 @@ internal partial class DataCache : IDisposable
 
     public PacketDecoderBase Decoder { get { return decoder; } }
 
+    /// <summary>Held while the decoder loads, decodes or is switched (and the old one disposed).</summary>
+    public object SyncRoot { get { return sync; } }
+
     public DecoderSettingsBase Settings { get { return settings; } }
 
     public bool IsRunning { get { return decoder != null && settings != null && settings.IsEnabled; } }

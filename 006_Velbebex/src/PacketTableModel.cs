@@ -785,11 +785,14 @@ internal partial class PacketTableModel
             // the next batch.
             presenter.GetFrameSelection(out frameTypes, out selectedFrameTypes);
             ((IPacketBindingList)viewPackets).RaiseListChanged = false;
-            if (batch != null)
-               foreach (SerialPacket packet in batch)
-                  {
-                  AddPacket(packet);
-                  }
+            // The rows read their decoder as they are added; a protocol switch disposes it under the
+            // cache's lock, so they are added under that lock, and only while it is the cache's.
+            lock (cache.SyncRoot)
+               if (batch != null && (batch.Count == 0 || batch[0].Packetizer == cache.Decoder))
+                  foreach (SerialPacket packet in batch)
+                     {
+                     AddPacket(packet);
+                     }
 
             batch = null;
             PostToView(filteredPackets);

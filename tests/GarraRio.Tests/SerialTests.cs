@@ -284,4 +284,43 @@ public class SerialTests
         Assert.Equal("5A", table.GetCellValue(0, "DATA"));
         table.Shutdown();
     }
+
+    /// <summary>A CAN row over samples 0 to 100 whose table record is slow to make.</summary>
+    private class SlowPacket : PacketCANL
+    {
+        public readonly System.Threading.ManualResetEvent Entered = new System.Threading.ManualResetEvent(false);
+
+        public SlowPacket(PacketDecoderBase decoder) : base(decoder, false)
+        {
+            EndIndex = 100;
+        }
+
+        protected override PacketRecord CreateRecord()
+        {
+            Entered.Set();
+            System.Threading.Thread.Sleep(300);
+            return base.CreateRecord();
+        }
+    }
+
+    /// <summary>
+    /// A switch while the table adds a batch disposes the batch's decoder only after it: the rows
+    /// read their decoder's samples, not a disposed one's (none, or an index past them).
+    /// </summary>
+    [Fact]
+    public void AProtocolSwitchWaitsForTheRowsTheTableIsAddingFromTheOldDecoder()
+    {
+        DataCache cache = new ChannelStore().GetDataCache(Channel(), true);
+        cache.SetProtocol("CAN Low");
+        cache.SampleInterval = Interval;
+        cache.Decode(new[] { Wave(new string('1', 12) + CanFrame(0x123, new byte[] { 0x11 }) + "111") }, 0);
+        PacketTableModel table = cache.ScopeView();
+        table.ReloadPackets();
+        SlowPacket row = new SlowPacket(cache.Decoder);
+        table.EnqueuePackets(new List<SerialPacket> { row });
+        Assert.True(row.Entered.WaitOne(5000));
+        cache.SetProtocol("RS232/UART");
+        Assert.Equal("3.3 V", row.PacketInfo.GetPropertyContentBasedOnDataProperty("CalculatedVoltMax"));
+        table.Shutdown();
+    }
 }
