@@ -38,7 +38,7 @@ partial class ConvertCommand
     /// <summary> Queues the export of one source file </summary>
     private void a(string file)
     {
-        ConsoleProgress.messageQueue.Enqueue(new ImageExportOperation(file, bufferRange != null ? bufferRange.Minimum : 0, bufferRange != null ? bufferRange.Maximum - bufferRange.Minimum + 1 : 1,
+        ConsoleProgress.messageQueue.Enqueue(new ImageExportOperation(file, bufferRange != null ? bufferRange.Minimum : 0, BufferCount(bufferRange),
             destination, format, default(QuietMode), bufferRange, gbj == 0 && bufferRange == null ? SavePreference.AllBuffers : SavePreference.CurrentBuffer,
             destinationIsDirectory, animated, viewportName));
     }

@@ -185,7 +185,7 @@ internal partial class PacketTableModel
    public void EnqueuePackets(List<SerialPacket> packetList)
       {
       // A batch decoded before the protocol changed is of the old decoder, not of these lists.
-      if (packetList.Count > 0 && packetList[0].Packetizer != cache.Decoder)
+      if (!IsOfCurrentDecoder(packetList))
          return;
       panel.ApplyForeColor();
       // A new worker is started only when there is none or the previous one can no longer run; a
@@ -204,6 +204,14 @@ internal partial class PacketTableModel
          pendingBatches.Add(packetList);
          Monitor.PulseAll(queueLock);
          }
+      }
+
+   /// <summary>
+   /// Whether the packets were made by the cache's decoder now (an empty batch is of any decoder).
+   /// </summary>
+   private bool IsOfCurrentDecoder(List<SerialPacket> packets)
+      {
+      return packets.Count == 0 || packets[0].Packetizer == cache.Decoder;
       }
 
    public GridColumn GetColumnProperty(string columnName)
@@ -788,7 +796,7 @@ internal partial class PacketTableModel
             // The rows read their decoder as they are added; a protocol switch disposes it under the
             // cache's lock, so they are added under that lock, and only while it is the cache's.
             lock (cache.SyncRoot)
-               if (batch != null && (batch.Count == 0 || batch[0].Packetizer == cache.Decoder))
+               if (batch != null && IsOfCurrentDecoder(batch))
                   foreach (SerialPacket packet in batch)
                      {
                      AddPacket(packet);

@@ -19,7 +19,7 @@ partial class PrintCommand
     /// <summary> Queues the printing of one source file </summary>
     private void a(string file)
     {
-        ConsoleProgress.messageQueue.Enqueue(new LoadFileOperation(file, bufferRange != null ? bufferRange.Minimum : 0, bufferRange != null ? bufferRange.Maximum - bufferRange.Minimum + 1 : 1,
+        ConsoleProgress.messageQueue.Enqueue(new LoadFileOperation(file, bufferRange != null ? bufferRange.Minimum : 0, BufferCount(bufferRange),
             gbj == 0 && bufferRange == null ? SavePreference.AllBuffers : SavePreference.CurrentBuffer, viewportName, bufferRange));
     }
 }

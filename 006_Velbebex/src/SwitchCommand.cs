@@ -81,4 +81,10 @@ abstract class SwitchCommand
         last = parts.Length > 1 && int.TryParse(parts[1], out last) && last >= first ? last : first;
         return new ValueLimits<int>(first - 1, last - 1);
     }
+
+    /// <summary> The number of buffers in a range from ParseBufferRange; one without a range </summary>
+    protected static int BufferCount(IIndexBuffer<int> range)
+    {
+        return range != null ? range.Maximum - range.Minimum + 1 : 1;
+    }
 }
