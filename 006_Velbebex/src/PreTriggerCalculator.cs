@@ -32,7 +32,7 @@ internal partial class PreTriggerCalculator : DeviceComponent {
 		}
 	}
 
-	private void Recalculate() {
+	public void Recalculate() {
 		this.deviceModel.SuspendNotify();
 		this.UpdatePreTrigger();
 		// Self-assignment reruns the setter so the delay is revalidated against the new

@@ -67,6 +67,7 @@ internal partial class TriggerController2 : ITriggerView
 			if (this.IsLive)
 			{
 				this.presenter.SetTimeDelayEnabled(data.DelaySwitch.Checked);
+				this.Trigger.GetPreTriggerCalculator().Recalculate();
 				this.presenter.UpdateView();
 			}
 		};
@@ -75,6 +76,7 @@ internal partial class TriggerController2 : ITriggerView
 			if (this.IsLive)
 			{
 				this.Trigger.GetPreTriggerCalculator().TimeDelay = (float)data.Delay.Value;
+				this.Trigger.GetPreTriggerCalculator().Recalculate();
 				this.UpdateControls();
 			}
 		};

@@ -251,6 +251,36 @@ public class TriggerUiTests
         });
     }
 
+    /// <summary>
+    /// A delay typed, or the delay switched on or off, moves the pre-trigger at once to what a
+    /// re-attach of the calculator (a mode switch) gives.
+    /// </summary>
+    [Fact]
+    public void ADelayChangedOnTheToolbarMovesThePreTriggerAsAModeSwitchWould()
+    {
+        WithTheThresholdHandle(Open(DeviceSeries.None), (document, trigger, graph, handle) =>
+        {
+            ITriggerConfig config = document.DeviceModelAdapters.a().TriggerConfig;
+            PreTriggerCalculator calculator = document.DeviceModelAdapters.GetTriggerController().GetPreTriggerCalculator();
+            Func<float> reattached = () =>
+            {
+                float now = config.CurrentPreTrigger;
+                calculator.DetachFromDeviceModel();
+                calculator.AttachToDeviceModel();
+                Assert.Equal(config.CurrentPreTrigger, now, 3);
+                return now;
+            };
+            trigger.PreTrigger.Value = 50m;
+            trigger.DelaySwitch.Checked = true;
+            trigger.Delay.Value = -250m;
+            Assert.InRange(reattached(), 30f, 45f);
+            trigger.DelaySwitch.Checked = false;
+            Assert.Equal(50f, reattached(), 3);
+            trigger.DelaySwitch.Checked = true;
+            Assert.InRange(reattached(), 30f, 45f);
+        });
+    }
+
     [Fact]
     public void ASourcePickedOnTheToolbarOfAStartedCaptureWindowReachesTheDevice()
     {
