@@ -5,11 +5,12 @@ partial class LoadFileOperation
 {
     partial void Print(InterfaceManager interfaceManager, ref bool printed)
     {
-        // /b: the buffers asked for are shown and printed, a page each.
-        for (int i = 0; i < numFiles; i++)
+        // /b: the buffers asked for (/b all: every buffer) are shown and printed, a page each.
+        bool allBuffers = savePreference == SavePreference.AllBuffers;
+        for (int i = 0; i < (allBuffers ? interfaceManager.ActiveWindow.CircularBuffer.NumElements : numFiles); i++)
         {
-            if (bufferRange != null)
-                interfaceManager.ActiveWindow.CircularBuffer.Goto(bufferRange.Minimum + i);
+            if (allBuffers || bufferRange != null)
+                interfaceManager.ActiveWindow.CircularBuffer.Goto(initialBufferIndex + i);
             printed = PrintActiveWindow(interfaceManager);
         }
     }

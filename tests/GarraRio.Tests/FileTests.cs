@@ -584,6 +584,28 @@ public class FileTests
     }
 
     /// <summary>
+    /// /p /b all (the all-buffers preference) shows and prints each buffer of the loaded file once, in order.
+    /// </summary>
+    [Fact]
+    public void PrintingAllBuffersPrintsEachBufferOnceInOrder()
+    {
+        if (System.Drawing.Printing.PrinterSettings.InstalledPrinters.Count == 0)
+        {
+            return;
+        }
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".psdata");
+        WriteDataFile(file, Capture(1f), Capture(2f), Capture(3f));
+        InterfaceManager manager = new InterfaceManager(null);
+        LoadFileOperation print = new LoadFileOperation(WindowsPath(file), 0, 1, SavePreference.AllBuffers, null, null);
+        print.Execute(manager, false);
+        List<int> shown = new List<int>();
+        manager.ActiveWindow.CircularBuffer.DisplayChanged += () => shown.Add(manager.ActiveWindow.CircularBuffer.DisplayIndex);
+        print.Execute(manager, true);
+        File.Delete(file);
+        Assert.Equal(new[] { 0, 1, 2 }, shown);
+    }
+
+    /// <summary>
     /// A second start's /c runs in the main window, on its UI thread: its picture holds the graph of
     /// the buffer asked for (the same samples make the same picture, others another).
     /// </summary>
