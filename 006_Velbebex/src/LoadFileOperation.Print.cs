@@ -6,11 +6,13 @@ partial class LoadFileOperation
     partial void Print(InterfaceManager interfaceManager, ref bool printed)
     {
         // /b: the buffers asked for (/b all: every buffer) are shown and printed, a page each.
+        AcquisitionContext buffer = interfaceManager.ActiveWindow.CircularBuffer;
         bool allBuffers = savePreference == SavePreference.AllBuffers;
-        for (int i = 0; i < (allBuffers ? interfaceManager.ActiveWindow.CircularBuffer.NumElements : numFiles); i++)
+        int count = allBuffers ? buffer.NumElements : numFiles;
+        for (int i = 0; i < count; i++)
         {
             if (allBuffers || bufferRange != null)
-                interfaceManager.ActiveWindow.CircularBuffer.Goto(initialBufferIndex + i);
+                buffer.Goto(initialBufferIndex + i);
             printed = PrintActiveWindow(interfaceManager);
         }
     }
