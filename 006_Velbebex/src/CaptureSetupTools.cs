@@ -30,10 +30,17 @@ internal class CaptureSetupTools : ScopeContextProvider, IModelPresenter
 		{
 			if (filling || Samples.SelectedIndex < 0)
 				return;
+			// The pre-trigger waits for the interval to follow the count: at the old interval, a delay
+			// held to the new count's collection would be cut short.
+			PreTriggerCalculator calculator = window.GetTriggerController().GetPreTriggerCalculator();
+			bool attached = calculator.IsAttached;
+			calculator.DetachFromDeviceModel();
 			window.GetActiveSampleSettings().ConfigureMaxNumSamples(counts[Samples.SelectedIndex]);
 			// The timebase chosen stays: the interval follows the new count.
 			if (Timebase.SelectedIndex >= 0)
 				SetCollectionTime(times[Timebase.SelectedIndex]);
+			if (attached)
+				calculator.AttachToDeviceModel();
 			UpdateView();
 		};
 		Timebase.SelectedIndexChanged += delegate
@@ -67,6 +74,9 @@ internal class CaptureSetupTools : ScopeContextProvider, IModelPresenter
 		{
 			config.ConfigureSamplingInterval(TimeInterval.FromNanoseconds((ulong)Math.Max(1.0, Math.Round(seconds * 1e9 / sampling.CurrentNumSamples))));
 			window.a().Device.ReconnectDirectConfigure(window.a());
+			// A delay's samples, and the pre-trigger that counts them, follow the new interval.
+			window.GetTriggerController().GetPreTriggerCalculator().Recalculate();
+			window.GetTriggerController().OnLevelsChanged();
 		}
 	}
 

@@ -46,8 +46,15 @@ internal partial class PreTriggerCalculator {
 		set {
 			float earliest = -this.deviceModel.TriggerConfig.CurrentPreTrigger / 100f * this.CollectionTimeUs;
 			this.timeDelay = Math.Max(value, earliest);
-			((TriggerConfiguration)this.deviceModel.TriggerConfig).TriggerDelay = this.timeDelay / this.IntervalUs;
+			this.WriteTriggerDelay();
 		}
+	}
+
+	/// <summary>
+	/// The device takes the delay in samples.
+	/// </summary>
+	private void WriteTriggerDelay() {
+		((TriggerConfiguration)this.deviceModel.TriggerConfig).TriggerDelay = this.timeDelay / this.IntervalUs;
 	}
 
 	/// <summary>

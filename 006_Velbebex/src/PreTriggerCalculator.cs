@@ -34,6 +34,8 @@ internal partial class PreTriggerCalculator : DeviceComponent {
 
 	public void Recalculate() {
 		this.deviceModel.SuspendNotify();
+		// The pre-trigger counts the delay's samples at the interval now in force.
+		this.WriteTriggerDelay();
 		this.UpdatePreTrigger();
 		// Self-assignment reruns the setter so the delay is revalidated against the new
 		// pre-trigger.

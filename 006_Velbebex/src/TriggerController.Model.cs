@@ -27,7 +27,7 @@ internal partial class TriggerController {
 
 	/// <summary>
 	/// Raised when a level is set on the graph (a threshold handle dropped) or read under a new probe,
-	/// for the toolbar to show it.
+	/// or the pre-trigger follows a new interval, for the toolbar to show it.
 	/// </summary>
 	public event System.EventHandler LevelsChanged;
 

@@ -281,6 +281,48 @@ public class TriggerUiTests
         });
     }
 
+    /// <summary>
+    /// A delay keeps its time over sample-count and timebase changes, and over ones made while it was
+    /// off: the unit's samples of it follow the new interval, and the pre-trigger, in its box, is what a
+    /// re-attach gives.
+    /// </summary>
+    [Fact]
+    public void ADelayKeepsItsTimeOverSampleCountAndTimebaseChanges()
+    {
+        WithTheThresholdHandle(Open(DeviceSeries.None), (document, trigger, graph, handle) =>
+        {
+            IDeviceModel model = document.DeviceModelAdapters.a();
+            PreTriggerCalculator calculator = document.DeviceModelAdapters.GetTriggerController().GetPreTriggerCalculator();
+            Action check = () =>
+            {
+                Assert.Equal(-250f, ((TriggerConfiguration)model.TriggerConfig).TriggerDelay * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds(), 1);
+                float now = model.TriggerConfig.CurrentPreTrigger;
+                Assert.Equal(now, (float)trigger.PreTrigger.Value, 1);
+                calculator.DetachFromDeviceModel();
+                calculator.AttachToDeviceModel();
+                Assert.Equal(model.TriggerConfig.CurrentPreTrigger, now, 3);
+            };
+            trigger.PreTrigger.Value = 50m;
+            trigger.DelaySwitch.Checked = true;
+            trigger.Delay.Value = -250m;
+            using (ToolStrip strip = new ToolStrip())
+            {
+                CaptureSetupTools tools = new CaptureSetupTools(strip);
+                tools.SetModel(document);
+                tools.Samples.SelectedIndex = tools.Samples.Items.IndexOf("2000");
+                check();
+                tools.Samples.SelectedIndex = tools.Samples.Items.IndexOf("1000");
+                check();
+                tools.Timebase.SelectedIndex++;
+                check();
+                trigger.DelaySwitch.Checked = false;
+                tools.Samples.SelectedIndex = tools.Samples.Items.IndexOf("2000");
+                trigger.DelaySwitch.Checked = true;
+                check();
+            }
+        });
+    }
+
     [Fact]
     public void ASourcePickedOnTheToolbarOfAStartedCaptureWindowReachesTheDevice()
     {
