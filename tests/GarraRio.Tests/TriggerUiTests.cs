@@ -252,6 +252,21 @@ public class TriggerUiTests
     }
 
     /// <summary>
+    /// The pre-trigger now, which a detach and re-attach of the calculator (as a mode switch does)
+    /// must leave as it is.
+    /// </summary>
+    private static float PreTriggerKeptOverAReattach(CaptureWindow document)
+    {
+        ITriggerConfig config = document.DeviceModelAdapters.a().TriggerConfig;
+        PreTriggerCalculator calculator = document.DeviceModelAdapters.GetTriggerController().GetPreTriggerCalculator();
+        float now = config.CurrentPreTrigger;
+        calculator.DetachFromDeviceModel();
+        calculator.AttachToDeviceModel();
+        Assert.Equal(config.CurrentPreTrigger, now, 3);
+        return now;
+    }
+
+    /// <summary>
     /// A delay typed, or the delay switched on or off, moves the pre-trigger at once to what a
     /// re-attach of the calculator (a mode switch) gives.
     /// </summary>
@@ -260,24 +275,14 @@ public class TriggerUiTests
     {
         WithTheThresholdHandle(Open(DeviceSeries.None), (document, trigger, graph, handle) =>
         {
-            ITriggerConfig config = document.DeviceModelAdapters.a().TriggerConfig;
-            PreTriggerCalculator calculator = document.DeviceModelAdapters.GetTriggerController().GetPreTriggerCalculator();
-            Func<float> reattached = () =>
-            {
-                float now = config.CurrentPreTrigger;
-                calculator.DetachFromDeviceModel();
-                calculator.AttachToDeviceModel();
-                Assert.Equal(config.CurrentPreTrigger, now, 3);
-                return now;
-            };
             trigger.PreTrigger.Value = 50m;
             trigger.DelaySwitch.Checked = true;
             trigger.Delay.Value = -250m;
-            Assert.InRange(reattached(), 30f, 45f);
+            Assert.InRange(PreTriggerKeptOverAReattach(document), 30f, 45f);
             trigger.DelaySwitch.Checked = false;
-            Assert.Equal(50f, reattached(), 3);
+            Assert.Equal(50f, PreTriggerKeptOverAReattach(document), 3);
             trigger.DelaySwitch.Checked = true;
-            Assert.InRange(reattached(), 30f, 45f);
+            Assert.InRange(PreTriggerKeptOverAReattach(document), 30f, 45f);
         });
     }
 
@@ -292,15 +297,10 @@ public class TriggerUiTests
         WithTheThresholdHandle(Open(DeviceSeries.None), (document, trigger, graph, handle) =>
         {
             IDeviceModel model = document.DeviceModelAdapters.a();
-            PreTriggerCalculator calculator = document.DeviceModelAdapters.GetTriggerController().GetPreTriggerCalculator();
             Action check = () =>
             {
                 Assert.Equal(-250f, ((TriggerConfiguration)model.TriggerConfig).TriggerDelay * model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds(), 1);
-                float now = model.TriggerConfig.CurrentPreTrigger;
-                Assert.Equal(now, (float)trigger.PreTrigger.Value, 1);
-                calculator.DetachFromDeviceModel();
-                calculator.AttachToDeviceModel();
-                Assert.Equal(model.TriggerConfig.CurrentPreTrigger, now, 3);
+                Assert.Equal(PreTriggerKeptOverAReattach(document), (float)trigger.PreTrigger.Value, 1);
             };
             trigger.PreTrigger.Value = 50m;
             trigger.DelaySwitch.Checked = true;
