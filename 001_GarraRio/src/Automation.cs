@@ -295,7 +295,7 @@ internal class AutomationServer : MarshalByRefObject, IAutomation
     /// <param name="e">Exception to be reported</param>
     private static void TunnelException(Exception e)
     {
-        ThreadPool.QueueUserWorkItem(o => { throw e; });
+        ThreadPool.QueueUserWorkItem(o => { Trace.WriteLine(TraceLevel.Error + ": Exception in GarraRioAutomationServer:\n" + e, "Exception"); });
     }
 
     #endregion
