@@ -783,8 +783,7 @@ internal class TriggerSourceFeature : IFeatureValue<TriggerSource>
 {
     public IRangeArithmetic<TriggerSource> RuleDataTypeAdapter
     {
-        // Unlike the other features, reading this adapter throws instead of returning null.
-        get { throw null; }
+        get { return null; }
     }
 
     public ChangeCategories Category
