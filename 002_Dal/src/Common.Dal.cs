@@ -177,7 +177,7 @@ partial class SampleRingBuffer {
                 long dt = (long)lastCallbackTime - adjustedCollectionStartTime;
                 long dt2 = (long)callbackTime - adjustedCollectionStartTime;
                 float dt6 = dt2 - dt;
-                long dt5 = (long)( dt + dt % sampleInterval );
+                long dt5 = (long)( dt + ( sampleInterval - dt % sampleInterval ) % sampleInterval );
 
                 // Emits every grid point before the current reading. If both readings share a
                 // time, the loop does not run, so the fraction never divides by zero.
