@@ -80,7 +80,7 @@ public partial class ProbeSetting : IComparable
         // probe span of 0..10 gives 0.5.
         float span = probeRange.Max.Value - probeRange.Min.Value;
         float currentCoverage = (overlapMax - overlapMin) / span;
-        float candidateCoverage = (overlapMax - overlapMin) / span;
+        float candidateCoverage = (Math.Min(candidate.Max.Value, probeRange.Max.Value) - Math.Max(candidate.Min.Value, probeRange.Min.Value)) / span;
         // Excess is how far a range reaches beyond the probe range on each side, e.g. 0..12
         // against a probe range of 0..10 gives 2.
         float excessAbove = Math.Max(0f, current.Max.Value - probeRange.Max.Value);
