@@ -99,7 +99,7 @@ public partial class ScalingTable : IValueScaler
 
   private static bool DetectDupes(float[] floats)
   {
-    bool hasDupes = false;
+    bool hasDupes = floats[1] == floats[0];
     // Direction comes from the first two entries, so the table needs at least two entries or this
     // throws.
     bool ascending = floats[1] > floats[0];
