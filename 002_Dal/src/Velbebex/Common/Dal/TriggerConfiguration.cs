@@ -147,11 +147,15 @@ namespace Velbebex.Common.Dal {
 
                 if (copyFrom.am_LogicAnalyserProps != null)
                 {
-                    // Array Clone is shallow, so the copy holds the same LogicAnalyserTrigger
-                    // objects as the source, and changes to them affect both.
-                    am_LogicAnalyserProps = (LogicAnalyserTrigger[])copyFrom.am_LogicAnalyserProps.Clone();
-                    foreach (LogicAnalyserTrigger x in am_LogicAnalyserProps)
-                        x.SetParent(copyFrom.m_parent);
+                    // Logic analyser triggers are copied one by one for the new parent, so the
+                    // copy does not share them with the source.
+                    am_LogicAnalyserProps = new LogicAnalyserTrigger[copyFrom.am_LogicAnalyserProps.Length];
+                    for (int i = 0; i < am_LogicAnalyserProps.Length; i++)
+                    {
+                        LogicAnalyserTrigger x = copyFrom.am_LogicAnalyserProps[i];
+                        am_LogicAnalyserProps[i] = new LogicAnalyserTrigger(newParent, x.Source, x.UsedInCurrentTrigger);
+                        ((IDirectionSetter)am_LogicAnalyserProps[i]).SetDirection(x.Direction);
+                    }
                 }
 
                 // A source with no pulse qualifier leaves the copy without one too, and
@@ -416,7 +420,7 @@ namespace Velbebex.Common.Dal {
             // if they equal what was just loaded.
             if (m_pulseQualifierProps != null && oldPulse != null && oldPulse.pulseSource != null)
             {
-                int pulseIndex = FindMatchingSource(oldPulse.pulseSource.Channel, previousProps);
+                int pulseIndex = oldPulse.pulseSource.Channel > -1 ? FindMatchingSource(oldPulse.pulseSource.Channel, previousProps) : -1;
                 newPulseSource = new TriggerSource(pulseIndex);
                 SetPulseSource(newPulseSource, true);
                 // The qualifier is re-enabled only if a matching channel was found for its old
