@@ -28,7 +28,7 @@ public class ToggleButton : Button
             new SolidBrush(Color.White),
             this.ClientRectangle.Left + 1,
             this.ClientRectangle.Top + 1,
-            this.ClientRectangle.Width + 2,
+            this.ClientRectangle.Width - 2,
             this.ClientRectangle.Height - 2);
 
         using (Brush brush = new SolidBrush(ForeColor))
@@ -88,6 +88,11 @@ public class FlatButton : Button
             y = Math.Max(2, y);
 
             e.Graphics.DrawString(Text, Font, brush, 0, y);
+        }
+
+        using (Pen pen = new Pen(FlatAppearance.BorderColor))
+        {
+            e.Graphics.DrawRectangle(pen, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
         }
     }
 
