@@ -279,8 +279,10 @@ public class DecoratedTextBox : UserControl, IHoverable {
 
     private void OnTextBoxKeyPress(object sender, KeyPressEventArgs e) {
         // External KeyPress handlers see a copy of the event first; their Handled result is
-        // combined with the numeric filter.
+        // combined with the numeric filter. In numeric mode a key counts as refused by them
+        // unless one of them lets it through.
         KeyPressEventArgs keyFilter = new KeyPressEventArgs(e.KeyChar);
+        keyFilter.Handled = GetNumericOnly();
         OnKeyPress(keyFilter);
 
         if(!GetNumericOnly()) {
@@ -306,7 +308,7 @@ public class DecoratedTextBox : UserControl, IHoverable {
         } else if(e.KeyChar == 8) {
             e.Handled = false;
         }
-        // A key passes only if both the numeric filter and an external handler allowed it.
+        // A key passes if the numeric filter or an external handler allowed it.
         e.Handled &= keyFilter.Handled;
     }
 
