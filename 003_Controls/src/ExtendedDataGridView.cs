@@ -52,7 +52,7 @@ public class ExtendedDataGridView : DataGridView
         ColumnHeadersDefaultCellStyle.BackColor = SystemColors.ControlDark;
         ColumnHeadersDefaultCellStyle.ForeColor = Color.White;
 
-        ScrollBars = ScrollBars.None;
+        ScrollBars = ScrollBars.Both;
 
         // The two custom scrollers and the corner panel are child controls laid over the grid.
         // Their position and range are copied from the built-in scroll bars in RefreshButtons and
@@ -116,6 +116,7 @@ public class ExtendedDataGridView : DataGridView
 
         m_downButton.ScrollChanged += new ScrollEventHandler(m_downButton_ScrollChanged);
         m_rightButton.ScrollChanged += new ScrollEventHandler(m_rightButton_ScrollChanged);
+        base.OnScroll(e);
     }
 
     protected override void Dispose(bool disposing)
@@ -485,12 +486,19 @@ public class ExtendedDataGridView : DataGridView
             }
             newValue += Rows[value].Height;
         }
+        while (value < Rows.Count && !Rows[value].Visible)
+        {
+            value++;
+        }
         // A value past the last row is clamped to the last row.
         if (value >= this.Rows.Count)
         {
             value = Rows.Count - 1;
         }
-        FirstDisplayedScrollingRowIndex = value;
+        if (value < 0 || Rows[value].Visible)
+        {
+            FirstDisplayedScrollingRowIndex = value;
+        }
     }
 
     #endregion
