@@ -805,10 +805,10 @@ public class MultiSelectTreeView : TreeView
                     {
                         foreach (TreeNode n in node.Nodes)
                         {
-                            allOrOne.Add(n, false);
+                            allOrOne[n] = false;
                         }
                     }
-                    else
+                    else if (!allOrOne.ContainsKey(node))
                     {
                         allOrOne.Add(node, true);
                     }
