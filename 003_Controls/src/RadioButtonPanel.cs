@@ -116,9 +116,9 @@ public class RadioButtonPanel : TableLayoutPanel
         {
             _radios.Add(radio);
             // The first radio button added becomes checked, so the panel starts with a selection.
+            radio.CheckedChanged += _HandleRadioCheck;
             if (_radios.Count == 1)
                 radio.Checked = true;
-            radio.CheckedChanged += _HandleRadioCheck;
         }
 
         base.OnControlAdded(e);
@@ -133,8 +133,11 @@ public class RadioButtonPanel : TableLayoutPanel
         {
             // Removing the checked button clears the selection before the list changes, while its
             // index is still valid.
+            int index = _radios.IndexOf(radio);
             if (radio.Checked)
                 SelectedIndex = -1;
+            else if (index != -1 && index < _selectedIndex)
+                _selectedIndex--;
             _radios.Remove(radio);
             radio.CheckedChanged -= _HandleRadioCheck;
         }
