@@ -631,6 +631,7 @@ public abstract partial class SpinnerBase<T> : UserControl, IHoverable, IInterac
         return;
       this.list = value;
       BackingStore("List", this.list);
+      Value = this.value;
     }
   }
 
