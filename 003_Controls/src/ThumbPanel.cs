@@ -208,6 +208,8 @@ public class ThumbPanel : UserControl
             }
 
             e.Graphics.DrawImage(img, 0, 0, this.Width, this.Height);
+            g.Dispose();
+            img.Dispose();
         }
     }
 
@@ -446,10 +448,10 @@ public class ThumbPanel : UserControl
         Point currentPoint = Cursor.Position;
         Size delta = new Size(currentPoint.X - _point_down.X, currentPoint.Y - _point_down.Y);
 
-        // Clamps the new left edge to between 0 and the graph's right. The top is clamped to
-        // between 0 and the graph height.
-        float nleft = Math.Max(0, Math.Min((float)(_rectangle_down.X + delta.Width), (float)_graphBounds.Right));
-        float ntop = Math.Max(0, Math.Min((float)(_rectangle_down.Y + delta.Height), (float)_graphBounds.Height));
+        // Clamps the new left edge so the tracker stays between the graph's left and right. The top
+        // is clamped so the tracker stays between the graph's top and bottom.
+        float nleft = Math.Max((float)_graphBounds.Left, Math.Min((float)(_rectangle_down.X + delta.Width), (float)(_graphBounds.Right - _rectangle_down.Width)));
+        float ntop = Math.Max((float)_graphBounds.Top, Math.Min((float)(_rectangle_down.Y + delta.Height), (float)(_graphBounds.Bottom - _rectangle_down.Height)));
 
         float width = (float)_graphBounds.Width;
         float height = (float)_graphBounds.Height;
@@ -481,6 +483,11 @@ public class ThumbPanel : UserControl
     private void MouseMoveCursorCheck(MouseEventArgs point)
     {
         RectangleF trackerBounds = GetTrackerBounds();
+
+        // Map the tracker from thumbnail image pixels to panel pixels, matching the stretched paint.
+        if (Thumbnail != null)
+            trackerBounds = new RectangleF(trackerBounds.X * Width / Thumbnail.Width, trackerBounds.Y * Height / Thumbnail.Height,
+                trackerBounds.Width * Width / Thumbnail.Width, trackerBounds.Height * Height / Thumbnail.Height);
 
         // The hit area is widened, centered, to at least 15 px, so tiny trackers can still be
         // grabbed.
