@@ -242,18 +242,18 @@ public partial class ToolStripLayoutPanel: ToolStripPanel
 	}
 
 	/// <summary>
-	/// New strips go on row 255 at the largest X used there; ties in X are later moved on by Add.
+	/// New strips go on row 255 just past the largest X used there.
 	/// </summary>
 	Point GetAddLocation()
 	{
-		var x = 0;
+		var x = -1;
 		foreach(var pair in toolStripLocationSorted)
 		{
 			var point = pair.Key;
 			if(point.Y == 255 && point.X > x)
 				x = point.X;
 		}
-		return new Point(x, 255);
+		return new Point(x + 1, 255);
 	}
 
 	public override Size GetPreferredSize(Size proposedSize)
