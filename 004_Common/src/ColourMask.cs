@@ -15,7 +15,7 @@ internal class ColourMask : IDisposable {
         // When copying from colour to monochrome, pixels that match the background colour turn
         // white and all others turn black. This makes key-colour pixels white in the mask.
         int bltFrom = GdiNative.SetBkColor(colourSource.GetDeviceContext(), GdiNative.ColorToRgb(maskColour));
-        bltColour(bltFrom);
+        bltColour(bltFrom == -1 ? 0 : 1);
         bool success = GdiNative.BitBlt(baseContext.GetDeviceContext(), 0, 0, size.Width, size.Height,
                                         colourSource.GetDeviceContext(), 0, 0, SrcCopy);
         bltSuccess(success);
@@ -27,7 +27,7 @@ internal class ColourMask : IDisposable {
     /// </summary>
     public void InitializeMask(DeviceContextHolder off, Size size) {
         int bltTo = GdiNative.SetBkColor(off.GetDeviceContext(), 0);
-        bltColour(bltTo);
+        bltColour(bltTo == -1 ? 0 : 1);
         GdiNative.SetTextColor(off.GetDeviceContext(), GdiNative.ColorToRgb(Color.White));
         bool success = GdiNative.BitBlt(off.GetDeviceContext(), 0, 0, size.Width, size.Height,
                                         baseContext.GetDeviceContext(), 0, 0, SrcAnd);
