@@ -52,10 +52,10 @@ public class EquidistantNumberArray : NumberArray {
         // insertion point, as Array.BinarySearch does.
         int count = Math.Min(length, this.count - index);
         double y = (target - start)/interval;
-        long value = (long) y;
-        // Past the searched range, the complement uses the whole array length, not index + count.
+        long value = (long) Math.Floor(y);
+        // Past the searched range, the complement uses the end of the searched range, index + count.
         if (value >= index + count) {
-            value = ~this.count;
+            value = ~(index + count);
         } else if (y - value != 0.0) {
             value = ~Math.Max(value + 1, index);
         } else if (value < index) {
