@@ -423,7 +423,7 @@ public class FunctionParser : FunctionFormulaParser
 
     /// <summary>
     /// Calculates the derivative of a variable from the difference of neighbouring samples,
-    /// divided by the sample interval
+    /// divided by twice the sample interval
     /// </summary>
     /// <param name="variable"></param>
     /// <returns></returns>
@@ -449,8 +449,8 @@ public class FunctionParser : FunctionFormulaParser
                     // before division.
                     sp.Velbebex_ippsSub_32f(f2, f1, f1, (int)input.Length);
 
-                    // divide by the interval
-                    sp.Velbebex_ippsDivC_32f_I(maxLength, f1, (int)input.Length);
+                    // divide by twice the interval, the span between next and previous samples
+                    sp.Velbebex_ippsDivC_32f_I(2.0f * maxLength, f1, (int)input.Length);
                 }
             }
         }
@@ -799,10 +799,14 @@ public class FunctionParser : FunctionFormulaParser
                 fixed (float* resultsPtr = vars)
                 {
                     // The range is found first so every sample maps into 0 to 1 as (x - min) /
-                    // (max - min); constant data gives a zero divisor.
+                    // (max - min); constant data uses a divisor of one instead of zero.
                     status = sp.Velbebex_ippsMinMax_32f(varPtr, length, &min, &max);
                     IppSelfCheckingStatus.Check(status);
                     float diff = max - min;
+                    if (diff == 0.0f)
+                    {
+                        diff = 1.0f;
+                    }
                     status = sp.Velbebex_ippsNormalize_32f(varPtr, resultsPtr, length, min, diff);
                     IppSelfCheckingStatus.Check(status);
                 }
