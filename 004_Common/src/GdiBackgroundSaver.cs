@@ -59,12 +59,13 @@ public sealed class GdiBackgroundSaver : BackgroundSaver
 
     protected override void DoRegenerateHoldBuffer(Size size)
     {
-        // The old bitmap is released before the new one is selected, while it may still be
-        // selected in the hold context.
-        ReleaseHoldBuffer();
+        // The new bitmap is selected first, so the old one is no longer selected in the hold
+        // context when it is released.
+        IntPtr oldBitmap = holdBitmap;
 
         holdBitmap = GdiNative.CreateCompatibleBitmap(backBuffer.GetDeviceContext(), size.Width, size.Height);
         GdiNative.SelectObject(holdDeviceContext, holdBitmap);
+        GdiNative.ReleaseHandle(oldBitmap);
     }
 
     private void ReleaseHoldBuffer()
