@@ -44,10 +44,18 @@ internal partial class GdiContext : IDisposable, IDrawingSurface, IPenBrushTarge
     }
 
     public Rectangle GetClip() {
-        // The region is filled by GetClipRgn through its HRGN, then read back for its bounds.
-        var region = new Region();
-        GdiNative.GetClipRgn(dc, region.GetHrgn(graphics));
-        return Rectangle.Round(region.GetBounds(graphics));
+        // A GDI region is filled by GetClipRgn, copied into a managed region, then read back for its bounds.
+        using (var region = new Region()) {
+            IntPtr hrgn = GdiNative.CreateRectRgn(0, 0, 0, 0);
+            bool hasClip = GdiNative.GetClipRgn(dc, hrgn) == 1;
+            using (var clip = Region.FromHrgn(hrgn)) {
+                GdiNative.DeleteObject(hrgn);
+                if (hasClip) {
+                    region.Intersect(clip);
+                }
+                return Rectangle.Round(region.GetBounds(graphics));
+            }
+        }
     }
 
     public void SetClip(Rectangle clipRectangle) {
