@@ -182,7 +182,7 @@ public class Mask
     {
         unchecked
         {
-            int hash = (polygons != null ? polygons.GetHashCode() : 0);
+            int hash = (polygons != null ? polygons.Count : 0);
             hash = (hash * 397) ^ (rangeX != null ? rangeX.GetHashCode() : 0);
             hash = (hash * 397) ^ (maskName != null ? maskName.GetHashCode() : 0);
             hash = (hash * 397) ^ (unitX != null ? unitX.GetHashCode() : 0);
@@ -202,7 +202,7 @@ public class Mask
     }
 
     /// <summary>
-    /// Write failures for bad paths or permissions are swallowed, and the caller gets no signal.
+    /// Write failures for bad paths or permissions are passed on to the caller.
     /// </summary>
     public void SaveToFile(string fileName)
     {
@@ -219,18 +219,23 @@ public class Mask
         }
         catch (ArgumentException)
         {
+            throw;
         }
         catch (System.IO.PathTooLongException)
         {
+            throw;
         }
         catch (NotSupportedException)
         {
+            throw;
         }
         catch (UnauthorizedAccessException)
         {
+            throw;
         }
         catch (System.Security.SecurityException)
         {
+            throw;
         }
     }
 
@@ -707,6 +712,7 @@ public class Mask
         var grid = new SpanSet2(maskSize);
         polygons.RaiseListChangedEvents = false;
         var snapshot = new List<Polyline>(polygons);
+        polygons.RaiseListChangedEvents = true;
         foreach(var i in snapshot)
         {
             grid.UnionWith(new SpanSet2(maskSize, i, range));
