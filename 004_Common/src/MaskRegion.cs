@@ -120,7 +120,7 @@ internal class MaskRegion
         float y = Math.Min(bounds.Bottom, Math.Max(bounds.Top, p.Y));
         x = rect.Left + (x - bounds.Left) * (rect.Right - rect.Left) / (bounds.Right - bounds.Left);
         y = rect.Top + (y - bounds.Top) * (rect.Bottom - rect.Top) / (bounds.Bottom - bounds.Top);
-        y = rect.Bottom - y;
+        y = rect.Top + rect.Bottom - y;
         return new PointF(x, y);
     }
 }
