@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text;
 
 /// <summary>
-/// Immutable except for the name; the fingerprint is built once at construction and is also the
+/// Immutable except for the name; the fingerprint is built at construction, rebuilt when the name changes, and is also the
 /// text returned by Description.
 /// </summary>
 [DebuggerDisplay("MathsFormula {" + nameof( Name ) + "}")]
@@ -16,7 +16,7 @@ public class MathsFormula
 
 	private readonly Range<float> _range;
 	private readonly EngineeringUnit _unit;
-	private readonly string _fingerprint;
+	private string _fingerprint;
 
 	public MathsFormula( string formula, Color colour, string name, Range<float> range, EngineeringUnit unit)
 	{
@@ -141,7 +141,7 @@ public class MathsFormula
 		// Falls back to the formula text when no name was set, so callers never get null here
 		// unless the formula itself is null.
 		get { return _name ?? _formula; }
-		set { _name = value; }
+		set { _name = value; _fingerprint = GetFingerprint(); }
 	}
 
 	public Range<float> Range
@@ -181,7 +181,7 @@ public class MathsFormula
 		if( ReferenceEquals( null, other ) ) return false;
 		if( ReferenceEquals( this, other ) ) return true;
 		// The fingerprint is compared too, but it is derived from the other fields at
-		// construction.
+		// construction and whenever the name changes.
 		return Equals( other._formula, _formula ) && other._colour.Equals( _colour ) && Equals( other._name, _name ) && Equals( other._range, _range ) && Equals( other._unit, _unit ) && Equals( other._fingerprint, _fingerprint );
 	}
 
