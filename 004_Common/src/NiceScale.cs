@@ -46,13 +46,13 @@ public class NiceScale
 		for (int i = 0; i < PotentialValues.Length; i++)
 		{
 			// Rounding to three places lets values such as 1.9999 match 2 exactly. With halfway
-			// set, a match at 500 cannot happen here because mantissas of 500 or more take the
-			// earlier branch.
+			// set, a match at 500 moves the value to 1 three decades higher, as the earlier
+			// branch does.
 			if (PotentialValues[i] == Math.Round(unitVal, 3))
 			{
 				if (halfway)
 				{
-					firstValue = PotentialValues[i + 1];
+					firstValue = i + 1 < PotentialValues.Length ? PotentialValues[i + 1] : PotentialValues[0] * (float)Math.Pow(10, PotentialValues.Length / 3.0);
 					break;
 				}
 				firstValue = PotentialValues[i];
@@ -93,6 +93,6 @@ public class NiceScale
 			inverted_result = temp1;
 			temp1 = temp1 / 2;
 		}
-		return new UnitValue(1 / (2 * (max.Value)), EngineeringUnit.Hertz);
+		return inverted_result;
 	}
 }
