@@ -162,9 +162,16 @@ public class NonEquidistantArray : NumberArray
 
     public override int GetHashCode()
     {
-        // Hashes the array reference, so two instances with equal values can give different hash
-        // codes.
-        return _Values.GetHashCode();
+        // Hashes the stored values, so two instances with equal values give the same hash code.
+        unchecked
+        {
+            int hash = _Values.Length;
+            for (int i = 0; i < _Values.Length; i++)
+            {
+                hash = hash * 31 + (_Values[i] == 0f ? 0 : _Values[i].GetHashCode());
+            }
+            return hash;
+        }
     }
 
     public bool HasSameValues(NonEquidistantArray other)
