@@ -44,9 +44,8 @@ class SettingsCollection : IDataCollection, IEnumerable<IDataNode>
     {
         get
         {
-            var childNodes = m_collectionElement.ChildNodes;
-            // ChildNodes also counts non-element nodes such as whitespace or comments. Those cast
-            // to null, giving an item wrapping a null element.
+            var childNodes = m_collectionElement.SelectNodes ( "*" );
+            // Only element children are selected, so whitespace or comments are skipped.
             var childElement = childNodes[ index ] as XmlElement;
             return new SettingsItem ( childElement, m_storeVersion );
         }
@@ -54,8 +53,8 @@ class SettingsCollection : IDataCollection, IEnumerable<IDataNode>
 
     public int Count
     {
-        // This counts all child nodes, not only elements.
-        get { return m_collectionElement.ChildNodes.Count; }
+        // This counts only element children.
+        get { return m_collectionElement.SelectNodes ( "*" ).Count; }
     }
 
     #endregion // IDataCollection Members
@@ -64,9 +63,8 @@ class SettingsCollection : IDataCollection, IEnumerable<IDataNode>
 
     IEnumerator<IDataNode> IEnumerable<IDataNode>.GetEnumerator ()
     {
-        // The foreach casts each child to XmlElement, so a non-element child throws
-        // InvalidCastException.
-        foreach ( XmlElement element in m_collectionElement.ChildNodes )
+        // Only element children are selected, so each cast to XmlElement succeeds.
+        foreach ( XmlElement element in m_collectionElement.SelectNodes ( "*" ) )
         {
             yield return new SettingsItem ( element, m_storeVersion );
         }
