@@ -65,7 +65,17 @@ public class SettingsFile : SettingsItem
 
             // The transform runs before the compatibility check and may change the tree or version
             // attributes. The check still uses the readVersion taken before the transform.
-            CheckVersions ( transform, applyVersion, readVersion, rootSettingNode );
+            if ( allowFutureVersions )
+            {
+                if ( transform != null )
+                {
+                    transform.DoVersionTransform ( applyVersion, readVersion, rootSettingNode );
+                }
+            }
+            else
+            {
+                CheckVersions ( transform, applyVersion, readVersion, rootSettingNode );
+            }
 
             // applyVersion becomes the store version and is written to the root in the
             // constructor. readVersion is kept as the original version.
@@ -125,7 +135,7 @@ public class SettingsFile : SettingsItem
 
         var rootSettingNode = rootNodes[ 0 ] as XmlElement;
 
-        CheckVersions ( transform, originalVersion, destinationVersion, rootSettingNode );
+        CheckVersions ( transform, destinationVersion, originalVersion, rootSettingNode );
     }
 
     public void SaveToFile ( string fileName )
