@@ -36,8 +36,10 @@ public class SettingsItem : IDataNode, ISettingsNode
         bool anyCreated = true;
 
         XmlElement curElement = item;
+        int remaining = itemNames.Length;
         foreach ( string name in itemNames )
         {
+            remaining--;
             // DoFind evaluates each segment as an XPath expression, so a name containing XPath
             // syntax selects rather than matches literally. Only the first matching element is
             // used.
@@ -58,10 +60,10 @@ public class SettingsItem : IDataNode, ISettingsNode
                 //
                 curElement.AppendChild ( element );
             }
-            else if ( throwOnItemExisting == true )
+            else if ( throwOnItemExisting == true && remaining == 0 )
             {
-                // Only an existing segment triggers this, including intermediate ones. So
-                // CreateItem on "a/b" also throws when "a" exists but "b" does not.
+                // Only an existing last segment triggers this. So CreateItem on "a/b" does not
+                // throw when "a" exists but "b" does not.
                 throw new DuplicateItemException ( "The settings item already exists." );
             }
             curElement = element;
@@ -245,8 +247,14 @@ public class SettingsItem : IDataNode, ISettingsNode
         }
         valueElement.SetAttribute ( "binary", bool.TrueString );
         XmlText data = document.CreateTextNode ( encodedText );
-        // A new text node is appended, not replacing the old one. A second write to the same name
-        // leaves the first text node in place, and that first node is what DoGetBinary reads.
+        // Any old text nodes are removed first, so the new text node is the one DoGetBinary reads.
+        for ( int i = valueElement.ChildNodes.Count - 1; i >= 0; i-- )
+        {
+            if ( valueElement.ChildNodes[ i ] is XmlText )
+            {
+                valueElement.RemoveChild ( valueElement.ChildNodes[ i ] );
+            }
+        }
         valueElement.AppendChild ( data );
     }
 
@@ -277,7 +285,7 @@ public class SettingsItem : IDataNode, ISettingsNode
 
     public IDataNode CreateItem ( string path )
     {
-        // Throws DuplicateItemException when any segment already exists. If it did not throw, the
+        // Throws DuplicateItemException when the last segment already exists. If it did not throw, the
         // path is always created, so the element is never null here.
         var element = ResolvePath ( path, true, true );
         return new SettingsItem ( element, storeVersion );
