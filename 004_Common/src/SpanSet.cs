@@ -44,19 +44,22 @@ public class SpanSet {
     /// Initializes a new instance of the <see cref="SpanSet"/> class.
     /// </summary>
     public SpanSet(IEnumerable<float> spans) {
-        this.values = new List<float>(spans);
-        // Values are sorted without being merged, so overlapping input spans stay as separate
-        // pairs.
-        if (this.values.Count % 2 != 0) {
+        List<float> points = new List<float>(spans);
+        this.values = new List<float>();
+        // Each input pair is added as a span, so overlapping input spans are merged.
+        if (points.Count % 2 != 0) {
             throw new ArgumentException("Must have even number of points");
         }
-        this.values.Sort();
+        for (int loop = 0; loop < points.Count; loop += 2) {
+            this.AddSpan(points[loop], points[loop + 1]);
+        }
     }
 
     /// <summary>
     /// Initializes a new instance of the <see cref="SpanSet"/> class.
     /// </summary>
-    public SpanSet(SpanSet copy) : this(copy.values) {
+    public SpanSet(SpanSet copy) {
+        this.values = new List<float>(copy.values);
     }
 
     /// <summary>
