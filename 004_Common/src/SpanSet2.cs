@@ -115,9 +115,9 @@ public class SpanSet2 {
 
             // Calculate the bounding box across surrounding spans.
             int left = Math.Max(s - interpolationRange - 1, 0);
-            // The window runs from s - range - 1 up to s + range - 2, because the loop below
-            // excludes right; with range 0 it is empty.
-            int right = (int) Math.Min(s + interpolationRange - 1, this.spanCount);
+            // The window runs from s - range - 1 up to s + range, because the loop below
+            // excludes right; with range 0 it still covers the current column.
+            int right = (int) Math.Min(s + interpolationRange + 1, this.spanCount);
 
             // Get the error bounds for this span.
             float current_bottom = s < this.spanCount ? x - error : xRange.Max;
