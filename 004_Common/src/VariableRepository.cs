@@ -68,7 +68,7 @@ public class VariableRepository
         string beforeOpening = "(?<=[\\d\\)" + closeBracket + "])(?=[\\#a-df-z\\(" + openBracket + "])";
         string beforeDigit = "(?<=[\\)" + closeBracket + "])(?=\\d)";
         implicitMultiplicationRegex = new Regex(
-            beforeOpening + "|(?<=pi)(?=[^\\+\\-\\*\\\\\\^)])|" + beforeDigit + "|(?<=[^\\+\\-\\*\\\\\\^])(?=exp)",
+            beforeOpening + "|(?<=pi)(?=[^\\+\\-\\*\\\\\\^)])|" + beforeDigit + "|(?<=[^\\+\\-\\*\\\\/,\\^\\(" + openBracket + "])(?=exp)",
             RegexOptions.IgnoreCase | RegexOptions.Compiled);
         // Matches only brackets with no nested brackets inside, so repeated matching reduces from
         // the innermost outwards; a trailing "^" is captured so a bracketed base keeps its power.
@@ -121,10 +121,10 @@ public class VariableRepository
                     // The lookbehind and lookahead keep replacements away from parts of longer
                     // words and from text inside braces.
                     this.localisedToNonLocalisedCache[variable.Name] = new Regex(
-                        "(?<!{[^}]*|\\w)" + variable.LocalisedName + "(?!\\w|[^{]*})",
+                        "(?<!{[^}]*|\\w)" + Regex.Escape(variable.LocalisedName) + "(?!\\w|[^{]*})",
                         RegexOptions.IgnoreCase | RegexOptions.Compiled);
                     this.nonLocalisedToLocalisedCache[variable.LocalisedName] = new Regex(
-                        "(?<!{[^}]*|\\w)" + variable.Name + "(?!\\w|[^{]*})",
+                        "(?<!{[^}]*|\\w)" + Regex.Escape(variable.Name) + "(?!\\w|[^{]*})",
                         RegexOptions.IgnoreCase | RegexOptions.Compiled);
                 }
             }
@@ -285,16 +285,19 @@ public class VariableRepository
     public void RenameUserVariable(string oldVariableName, string newVariableName)
     {
         oldVariableName = this.NormaliseVariableName(oldVariableName);
-        // An unknown old name does nothing; an existing new name makes Add throw after the old key
-        // has already been removed.
+        // An unknown old name does nothing; an existing new name makes Add throw and the old key
+        // is kept.
         if (this.customVariables.ContainsKey(oldVariableName))
         {
             Variable toRemap = this.customVariables[oldVariableName];
             if (toRemap != null)
             {
                 string newName = this.NormaliseVariableName(newVariableName);
-                this.customVariables.Remove(oldVariableName);
-                this.customVariables.Add(newName, toRemap);
+                if (newName != oldVariableName)
+                {
+                    this.customVariables.Add(newName, toRemap);
+                    this.customVariables.Remove(oldVariableName);
+                }
             }
         }
     }
@@ -343,14 +346,17 @@ public class VariableRepository
         // copies in references to any variables I might have used
         foreach (System.Collections.Generic.KeyValuePair<string, Variable> kvp in this.deviceVariables)
         {
-            // Device variables go in first; a user variable with the same key makes Add throw.
+            // Device variables go in first; a user variable with the same key is skipped.
             this.combinedVariables.Add(kvp.Key, kvp.Value);
         }
 
         // copies in references to any variables I might have used
         foreach (System.Collections.Generic.KeyValuePair<string, Variable> kvp in this.customVariables)
         {
-            this.combinedVariables.Add(kvp.Key, kvp.Value);
+            if (!this.combinedVariables.ContainsKey(kvp.Key))
+            {
+                this.combinedVariables.Add(kvp.Key, kvp.Value);
+            }
         }
     }
 
@@ -366,15 +372,26 @@ public class VariableRepository
         {
             foreach (var variable in this.deviceVariables.Values)
             {
-                if (variable.LocalisedName == normalisedCode)
+                if (variable.LocalisedName != null && NormaliseNameText(variable.LocalisedName) == normalisedCode)
                 {
                     // found it
-                    return variable.Name;
+                    return NormaliseNameText(variable.Name);
                 }
             }
         }
 
         return normalisedCode;
+    }
+
+    /// <summary>
+    /// applies the bracket, space and case normalisation to a name
+    /// </summary>
+    private static string NormaliseNameText(string name)
+    {
+        return name.Replace('(', FormulaParserBase.absChars[0])
+            .Replace(')', FormulaParserBase.absChars[1])
+            .Replace(" ", ":")
+            .ToUpper(CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -499,9 +516,9 @@ public class VariableRepository
                     formula = formula.Replace(match.Value, string.Concat(
                         PowerParser.PowerDelimiters[0],
                         match.Groups[1].Value,
-                        this.ReduceFormula(match.Groups[2].Value),
+                        this.ReduceFormula(match.Groups["in"].Value),
                         PowerParser.PowerDelimiters[1],
-                        match.Groups[3].Value));
+                        match.Groups["indice"].Value));
                 }
                 else if (match.Value[0] != '[')
                 {
