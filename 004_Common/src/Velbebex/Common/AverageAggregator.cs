@@ -26,11 +26,11 @@ namespace Velbebex.Common
 					ipp.sp.Velbebex_ippsThreshold_32f_I(samplesV, num, num2, ipp.IppCmpOp.ippCmpGreater);
 					ipp.sp.Velbebex_ippsThreshold_32f_I(samplesV, num, num3, ipp.IppCmpOp.ippCmpLess);
 				}
-				// count goes up even when a length change restarts the mean, so later weighting is
-				// off from that point.
+				// A length change restarts the mean, and count restarts with it.
 				count += 1u;
 				if (averageValueV == null || averageValueV.Length != num)
 				{
+					count = 1u;
 					averageValueV = new float[num];
 					Array.Copy(input.Data, averageValueV, num);
 					return;
