@@ -148,9 +148,9 @@ public class WeakDelegateChain
 	private WeakDelegateChain AddUnique(Delegate delegateToCombine)
 	{
 		bool contains = false;
-		if (invocationList != null)
+		if (realDelegate != null)
 		{
-			for (WeakDelegateChain invocant = invocationList; !contains && invocant != null; invocant = invocant.invocationList)
+			for (WeakDelegateChain invocant = this; !contains && invocant != null; invocant = invocant.invocationList)
 			{
 				object target = invocant.realDelegate.Target;
 				// A match needs the same target object by reference and the same MethodInfo. A
