@@ -19,7 +19,7 @@ public class XmlTraceListener : TraceListener
 	// A lock object used to prevent concurrent access to the writer:
 	readonly object threadLock = new object();
 	// A always valid seek position in the trace file:
-	static long seekPosition = -1;
+	long seekPosition = -1;
 
 	/// <summary>
 	/// Only this constructor starts the flush timer. The file-name and TextWriter constructors
