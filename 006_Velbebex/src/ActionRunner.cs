@@ -64,6 +64,7 @@ internal class ActionRunner {
     /// marshal back themselves.
     /// </summary>
     internal void Play(ICollection<ScriptAction> actions, GarraRio.IAutomation automation) {
+        eventWaiter.Reset();
         ThreadPool.QueueUserWorkItem(delegate {
             float lasttime = 0;
             System.Diagnostics.Stopwatch stopWatch = new System.Diagnostics.Stopwatch();
