@@ -64,10 +64,15 @@ internal partial class AnalogTraceRenderer : IDrawable
 		}
 
 		//Truncate the string depending on necessary characters, or don't truncate if there are none.
+		if (text.Length < maxCharacters)
+		{
+			return text;
+		}
+
 		if (maxCharacters > 2)
 		{
 			// Two characters are given up for "..", so a limit of 10 keeps 8 characters plus the
-			// dots. Text shorter than the limit makes Substring throw.
+			// dots. Text shorter than the limit is returned as it is.
 			return text.Substring(0, maxCharacters - 2) + "..";
 		}
 		
