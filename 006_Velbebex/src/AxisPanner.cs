@@ -139,9 +139,9 @@ internal partial class AxisPanner
     /// </summary>
     private void CommitPreliminaryOffset()
     {
-        // oriOffset is not updated, so later drags are still measured from the offset at
-        // construction.
+        // oriOffset takes the committed offset, so later drags are measured from it.
         this.transform.Offset = this.oriOffset + this.added;
+        this.oriOffset = this.transform.Offset;
         this.added = 0;
     }
 
