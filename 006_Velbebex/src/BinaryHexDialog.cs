@@ -29,6 +29,12 @@ internal partial class BinaryHexDialog : DialogBase
         else
         {
             this.txtHex.Text = string.Empty;
+            if (this.txtBinary.Text.Trim('0', '1').Length != 0)
+            {
+                base.GetOkButton().Enabled = false;
+                this.bTextBoxEntered = false;
+                return;
+            }
             // Converts four bits at a time from the right end. Example: "101101" gives "1101" = D,
             // and the loop ends with startIndex at -2.
             int startIndex = this.txtBinary.Text.Length - 4;
@@ -78,6 +84,12 @@ internal partial class BinaryHexDialog : DialogBase
         else
         {
             this.txtBinary.Text = string.Empty;
+            if (this.txtHex.Text.ToUpper().Trim(HexDigitSet.HexDigits.ToCharArray()).Length != 0)
+            {
+                base.GetOkButton().Enabled = false;
+                this.bTextBoxEntered = false;
+                return;
+            }
             // Each hex digit becomes exactly four bits, keeping leading zeros. Example: "A3" gives
             // "1010" + "0011" = "10100011".
             for (int index = 0; index < this.txtHex.Text.Length; ++index)
