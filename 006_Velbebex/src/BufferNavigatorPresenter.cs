@@ -93,7 +93,7 @@ partial class BufferNavigatorPresenter : VisibilityPresenterBase, IModelPresente
                 && interfaceManager.Selection.CurrentViewportChild != null);
 
             view.SetLastEnabled(
-                enabled && model.DisplayIndex > 0);
+                enabled && model.DisplayIndex < model.NumElements - 1);
 
             view.SetNextEnabled(
                 enabled && model.DisplayIndex < model.NumElements - 1);
