@@ -299,13 +299,16 @@ class CaptureFileSet
     {
         lock (_lock)
         {
-            // Closed streams stay in the list and the index is not reset.
+            // Closed streams are removed from the list and the index is reset.
             _opened = false;
 
             foreach (Stream s in _streams)
             {
                 s.Close();
             }
+
+            _streams.Clear();
+            _curIndex = -1;
         }
     }
 
