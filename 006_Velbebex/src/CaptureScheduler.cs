@@ -110,7 +110,7 @@ internal partial class CaptureScheduler : IJob
         foreach (var marker in seniorMarkers)
         {
             bool agreed = false;
-            for (int c = thisOne + 1; c < thisTrig.Length - 1 && thisOne - c <= 2; c++)
+            for (int c = thisOne + 1; c < thisTrig.Length && c - thisOne <= 2; c++)
             {
                 PeakResults thead = thisTrig[c];
                 FrequencyPeak[] juniorMarkers = thead.GetChannelPeaks(rememberThis);
@@ -119,7 +119,7 @@ internal partial class CaptureScheduler : IJob
                 {
                     // Junior peaks past the senior tolerance end the search, which relies on peaks
                     // being in ascending position order.
-                    if (eMarker.Pos > senior.Condition.Tolerance)
+                    if (eMarker.Pos > marker.Pos + senior.Condition.Tolerance)
                     {
                         break;
                     }
