@@ -428,7 +428,7 @@ internal partial class CaptureWindow : IDocumentWindow, IDisposable
   /// </summary>
   public void Update(bool loaded)
   {
-    foreach (GraphView2 viewport in this.viewportGrid.ViewportChildren)
+    foreach (ScopeViewBase viewport in this.viewportGrid.ViewportChildren)
       viewport.EnableDrawUpdate = true;
 
     this.dataDispatcher.Publish(loaded);
