@@ -211,6 +211,7 @@ internal partial class ChannelData
 
         // Non-decimated data is cut to [startSample, endSample). This assumes start is at or
         // before end and both are inside the buffer; the absolute value only sets the length.
+        float[] plotData = _plotWaveformData;
         if (SelectedChannel != null && !(_waveformSettings[SelectedChannel].IsDecimated))
         {
             int numSamples = Math.Abs(endSample - startSample);
@@ -222,15 +223,15 @@ internal partial class ChannelData
                 bufferData.SetValue(_plotWaveformData[i], numSample);
                 numSample++;
             }
-            // This replaces the full capture with the cut span, so a later refresh slices the
-            // already-cut data.
-            _plotWaveformData = bufferData;
+            // The cut span is kept apart from the full capture, so a later refresh slices the
+            // full data.
+            plotData = bufferData;
         }
         // Scaled only if the data goes outside [-1,1], to fit the canvas range.
-        _plotWaveformData = WaveformMath.Normalize(_plotWaveformData, false);
+        plotData = WaveformMath.Normalize(plotData, false);
 
         //Display the final data.
-        _SmartView.LoadSamples(_plotWaveformData, _currentDeviceHandle);
+        _SmartView.LoadSamples(plotData, _currentDeviceHandle);
 
         // The stored window is updated only when the span falls between samples and the data is
         // not decimated.
