@@ -142,6 +142,8 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 		{
 			// Changing the size discards all stored elements.
 			m_elements = new List<BufferElement>(maxElements);
+			m_iWrite = 0;
+			m_bWrapOccurred = false;
 		}
 		Reset(reset);
 	}
@@ -186,8 +188,14 @@ sealed partial class CircularBuffer : AcquisitionContext, IDisposable
 					// runs while holding it; the list can therefore change between items, which is
 					// why the count is checked again on every pass.
 					Monitor.Exit(m_lockObject);
-					yield return element;
-					Monitor.Enter(m_lockObject);
+					try
+					{
+						yield return element;
+					}
+					finally
+					{
+						Monitor.Enter(m_lockObject);
+					}
 				}
 			}
 		}
