@@ -506,6 +506,19 @@ internal partial class ColumnFilterPanel : UserControl
                 this.smartView.SetColumnString(column.DataPropertyName, string.Empty);
             }
         }
+        foreach (DictionaryEntry entry in this.filterControls.Values)
+        {
+            ColumnFilter value = entry.Value as ColumnFilter;
+            if (value != null)
+            {
+                value.RemoveFilterChanged(new EventHandler(this.OnFilterChanged));
+                if (this.filterPanel.Controls.Contains(value.Control))
+                {
+                    this.filterPanel.Controls.Remove(value.Control);
+                    value.Control.Dispose();
+                }
+            }
+        }
         // The dictionary is emptied before ApplyFilters, so it sends an empty spec and all
         // filtering is removed.
         this.filterControls.Clear();
