@@ -54,9 +54,9 @@ class CommandRouter
 	    string command = null;
 		// Only the first character after "/" selects a command, so "/print" and "/p" both pick the
 		// print command.
-		if (commandList[0].StartsWith("/") && !string.IsNullOrEmpty(commandList[0].ToLower()))
+		if (commandList[0].StartsWith("/"))
 		{
-		    command = commandList[0][1].ToString().ToLower();
+		    command = commandList[0].Length > 1 ? commandList[0][1].ToString().ToLower() : "/";
 		}
 
         SwitchCommand retCommand = null;
