@@ -91,8 +91,6 @@ internal partial class ConnectDeviceDialog : DialogBase
         velbebexComboBoxSerialNumber.Enabled = !enumerating;
         velbebexButtonConnect.Enabled = !enumerating;
         checkBoxDontConnectOnStart.Enabled = !enumerating;
-
-        base.OnClosing(new CancelEventArgs());
     }
 
 
