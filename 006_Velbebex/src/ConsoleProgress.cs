@@ -112,6 +112,8 @@ static class ConsoleProgress
                 textWriter.WriteLine(leadingIdent + line.Substring(start));
             }
 
+            length += 20;
+
         }
     }
 
