@@ -72,6 +72,10 @@ internal partial class DigitalTraceRenderer : IDrawable
 		
 		// Truncate the string depending on necessary characters, or
 		// don't truncate if there are none.
+		if (text.Length < maxCharacters)
+		{
+			return text;
+		}
 		if (maxCharacters > 2)
 		{
 			return text.Substring(0, maxCharacters - 2) + "..";
