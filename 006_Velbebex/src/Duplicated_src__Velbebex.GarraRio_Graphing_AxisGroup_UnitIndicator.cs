@@ -50,10 +50,8 @@ internal class AxisUnitLabel : AxisUnitListener
 
 		unitLabelInfo = axisLabelFactory.CreateInfoInstance(formatter.GetUnitAsString(axisUnits.GetUnit(axisData)), extraText, view, 0f, axisData.Coupling);
 
-		// With no existing labels the layout step is skipped, and Labels takes the layout's last
-		// result, which is null if no layout has run yet.
-		if (labelCollection.Labels != null) { unitLabelLayout.Layout(unitLabelInfo, labelCollection.Labels); }
-		labelCollection.Labels = unitLabelLayout.Info;
+		// With no existing labels the layout step is skipped, and the labels stay as they are.
+		if (labelCollection.Labels != null && labelCollection.Labels.Count > 0) { unitLabelLayout.Layout(unitLabelInfo, labelCollection.Labels); labelCollection.Labels = unitLabelLayout.Info; }
 
 		// Clearing the flag lets Measure skip relayout until the next unit change.
 		axisUnitChangedNotify = false;
