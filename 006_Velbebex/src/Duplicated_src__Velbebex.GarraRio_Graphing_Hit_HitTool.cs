@@ -407,7 +407,6 @@ internal class AxisDataRegistry
 		{
 			guid = series.Id();
 			registry.SetData(guid, data);
-			return;
 		}
 	}
 	#endregion
