@@ -65,8 +65,8 @@ internal partial class ElementCollection : IDisposable
 
     public void ValidateLayout()
     {
-        // Clears the flag just as InvalidateLayout does, without requesting a redraw.
-        this.layoutComputed = false;
+        // Marks the layout as computed, without requesting a redraw.
+        this.layoutComputed = true;
     }
 
     public void RequestRedraw()
