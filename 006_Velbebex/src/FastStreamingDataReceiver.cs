@@ -211,7 +211,7 @@ partial class ImageExportOperation : FileOperation
         this.destinationIsFolder = destinationIsFolder;
         this.isAnimatedImageType = isAnimatedImageType;
         this.viewportName = viewportName;
-        initialBufferIndex = initialBufferIndex;
+        this.initialBufferIndex = initialBufferIndex;
     }
 
     /// <summary> Write a message naming the destination file type and the source file </summary>
