@@ -126,7 +126,7 @@ unsafe partial class FftAnalyzer
         short[] padded = samples;
         int fftLength = 1 << this.fftOrder;
         int padding = fftLength - samples.Length;
-        if (padding > 0)
+        if (padding >= 0)
         {
             padded = new short[fftLength];
             Array.Copy(samples, 0, padded, 0, samples.Length);
@@ -134,7 +134,7 @@ unsafe partial class FftAnalyzer
 
         fixed (short* data = &padded[0])
         {
-            // When no padding was needed this windows the caller's array in place.
+            // Windows a copy unless the samples are longer than the FFT length.
             sp.Velbebex_ippsWinHamming_16s_I(data, samples.Length);
         }
 
