@@ -414,9 +414,9 @@ internal class FilterableBindingList<T> : BindingList<T>, IBindingListView, IBin
                             // if the propertyContent is inside the any of the values
                             if (propertyContent.ToLower().StartsWith(val.ToLower()))
                             {
-                                // Each matching value adds one, so one key with two matching
-                                // prefixes counts twice and can stand in for a missing key.
+                                // Each key adds at most one, however many of its values match.
                                 count++;
+                                break;
                             }
                         }
                     }
@@ -609,6 +609,7 @@ internal class FilterableBindingList<T> : BindingList<T>, IBindingListView, IBin
                         if (propertyContent.ToLower().StartsWith(val.ToLower()))
                         {
                             count++;
+                            break;
                         }
                     }
                 }
@@ -636,6 +637,7 @@ internal class FilterableBindingList<T> : BindingList<T>, IBindingListView, IBin
             }
             listRef.Sort(sort);
             this.sorted = true;
+            this.ResetBindings();
         }
     }
     #endregion
