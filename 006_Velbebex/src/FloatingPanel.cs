@@ -196,7 +196,7 @@ internal abstract partial class FloatingPanel : UserControl
     /// <summary>
     /// Offsets the location by the child's Left and Top and passes it on as panel mouse args.
     /// </summary>
-    private MouseEventArgs TranslateChildMouseArgs(MouseEventArgs e) => new MouseEventArgs(e.Button, e.Clicks, e.Location.X - _childControl.Left, e.Location.Y - _childControl.Top, e.Delta);
+    private MouseEventArgs TranslateChildMouseArgs(MouseEventArgs e) => new MouseEventArgs(e.Button, e.Clicks, e.Location.X + _childControl.Left, e.Location.Y + _childControl.Top, e.Delta);
 
     protected virtual Size ChildSizeAdjust => Size.Empty;
 
