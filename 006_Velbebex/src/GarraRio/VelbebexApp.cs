@@ -77,6 +77,7 @@ namespace GarraRio
 
             try
             {
+                _hasStarted = true;
                 AppHost.AppMain(args, consoleMode);
             }
             catch (Exception e) when (_applicationConduit != null)
