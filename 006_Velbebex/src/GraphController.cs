@@ -122,8 +122,13 @@ internal partial class GraphController : IDisposable{
         }
         gui.Dispose();
         graphView.Dispose();
-        // Clears the shared selection even when another controller owns it.
-        ChartContext.Instance.Selection = null;
+        // Clears the shared selection and surface only when they still belong to this controller.
+        if (ReferenceEquals(ChartContext.Instance.Selection, selection)){
+            ChartContext.Instance.Selection = null;
+        }
+        if (ReferenceEquals(ChartContext.Instance.Surface, Surface)){
+            ChartContext.Instance.Surface = null;
+        }
         mouseController.Dispose();
         disposed = true;
     }
