@@ -21,7 +21,7 @@ public partial class ImportDialog : DialogBase
 
     private void DetermineResult()
     {
-        DialogResult = ChannelListHost.GetItems().Count > 0 ? DialogResult.Cancel : DialogResult.OK;
+        DialogResult = ChannelListHost.GetItems().Count > 0 ? DialogResult.OK : DialogResult.Cancel;
     }
 
     protected override void Dispose(bool disposing)
