@@ -41,6 +41,8 @@ internal class InteractionRecorder : MarshalByRefObject {
     public void RecordInteraction(String interaction, DateTime time) {
         if (this.IsRecording)
             invokable.BeginInvoke((MethodInvoker) delegate {
+                if (!this.IsRecording)
+                    return;
                 // The first recorded action resets the start so the script begins at time zero and
                 // not at the moment StartRecording was called.
                 if (this.commands.Count == 0) {
