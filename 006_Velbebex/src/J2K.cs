@@ -316,9 +316,8 @@ internal partial class DecayRenderer : BaseRenderer
 				ClearData();
 			} else {
 				// Elapsed time is counted in whole milliseconds, since one millisecond is 10000
-				// ticks. The cast to short wraps to a negative value for gaps above 32767 ms, and
-				// such a gap then applies no decay and leaves lastUpdate unchanged.
-				var elapsed = (short)((timeStamp.Ticks - lastUpdate.Ticks) / 10000);
+				// ticks. Gaps above 32767 ms are held at 32767 so the value fits in a short.
+				var elapsed = (short)Math.Min(short.MaxValue, (timeStamp.Ticks - lastUpdate.Ticks) / 10000);
 				if (elapsed > 0) {
 					ApplyDecay(elapsed);
 					lastUpdate = timeStamp;
