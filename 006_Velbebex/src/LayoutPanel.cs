@@ -243,9 +243,8 @@ internal partial class LayoutPanel : System.Windows.Forms.Panel
 	/// </summary>
 	private void CreateBitmap()
 	{
-		// Bitmap rejects a zero width or height, so the control needs a non-zero size whenever
-		// this runs.
-		this._offscreenBitmap = new Bitmap(this.Width, this.Height);
+		// Bitmap rejects a zero width or height, so each side is kept at least one pixel.
+		this._offscreenBitmap = new Bitmap(Math.Max(1, this.Width), Math.Max(1, this.Height));
 	}
 
 	/// <summary>
@@ -257,7 +256,7 @@ internal partial class LayoutPanel : System.Windows.Forms.Panel
 		Graphics g = Graphics.FromImage(_offscreenBitmap);
 
 		// Calculate the height of the text
-		SizeF inLabelSize = g.MeasureString(UsedLabel, labelFont);
+		SizeF inLabelSize = g.MeasureString("0", labelFont);
 		// valueHeight is measured with the label font and is the height given to each label line.
 		valueHeight = (int)inLabelSize.Height;
 		inLabelSize = g.MeasureString("0", valueFont);
