@@ -21,7 +21,9 @@ internal class LinearAxisFactoriser : AxisFactoriser {
 			num2 = int.MinValue;
 		}
 		int num3 = Math.Max(num, num2);
-		if (num3 < 0) {
+		if (num3 == int.MinValue) {
+			num3 = 0;
+		} else if (num3 < 0) {
 			num3 -= 2;
 		}
 		int num4 = (int)(num3 / 3.0) * 3;
