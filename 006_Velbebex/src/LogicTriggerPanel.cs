@@ -284,6 +284,7 @@ internal partial class LogicTriggerPanel : UserControl
             if ((ClockChannelChar().Contains(e.KeyChar.ToString().ToUpper()) == true) &&
                 (txtDigitalLevels.Text.IndexOfAny(ClockChannelChar().ToCharArray()) == -1))
             {
+                e.KeyChar = char.ToUpper(e.KeyChar);
                 e.Handled = false;
                 return;
             }
@@ -649,7 +650,7 @@ internal partial class LogicTriggerPanel : UserControl
         }
         else if (base2.Length >= digitalModeLabels.Count)
         {
-            returnValue = base2.ToUpper();
+            returnValue = base2.Substring(base2.Length - digitalModeLabels.Count).ToUpper();
         }
 
         return returnValue;
