@@ -163,6 +163,8 @@ internal partial class ManualRangesStep : BaseInteriorStep
 		{
 			UiLog.Write("Manual ranges step: Delete key up on ranges list box.");
 			DeleteRange();
+
+			RaiseUpdateRequired(false);
 		}
 	}
 
