@@ -85,6 +85,7 @@ internal partial class MathChannelsDialog : DialogBase
             }
 
             TextRenderer.DrawText(e.Graphics, e.Node.Text, font, rect, colText, colBackground);
+            font.Dispose();
             // Stops the default drawing from painting over the bold header.
             e.DrawDefault = false;
         }
