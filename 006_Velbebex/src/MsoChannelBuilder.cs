@@ -141,7 +141,15 @@ internal class MsoChannelBuilder
                 columnScales[column] = 1f;
                 columnNames[column] = group.Name;
                 columnUnits[column] = string.Format("({0})", store.GroupFormat.ToString());
-                columnData[column] = new DataGroup(CombineBitMasks(bitMasks, group), group.Channels.Count);
+                int enabledCount = 0;
+                foreach (MsoChannel member in group.Channels)
+                {
+                    if (member.IsEnabled)
+                    {
+                        enabledCount++;
+                    }
+                }
+                columnData[column] = new DataGroup(CombineBitMasks(bitMasks, group), enabledCount);
                 // These are the positions of group columns, which hold a DataGroup instead of a
                 // BitArray.
                 groupColumns.Add(column);
