@@ -57,51 +57,61 @@ internal class OperatingModePage : ChangeTrackedPage
     private void OnVehicleLibraryChanged(object sender, System.EventArgs e)
     {
         vehicleLibraryOnSave = ((CheckBox)sender).Checked;
-        // HasChanged reflects only the box toggled last: flipping one box back clears the flag
-        // even if another box still differs from the stored value.
-        HasChanged = !(vehicleLibraryOnSave == OperatingModeSettings.Instance.GetVehicleLibrary());
+        // HasChanged reflects every box: it stays set while any box differs from the stored value.
+        HasChanged = AnyModeDiffers();
+    }
+
+    private bool AnyModeDiffers()
+    {
+        return spectrum != OperatingModeSettings.Instance.GetSpectrum()
+            || persistence != OperatingModeSettings.Instance.GetPersistence()
+            || zoomOverview != OperatingModeSettings.Instance.GetZoomOverview()
+            || rpm != OperatingModeSettings.Instance.GetRpm()
+            || triggerDelay != OperatingModeSettings.Instance.GetTriggerDelay()
+            || rapidTrigger != OperatingModeSettings.Instance.GetRapidTrigger()
+            || vehicleLibraryOnSave != OperatingModeSettings.Instance.GetVehicleLibrary();
     }
 
     private void OnRpmChanged(object sender, System.EventArgs e)
     {
         rpm = ((CheckBox)sender).Checked;
-        HasChanged = !(rpm == OperatingModeSettings.Instance.GetRpm());
+        HasChanged = AnyModeDiffers();
     }
 
     private void OnPersistenceChanged(object sender, System.EventArgs e)
     {
         persistence = ((CheckBox)sender).Checked;
-        HasChanged = !(persistence == OperatingModeSettings.Instance.GetPersistence());
+        HasChanged = AnyModeDiffers();
     }
 
     private void OnSpectrumChanged(object sender, System.EventArgs e)
     {
         spectrum = ((CheckBox)sender).Checked;
-        HasChanged = !(spectrum == OperatingModeSettings.Instance.GetSpectrum());
+        HasChanged = AnyModeDiffers();
     }
 
     private void OnZoomOverviewChanged(object sender, System.EventArgs e)
     {
         zoomOverview = ((CheckBox)sender).Checked;
-        HasChanged = !(zoomOverview == OperatingModeSettings.Instance.GetZoomOverview());
+        HasChanged = AnyModeDiffers();
     }
 
     private void OnTriggerDelayChanged(object sender, System.EventArgs e)
     {
         triggerDelay = ((CheckBox)sender).Checked;
-        HasChanged = !(triggerDelay == OperatingModeSettings.Instance.GetTriggerDelay());
+        HasChanged = AnyModeDiffers();
     }
 
     private void OnRapidTriggerChanged(object sender, System.EventArgs e)
     {
         rapidTrigger = ((CheckBox)sender).Checked;
-        HasChanged = !(rapidTrigger == OperatingModeSettings.Instance.GetRapidTrigger());
+        HasChanged = AnyModeDiffers();
     }
 
     public void LoadSettings()
     {
         // Setting Checked below fires the change handlers; each field is assigned before its box's
-        // handler runs, so each compares equal to the stored value and HasChanged stays false.
+        // handler runs, and HasChanged is cleared again once every field holds the stored value.
         HasChanged = false;
         spectrumCheckBox.Checked = spectrum = OperatingModeSettings.Instance.GetSpectrum();
         persistenceCheckBox.Checked = persistence = OperatingModeSettings.Instance.GetPersistence();
@@ -110,6 +120,7 @@ internal class OperatingModePage : ChangeTrackedPage
         triggerDelayCheckBox.Checked = triggerDelay = OperatingModeSettings.Instance.GetTriggerDelay();
         rapidTriggerCheckBox.Checked = rapidTrigger = OperatingModeSettings.Instance.GetRapidTrigger();
         vehicleLibraryCheckBox.Checked = vehicleLibraryOnSave = OperatingModeSettings.Instance.GetVehicleLibrary();
+        HasChanged = false;
     }
 
     /// <summary>
@@ -135,8 +146,7 @@ internal class OperatingModePage : ChangeTrackedPage
     }
 
     /// <summary>
-    /// Restores stored defaults and reloads the fields, but neither the check boxes nor the vehicle
-    /// library field are refreshed here.
+    /// Restores stored defaults and reloads the fields and the check boxes.
     /// </summary>
     public override void Reset()
     {
@@ -147,6 +157,7 @@ internal class OperatingModePage : ChangeTrackedPage
         rpm = OperatingModeSettings.Instance.GetRpm();
         triggerDelay = OperatingModeSettings.Instance.GetTriggerDelay();
         rapidTrigger = OperatingModeSettings.Instance.GetRapidTrigger();
+        LoadSettings();
         HasChanged = false;
     }
 }
