@@ -350,12 +350,12 @@ internal partial class PacketTableModel
                      {
                      if (entry.Value.GetHeaderText() == header)
                         {
-                        if (!entry.Value.IsVisible && enable)
+                        if (entry.Value.IsVisible && enable)
                            {
                            apply = false;
                            break;
                            }
-                        if (entry.Value.IsVisible && !enable)
+                        if (!entry.Value.IsVisible && !enable)
                            {
                            apply = false;
                            break;
@@ -463,7 +463,8 @@ internal partial class PacketTableModel
       triggerFound = false;
       lastPacket = null;
       ((IPacketBindingList)viewPackets).RaiseListChanged = false;
-      ReapplyFilters();
+      lock (queueLock)
+         ReapplyFilters();
       PostToView(filteredPackets);
       if (string.IsNullOrEmpty(triggerValue))
          return false;
@@ -475,7 +476,8 @@ internal partial class PacketTableModel
       triggerFound = false;
       lastPacket = null;
       ((IPacketBindingList)viewPackets).RaiseListChanged = false;
-      ReapplyFilters();
+      lock (queueLock)
+         ReapplyFilters();
       PostToView(filteredPackets);
       }
 
@@ -489,7 +491,8 @@ internal partial class PacketTableModel
       triggerFound = false;
       lastPacket = null;
       ((IPacketBindingList)viewPackets).RaiseListChanged = false;
-      ReapplyFilters();
+      lock (queueLock)
+         ReapplyFilters();
       PostToView(filteredPackets);
       }
 
@@ -626,6 +629,7 @@ internal partial class PacketTableModel
             SetColumnCaption(entry.Key, entry.Value.GetInitialDisplayFormat());
          }
 
+      hiddenColumnCount = 0;
       // The column properties are rebuilt after the defaults are restored in the old ones.
       cache.Decoder.CreateColumnProperties();
       filterConditions.Clear();
@@ -672,6 +676,7 @@ internal partial class PacketTableModel
             SetColumnCaption(entry.Key, entry.Value.GetInitialDisplayFormat());
          }
 
+      hiddenColumnCount = 0;
       cache.Decoder.CreateColumnProperties();
       filterConditions.Clear();
       ClearListsOnUiThread();
