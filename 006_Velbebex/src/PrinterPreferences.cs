@@ -64,8 +64,8 @@ internal class PrinterPreferences
         SettingsStore.GetInstance().Remove("overridePrintDisplayText" , "defaultCompanyWebstie");
         companyTelephone = defaultCompanyTelephone;
         SettingsStore.GetInstance().Remove("overridePrintDisplayText", "defaultCompanyTelephoneNumbee");
-        // The default logo is not restored here, and logo.jpg is left on disk.
-        companyLogo = null;
+        // The default logo is restored in memory, and logo.jpg is left on disk.
+        companyLogo = defaultCompanyLogo;
     }
 
     /// <summary>
