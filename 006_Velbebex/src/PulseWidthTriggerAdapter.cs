@@ -117,11 +117,11 @@ internal partial class PulseWidthTriggerAdapter : DeviceComponent, ISourceBindab
     }
 
     /// <summary>
-    /// Returns the source when the device lists it as available for this mode, and 0 otherwise.
+    /// Returns the source when the device lists it as available for this mode, and -1 otherwise.
     /// </summary>
     private int ValidateSource(int source)
     {
-        int result = 0;
+        int result = -1;
         foreach (int available in TriggerController.GetSources(deviceSettings, Capabilities))
         {
             if (source == available)
