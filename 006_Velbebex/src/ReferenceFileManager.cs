@@ -211,6 +211,10 @@ internal partial class ReferenceFileManager
         // Runs even when the move failed, so the rename in the lists always happens and only the
         // return value reports failure.
         this.RemoveReference(oldReference);
+        if (targetFile == sourceFile)
+        {
+            this.referenceFiles[newReference] = targetFile;
+        }
         this.AddReference(newReference);
         return succeeded;
     }
