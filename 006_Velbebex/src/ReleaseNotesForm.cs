@@ -142,7 +142,12 @@ internal partial class ReleaseNotesForm : DialogBase
             return;
         }
 
-        // Requires at least one release node to have been added.
+        // Nothing to select or expand until at least one release node has been added.
+        if (this.releaseNotes.Nodes.Count == 0)
+        {
+            return;
+        }
+
         this.releaseNotes.SelectedNode = this.releaseNotes.Nodes[0];
         this.releaseNotes.ShowNodeToolTips = true;
         this.releaseNotes.ExpandAll();
