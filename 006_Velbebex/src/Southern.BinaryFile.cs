@@ -130,6 +130,11 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 		}
 
 		// Move surplus viewport children into the new viewports
+		if (removedViewportChildren.Count > 0 && !this.cViewportsControlReference.GetViewportList().Contains(this.cSelectedViewport))
+		{
+			this.cSelectedViewport = null;
+			this.SetViewportContext(this.cViewportsControlReference.GetViewportList()[0]);
+		}
 		foreach (ScopeViewBase viewportChild in removedViewportChildren)
 		{
 			// Surplus children are re-added through the normal placement path. Under automatic
@@ -613,6 +618,10 @@ internal sealed partial class ViewportManager : IViewportGrid, IDisposable, IDat
 				if (viewportChild2.ViewType == viewportChild.ViewType)
 				{
 					nextViewportChild = viewportChild2;
+					if (found)
+					{
+						break;
+					}
 				}
 			}
 
