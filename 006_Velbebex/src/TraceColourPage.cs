@@ -724,8 +724,10 @@ internal partial class TraceColourPage : ChangeTrackedPage
         }
 
         _lineSizes = lineDict;
+        UpdateColourUI();
         UpdateColourDdlContents();
         SetSelectedPreference();
+        UpdateLineDdlContents();
         UpdateLineSizeDdlContents();
         UpdateLineSelection();
 
