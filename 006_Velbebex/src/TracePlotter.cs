@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 internal class TracePlotter
@@ -33,8 +34,8 @@ internal class TracePlotter
             float segmentSlope = CalculateSlope(value[iLoop - 1], value[iLoop]);
             // With offset 0, a segment from X 30 to 130 gives crossings 1 and 2, marking X 50 and
             // 100; the Y value is interpolated along the segment.
-            int firstCrossing = (int)((value[iLoop - 1].X - iInitialXOffset) / 50.0F) + 1;
-            int lastCrossing = (int)((value[iLoop].X - iInitialXOffset) / 50.0F) + 1;
+            int firstCrossing = (int)Math.Floor((value[iLoop - 1].X - iInitialXOffset) / 50.0F) + 1;
+            int lastCrossing = (int)Math.Floor((value[iLoop].X - iInitialXOffset) / 50.0F) + 1;
             for (int iCrossing = firstCrossing; iCrossing < lastCrossing; iCrossing++)
             {
                 float crossingX = (iCrossing * 50.0F) + iInitialXOffset;
