@@ -47,7 +47,7 @@ internal partial class TriggerControl : VisibilityPresenterBase
     public void SetTriggerMode(int Modeindex)
     {
         // 0 when Advanced was dropped from the choices, 2 when every mode is offered.
-        this.MasterIndex = this.ModeChoices.Count != this.M_AllTriggerModes.Count ? 0 : 2;
+        this.MasterIndex = this.ModeChoices.Count != new List<TriggerMode>(this.m_TriggerFacade.GetTriggerController().TriggerConfig.ModeChoices).Count ? 0 : 2;
         // An index past the end falls back to Repeat; a negative index is not handled and throws.
         if (Modeindex >= this.M_AllTriggerModes.Count)
             Modeindex = this.M_AllTriggerModes.IndexOf(TriggerMode.Repeat);
