@@ -262,7 +262,7 @@ partial class UartDecoderSettings : DecoderSettingsBase {
         base.AutoDetectAllSettings(interfaceManager, protocol, reference, parentCallback);
 
         if (settingsControl != null) {
-            settingsControl.ShowErrorAndReset();
+            settingsControl.RefreshSmartView();
         }
     }
 
