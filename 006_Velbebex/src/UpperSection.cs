@@ -167,10 +167,10 @@ class UpperSection : UserControl
 
                     case FormWindowState.Maximized:
                         splitter.Visible = false;
-                        pane.SetRaiseOnPress(false);
+                        pane.SetRaiseOnPress(true);
 
                         splitter.Dock = DockStyle.Bottom;
-                        pane.Dock = DockStyle.Bottom;
+                        pane.Dock = DockStyle.Fill;
                         break;
                 }
             }
@@ -439,8 +439,8 @@ class UpperSection : UserControl
         {
             if (content.Parent.Controls != null)
             {
-                // SetChildIndex changes the collection while it is being enumerated here.
-                foreach (Control control in content.Parent.Controls)
+                // SetChildIndex changes the collection, so a copy of it is enumerated here.
+                foreach (Control control in new System.Collections.ArrayList(content.Parent.Controls))
                 {
                     if (control is ScrollBarScopeDecorator)
                     {
