@@ -177,9 +177,8 @@ internal static class UserFileSession
 
     if (checkFilename.StartsWith(prefix))
     {
-      // Extension matching here is case-sensitive, while GetFilenames compares extensions ignoring
-      // case.
-      if (extension == null || filename.EndsWith(extension))
+      // Extension matching here ignores case, as GetFilenames does when comparing extensions.
+      if (extension == null || filename.EndsWith(extension, StringComparison.InvariantCultureIgnoreCase))
       {
         var tail = checkFilename.Substring(prefix.Length, checkFilename.Length - prefix.Length);
         // An empty tail has no non-digit characters and is accepted.
