@@ -12,6 +12,8 @@ public partial class VehicleSelectionDialog : DialogBase
         get { return _model; }
         set
         {
+            _model = value;
+
             // A null model clears both the make and the model combo boxes. Otherwise the model
             // list is filled for the model's make before the model is selected.
             if (value == null)
