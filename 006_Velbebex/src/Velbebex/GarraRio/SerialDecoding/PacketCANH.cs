@@ -193,17 +193,17 @@ namespace Velbebex.GarraRio.SerialDecoding
 					}
 					if (this._packetizer.GetDisplayFormat("CRCSeq") == "Hex")
 					{
-						return PacketCANBase.ConvertToHex(this._generatedCRC, true);
+						return PacketCANBase.ConvertToHex(this.Invert(this._generatedCRC), true);
 					}
 					if (this._packetizer.GetDisplayFormat("CRCSeq") == "ASCII")
 					{
-						return PacketCANBase.ConvertToAscii(this._generatedCRC, true);
+						return PacketCANBase.ConvertToAscii(this.Invert(this._generatedCRC), true);
 					}
 					if (this._packetizer.GetDisplayFormat("CRCSeq") == "Decimal")
 					{
-						return PacketCANBase.ConvertToDecimal(this._generatedCRC, true);
+						return PacketCANBase.ConvertToDecimal(this.Invert(this._generatedCRC), true);
 					}
-					return this._generatedCRC;
+					return this.Invert(this._generatedCRC);
 				}
 				catch (ArgumentException)
 				{
