@@ -88,10 +88,13 @@ internal class ViewportToolbarUpdater
         IViewportGrid grid = document.ViewportGrid;
         if (grid != null && grid.SelectedViewport != null && grid.SelectedViewport.GetSelectedViewportChild() != null)
         {
-            // A selected child that is not a GraphView2 becomes null here, and RegisterGraphTools
-            // would then throw on GetRenderer.
-            RegisterGraphTools(grid.SelectedViewport.GetSelectedViewportChild() as GraphView2);
-            return;
+            // A selected child that is not a GraphView2 falls through to the default view tools.
+            GraphView2 graph = grid.SelectedViewport.GetSelectedViewportChild() as GraphView2;
+            if (graph != null)
+            {
+                RegisterGraphTools(graph);
+                return;
+            }
         }
         RegisterDefaultViewTools();
     }
