@@ -72,8 +72,8 @@ internal class WaveformHistory
     public void Record()
     {
         // At Index 0, every entry after the base snapshot is dropped so the new edit replaces the
-        // redo branch. At other indices, later entries are not removed, so the new snapshot is
-        // appended after them.
+        // redo branch. At other indices, entries after Index are dropped as well, so the new
+        // snapshot follows the current one.
         if (_undoRedoGeneratedDynamicWaveformPos == 0)
         {
             if (_GeneratedDynamicWaveformList.Count > 0)
@@ -88,6 +88,11 @@ internal class WaveformHistory
         }
         else
         {
+            for (int i = _GeneratedDynamicWaveformList.Count - 1; i > _undoRedoGeneratedDynamicWaveformPos; i--)
+            {
+                _GeneratedDynamicWaveformList.RemoveAt(i);
+                _SmartView.Settings.Waveform.SetSecondaryEnabled(false);
+            }
             _GeneratedDynamicWaveformList.Add(_SmartView.CloneWaveform());
         }
         _undoRedoGeneratedDynamicWaveformPos++;
