@@ -293,11 +293,11 @@ internal class Histogram
         {
             var value = (float)currentValue;
             // Bin index is the value's offset from the minimum divided by the bin width, rounded
-            // to nearest. With min 0, max 10 and 10 bins, delta is 1 and 9.6 maps to bin 10, which
-            // the next line clamps to 9. When every value is equal, delta is 0 and all values go
-            // to bin 0.
-            var index = delta > 0 ? System.Convert.ToInt32(Math.Round((value - minVoltage) / delta)) : 0;
-            // The maximum itself always rounds to index Length, so the clamp is needed to avoid an
+            // down. With min 0, max 10 and 10 bins, delta is 1 and 9.6 maps to bin 9, while 10 maps
+            // to bin 10, which the next line clamps to 9. When every value is equal, delta is 0 and
+            // all values go to bin 0.
+            var index = delta > 0 ? System.Convert.ToInt32(Math.Floor((value - minVoltage) / delta)) : 0;
+            // The maximum itself maps to index Length, so the clamp is needed to avoid an
             // IndexOutOfRangeException on the top bin.
             index = Math.Min(index, histogramData.Length - 1);
 
