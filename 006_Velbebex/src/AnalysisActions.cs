@@ -142,7 +142,8 @@ internal class AnalysisActions
         {
             if (masks.Count > 0 && dialog.ShowDialog(owner) == DialogResult.OK)
             {
-                masks[masks.Count - 1].Mask.SaveToFile(dialog.FileName);
+                try { masks[masks.Count - 1].Mask.SaveToFile(dialog.FileName); }
+                catch (System.UnauthorizedAccessException ex) { MessageBox.Show(owner, ex.Message); }
             }
         }
     }
