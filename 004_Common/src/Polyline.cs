@@ -392,8 +392,7 @@ public class Polyline : IEnumerable<PointF> {
             return 0;
         }
 
-        // The hash is the list's reference hash, so two equal polylines can hash differently.
-        return this.points.GetHashCode();
+        return this.points.Count;
     }
 
     /// <summary>
