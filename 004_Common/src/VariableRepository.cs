@@ -68,7 +68,7 @@ public class VariableRepository
         string beforeOpening = "(?<=[\\d\\)" + closeBracket + "])(?=[\\#a-df-z\\(" + openBracket + "])";
         string beforeDigit = "(?<=[\\)" + closeBracket + "])(?=\\d)";
         implicitMultiplicationRegex = new Regex(
-            beforeOpening + "|(?<=pi)(?=[^\\+\\-\\*\\\\\\^)])|" + beforeDigit + "|(?<=[^\\+\\-\\*\\\\/,\\^\\(" + openBracket + "])(?=exp)",
+            beforeOpening + "|(?<=pi)(?=[^\\+\\-\\*\\\\/\\^)])|" + beforeDigit + "|(?<=[^\\+\\-\\*\\\\/,\\^\\(" + openBracket + "])(?=exp)",
             RegexOptions.IgnoreCase | RegexOptions.Compiled);
         // Matches only brackets with no nested brackets inside, so repeated matching reduces from
         // the innermost outwards; a trailing "^" is captured so a bracketed base keeps its power.
