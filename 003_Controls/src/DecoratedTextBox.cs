@@ -286,6 +286,7 @@ public class DecoratedTextBox : UserControl, IHoverable {
         OnKeyPress(keyFilter);
 
         if(!GetNumericOnly()) {
+            e.KeyChar = keyFilter.KeyChar;
             e.Handled = keyFilter.Handled;
             return;
         }
