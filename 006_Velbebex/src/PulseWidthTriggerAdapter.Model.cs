@@ -27,7 +27,8 @@ internal partial class PulseWidthTriggerAdapter
         if (deviceSettings.IsConnected)
         {
             isAttached = true;
-            triggerSource = ValidateSource(triggerSource);
+            int validated = ValidateSource(triggerSource);
+            triggerSource = validated > -1 ? validated : 0;
         }
     }
 
