@@ -138,10 +138,10 @@ class LowerSection : System.Windows.Forms.UserControl
 
                     case FormWindowState.Maximized:
                         splitter.Visible = false;
-                        pane.SetRaiseOnPress(false);
+                        pane.SetRaiseOnPress(true);
 
                         splitter.Dock = DockStyle.Bottom;
-                        pane.Dock = DockStyle.Bottom;
+                        pane.Dock = DockStyle.Fill;
                         break;
                 }
             }
@@ -304,7 +304,7 @@ class LowerSection : System.Windows.Forms.UserControl
                 {
                     if (this.content.Parent.Controls != null)
                     {
-                        foreach (Control control in this.content.Parent.Controls)
+                        foreach (Control control in new System.Collections.ArrayList(this.content.Parent.Controls))
                         {
                             if (control is ScrollBarScopeDecorator)
                             {
