@@ -28,7 +28,9 @@ internal class LogAxisFactoriser : AxisFactoriser {
 		int num = maxVisible - baseValue != 0 ? RoundedExponent(maxVisible - baseValue) : int.MinValue;
 		int num2 = minVisible - baseValue != 0 ? RoundedExponent(minVisible - baseValue) : int.MinValue;
 		int num3 = Math.Max(num, num2);
-		if (num3 < 0) {
+		if (num3 == int.MinValue) {
+			num3 = 0;
+		} else if (num3 < 0) {
 			num3 -= 2;
 		}
 		this.multiplier = Math.Pow(10.0, -((int)(num3 / 3.0) * 3));
