@@ -30,6 +30,7 @@ internal partial class ChannelTreeForm : DialogBase
                 e.Graphics.FillRectangle(brush, Rectangle.Inflate(bounds, 2, 0));
 
             TextRenderer.DrawText(e.Graphics, e.Node.Text, font, bounds, colourText, colourBackground);
+            font.Dispose();
 
             // Default drawing is turned off so it does not paint over the bold heading.
             e.DrawDefault = false;

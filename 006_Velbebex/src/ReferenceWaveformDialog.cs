@@ -181,6 +181,7 @@ internal partial class ReferenceWaveformDialog : DialogBase
 
             // Draw the text bold
             TextRenderer.DrawText(e.Graphics, e.Node.Text, font, bounds, colourText, colourBackground);
+            font.Dispose();
 
             // Prevent the normal drawing mechanism from painting over our drawing
             e.DrawDefault = false;
