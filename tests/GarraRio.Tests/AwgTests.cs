@@ -31,6 +31,13 @@ public class AwgTests
             Button(form, "Redo").PerformClick();
             Assert.Equal(AWGWaveType.SQUARE, editor.Waveform.DataSettings.WaveType);
             Assert.False(Button(form, "Redo").Enabled);
+
+            // an edit after an undo replaces the redo branch
+            Button(form, "Undo").PerformClick();
+            Button(form, "Triangle").PerformClick();
+            Button(form, "Undo").PerformClick();
+            Button(form, "Redo").PerformClick();
+            Assert.Equal(AWGWaveType.TRIANGLE, editor.Waveform.DataSettings.WaveType);
         }
     }
 

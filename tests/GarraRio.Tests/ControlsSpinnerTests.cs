@@ -1,4 +1,6 @@
 using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace GarraRio.Tests
@@ -34,7 +36,9 @@ namespace GarraRio.Tests
         public void SpinnerInListModeSnapsAndStepsThroughTheItems()
         {
             var spinner = new DoubleSpinner(new ValueRange<double>(0.0, 100.0));
+            spinner.Value = 7;
             spinner.List = new ReadOnlyCollection<double>(new[] { 1.0, 2.0, 5.0, 10.0 });
+            Assert.Equal(10, spinner.Value);
             spinner.Value = 3;
             Assert.Equal(5, spinner.Value);
             spinner.Do("increment", "5");
@@ -54,6 +58,28 @@ namespace GarraRio.Tests
             Assert.False(spinner.Do("value", "seven"));
             spinner.Do("decrement");
             Assert.Equal(6, spinner.Value);
+        }
+
+        private static bool Refuses(DecoratedTextBox box, char key)
+        {
+            var e = new KeyPressEventArgs(key);
+            typeof(DecoratedTextBox).GetMethod("OnTextBoxKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { null, e });
+            return e.Handled;
+        }
+
+        [Fact]
+        public void NumericBoxRefusesLettersUnlessItsOwnerAllowsThem()
+        {
+            var plain = new DecoratedTextBox();
+            plain.SetNumericOnly(true);
+            Assert.True(Refuses(plain, 'a'));
+            Assert.False(Refuses(plain, '5'));
+            var engineering = new EngineeringValueBox { Value = new EngineeringValue(2, new UnitSymbols("volts", "V")) };
+            var box = (DecoratedTextBox)typeof(EngineeringValueBox).GetMethod("GetTextBox", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engineering, null);
+            Assert.False(Refuses(box, 'm'));
+            Assert.False(Refuses(box, 'V'));
+            Assert.False(Refuses(box, '5'));
+            Assert.True(Refuses(box, 'x'));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using Velbebex.Common.Dal;
 using Velbebex.Common.DalDefinitions;
@@ -148,6 +149,20 @@ public class DalTests
         Assert.Equal(Coupling.Low, model.ChannelConfig(0).CouplingMode);
         model.ChannelConfig(0).CouplingMode = Coupling.Threshold;
         Assert.Equal(Coupling.Dc1MOhm, model.ChannelConfig(0).CouplingMode);
+    }
+
+    [Fact]
+    public void ReadingsAreInterpolatedOntoTheSampleGrid()
+    {
+        IDevice device;
+        IDeviceModel model = OpenDemo(out device);
+        long interval = (long)Math.Round(model.SamplingConfig.CurrentSamplingInterval.TimeUnitsToMicroseconds() * 1000.0f);
+        SampleRingBuffer ring = new SampleRingBuffer(10, 1, model);
+        // readings at a quarter interval and at two intervals (times count from -1): the one grid point between is at one interval
+        ring.AddSample(new short[] { 0 }, interval / 4 - 1);
+        ring.AddSample(new short[] { 7000 }, 2 * interval - 1);
+        short[] samples = ((short[][])typeof(SampleRingBuffer).GetField("buffer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ring))[0];
+        Assert.Equal(new short[] { 3000, 0 }, samples.Take(2));
     }
 
     [Fact]

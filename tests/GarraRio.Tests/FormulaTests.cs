@@ -46,12 +46,20 @@ namespace GarraRio.Tests
 			Assert.Equal(new float[] { 19, 56, 111, 184 }, Evaluate("({A}+1)*{B}-{A}^2"));
 			Assert.Equal(new float[] { 10, 80, 270, 640 }, Evaluate("{A}^2*{B}"));
 			Assert.Equal(new float[] { 1, 512, 19683, 262144 }, Evaluate("{A}^3^2"));
+			Assert.Equal(new float[] { 4, 9, 16, 25 }, Evaluate("({A}+1)^2"));
+			Assert.Equal(new float[] { 10, 20, 30, 40 }, Evaluate("{B}/exp({A}-{A})"));
+			float[] halfPi = Evaluate("{A}*pi/2");
+			Assert.NotNull(halfPi);
+			Assert.Equal(Math.PI, halfPi[1], 5);
 		}
 
 		[Fact]
 		public void FunctionAppliesToBracketedExpression()
 		{
 			Assert.Equal(new float[] { 4, 3, 2, 1 }, Evaluate("abs({A}-5)"));
+			// samples 1, 2, 3, 4 at 1 ms: a slope of 1000 per second; the ends have no neighbour
+			Assert.Equal(1000f, Evaluate("derivative({A})")[1], 0);
+			Assert.Equal(new float[] { 0, 0, 0, 0 }, Evaluate("norm({A}-{A})"));
 		}
 
 		[Fact]

@@ -237,6 +237,9 @@ public class SerialTests
         foreach (var p in packets) list.Add((PacketUARTBaseDefinition)p.PacketInfo);
         list.ApplyFilter(new Dictionary<string, DictionaryEntry> { { "DATA", new DictionaryEntry("AND", new[] { "41" }) } });
         Assert.Equal(new[] { "1", "3" }, list.Select(r => r.PacketNumber));
+        // both values match "41", yet packet 1 fails the packet number
+        list.ApplyFilter(new Dictionary<string, DictionaryEntry> { { "DATA", new DictionaryEntry("AND", new[] { "4", "41" }) }, { "PacketNumber", new DictionaryEntry("AND", new[] { "3" }) } });
+        Assert.Equal(new[] { "3" }, list.Select(r => r.PacketNumber));
     }
     static void WaitForTable(PacketTableModel table, int rows)
     {

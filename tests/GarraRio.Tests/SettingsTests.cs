@@ -32,6 +32,7 @@ namespace GarraRio.Tests
             scope.SetValue("range", 2.5f);
             scope.SetValue("name", "Probe x10");
             scope.SetValue("kind", DayOfWeek.Friday);
+            scope.SetBinary("blob", new MemoryStream(Encoding.UTF8.GetBytes("first payload")));
             scope.SetBinary("blob", new MemoryStream(Encoding.UTF8.GetBytes("binary payload")));
             scope.CreateCollection("channels").Add("A").SetValue("enabled", true);
 
@@ -64,12 +65,23 @@ namespace GarraRio.Tests
         }
 
         [Fact]
+        public void ACommentInACollectionIsNotAnItem()
+        {
+            var stream = new MemoryStream(Encoding.UTF8.GetBytes(
+                "<settings version=\"1.2.0\"><list collection=\"True\"><!-- edited by hand --><a/></list></settings>"));
+            IDataCollection list = SettingsFile.Load(stream, Current).GetCollection("list");
+            Assert.Equal(1, list.Count);
+            Assert.Single(list.Cast<IDataNode>());
+        }
+
+        [Fact]
         public void CreatingAnExistingItemIsADuplicate()
         {
             SettingsFile file = SettingsFile.CreateNew(Current);
             file.CreateItem("a/b");
             Assert.Throws<DuplicateItemException>(() => file.CreateItem("a/b"));
             Assert.NotNull(file.CreateItemAlways("a/b"));
+            Assert.NotNull(file.CreateItem("a/c"));
         }
 
         /// <summary> A settings file opened (here dropped) that is refused is told of in a box and leaves the settings in use </summary>

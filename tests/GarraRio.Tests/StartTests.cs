@@ -189,6 +189,25 @@ namespace GarraRio.Tests
         }
 
         [Fact]
+        public void EveryLongConsoleLineWrapsAtTheSameWidth()
+        {
+            string line = string.Concat(Enumerable.Repeat("wrapped ", 15));
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                ConsoleProgress.WriteLine(line + Environment.NewLine + line);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            string[] lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal(lines[0], lines[2]);
+        }
+
+        [Fact]
         public void RouterPicksTheCommandByTheSwitchsFirstLetter()
         {
             var router = new CommandRouter();
@@ -196,6 +215,7 @@ namespace GarraRio.Tests
             Assert.IsType<NotesCommand>(router.Dispatch(new[] { "/n", "a", "note" }));
             Assert.Equal("a note", NotesCommand.Notes);
             Assert.Null(router.Dispatch(new[] { "/x" }));
+            Assert.Null(router.Dispatch(new[] { "/" }));
         }
 
         [Fact]

@@ -14,6 +14,11 @@ public class ViewTests
         Assert.Equal(1e3, factoriser.Multiplier, 6);
         factoriser.Calculate(0, 2);
         Assert.Equal(500.0, 0.0005 * factoriser.BestPrecisionMultiplier(0.0005), 6);
+        factoriser.Calculate(0, 0);
+        Assert.Equal(1.0, factoriser.Multiplier);
+        LogAxisFactoriser log = new LogAxisFactoriser();
+        log.Calculate(0, 0);
+        Assert.Equal(1.0, log.Multiplier);
     }
 
     [Fact]
