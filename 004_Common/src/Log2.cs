@@ -141,9 +141,9 @@ public sealed class Log2
 	}
 
 	 [DebuggerStepThrough]
-	public static void WriteEntry(TraceLevel level, string category, string message)
+	public static void WriteEntry(TraceLevel level, string message, string category)
 	{
-		WriteEntry(level, true, category, message);
+		WriteEntry(level, true, message, category);
 	}
 
 	/// <summary>
