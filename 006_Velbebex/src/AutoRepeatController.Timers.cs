@@ -4,7 +4,7 @@ partial class AutoRepeatController
     /// Progress shows half a second after work starts; a reset of the pool stops the repeat and,
     /// unless suppressed, starts it again after the repeat delay.
     /// </summary>
-    public AutoRepeatController(DataPool pool, oa target)
+    public AutoRepeatController(DataPool pool, IProgressDisplay target)
     {
         this.pool = pool;
         this.target = target;

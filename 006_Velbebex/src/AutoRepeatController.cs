@@ -15,7 +15,7 @@ partial class AutoRepeatController
     private uint tickCount = 0u;
     private uint intervalTotal = 0u;
     private readonly DataPool pool;
-    private readonly oa target;
+    private readonly IProgressDisplay target;
 
     /// <summary>
     /// Repeats are ignored once OnPress or StopRepeat has cleared the flag, even if a tick was
@@ -25,19 +25,19 @@ partial class AutoRepeatController
     {
         if (repeating)
         {
-            target.a(true);
+            target.ShowProgress(true);
         }
     }
     private void OnStartDelayElapsed(object sender, ElapsedEventArgs e)
     {
         startDelayTimer.Stop();
-        target.a(0u, intervalTotal);
+        target.SetProgress(0u, intervalTotal);
         started = true;
     }
     private void OnRepeatDelayElapsed(object sender, ElapsedEventArgs e)
     {
         repeatDelayTimer.Stop();
-        target.a(true);
+        target.ShowProgress(true);
         repeating = true;
         repeatTimer.Start();
     }
@@ -50,7 +50,7 @@ partial class AutoRepeatController
         tickCount++;
         if (started)
         {
-            target.a(tickCount, intervalTotal);
+            target.SetProgress(tickCount, intervalTotal);
         }
     }
     private void OnPress(bool suppressRepeat, ref bool handled)
@@ -67,7 +67,7 @@ partial class AutoRepeatController
     /// </summary>
     private void StopRepeat()
     {
-        target.a(false);
+        target.ShowProgress(false);
         repeating = false;
         repeatTimer.Stop();
         repeatDelayTimer.Stop();
@@ -85,7 +85,7 @@ partial class AutoRepeatController
     }
     /// <summary>
     /// Sends a zero progress update only if progress was already shown. started then takes the
-    /// value of target.a(), not plain false.
+    /// value of target.IsProgressShown(), not plain false.
     /// </summary>
     public void Reset()
     {
@@ -94,8 +94,8 @@ partial class AutoRepeatController
         tickCount = 0u;
         if (started)
         {
-            target.a(tickCount, intervalTotal);
+            target.SetProgress(tickCount, intervalTotal);
         }
-        started = target.a();
+        started = target.IsProgressShown();
     }
 }

@@ -18,7 +18,7 @@ internal partial class CaptureWindow
   /// Each part of the pipeline takes the ones made before it: data pool, buffer, auto-repeat,
   /// synchroniser, dispatcher, device monitor, auto-ranging.
   /// </summary>
-  public CaptureWindow(IDeviceModel device, CaptureWindowType windowType, PropertiesPanelHost propertiesPanel, InterfaceManager interfaceManager, FileDropHandler fileDropHandler, oa progress)
+  public CaptureWindow(IDeviceModel device, CaptureWindowType windowType, PropertiesPanelHost propertiesPanel, InterfaceManager interfaceManager, FileDropHandler fileDropHandler, IProgressDisplay progress)
   {
     this.device = device;
     this.windowType = windowType;

@@ -1,16 +1,16 @@
 /// <summary>
 /// The auto-repeat progress of a window the command line opens (no main window): written to the console.
 /// </summary>
-internal sealed class ConsoleProgressDisplay : oa
+internal sealed class ConsoleProgressDisplay : IProgressDisplay
 {
     private bool shown;
 
-    public void a(bool shown)
+    public void ShowProgress(bool shown)
     {
         this.shown = shown;
     }
 
-    public void a(uint done, uint total)
+    public void SetProgress(uint done, uint total)
     {
         if (shown)
         {
@@ -18,7 +18,7 @@ internal sealed class ConsoleProgressDisplay : oa
         }
     }
 
-    public bool a()
+    public bool IsProgressShown()
     {
         return shown;
     }

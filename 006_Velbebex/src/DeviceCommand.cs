@@ -32,7 +32,7 @@ class DeviceCommand : SwitchCommand
                     // A value that does not parse is ignored, but the loop still stops at the
                     // first /D.
                     DeviceVariant device = (DeviceVariant)Enum.Parse(typeof(DeviceVariant), args[i + 1], true);
-                    gO.lol(device);
+                    LastDeviceVariant.Set(device);
                 }
                 catch
                 { }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 /// The main window's progress display in its status bar, driven by the capture windows' auto-repeat
 /// from timer threads, and its busy form.
 /// </summary>
-internal partial class DropHostForm : oa
+internal partial class DropHostForm : IProgressDisplay
 {
     private ToolStripProgressBar progressBar;
     private bool progressShown;
@@ -14,14 +14,14 @@ internal partial class DropHostForm : oa
     private DialogResult powerSourceBusyFormResult = DialogResult.None;
 
     /// <summary> Shows or hides the progress </summary>
-    public void a(bool shown)
+    public void ShowProgress(bool shown)
     {
         progressShown = shown;
         UiInvoker.BeginOnUiThread(new MethodInvoker(delegate { ProgressBar.Visible = shown; }), null);
     }
 
     /// <summary> Shows how far along the progress is </summary>
-    public void a(uint done, uint total)
+    public void SetProgress(uint done, uint total)
     {
         UiInvoker.BeginOnUiThread(new MethodInvoker(delegate
         {
@@ -31,7 +31,7 @@ internal partial class DropHostForm : oa
     }
 
     /// <summary> Whether the progress is shown </summary>
-    public bool a()
+    public bool IsProgressShown()
     {
         return progressShown;
     }
@@ -66,8 +66,8 @@ internal partial class DropHostForm : oa
     {
         busySteps = steps;
         busyTotal = total;
-        a(true);
-        a((uint)steps, (uint)total);
+        ShowProgress(true);
+        SetProgress((uint)steps, (uint)total);
     }
 
     public void IncrementBusyForm(float steps)
@@ -85,7 +85,7 @@ internal partial class DropHostForm : oa
                 busyForm.Close();
             }
         }), null);
-        a(false);
+        ShowProgress(false);
     }
 
     private ToolStripProgressBar ProgressBar

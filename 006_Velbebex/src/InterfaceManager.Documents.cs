@@ -166,7 +166,7 @@ internal partial class InterfaceManager
         IDeviceModel model = manager.SelectDevice(null, false, true, null).Open().CreateModel(false);
         CaptureWindowGui gui = mainWindow != null ? null : new CaptureWindowGui();
         PropertiesPanelHost panel = gui == null ? mainWindow.PropertiesPanel : gui.Presenter;
-        CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow != null ? (oa)mainWindow : new ConsoleProgressDisplay());
+        CaptureWindow window = new CaptureWindow(model, Velbebex.GarraRio.Gui.CaptureWindowType.Scope, panel, this, mainWindow != null ? mainWindow.FileDropHandler : null, mainWindow != null ? (IProgressDisplay)mainWindow : new ConsoleProgressDisplay());
         window.AddViewType(Velbebex.GarraRio.ViewType.ScopeView);
         Add(window);
         if (gui != null)

@@ -17,7 +17,7 @@ partial class TestDataStore
         this.requestCounts = new Dictionary<ITestRunner, uint>();
         this.successCounts = new Dictionary<ITestRunner, uint>();
         this.pendingBuffers = new Dictionary<uint, uint>();
-        this.controller = new pR();
+        this.controller = new TestPassController();
         this.worker = new RequestWorker(this);
     }
 

@@ -22,7 +22,7 @@ partial class TestDataStore : IDataReceiver, IDisposable
     private uint latestBufferId;
     private readonly RequestWorker worker;
     private readonly BufferSynchroniser synchroniser;
-    private readonly pR controller;
+    private readonly TestPassController controller;
     /// <summary>
     /// Buffer id to the number of results still expected; the entry is removed when it reaches
     /// zero.
@@ -34,10 +34,10 @@ partial class TestDataStore : IDataReceiver, IDisposable
     /// </summary>
     private int outstandingRequests;
     private BufferSynchroniser.SyncNode syncNode;
-    private readonly pT syncState = new pT();
+    private readonly TestSyncState syncState = new TestSyncState();
     private readonly object syncRoot = new object();
 
-    public pR Controller { get { return controller; } }
+    public TestPassController Controller { get { return controller; } }
 
     /// <summary>
     /// Empties every tally under the lock, then tries to release the sync node, since no buffers
@@ -140,7 +140,7 @@ partial class TestDataStore : IDataReceiver, IDisposable
             {
                 if (passed)
                 {
-                    controller.a(syncState, bufferId);
+                    controller.OnPass(syncState, bufferId);
                 }
                 pendingBuffers[bufferId] -= 1u;
                 if (pendingBuffers[bufferId] == 0u)
@@ -149,7 +149,7 @@ partial class TestDataStore : IDataReceiver, IDisposable
                 }
             }
             // Called after every result, so the node is freed as soon as nothing is pending or
-            // syncState.a() is false.
+            // syncState.IsWaiting() is false.
             ReleaseSyncNode();
         }
     }
@@ -185,18 +185,18 @@ partial class TestDataStore : IDataReceiver, IDisposable
     }
 
     /// <summary>
-    /// Frees the node only when no buffers are pending or syncState.a() is false. If controller.b()
+    /// Frees the node only when no buffers are pending or syncState.IsWaiting() is false. If controller.IsHeld()
     /// is true the node is kept for a later call.
     /// </summary>
     private void ReleaseSyncNode()
     {
         lock (syncRoot)
         {
-            if (pendingBuffers.Count == 0 || !syncState.a())
+            if (pendingBuffers.Count == 0 || !syncState.IsWaiting())
             {
                 if (syncNode != null)
                 {
-                    if (controller.b())
+                    if (controller.IsHeld())
                     {
                         return;
                     }

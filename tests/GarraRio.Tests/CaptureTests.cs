@@ -217,11 +217,11 @@ public class CaptureTests
         return new DevicePingMonitor(window, buffer, new DataDispatcher(buffer, synchroniser), pool, null);
     }
 
-    internal class NoProgress : oa
+    internal class NoProgress : IProgressDisplay
     {
-        public void a(bool shown) { }
-        public void a(uint done, uint total) { }
-        public bool a() { return false; }
+        public void ShowProgress(bool shown) { }
+        public void SetProgress(uint done, uint total) { }
+        public bool IsProgressShown() { return false; }
     }
 
     private static CaptureSignature Capture(IDeviceModel model)

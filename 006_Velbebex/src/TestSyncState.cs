@@ -1,11 +1,11 @@
 /// <summary>
 /// The test store's sync state: whether it holds the publication for pending buffers.
 /// </summary>
-internal class pT
+internal class TestSyncState
 {
     private volatile bool waiting;
 
-    public bool a()
+    public bool IsWaiting()
     {
         return waiting;
     }

@@ -3,9 +3,9 @@ using Velbebex.Common.Dal;
 /// <summary>
 /// Sets the device variant that the program opens by default.
 /// </summary>
-internal static class gO
+internal static class LastDeviceVariant
 {
-    public static void lol(DeviceVariant device)
+    public static void Set(DeviceVariant device)
     {
         SettingsStore.GetInstance().SetValue("startupPreferenceSettings", "lastDeviceVariant", (int)device);
         SettingsStore.Save();

@@ -2,7 +2,7 @@
 /// The test store's controller: on a pass it notes the buffer and, when asked to hold on a pass,
 /// keeps the publication held.
 /// </summary>
-internal class pR
+internal class TestPassController
 {
     private volatile bool holdOnPass;
     private volatile bool held;
@@ -24,10 +24,10 @@ internal class pR
         get { return passedBuffer; }
     }
 
-    public void a(pT state, uint bufferId)
+    public void OnPass(TestSyncState state, uint bufferId)
     {
         passedBuffer = bufferId;
-        held = holdOnPass && state.a();
+        held = holdOnPass && state.IsWaiting();
         if (Passed != null)
         {
             Passed(bufferId);
@@ -37,7 +37,7 @@ internal class pR
     /// <summary>
     /// Whether the publication stays held after a pass.
     /// </summary>
-    public bool b()
+    public bool IsHeld()
     {
         return held;
     }
