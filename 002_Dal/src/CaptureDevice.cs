@@ -1,4 +1,5 @@
 using System;
+using System;
 
 /// <summary>
 /// Capture device that never captures: queries return null, zero or false, capture calls throw, and
@@ -126,7 +127,7 @@ public class CaptureDevice : IDevice, IDataSource, IDisposable
     /// <summary>
     /// Handlers are discarded, so this event never fires.
     /// </summary>
-    public event HistoryList<bool> DoReconnectRequested
+    public event Action<bool> DoReconnectRequested
     {
         add { }
         remove { }

@@ -25,7 +25,7 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
     private int suspendCount;
     private ChangeCategories pendingChanges;
 
-    public event HistoryList<int> ProbeChanged;
+    public event Action<int> ProbeChanged;
 
     public DeviceModel()
     {
@@ -323,7 +323,7 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
 
     public void OnProbeChanged(int channel)
     {
-        HistoryList<int> handler = ProbeChanged;
+        Action<int> handler = ProbeChanged;
         if (handler != null)
         {
             handler(channel);

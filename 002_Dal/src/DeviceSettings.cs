@@ -9,7 +9,7 @@ using Velbebex.Common.Dal.Settings;
 public class ProbeState
 {
     private bool lightEnabled;
-    private ISettableFeature notify;
+    private EventHandler notify;
     private ButtonPressedHandler buttonPressed;
     public bool GetLightEnabled()
     {
@@ -24,16 +24,16 @@ public class ProbeState
     /// other.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void AddNotifyHandler(ISettableFeature value)
+    public void AddNotifyHandler(EventHandler value)
     {
-        // The casts go through object so Delegate.Combine can be used on the ISettableFeature
+        // The casts go through object so Delegate.Combine can be used on the EventHandler
         // delegate type.
-        notify = (ISettableFeature)(object)Delegate.Combine((Delegate)(object)notify, (Delegate)(object)value);
+        notify = (EventHandler)(object)Delegate.Combine((Delegate)(object)notify, (Delegate)(object)value);
     }
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void RemoveNotifyHandler(ISettableFeature value)
+    public void RemoveNotifyHandler(EventHandler value)
     {
-        notify = (ISettableFeature)(object)Delegate.Remove((Delegate)(object)notify, (Delegate)(object)value);
+        notify = (EventHandler)(object)Delegate.Remove((Delegate)(object)notify, (Delegate)(object)value);
     }
     public void PressButton(ButtonEventArgs value)
     {

@@ -1,4 +1,5 @@
 using System;
+using System;
 using System.ComponentModel;
 using Velbebex.Common.Dal.Settings;
 
@@ -53,7 +54,7 @@ internal partial class DigitalIo : IDigitalIo, IDigitalIoSetter, INotifyProperty
     public int OutputValue { get { return settings.OutputValue; } set { WriteOutputValue(value, false); } }
     public int PwmDutyCycle { get { return settings.PwmDutyCycle; } set { WritePwmDutyCycle(value, false); } }
     public int Index { get { return index; } }
-    public event ISettableFeature Notify;
+    public event EventHandler Notify;
     public IDigitalIo Clone(IDeviceModel newParent)
     {
         return new DigitalIo(this, newParent);

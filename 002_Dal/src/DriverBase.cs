@@ -1,4 +1,5 @@
 using System;
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -17,7 +18,7 @@ public abstract class DriverBase : IDevice, IDataCollector, IProgressiveBlockSin
     private System.Threading.Timer pingTimer;
     private volatile bool cancelled;
 
-    public event HistoryList<bool> DoReconnectRequested;
+    public event Action<bool> DoReconnectRequested;
 
     protected void SetHandle(DeviceHandle2 handle)
     {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using Velbebex.Common.Dal.Settings;
 using Velbebex.Common.DalDefinitions;
@@ -88,7 +89,7 @@ public interface IChannelConfig
 
     bool CanAutoRange { get; }
 
-    event HistoryList<int> ProbeChanged;
+    event Action<int> ProbeChanged;
 
     void ChannelRangesChanged();
 

@@ -1,9 +1,10 @@
+using System;
 /// <summary>
 /// A connected instrument. It provides data, capture, generators, LEDs and digital I/O.
 /// </summary>
 public interface IDevice : IDataSource, System.IDisposable
 {
-    event HistoryList<bool> DoReconnectRequested;
+    event Action<bool> DoReconnectRequested;
 
     /// <summary>
     /// Builds a settings model for this device. doGlobalSettingsReset controls whether saved global

@@ -125,7 +125,7 @@ public interface IDeviceModel
         get;
     }
 
-    event HistoryList<int> ProbeChanged;
+    event Action<int> ProbeChanged;
 
     void OnProbeChanged(int channel);
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Velbebex.Common.Dal.Settings;
 
@@ -43,7 +44,7 @@ public interface IDigitalIo
         get;
     }
 
-    event ISettableFeature Notify;
+    event EventHandler Notify;
 
     /// <summary>
     /// The clone is bound to newParent.

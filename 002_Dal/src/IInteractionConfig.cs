@@ -1,3 +1,4 @@
+using System;
 using Velbebex.Common.Dal.Settings;
 
 public delegate void ButtonPressedHandler(object sender, ButtonEventArgs e);
@@ -28,5 +29,5 @@ public interface IInteractionConfig
 
     event ButtonPressedHandler ButtonPressed;
 
-    event ISettableFeature Notify;
+    event EventHandler Notify;
 }

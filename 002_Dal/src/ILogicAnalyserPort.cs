@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Velbebex.Common.Dal.Settings;
 using Velbebex.Common.DalDefinitions;
@@ -16,6 +17,6 @@ public interface ILogicAnalyserPort
     bool IsCustomThresholdSetting { get; set; }
     int NumChannelsInPort { get; }
 
-    event HistoryList<int> PropertyChanged;
+    event Action<int> PropertyChanged;
     ILogicAnalyserPort Clone(IDeviceModel parent);
 }

@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// Segment memory settings.
 /// </summary>
@@ -41,5 +42,5 @@ public interface IMemoryConfig
 
     IMemoryConfig Clone(IDeviceModel settings);
 
-    event HistoryList<ushort> OnNotify;
+    event Action<ushort> OnNotify;
 }

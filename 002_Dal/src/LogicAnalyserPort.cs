@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -16,7 +17,7 @@ internal class LogicAnalyserPort : ILogicAnalyserPort, IPortSetter
     private List<int> enabledBits = new List<int>();
     private bool customThreshold;
 
-    public event HistoryList<int> PropertyChanged;
+    public event Action<int> PropertyChanged;
 
     public LogicAnalyserPort(IDeviceModel parent, int port)
     {
@@ -103,7 +104,7 @@ internal class LogicAnalyserPort : ILogicAnalyserPort, IPortSetter
 
     private void OnPropertyChanged()
     {
-        HistoryList<int> handler = PropertyChanged;
+        Action<int> handler = PropertyChanged;
         if (handler != null)
         {
             handler(port);

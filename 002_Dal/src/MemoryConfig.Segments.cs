@@ -1,6 +1,7 @@
+using System;
 public partial class MemoryConfig
 {
-    public event HistoryList<ushort> OnNotify
+    public event Action<ushort> OnNotify
     {
         add { onNotify += value; }
         remove { onNotify -= value; }

@@ -1,8 +1,9 @@
+using System;
 using Velbebex.Common.Dal;
 
 public partial class MemoryConfig : IMemoryConfig
 {
-    private HistoryList<ushort> onNotify;
+    private Action<ushort> onNotify;
 
     private readonly IDeviceModel deviceModel;
 

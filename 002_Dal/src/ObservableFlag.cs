@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 /// <summary>
@@ -7,7 +8,7 @@ using System.Diagnostics;
 [DebuggerDisplay("{Flag}")]
 public class ObservableFlag
 {
-    private HistoryList<bool> flagChanged;
+    private Action<bool> flagChanged;
     private volatile bool flag;
 
     public static implicit operator bool(ObservableFlag observableFlag)

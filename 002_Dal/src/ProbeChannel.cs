@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.CompilerServices;
 using Velbebex.Common.Dal.Settings;
 
@@ -6,7 +7,7 @@ public partial class ProbeChannel : IInteractionConfig, IProbeLightSetter
     private readonly IDeviceModel device;
     private ProbeState settings;
     private ButtonPressedHandler buttonPressed;
-    private ISettableFeature notify;
+    private EventHandler notify;
     public ProbeChannel(IDeviceModel deviceModel)
     {
         device = deviceModel;
@@ -80,7 +81,7 @@ public partial class ProbeChannel : IInteractionConfig, IProbeLightSetter
     {
         if (buttonPressed != null) { buttonPressed(this, eventArgs); }
     }
-    public event ISettableFeature Notify
+    public event EventHandler Notify
     {
         [MethodImpl(MethodImplOptions.Synchronized)]
         add { notify += value; }

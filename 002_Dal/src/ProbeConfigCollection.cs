@@ -49,5 +49,5 @@ public sealed partial class ProbeConfigCollection : Collection<ProbeSetting>
     return copy;
   }
 
-  public event ISettableFeature Changed;
+  public event EventHandler Changed;
 }

@@ -282,7 +282,7 @@ public partial class ProbeSetting : IComparable
     return GetNameEntry(CultureInfo.CurrentUICulture).ToString();
   }
 
-  public event ISettableFeature Changed;
+  public event EventHandler Changed;
 
   public ProbeRangeInfo RemapInputRange(ProbeRangeInfo range)
   {

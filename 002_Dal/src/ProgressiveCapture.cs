@@ -7,7 +7,7 @@ public partial class ProgressiveCapture
 {
   #region Constructors
 
-  public ProgressiveCapture(HistoryList<ProgressiveCapture> progressiveCaptureCallback)
+  public ProgressiveCapture(Action<ProgressiveCapture> progressiveCaptureCallback)
   {
     m_progressiveCaptureUpdate = progressiveCaptureCallback;
     m_progressiveCaptureTimer = new System.Timers.Timer();
@@ -38,7 +38,7 @@ public partial class ProgressiveCapture
   private int m_pendingSamples;
   private int m_totalNumSamplesWritten;
   private DataBuffer m_window;
-  private HistoryList<ProgressiveCapture> m_progressiveCaptureUpdate;
+  private Action<ProgressiveCapture> m_progressiveCaptureUpdate;
   #endregion Data
 
   #region Public Methods

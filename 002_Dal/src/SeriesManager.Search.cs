@@ -36,13 +36,13 @@ public partial class SeriesManager
         remove { enumerationCompleted -= value; }
     }
 
-    public event HistoryList<bool> EnumeratingChanged
+    public event Action<bool> EnumeratingChanged
     {
         add { enumeratingChanged += value; }
         remove { enumeratingChanged -= value; }
     }
 
-    public event HistoryList<IEnumerable<DeviceIdentity>> CachedDevicesFound
+    public event Action<IEnumerable<DeviceIdentity>> CachedDevicesFound
     {
         add { cachedDevicesFound += value; }
         remove { cachedDevicesFound -= value; }

@@ -25,8 +25,8 @@ public partial class SeriesManager : IDisposable
     private readonly object concurrentOperationsLock;
     private readonly Timer pollTimer;
     private readonly object timerLock;
-    private HistoryList<bool> enumeratingChanged;
-    private HistoryList<IEnumerable<DeviceIdentity>> cachedDevicesFound;
+    private Action<bool> enumeratingChanged;
+    private Action<IEnumerable<DeviceIdentity>> cachedDevicesFound;
 
     /// <summary>
     /// Dispose stops work first, then releases unmarked devices, and only then disposes the USB

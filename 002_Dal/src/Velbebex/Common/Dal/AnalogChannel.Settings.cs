@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Velbebex.Common.Dal.Settings;
@@ -37,7 +38,7 @@ public partial class AnalogChannel
 	{
 	}
 
-	public event HistoryList<int> ProbeChanged
+	public event Action<int> ProbeChanged
 	{
 		add { history += value; }
 		remove { history -= value; }
@@ -229,7 +230,7 @@ public partial class AnalogChannel
 	public void ChannelRangesChanged()
 	{
 		a(ProbeRange, true);
-		HistoryList<int> handler = history;
+		Action<int> handler = history;
 		if (handler != null)
 		{
 			handler(channelIndex);

@@ -1,3 +1,4 @@
+using System;
 using Velbebex.Common.Dal.Settings;
 using Velbebex.Common.DalDefinitions;
 
@@ -79,7 +80,7 @@ public partial class AnalogChannel : IChannelConfig, IChannelSettingsWriter
 
 	private IFreqCounterConfig freqCounter;
 
-	private HistoryList<int> history;
+	private Action<int> history;
 
 	/// <summary>
 	/// Built under the device lock so that a concurrent device change cannot see a half-initialised
