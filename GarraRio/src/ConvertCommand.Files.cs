@@ -23,13 +23,13 @@ partial class ConvertCommand
 
     internal override void Execute()
     {
-        if (aly.Count == 0 || format == null)
+        if (sources.Count == 0 || format == null)
         {
             Console.WriteLine();
             ConsoleProgress.WriteLine(string.Format(Resources.cV(), AppInfo2.GetApplicationBrandName()));
             return;
         }
-        for (int i = 0; i < aly.Count; i++)
+        for (int i = 0; i < sources.Count; i++)
         {
             ProcessSource(i);
         }
@@ -39,7 +39,7 @@ partial class ConvertCommand
     private void a(string file)
     {
         ConsoleProgress.messageQueue.Enqueue(new ImageExportOperation(file, bufferRange != null ? bufferRange.Minimum : 0, BufferCount(bufferRange),
-            destination, format, default(QuietMode), bufferRange, gbj == 0 && bufferRange == null ? SavePreference.AllBuffers : SavePreference.CurrentBuffer,
+            destination, format, default(QuietMode), bufferRange, bufferOption == 0 && bufferRange == null ? SavePreference.AllBuffers : SavePreference.CurrentBuffer,
             destinationIsDirectory, animated, viewportName));
     }
 }

@@ -39,7 +39,7 @@ partial class ConvertCommand : SwitchCommand
     private bool ProcessSource(int index)
     {
         bool result = false;
-        string source = aly[index];
+        string source = sources[index];
         if (source.EndsWith("*.psdata", true, CultureInfo.InvariantCulture))
         {
             DirectoryInfo directory = new DirectoryInfo(Path.GetDirectoryName(source));
@@ -105,10 +105,10 @@ partial class ConvertCommand : SwitchCommand
             {
                 if (previous != "/d")
                 {
-                    string path = SwitchCommand.lfp(arg);
+                    string path = SwitchCommand.ExistingFullPath(arg);
                     if (!string.IsNullOrEmpty(path))
                     {
-                        aly.Add(path);
+                        sources.Add(path);
                     }
                 }
             }
@@ -119,7 +119,7 @@ partial class ConvertCommand : SwitchCommand
     private void SetBufferOption(string value)
     {
         // Any non-empty value stores 0; an empty or missing value stores 1.
-        gbj = ((!string.IsNullOrEmpty(value)) ? 0 : 1);
+        bufferOption = ((!string.IsNullOrEmpty(value)) ? 0 : 1);
     }
 
     /// <summary>

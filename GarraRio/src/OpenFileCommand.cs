@@ -29,7 +29,7 @@ class OpenFileCommand : SwitchCommand
             return;
         }
 
-        string path = SwitchCommand.lfp(args[0]);
+        string path = SwitchCommand.ExistingFullPath(args[0]);
         if (!string.IsNullOrEmpty(path))
         {
             AppHost.a(path);

@@ -10,7 +10,7 @@ partial class PrintCommand
     {
         base.AcceptSwitch(args);
         CommandLineParser parser = new CommandLineParser(args, name);
-        gbj = string.IsNullOrEmpty(parser["b"]) ? 1 : 0;
+        bufferOption = string.IsNullOrEmpty(parser["b"]) ? 1 : 0;
         bufferRange = ParseBufferRange(parser["b"]);
         viewportName = parser["v"];
         AppHost.a(false);
@@ -20,6 +20,6 @@ partial class PrintCommand
     private void a(string file)
     {
         ConsoleProgress.messageQueue.Enqueue(new LoadFileOperation(file, bufferRange != null ? bufferRange.Minimum : 0, BufferCount(bufferRange),
-            gbj == 0 && bufferRange == null ? SavePreference.AllBuffers : SavePreference.CurrentBuffer, viewportName, bufferRange));
+            bufferOption == 0 && bufferRange == null ? SavePreference.AllBuffers : SavePreference.CurrentBuffer, viewportName, bufferRange));
     }
 }

@@ -27,9 +27,9 @@ partial class PrintCommand : SwitchCommand
     /// </summary>
     internal override void Execute()
     {
-        if (aly.Count > 0)
+        if (sources.Count > 0)
         {
-            for (int i = 0; i < aly.Count; i++)
+            for (int i = 0; i < sources.Count; i++)
             {
                 PrintSource(i);
             }
@@ -49,7 +49,7 @@ partial class PrintCommand : SwitchCommand
     private void PrintSource(int index)
     {
         bool found = false;
-        string source = aly[index];
+        string source = sources[index];
         if (source.EndsWith("*.psdata", true, CultureInfo.InvariantCulture))
         {
             DirectoryInfo directory = new DirectoryInfo(Path.GetDirectoryName(source));

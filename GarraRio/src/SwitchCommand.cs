@@ -10,10 +10,10 @@ abstract class SwitchCommand
     protected readonly string name;
 
     /// <summary> The source files named on the command line </summary>
-    protected readonly List<string> aly = new List<string>();
+    protected readonly List<string> sources = new List<string>();
 
     /// <summary> The buffer option (/b) </summary>
-    protected int gbj;
+    protected int bufferOption;
 
     protected SwitchCommand(string commandName)
     {
@@ -26,7 +26,7 @@ abstract class SwitchCommand
 
     internal virtual void AcceptSwitch(string[] args)
     {
-        aly.Clear();
+        sources.Clear();
         ExtractSources(args);
     }
 
@@ -41,10 +41,10 @@ abstract class SwitchCommand
         }
         foreach (string arg in args)
         {
-            string path = arg.StartsWith("/") ? null : lfp(arg);
+            string path = arg.StartsWith("/") ? null : ExistingFullPath(arg);
             if (!string.IsNullOrEmpty(path))
             {
-                aly.Add(path);
+                sources.Add(path);
             }
         }
     }
@@ -52,7 +52,7 @@ abstract class SwitchCommand
     /// <summary>
     /// The full path of an existing file or folder (wildcards in the file name allowed), or null.
     /// </summary>
-    internal static string lfp(string path)
+    internal static string ExistingFullPath(string path)
     {
         try
         {
