@@ -50,7 +50,7 @@ public class CaptureDevice : IDevice, IDataSource, IDisposable
     /// <summary>
     /// No data is ever delivered, so the callback is never invoked.
     /// </summary>
-    public void RequestData(ObservableFlag cancelFlag, IDeviceModel deviceModel, e.DataCallback callback, DataRequest dataRequest, ushort segmentIndex)
+    public void RequestData(ObservableFlag cancelFlag, IDeviceModel deviceModel, DataDelivery.DataCallback callback, DataRequest dataRequest, ushort segmentIndex)
     {
     }
 

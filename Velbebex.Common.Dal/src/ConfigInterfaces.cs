@@ -56,7 +56,7 @@ public interface ISiggenController
 /// <summary>
 /// Signal generator settings of a model.
 /// </summary>
-public interface br
+public interface ISiggenConfig
 {
     bool DualSlope { get; }
 

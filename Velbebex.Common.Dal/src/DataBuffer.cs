@@ -107,7 +107,7 @@ public class DataRequest
 /// <summary>
 /// Delivery of requested data.
 /// </summary>
-public static class e
+public static class DataDelivery
 {
     public delegate void DataCallback(DataBuffer data);
 }

@@ -173,9 +173,9 @@ public class DeviceModel : IDeviceModel, IConfigParent, ICaptureConfig
         get { return memoryConfig; }
     }
 
-    public br SiggenConfig(int channel)
+    public ISiggenConfig SiggenConfig(int channel)
     {
-        return device == null || channel >= device.NumSiggens ? null : device.SiggenController(channel) as br;
+        return device == null || channel >= device.NumSiggens ? null : device.SiggenController(channel) as ISiggenConfig;
     }
 
     public ILedConfig LedConfig

@@ -160,7 +160,7 @@ public abstract class DriverBase : IDevice, IDataCollector, IProgressiveBlockSin
         return deviceModel.Device == this && deviceModel.AnyActive && Handle != null && Handle.IsInUse();
     }
 
-    public void RequestData(ObservableFlag cancelFlag, IDeviceModel deviceModel, e.DataCallback callback, DataRequest dataRequest, ushort segmentIndex)
+    public void RequestData(ObservableFlag cancelFlag, IDeviceModel deviceModel, DataDelivery.DataCallback callback, DataRequest dataRequest, ushort segmentIndex)
     {
         ThreadPool.QueueUserWorkItem(delegate
         {

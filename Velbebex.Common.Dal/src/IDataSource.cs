@@ -3,7 +3,7 @@
 /// </summary>
 public interface IDataSource
 {
-    void RequestData(ObservableFlag cancelFlag, IDeviceModel deviceModel, e.DataCallback callback, DataRequest dataRequest, ushort segmentIndex);
+    void RequestData(ObservableFlag cancelFlag, IDeviceModel deviceModel, DataDelivery.DataCallback callback, DataRequest dataRequest, ushort segmentIndex);
 
     int GetTimeIndex(double time);
 

@@ -49,7 +49,7 @@ public interface IDeviceModel
         get;
     }
 
-    br SiggenConfig(int channel);
+    ISiggenConfig SiggenConfig(int channel);
 
     ILedConfig LedConfig {
         get;

@@ -4,7 +4,7 @@ using Velbebex.Common.DalDefinitions;
 /// <summary>
 /// A device's signal generator settings.
 /// </summary>
-public class SignalGenerator : ISiggenController, br, ISiggenSetter
+public class SignalGenerator : ISiggenController, ISiggenConfig, ISiggenSetter
 {
     private bool on;
     private WaveType waveType = WaveType.Sine;
