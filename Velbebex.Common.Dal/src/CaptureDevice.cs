@@ -1,5 +1,4 @@
 using System;
-using System;
 
 /// <summary>
 /// Capture device that never captures: queries return null, zero or false, capture calls throw, and

@@ -1,5 +1,4 @@
 using System;
-using System;
 using System.ComponentModel;
 using Velbebex.Common.Dal.Settings;
 
