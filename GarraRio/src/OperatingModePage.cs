@@ -151,13 +151,6 @@ internal class OperatingModePage : ChangeTrackedPage
     public override void Reset()
     {
         OperatingModeSettings.Instance.ResetToDefaults();
-        spectrum = OperatingModeSettings.Instance.GetSpectrum();
-        persistence = OperatingModeSettings.Instance.GetPersistence();
-        zoomOverview = OperatingModeSettings.Instance.GetZoomOverview();
-        rpm = OperatingModeSettings.Instance.GetRpm();
-        triggerDelay = OperatingModeSettings.Instance.GetTriggerDelay();
-        rapidTrigger = OperatingModeSettings.Instance.GetRapidTrigger();
         LoadSettings();
-        HasChanged = false;
     }
 }
