@@ -64,15 +64,9 @@ public class SettingsFile : SettingsItem
             }
 
             // The transform runs before the compatibility check and may change the tree or version
-            // attributes. The check still uses the readVersion taken before the transform.
-            if ( allowFutureVersions )
-            {
-                if ( transform != null )
-                {
-                    transform.DoVersionTransform ( applyVersion, readVersion, rootSettingNode );
-                }
-            }
-            else
+            // attributes. The check still uses the readVersion taken before the transform. Allowing
+            // future versions skips both; no overload passes a transform then.
+            if ( !allowFutureVersions )
             {
                 CheckVersions ( transform, applyVersion, readVersion, rootSettingNode );
             }
