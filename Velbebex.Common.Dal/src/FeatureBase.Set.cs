@@ -37,7 +37,7 @@ public abstract partial class FeatureBase<T0>
     }
 
     /// <summary>
-    /// Dependants that run after the direct ones, and only while nothing is suspended.
+    /// Dependants that run after the direct ones.
     /// </summary>
     public event CoreDependantFeaturesHandler CoreDependantFeaturesLater
     {

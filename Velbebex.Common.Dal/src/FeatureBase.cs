@@ -108,10 +108,6 @@ public abstract partial class FeatureBase<T0> : IFeature2<T0>, IFeature
         }
 
         this.DoCallDependantFeatures(deviceModel, ref categories);
-        // Deferred dependants run here only when nothing is suspended.
-        if (this._suspendedOperations == null)
-        {
-            this.DoCallDependantFeaturesLater(deviceModel, ref categories);
-        }
+        this.DoCallDependantFeaturesLater(deviceModel, ref categories);
     }
 }

@@ -152,6 +152,22 @@ public class DalTests
     }
 
     [Fact]
+    public void ADependantRunsWhenItsFeatureIsSetWhileOperationsAreSuspended()
+    {
+        IDevice device;
+        IDeviceModel model = OpenDemo(out device);
+        FeatureBase<int> samples = (FeatureBase<int>)model.GetFeatures().Find(FeatureId.a(3));
+        int runs = 0;
+        CoreDependantFeaturesHandler later = delegate { runs++; };
+        samples.CoreDependantFeaturesLater += later;
+        samples.SuspendedOperations = new System.Collections.Generic.List<CoreDependantFeaturesHandler> { later };
+        ChangeCategories changed = ChangeCategories.None;
+        Assert.True(samples.Set(model, 2000, ref changed));
+        Assert.Equal(1, runs);
+        Assert.Empty(samples.SuspendedOperations);
+    }
+
+    [Fact]
     public void ReadingsAreInterpolatedOntoTheSampleGrid()
     {
         IDevice device;
