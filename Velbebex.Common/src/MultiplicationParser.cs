@@ -68,8 +68,8 @@ public partial class MultiplicationParser : RegexParserBase
 						ipp.IppSelfCheckingStatus.Check( status );
 					}
 		}
-		// Interval division over all four bound pairs, then clamped to the left operand's own
-		// range: [2,4] / [1,2] gives [1,4] before clamping, which stays [2,4].
+		// Interval division over all four bound pairs: [2,4] / [0.5,2] gives [1,8]. An end left
+		// unbounded by a divisor bound of 0 takes the left operand's own bound instead.
 		float max1 = MathFloat( left.Range.Max, right.Range.Max );
 		float max2 = MathFloat( left.Range.Max, right.Range.Min );
 		float max3 = MathFloat( left.Range.Min, right.Range.Max );
@@ -79,9 +79,9 @@ public partial class MultiplicationParser : RegexParserBase
 		float max34 = Math.Max( max3, max4 );
 		float min34 = Math.Min( max3, max4 );
 		float max = Math.Max( max12, max34 );
-		float upperBound = Math.Min( left.Range.Max, max );
+		float upperBound = float.IsInfinity( max ) ? left.Range.Max : max;
 		float min = Math.Min( min12, min34 );
-		float lowerBound = Math.Max( left.Range.Min, min );
+		float lowerBound = float.IsInfinity( min ) ? left.Range.Min : min;
 		var range = new Range<float>( lowerBound, upperBound );
 		max1 = MathFloat( left.Extents.Max, right.Extents.Max );
 		max2 = MathFloat( left.Extents.Max, right.Extents.Min );
@@ -92,9 +92,9 @@ public partial class MultiplicationParser : RegexParserBase
 		max34 = Math.Max( max3, max4 );
 		min34 = Math.Min( max3, max4 );
 		max = Math.Max( max12, max34 );
-		upperBound = Math.Min( left.Extents.Max, max );
+		upperBound = float.IsInfinity( max ) ? left.Extents.Max : max;
 		min = Math.Min( min12, min34 );
-		lowerBound = Math.Max( left.Extents.Min, min );
+		lowerBound = float.IsInfinity( min ) ? left.Extents.Min : min;
 		var extents = new Range<float>( lowerBound, upperBound );
 		Range<int> sourceRange = IntersectRanges( left.NumDataSources, right.NumDataSources );
 		return new DataBlock( data, range, extents, GetUnknownUnit(), sourceRange, left.XAxis, left.IsFrequency );

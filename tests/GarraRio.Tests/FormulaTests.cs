@@ -34,9 +34,15 @@ namespace GarraRio.Tests
 
 		static float[] Evaluate(string formula)
 		{
+			DataBlock result = EvaluateBlock(formula);
+			return result == null ? null : result.Data;
+		}
+
+		static DataBlock EvaluateBlock(string formula)
+		{
 			var repository = new VariableRepository(new Variable[] { new Channel("A", 1, 2, 3, 4), new Channel("B", 10, 20, 30, 40) });
 			Variable result = repository.GetVariable(new MathsFormula(formula, Color.Red, null, null, null));
-			return result == null ? null : result.Evaluate(true, 0)[0].Data;
+			return result == null ? null : result.Evaluate(true, 0)[0];
 		}
 
 		[Fact]
@@ -51,6 +57,8 @@ namespace GarraRio.Tests
 			float[] halfPi = Evaluate("{A}*pi/2");
 			Assert.NotNull(halfPi);
 			Assert.Equal(Math.PI, halfPi[1], 5);
+			// ±100 over ±0.1 spans ±1000, past the dividend's own ±100
+			Assert.Equal(1000f, EvaluateBlock("{A}/({B}/1000)").Range.Max, 1);
 		}
 
 		[Fact]
