@@ -103,14 +103,14 @@ public class ValueRange
     /// </summary>
     public ValueRange Intersect(ValueRange point)
     {
-        //Return ranges if one contains the other
+        //Return the inner range if one contains the other
         if (Contains(point))
         {
-            return this;
+            return point;
         }
         else if (point.Contains(this))
         {
-            return point;
+            return this;
         }
 
         //Determine max and min for both ranges
@@ -141,9 +141,9 @@ public class ValueRange
             otherMin = point.startValue;
         }
 
-        // The larger maximum becomes Start and the smaller minimum becomes End, so the result runs
+        // The smaller maximum becomes Start and the larger minimum becomes End, so the overlap runs
         // from high to low.
-        return new ValueRange(thisMax > otherMax ? thisMax : otherMax, thisMin > otherMin ? otherMin : thisMin);
+        return new ValueRange(thisMax > otherMax ? otherMax : thisMax, thisMin > otherMin ? thisMin : otherMin);
     }
 
     public bool ContainsValue(UnitValue number)
@@ -158,10 +158,10 @@ public class ValueRange
         UnitValue thisLower = Lower;
         UnitValue otherLower = point.Lower;
 
-        // Takes the smaller upper and the larger lower bound, which is the overlap of the two
-        // ranges. For 0..10 and 5..20 this gives 5..10.
-        UnitValue upper = thisUpper <= otherUpper ? thisUpper : otherUpper;
-        UnitValue lower = thisLower >= otherLower ? thisLower : otherLower;
+        // Takes the larger upper and the smaller lower bound, which covers both ranges. For 0..10
+        // and 5..20 this gives 0..20.
+        UnitValue upper = thisUpper >= otherUpper ? thisUpper : otherUpper;
+        UnitValue lower = thisLower <= otherLower ? thisLower : otherLower;
 
         // The result follows the direction of point: a descending point gives a descending result.
         if (point.startValue >= point.endValue)
