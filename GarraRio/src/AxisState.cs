@@ -16,13 +16,10 @@ internal partial class AxisState
         copyFrom.transform.CopyTo(transform);
     }
 
-    /// <summary>
-    /// Despite the parameter name, this copies from the argument into this instance.
-    /// </summary>
-    public void CopyTo(AxisState source)
+    public void CopyTo(AxisState target)
     {
-        source.zoomState.CopyTo(zoomState);
-        source.transform.CopyTo(transform);
+        zoomState.CopyTo(target.zoomState);
+        transform.CopyTo(target.transform);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -69,6 +69,24 @@ public class ViewTests
         transform.RestoreState(saved);
         Assert.Equal(2, transform.Zoom);
         Assert.Equal(40, transform.ToPixels(6), 9);
+        AxisState copy = new AxisState();
+        saved.Transform().Zoom = 3;
+        saved.CopyTo(copy);
+        Assert.Equal(3, copy.Transform().Zoom);
+        Assert.Equal(3, saved.Transform().Zoom);
+    }
+
+    [Fact]
+    public void RangesIntersectToTheirOverlapAndUniteToCoverBoth()
+    {
+        ValueRange low = new ValueRange(new Range<float>(0, 10), EngineeringUnit.Volts);
+        ValueRange high = new ValueRange(new Range<float>(5, 20), EngineeringUnit.Volts);
+        ValueRange inner = new ValueRange(new Range<float>(2, 3), EngineeringUnit.Volts);
+        ValueRange overlap = low.Intersect(high);
+        Assert.Equal(new float[] { 5, 10 }, new[] { overlap.Lower.Number, overlap.Upper.Number });
+        Assert.Same(inner, low.Intersect(inner));
+        ValueRange union = low.Union(high);
+        Assert.Equal(new float[] { 0, 20 }, new[] { union.Lower.Number, union.Upper.Number });
     }
 
     private class Sized : IClientSized
