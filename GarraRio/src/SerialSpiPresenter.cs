@@ -279,13 +279,13 @@ internal partial class SerialSpiPresenter
     /// </summary>
     public void ApplySettings()
     {
-        // This shows the status and clears auto detection before defaults are loaded. LoadSettings
-        // resets the edge, word and bit order choices to the defaults rather than saving them.
+        // This shows the status and clears auto detection before the edge, word and bit order
+        // choices are saved to the settings.
         this.ShowStatusMessage(Resources.ox + " " + Resources.oF);
         this.ClearAutoDetection();
         if (m_model != null)
         {
-            m_model.LoadSettings();
+            m_model.SaveToSettings();
         }
     }
 

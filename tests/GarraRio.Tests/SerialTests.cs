@@ -157,6 +157,17 @@ public class SerialTests
     }
 
     [Fact]
+    public void SpiWordSettingsEditedBeforeAClockIsPickedAreKept()
+    {
+        var settings = (SpiDecoderSettings)DecoderFactory.CreateSettings("SPI", Channel(), new ChannelStore());
+        var presenter = new SerialSpiPresenter(settings);
+        presenter.SettingsModel.SetWordLength(16);
+        presenter.SetSelectedItem(Channel(2));
+        Assert.True(presenter.g());
+        Assert.Equal(16, settings.NumBits);
+    }
+
+    [Fact]
     public void ChoosingAProtocolShowsTheChannelsPacketTableBelowTheGraph()
     {
         ChannelStore store = new ChannelStore();
