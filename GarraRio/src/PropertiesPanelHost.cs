@@ -126,7 +126,6 @@ internal partial class PropertiesPanelHost : IClientSized
 
     if (captureWindow != null && !captureWindow.IsNull)
     {
-      // When the grid is disposed, ResumeLayout is skipped, leaving layout suspended.
       this.captureWindowGui.SuspendLayout();
       ViewportPanel viewportGrid = (ViewportPanel) captureWindow.ViewportGrid;
 
@@ -136,9 +135,9 @@ internal partial class PropertiesPanelHost : IClientSized
         viewportGrid.Dock = DockStyle.Fill;
         this.splitContainer.Panel1.Controls.Add(viewportGrid);
         this.splitContainer.Panel1.Select();
-        this.captureWindowGui.ResumeLayout();
         captureWindow.ViewportChildChanged += new WindowHandler(this.OnViewportChildChanged);
       }
+      this.captureWindowGui.ResumeLayout();
     }
 
     // Stored and announced even when null or a null window, so listeners see the change.
