@@ -165,23 +165,29 @@ partial class TestDataStore : IDataReceiver, IDisposable
         return results;
     }
     /// <summary>
-    /// Reads without taking syncRoot, while StoreResult writes on the worker thread.
+    /// Reads under syncRoot, as StoreResult writes on the worker thread.
     /// </summary>
     public uint GetRequestCount(ITestRunner test)
     {
-        if (!requestCounts.TryGetValue(test, out uint count))
+        lock (syncRoot)
         {
-            return 0u;
+            if (!requestCounts.TryGetValue(test, out uint count))
+            {
+                return 0u;
+            }
+            return count;
         }
-        return count;
     }
     public uint GetSuccessCount(ITestRunner test)
     {
-        if (!successCounts.TryGetValue(test, out uint count))
+        lock (syncRoot)
         {
-            return 0u;
+            if (!successCounts.TryGetValue(test, out uint count))
+            {
+                return 0u;
+            }
+            return count;
         }
-        return count;
     }
 
     /// <summary>
