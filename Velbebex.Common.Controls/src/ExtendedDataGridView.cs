@@ -145,11 +145,12 @@ public class ExtendedDataGridView : DataGridView
     {
         if (e.RowIndex == -1 || e.ColumnIndex == -1)
         {
+            base.OnCellMouseClick(e);
             return;
         }
         // This is set before the base call so OnCellBeginEdit, whether it runs inside the base
         // call or from BeginEdit below, sees whether this cell may be edited. Clicks on headers
-        // return above and never reach the base handler.
+        // reach the base handler above and start no edit.
         m_allowCreateCurrentCell = !this[e.ColumnIndex, e.RowIndex].ReadOnly;
         base.OnCellMouseClick(e);
         if (m_allowCreateCurrentCell)
