@@ -8,11 +8,8 @@ internal class AxisRegion : LayoutRegion
     {
     }
 
-    /// <summary>
-    /// This hides the base OriginX and returns the whole size, not the X origin.
-    /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    public new System.Drawing.SizeF OriginX()
+    public System.Drawing.SizeF Size()
     {
         return size;
     }
