@@ -515,6 +515,9 @@ internal partial class GraphView2 : ScopeViewBase
     {
         SerialPacketAnnotation userMarker = null;
 
+        if (markerEventArgs.GetDataCache() == null)
+            return;
+
         // Finds the existing annotation whose series trace holds the cache id; userMarker ends as
         // null when none matches.
         System.Collections.Generic.List<IGraphicSelectable> measList = this.measurementItems.GetTypes(typeof(SerialPacketAnnotation));
@@ -525,8 +528,6 @@ internal partial class GraphView2 : ScopeViewBase
                 userMarker = item as SerialPacketAnnotation;
                 if (userMarker != null)
                 {
-                    // GetDataCache is dereferenced here before the null check further down, so a
-                    // null cache fails in this loop whenever annotations exist.
                     if (userMarker.GetSeries().GetTrace().HasId(markerEventArgs.GetDataCache().GetId()))
                     {
                         break;
@@ -535,9 +536,6 @@ internal partial class GraphView2 : ScopeViewBase
                 }
             }
         }
-
-        if (markerEventArgs.GetDataCache() == null)
-            return;
 
         if (markerEventArgs.GetDataCache().IsActive())
         {
