@@ -133,12 +133,12 @@ internal partial class MarkerGroup : IToolTipLocatable{
     /// </summary>
     private void Initializecontrols(MarkerGroup rhs, IGraphHost parametersFrame){
         primaryPair = new MarkerPair(rhs.primaryPair, this);
-        Canvas().AddEditor(primaryPair.Line1());
-        Canvas().AddEditor(primaryPair.Line2());
         primaryPair.Line1().InitializeAxes();
         primaryPair.Line2().InitializeAxes();
         primaryPair.Line1().SetHost(parametersFrame);
         primaryPair.Line2().SetHost(parametersFrame);
+        Canvas().AddEditor(primaryPair.Line1());
+        Canvas().AddEditor(primaryPair.Line2());
         foreach (KeyValuePair<Series, MarkerPair> markerPair in rhs.axisPairs){
             MarkerPair copy = new MarkerPair(markerPair.Value, this);
             copy.Line1().InitializeAxes();
