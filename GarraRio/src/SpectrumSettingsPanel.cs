@@ -117,7 +117,7 @@ internal partial class SpectrumSettingsPanel : FlowLayoutPanel
 		Log.Write(TraceLevel.Info, "Frequency Band Index = " + frequencyBandComboBox.m());
 		Log.Write(TraceLevel.Info, "Window Type = " + windowTypeComboBox.m());
 		Log.Write(TraceLevel.Info, "Display Mode = " + displayModeComboBox.m());
-		Log.Write(TraceLevel.Info, "Scale Type = " + (Convert.ToBoolean(scaleTypeSelector.b()) ? "Logarithmic" : "Linear"));
+		Log.Write(TraceLevel.Info, "Scale Type = " + (Convert.ToBoolean(scaleTypeSelector.b()) ? "Linear" : "Logarithmic"));
 		Log.Write(TraceLevel.Info, "Log unit = " + logUnitComboBox.m());
 	}
 
