@@ -142,11 +142,11 @@ internal class TestMenuLoader : IDocumentLoader
 								// Each menuitem is keyed to the includefile's parent element, the
 								// node that it later replaces.
 								dictionary.Add(xmlNode, (XmlElement)xmlElement.ParentNode);
-								// One satellite set is added per menuitem, so an include with
-								// several items merges its companion content that many times.
-								list2.Add(item);
 							}
 						}
+						// One satellite set is added per include, so its companion content is
+						// merged once however many items it holds.
+						list2.Add(item);
 						// Nested includes are resolved inside the included document before its
 						// items are copied out. No guard prevents cyclic includes.
 						this.ResolveIncludes(xmlDocument, item);

@@ -96,6 +96,8 @@ namespace GarraRio.Tests
             File.WriteAllText(Path.Combine(folder, "parts", "charging.xml"),
                 "<testmenu><menuitem key=\"4\"><caption>Alternator</caption></menuitem>" +
                 "<menuitem key=\"5\"><caption>Battery</caption></menuitem></testmenu>");
+            File.WriteAllText(Path.Combine(folder, "parts", "charging.de.xml"),
+                "<testmenu><menuitem key=\"4\"><caption>Lichtmaschine</caption></menuitem></testmenu>");
 
             var opened = new List<string>();
             ToolStripMenuItem menu = Assert.Single(TestMenu.CreateMenus(folder, item => opened.Add(item.GarraRioFile)));
@@ -112,6 +114,8 @@ namespace GarraRio.Tests
             Dictionary<string, System.Xml.XmlDocument> satellites;
             var german = new TestMenu(new TestMenuLoader(true).Load(Path.Combine(folder, "engine.xml"), out satellites), satellites) { LanguageCode = "de" };
             Assert.Equal("Anlassen", german.ChildItems[0].LabelName);
+            // the include's companion is merged once, though the include holds two items
+            Assert.Equal(2, satellites["de"].GetElementsByTagName("menuitem").Count);
         }
     }
 }
