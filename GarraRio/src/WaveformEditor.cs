@@ -247,18 +247,18 @@ internal partial class WaveformEditor
 	}
 
 	/// <summary>
-	/// InitializeDefaults runs after channel and defaultChannel are assigned and resets both to 0,
-	/// so the constructor arguments do not survive construction.
+	/// InitializeDefaults runs before channel and defaultChannel are assigned, so the channel
+	/// argument survives construction.
 	/// </summary>
 	public WaveformEditor(IParentHost parent, short channel, InterfaceManager interfaceManager)
 	{
+		this.InitializeDefaults();
 		this.channel = channel;
 		this.defaultChannel = channel;
 		this.interfaceManager = interfaceManager;
 		this.parent = parent;
 		this.iod = null;
 		this.history = new WaveformHistory(this);
-		this.InitializeDefaults();
 		this.generator = new WaveformGenerator(this);
 		this.channels = new ChannelData(this);
 		this.logicSettings = new LogicSignalSettings();

@@ -39,6 +39,7 @@ public class AwgTests
             Button(form, "Redo").PerformClick();
             Assert.Equal(AWGWaveType.TRIANGLE, editor.Waveform.DataSettings.WaveType);
         }
+        Assert.Equal(1, new WaveformEditor(null, 1, null).Channel);
     }
 
     private static void Mouse(Control control, string what, int x, int y)
