@@ -478,8 +478,8 @@ public class SettingsItem : IDataNode, ISettingsNode
     {
         string valueString = DoGetValue ( name );
         DateTime retval = defaultValue;
-        // Round-trips with SetValue(DateTime), which writes using the invariant culture. The Kind
-        // of the value is not preserved.
+        // Round-trips with SetValue(DateTime), which writes every tick in an invariant sortable
+        // form. The Kind of the value is not preserved.
         if ( ( valueString != null ) && ( DateTime.TryParse ( valueString, CultureInfo.InvariantCulture, DateTimeStyles.None, out retval ) == false ) )
         {
             retval = defaultValue;
@@ -530,7 +530,7 @@ public class SettingsItem : IDataNode, ISettingsNode
 
     public void SetValue ( string name, DateTime value )
     {
-        DoSetValue ( name, value.ToString ( CultureInfo.InvariantCulture ) );
+        DoSetValue ( name, value.ToString ( "yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'fffffff", CultureInfo.InvariantCulture ) );
     }
 
     public void SetValue ( String name, Enum value )

@@ -32,6 +32,7 @@ namespace GarraRio.Tests
             scope.SetValue("range", 2.5f);
             scope.SetValue("name", "Probe x10");
             scope.SetValue("kind", DayOfWeek.Friday);
+            scope.SetValue("saved", new DateTime(2026, 12, 17, 18, 43, 43, 250));
             scope.SetBinary("blob", new MemoryStream(Encoding.UTF8.GetBytes("first payload")));
             scope.SetBinary("blob", new MemoryStream(Encoding.UTF8.GetBytes("binary payload")));
             scope.CreateCollection("channels").Add("A").SetValue("enabled", true);
@@ -42,6 +43,7 @@ namespace GarraRio.Tests
             Assert.Equal(2.5f, loaded.GetFloat("range", 0f));
             Assert.Equal("Probe x10", loaded.GetString("name", null));
             Assert.Equal(DayOfWeek.Friday, loaded.GetEnum("kind", DayOfWeek.Monday));
+            Assert.Equal(new DateTime(2026, 12, 17, 18, 43, 43, 250), loaded.GetDateTime("saved", DateTime.MinValue));
             Assert.Equal("binary payload", new StreamReader(loaded.GetBinary("blob")).ReadToEnd());
             Assert.True(loaded.GetCollection("channels")[0].GetBool("enabled", false));
             Assert.Equal(-1, loaded.GetInt("missing", -1));
