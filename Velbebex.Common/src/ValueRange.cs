@@ -196,26 +196,26 @@ public class ValueRange
 
         // Only the lower end of point sticks out, so one piece runs from its lower bound up to
         // this range's lower bound, keeping point's direction.
-        if (otherLower < thisLower)
+        if (otherLower < thisLower && otherUpper <= thisUpper)
         {
             return new ValueRange[] {
                 point.endValue < point.startValue ? new ValueRange(thisLower, otherLower) : new ValueRange(otherLower, thisLower) };
         }
-        if (otherUpper > thisUpper)
+        if (otherUpper > thisUpper && otherLower >= thisLower)
         {
             return new ValueRange[] {
                 point.endValue < point.startValue ? new ValueRange(otherUpper, thisUpper) : new ValueRange(thisUpper, otherUpper) };
         }
 
         // Point extends past both ends, so two pieces are returned, one below and one above this
-        // range.
+        // range, each keeping point's direction.
         if (point.endValue < point.startValue)
         {
             return new ValueRange[] { new ValueRange(thisLower, otherLower), 
-                new ValueRange(thisUpper, otherUpper) };
+                new ValueRange(otherUpper, thisUpper) };
         }
         return new ValueRange[] { new ValueRange(otherLower, thisLower), 
-            new ValueRange(otherUpper, thisUpper) };
+            new ValueRange(thisUpper, otherUpper) };
     }
 
     public bool Contains(ValueRange point)

@@ -87,6 +87,8 @@ public class ViewTests
         Assert.Same(inner, low.Intersect(inner));
         ValueRange union = low.Union(high);
         Assert.Equal(new float[] { 0, 20 }, new[] { union.Lower.Number, union.Upper.Number });
+        ValueRange[] outside = inner.Subtract(low);
+        Assert.Equal(new float[] { 0, 2, 3, 10 }, new[] { outside[0].Start.Number, outside[0].End.Number, outside[1].Start.Number, outside[1].End.Number });
     }
 
     private class Sized : IClientSized
