@@ -328,8 +328,8 @@ internal class FilterableBindingList<T> : BindingList<T>, IBindingListView, IBin
                 listFilter.Add(item.Key, val);
             }
 
-            // if it is purely an OR list
-            int[] indexArray;
+            // if it is purely an OR list; with no filters at all the list is left as it is
+            int[] indexArray = null;
 
             // With no AND filters at all, an item is kept if any key matches any value.
             if (listFilter.Count > 0 && logicANDFilters.Count <= 0)
@@ -343,7 +343,7 @@ internal class FilterableBindingList<T> : BindingList<T>, IBindingListView, IBin
                 // must each match at least once.
                 indexArray = IndexANDFilter(listFilter);
             }
-            else // means the filter was OR concatinated
+            else if (listFilter.Count > 0) // means the filter was OR concatinated
             {
                 // the filtered indices arrayList
                 ArrayList filterList = new ArrayList();

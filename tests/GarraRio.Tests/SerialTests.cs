@@ -251,6 +251,8 @@ public class SerialTests
         // both values match "41", yet packet 1 fails the packet number
         list.ApplyFilter(new Dictionary<string, DictionaryEntry> { { "DATA", new DictionaryEntry("AND", new[] { "4", "41" }) }, { "PacketNumber", new DictionaryEntry("AND", new[] { "3" }) } });
         Assert.Equal(new[] { "3" }, list.Select(r => r.PacketNumber));
+        list.ApplyFilter(new Dictionary<string, DictionaryEntry>());
+        Assert.Equal(new[] { "3" }, list.Select(r => r.PacketNumber));
     }
     static void WaitForTable(PacketTableModel table, int rows)
     {
