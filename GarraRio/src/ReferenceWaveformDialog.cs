@@ -522,9 +522,8 @@ internal partial class ReferenceWaveformDialog : DialogBase
             // The old key is removed first because Rename gives a new object; the node is added
             // again under whichever key is current.
             myNodes.Remove(data);
-            // The new title is made unique first, so a name with no other change can still differ
-            // from data.Name.
-            string nameOfRef = myReferences.CreateName(itemDialog.GetTitle());
+            // A changed title is made unique first; an unchanged one keeps data.Name.
+            string nameOfRef = itemDialog.GetTitle() == data.Name ? data.Name : myReferences.CreateName(itemDialog.GetTitle());
             if (nameOfRef != data.Name || itemDialog.GetColor() != data.Colour)
             {
                 ReferenceWaveform newData = data.Rename(nameOfRef, itemDialog.GetColor());
